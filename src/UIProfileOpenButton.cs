@@ -1,0 +1,27 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UIButton))]
+public class UIProfileOpenButton : MonoBehaviour
+{
+    private string _targetPlayerID = string.Empty;
+
+    /// <summary>
+    /// Falls back to the ID in the first entry of data list 1 when no target was set, and caches it
+    /// in the field.
+    /// </summary>
+    public string targetPlayerID
+    {
+        get
+        {
+            if (string.IsNullOrEmpty(this._targetPlayerID))
+            {
+                this._targetPlayerID = SceneSystem.DATA.dataList[1][0]["_id"].ToString();
+            }
+            return this._targetPlayerID;
+        }
+        set
+        {
+            this._targetPlayerID = value;
+        }
+    }
+}
