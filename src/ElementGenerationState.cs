@@ -1,0 +1,9 @@
+/// <summary>
+/// The refinery's element generation: none, running until refineEnd, or done and waiting.
+/// </summary>
+public enum ElementGenerationState
+{
+	NonGeneration,
+	Generating,
+	Generated,
+}

@@ -1,0 +1,73 @@
+using UnityEngine;
+
+/// <summary>
+/// On a resource structure (ids 2-4, making resource 1-3): what it has made since it was last
+/// collected (its layout entry's "updated"), at its hourly rate raised by the VIP and element
+/// bonuses, up to its own storage.
+/// </summary>
+public class ResourcePool : MonoBehaviour
+{
+	Status status;
+
+	void Awake()
+	{
+		status = GetComponent<Status>();
+	}
+
+	int resourceID
+	{
+		get { return status.id - Status.ID_RESOURCE_1 + 1; }
+	}
+
+	public float maxYield
+	{
+		get {
+			switch (resourceID) {
+			case DataSystem.RESOURCES_1_ID: return status.maxStorage1;
+			case DataSystem.RESOURCES_2_ID: return status.maxStorage2;
+			default: return status.maxStorage3;
+			}
+		}
+	}
+
+	public float currentYield
+	{
+		get {
+			if (!TimeSystem.timeInPast(status.builtDateTime)) {
+				return 0f;
+			}
+			float rate = SceneSystem.DATA.vipSystem.getResourceGainRate();
+			ElementBoard elementBoard = SceneSystem.DATA.elementSystem.elementBoard;
+			if (resourceID == DataSystem.RESOURCES_1_ID) {
+				rate += elementBoard.getElementPower(ElementType.Resource1ProductionUp);
+			} else if (resourceID == DataSystem.RESOURCES_2_ID) {
+				rate += elementBoard.getElementPower(ElementType.Resource2ProductionUp);
+			}
+			double hours = (TimeSystem.UtcNow - TimeSystem.parseDateTime(status.updated)).TotalHours;
+			return Mathf.Min(maxYield, (float)(hours * status.resourcesPerHour * (1f + rate)));
+		}
+	}
+
+	/// <summary>
+	/// At least one whole unit is waiting to be collected.
+	/// </summary>
+	public bool displayIcon
+	{
+		get { return currentYield >= 1f; }
+	}
+
+	public bool isFull
+	{
+		get { return currentYield >= maxYield; }
+	}
+
+	/// <summary>
+	/// The player's storage of this resource is full, so nothing more can be collected.
+	/// </summary>
+	public bool strageFull
+	{
+		get {
+			return SceneSystem.DATA.getResourceValue(0, resourceID) >= SceneSystem.DATA.getMaxResourceLevels(0)[resourceID - 1];
+		}
+	}
+}
