@@ -190,7 +190,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
             UnityEngine.Debug.Log("Status is missing!");
             return;
         }
-        if (status.alliance != (int)Status.Alliance.ENEMY) {
+        if (status.alliance != Status.TYPE_ENEMY) {
             UnityEngine.Debug.Log("Cannot talk down player ship!");
             return;
         }
@@ -209,19 +209,19 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
 
         droneAmount = (int)status.maxDrones;
 
-        // Chooses the skill component by hull type. For GENESIS it depends on the skills entry of
+        // Chooses the skill component by hull type. For ID_CAPITAL_1 it depends on the skills entry of
         // its structure level. An unknown hull gets no skill, and USE_SKILL then does nothing.
         switch((int)status.id) {
-            case (int)Status.ID.GENESIS: {
+            case Status.ID_CAPITAL_1: {
                     StructureLevel structureLevel = StructureMap.getLevel((int)status.id, (int)status.level);
                     switch((int)structureLevel.skills) {
-                        case (int)Status.ID.STUN_SHOT:
+                        case Status.ID_SKILL_1:
                             skill = gameObject.AddComponent<OneShot>();
                             break;
-                        case (int)Status.ID.SNIPE_NOVA:
+                        case Status.ID_SKILL_3:
                             skill = gameObject.AddComponent<StunShot>();
                             break;
-                        case (int)Status.ID.SPLIT_SHOT:
+                        case Status.ID_SKILL_4:
                             skill = gameObject.AddComponent<FiveShot>();
                             break;
                         default:
@@ -230,13 +230,13 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
                     }
                 }
                 break;
-            case (int)Status.ID.ECLIPSE:
+            case Status.ID_CAPITAL_2:
                 skill = gameObject.AddComponent<OneShot>();
                 break;
-            case (int)Status.ID.CRESCENT:
+            case Status.ID_CAPITAL_3:
                 skill = gameObject.AddComponent<StunShot>();
                 break;
-            case (int)Status.ID.MOON:
+            case Status.ID_CAPITAL_4:
                 skill = gameObject.AddComponent<FiveShot>();
                 break;
         }
@@ -298,7 +298,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
                                 dc.droneID = actionDroneID;
                                 // Outside RECORD mode a new unique ID is generated; in RECORD mode
                                 // it is left empty.
-                                dc.uniqueID = (int)ReplaySystem.mode != (int)ReplaySystem.Mode.RECORD ? ReplaySystem.generateUniqueID() : string.Empty;
+                                dc.uniqueID = (int)ReplaySystem.mode != (int)ReplaySystem.Mode.RECORDER ? ReplaySystem.generateUniqueID() : string.Empty;
                                 dc.dropDrones();
                                 if(ReplaySystem.isRecordingEvents()) {
                                     ReplaySystem.recordDropDronesEvent((string)GetComponent<Status>().uniqueID, dc.droneID, dc.uniqueID);
@@ -375,7 +375,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
                             if (ReplaySystem.mode != ReplaySystem.Mode.PLAYER) {
                                 DroneCarriable dc = GetComponent<DroneCarriable>();
                                 dc.droneID = actionDroneID;
-                                dc.uniqueID = (int)ReplaySystem.mode != (int)ReplaySystem.Mode.RECORD ? ReplaySystem.generateUniqueID() : string.Empty;
+                                dc.uniqueID = (int)ReplaySystem.mode != (int)ReplaySystem.Mode.RECORDER ? ReplaySystem.generateUniqueID() : string.Empty;
                                 dc.dropDrones();
                                 if (ReplaySystem.isRecordingEvents()) {
                                     ReplaySystem.recordDropDronesEvent((string)GetComponent<Status>().uniqueID, dc.droneID, dc.uniqueID);
@@ -434,7 +434,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
     private void updateDecisionPoint() {
 
         // JSONでデータを作っている
-        JSONNode tmp = SceneSystem.DATA.dataList[(int)DataManager.DataID.TMP]["tmp"];
+        JSONNode tmp = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["tmp"];
 
         JSONNode enemyAI = tmp["enemyAI"];
         JSONNode decision = enemyAI["decision"];
@@ -610,7 +610,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
 
     private bool choiceActionID() {
         // JSONでデータを作っている
-        JSONNode tmp = SceneSystem.DATA.dataList[(int)DataManager.DataID.TMP]["tmp"];
+        JSONNode tmp = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["tmp"];
 
         JSONNode enemyAI = tmp["enemyAI"];
         JSONNode action = enemyAI["action"];
@@ -701,34 +701,34 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
         // global random. An unknown hull gives -1.
         switch (capitalID) {
             // 最初の星の艦
-            case (int)Status.ID.GENESIS:
+            case Status.ID_CAPITAL_1:
                 if (UnityEngine.Random.Range(0, 2) == 0) {
-                    return (int)Status.ID.ZOD;
+                    return Status.ID_DRONE_1;
                 } else {
-                    return (int)Status.ID.ZOD_VIRUS;
+                    return Status.ID_DRONE_2;
                 }
             // 敵艦三隻のうちの一隻
-            case (int)Status.ID.ECLIPSE:
+            case Status.ID_CAPITAL_2:
                 if (UnityEngine.Random.Range(0, 2) == 0) {
-                    return (int)Status.ID.ZOD;
+                    return Status.ID_DRONE_1;
                 } else {
-                    return (int)Status.ID.ZOD_VIRUS;
+                    return Status.ID_DRONE_2;
                 }
             // 敵艦三隻のうちの一隻
-            case (int)Status.ID.CRESCENT:
+            case Status.ID_CAPITAL_3:
                 if (UnityEngine.Random.Range(0, 2) == 0) {
-                    return (int)Status.ID.ZOD;
+                    return Status.ID_DRONE_1;
                 }
                 else {
-                    return (int)Status.ID.ZOD_VIRUS;
+                    return Status.ID_DRONE_2;
                 }
             // 敵艦三隻のうちの一隻
-            case (int)Status.ID.MOON:
+            case Status.ID_CAPITAL_4:
                 if (UnityEngine.Random.Range(0, 2) == 0) {
-                    return (int)Status.ID.ZOD;
+                    return Status.ID_DRONE_1;
                 }
                 else {
-                    return (int)Status.ID.SCORPION;
+                    return Status.ID_DRONE_3;
                 }
             default:
                 return -1;
@@ -739,17 +739,17 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
     private int choiceDefenceDroneID() {
         switch ((int)status.id) {
             // 最初の星の艦
-            case (int)Status.ID.GENESIS:
-                return (int)Status.ID.BLACK_COMET;
+            case Status.ID_CAPITAL_1:
+                return Status.ID_DRONE_7;
             // 敵艦三隻のうちの一隻
-            case (int)Status.ID.ECLIPSE:
-                return (int)Status.ID.BLACK_COMET;
+            case Status.ID_CAPITAL_2:
+                return Status.ID_DRONE_7;
             // 敵艦三隻のうちの一隻
-            case (int)Status.ID.CRESCENT:
-                return (int)Status.ID.BLACK_COMET;
+            case Status.ID_CAPITAL_3:
+                return Status.ID_DRONE_7;
             // 敵艦三隻のうちの一隻
-            case (int)Status.ID.MOON:
-                return (int)Status.ID.BLACK_COMET;
+            case Status.ID_CAPITAL_4:
+                return Status.ID_DRONE_7;
             default:
                 return -1;
         }
@@ -763,7 +763,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
         // JSONでデータを作っている
         int structureMapGroup = 1;
 
-        if(status.alliance == (int)Status.Alliance.NEUTRAL) {
+        if(status.alliance == Status.TYPE_PLAYER) {
             if (status.isAliment == false) {
                 if (SceneSystem.isReplay) {
                     structureMapGroup = 15;
@@ -775,7 +775,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
             } else {
                 structureMapGroup = 20;
             }
-        } else if(status.alliance == (int)Status.Alliance.ENEMY) {
+        } else if(status.alliance == Status.TYPE_ENEMY) {
             if (status.isAliment == false) {
                 structureMapGroup = 2;
             } else {
@@ -802,8 +802,8 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
     }
 
     /// <summary>
-    /// With type 0 the random change is 0 or +1; otherwise it is -1, 0 or +1. MOON adds 4. Small
-    /// drones are then divided down, for example (3+4)/4 = 1 for BLACK_COMET. The result is never
+    /// With type 0 the random change is 0 or +1; otherwise it is -1, 0 or +1. ID_CAPITAL_4 adds 4. Small
+    /// drones are then divided down, for example (3+4)/4 = 1 for ID_DRONE_7. The result is never
     /// below 1.
     /// </summary>
     public static int calcDroneAmount(int capitalID, int capitalLevel, int droneID, int type = 1) {
@@ -816,14 +816,14 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
             amount += UnityEngine.Random.Range(-1, 2);
         }
 
-        if(capitalID == (int)Status.ID.MOON) {
+        if(capitalID == Status.ID_CAPITAL_4) {
             amount += 4;
         }
 
         // ドローンが小さい場合は生産数を下げる
-        if (droneID == (int)Status.ID.BLACK_COMET) {
+        if (droneID == Status.ID_DRONE_7) {
             amount /= 4;
-        } else if (droneID == (int)Status.ID.SCORPION) {
+        } else if (droneID == Status.ID_DRONE_3) {
             amount /= 3;
         }
 
@@ -880,7 +880,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
             p.z = Mathf.Clamp(p.z, -50.0f, 50.0f);
         } else {
             // 探索可能範囲内か
-            float baseAreaSize = SceneSystem.DATA.getBaseAreaSize((int)StarSystem.Area.Size.EXTREME);
+            float baseAreaSize = SceneSystem.DATA.getBaseAreaSize(1);
             if (baseAreaSize * 0.5f < p.magnitude) {
                 p = p.normalized * (baseAreaSize * 0.5f);
             }
@@ -953,9 +953,9 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
     }
 
     private bool existTurret() {
-        List<Status> StatusObjects = Status.getAllStatusObject();
+        List<Status> StatusObjects = new List<Status>(Status.getAllStatusObject());
         foreach (Status status in StatusObjects) {
-            if (status.idType == (int)Status.Type.TURRET) {
+            if (status.idType == Status.ID_TYPE_TURRET) {
                 return true;
             }
         }
@@ -963,11 +963,11 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
     }
 
     private GameObject choiceTurret() {
-        List<Status> StatusObjects = Status.getAllStatusObject();
+        List<Status> StatusObjects = new List<Status>(Status.getAllStatusObject());
         // タレットの中から選ぶ
         List<Status> tmp = new List<Status>();
         foreach (Status status in StatusObjects) {
-            if (status.idType == (int)Status.Type.TURRET) {
+            if (status.idType == Status.ID_TYPE_TURRET) {
                 tmp.Add(status);
             }
         }

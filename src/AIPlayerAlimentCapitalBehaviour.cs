@@ -1,4 +1,3 @@
-using Common.Schema;
 using UnityEngine;
 
 
@@ -24,7 +23,7 @@ public class AIPlayerAlimentCapitalBehaviour : MonoBehaviour {
                 if (time < 1.0f) return;
 
                 var movable = GetComponent<Movable>();
-                movable.setWaypoint(transform.position + transform.forward * 20.0f);
+                movable.setWaypoint(transform.position + transform.forward * 20.0f, null);
                 
                 droneID = AIEnemyCapitalBehaviour.choiceOffenceDroneID(status.id);
                 dronAmount = AIEnemyCapitalBehaviour.calcDroneAmount(status.id, status.level, droneID, 0);

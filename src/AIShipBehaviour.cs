@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Schema;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Schema;
 using System.Collections.Generic;
 
 

@@ -67,7 +67,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 	{
 		// Normal input stays off for the life of this component and the battle timer is paused;
 		// both are restored only in OnDestroy.
-		Inputs.MODE = Inputs.MODE_DISABLE;
+		Inputs.MODE = Inputs.INPUT_DISABLED;
 
 		if (UISystem.instance != null)
 		{
@@ -83,7 +83,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		Inputs.MODE = Inputs.MODE_NORMAL;
+		Inputs.MODE = Inputs.INPUT_ENABLED;
 		if (timer != null)
 		{
 			timer.isActive = true;

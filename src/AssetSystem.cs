@@ -609,15 +609,15 @@ public class AssetSystem : MonoBehaviour
 
 	IEnumerator downloadAssetBundles()
 	{
-		if (SceneSystem.GAME_MODE == (int)SceneSystem.GameMode.APP_STORE)
+		if (SceneSystem.GAME_MODE == SceneSystem.GAME_MODE_PRODUCTION)
 		{
 			assetBundlesFolderUrl = "https://resource.example/" + AssetSystem.getRuntimePlatformFolder() + "/AssetBundles";
 		}
-		else if (SceneSystem.GAME_MODE == (int)SceneSystem.GameMode.STAGING)
+		else if (SceneSystem.GAME_MODE == SceneSystem.GAME_MODE_STAGING)
 		{
 			assetBundlesFolderUrl = "https://staging.resource.example/" + AssetSystem.getRuntimePlatformFolder() + "/AssetBundles";
 		}
-		else if (SceneSystem.GAME_MODE == (int)SceneSystem.GameMode.REVIEW)
+		else if (SceneSystem.GAME_MODE == SceneSystem.GAME_MODE_REVIEW2)
 		{
 			assetBundlesFolderUrl = "https://review2.resource.example/" + AssetSystem.getRuntimePlatformFolder() + "/AssetBundles";
 		}
@@ -734,7 +734,7 @@ public class AssetSystem : MonoBehaviour
 
 		// go next step
 
-		SceneSystem.SCENE = SceneSystem.Scene.MAIN_MENU;
+		SceneSystem.SCENE = SceneSystem.SCENE_INITIAL;
 	}
 
 	public void startDownloadAssetBundles()

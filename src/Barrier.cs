@@ -177,7 +177,7 @@ public class Barrier : MonoBehaviour {
 
 	private void setTargetsOffsetColor(Color color)
 	{
-		List<Status> list = Status.getAllStatusObject();
+		List<Status> list = new List<Status>(Status.getAllStatusObject());
 		foreach (Status s in list) {
 			int idType = (int)s.idType;
 			// Skips other alliances and id types 3, 1 and 5; only the remaining types in range get

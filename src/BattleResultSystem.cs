@@ -81,10 +81,10 @@ public class BattleResultSystem : MonoBehaviour
     GameObject[] findBaseObject()
     {
         List<GameObject> list = new List<GameObject>();
-        Status[] allStatus = Status.getAllStatusObject();
+        Status[] allStatus = new List<Status>(Status.getAllStatusObject()).ToArray();
         foreach (Status st in allStatus)
         {
-            if (st.alliance == Alliance.ENEMY)
+            if (st.alliance == Status.TYPE_ENEMY)
             {
                 switch ((int)st.id)
                 {
@@ -174,14 +174,14 @@ public class BattleResultSystem : MonoBehaviour
                     this.addResultUI();
                 }
             }
-            else if (BossShipSystem.PHASE == BossShipSystem.FIND1)
+            else if (BossShipSystem.PHASE == BossShipSystem.PHASE_BATTLING)
             {
                 this.didUpdateDisplay = true;
-                // A boss FIND1 win only advances the boss phase and shows no result UI here. A
+                // A boss battle win only advances the boss phase and shows no result UI here. A
                 // NON_RESULT in this phase shows nothing.
                 if (this.result == BattleResultSystem.WIN)
                 {
-                    BossShipSystem.PHASE = BossShipSystem.EVENT1;
+                    BossShipSystem.PHASE = BossShipSystem.PHASE_PLAYER_WINS;
                 }
                 else if (this.result == BattleResultSystem.LOSE)
                 {
@@ -250,7 +250,7 @@ public class BattleResultSystem : MonoBehaviour
                 // loop skips the element after each removal; the rest are caught on later frames.
                 for (int i = 0; i < this.playerShips.Count; i++)
                 {
-                    if (this.playerShips[i] == null || (battleSystem.isPlayerRetreating && Status.getIDType((int)this.playerShips[i].gameObject.GetComponent<Status>().id) == Status.TYPE_DRONE))
+                    if (this.playerShips[i] == null || (battleSystem.isPlayerRetreating && Status.getIDType((int)this.playerShips[i].gameObject.GetComponent<Status>().id) == Status.ID_TYPE_DRONE))
                     {
                         this.playerShips.RemoveAt(i);
                     }
@@ -330,12 +330,12 @@ public class BattleResultSystem : MonoBehaviour
             if (result == 1)
             {
                 Status stat = healthSystems[i].gameObject.GetComponent<Status>();
-                // Alliance 0 is compared as a number here; elsewhere Alliance.ENEMY is used for
+                // Alliance 0 is compared as a number here; elsewhere Status.TYPE_ENEMY is used for
                 // the other side. Every object with a HealthSystem must also have a Status, or
                 // GetComponent returns null and this throws.
                 if (stat.alliance == 0)
                 {
-                    if (stat.idType != Status.TYPE_CAPITAL || !stat.isAliment)
+                    if (stat.idType != Status.ID_TYPE_CAPITAL || !stat.isAliment)
                     {
                         // The Retreatable check keeps the component from being added twice if the
                         // battle is stopped again.
@@ -419,7 +419,7 @@ public class BattleResultSystem : MonoBehaviour
         if (result == WIN)
         {
             int boss = SceneSystem.DATA.dataList[2][0]["boss"].AsInt; //戦闘開始前にボスIDは一回クリアしていたら空になるのでこのタイミグで取る
-            if (boss != 0 && SceneSystem.DATA.dataList[2][0]["shipRewardable"].AsInt == 1 && Status.getIDType(boss) == Status.TYPE_CAPITAL)
+            if (boss != 0 && SceneSystem.DATA.dataList[2][0]["shipRewardable"].AsInt == 1 && Status.getIDType(boss) == Status.ID_TYPE_CAPITAL)
             {
                 send["capitalUnlocked"] = boss;
             }
@@ -659,7 +659,7 @@ public class BattleResultSystem : MonoBehaviour
         this.playerShips.Add(ship);
         // Only the player's own capital, not an allied one, sets capital and didDropCapital. That
         // flag allows the loss condition in Update.
-        if (Status.getIDType((int)ship.GetComponent<Status>().id) == Status.TYPE_CAPITAL)
+        if (Status.getIDType((int)ship.GetComponent<Status>().id) == Status.ID_TYPE_CAPITAL)
         {
             if (!ship.GetComponent<Status>().isAliment)
             {
@@ -705,11 +705,11 @@ public class BattleResultSystem : MonoBehaviour
             int listIndex;
             if (SceneSystem.isReplay)
             {
-                listIndex = SceneSystem.DJ_REPLAY_BATTLE;
+                listIndex = (int)DataSystem.DataType.ReplayPlayer;
             }
             else
             {
-                listIndex = SceneSystem.DJ_PLAYER;
+                listIndex = (int)DataSystem.DataType.Player;
             }
             // A replay battle reads the layout from the replay data list rather than the player's
             // own list.
@@ -747,11 +747,11 @@ public class BattleResultSystem : MonoBehaviour
             int listIndex;
             if (SceneSystem.isReplay)
             {
-                listIndex = SceneSystem.DJ_REPLAY_BATTLE;
+                listIndex = (int)DataSystem.DataType.ReplayPlayer;
             }
             else
             {
-                listIndex = SceneSystem.DJ_PLAYER;
+                listIndex = (int)DataSystem.DataType.Player;
             }
             // Unlike setUseDrone, a missing id here is not logged.
             JSONNode usableDrone = SceneSystem.DATA.dataList[listIndex][0]["layout"].AsArray;
@@ -805,7 +805,7 @@ public class BattleResultSystem : MonoBehaviour
         this.enemies.Add(enemy);
         // Enemy capitals are also added as structures for the damage report, and they fill the
         // alliance data from the first aliment entry.
-        if (Status.getIDType((int)enemy.GetComponent<Status>().id) == Status.TYPE_CAPITAL)
+        if (Status.getIDType((int)enemy.GetComponent<Status>().id) == Status.ID_TYPE_CAPITAL)
         {
             this.structuresIDs.Add((int)enemy.GetComponent<Status>().id);
             this.structuresObjectIDs.Add(enemy.GetComponent<Status>()._id);
@@ -821,7 +821,7 @@ public class BattleResultSystem : MonoBehaviour
     }
     public void startBattle()
     {
-        ElementBoard board = BattleSystem.instance.getElementBoard(BattleSystem.DUKE, false);
+        ElementBoard board = BattleSystem.instance.getElementBoard(Status.TYPE_PLAYER, false);
         float upFactor = board.getElementPower(ElementType.CapitalShipHPUp);
         this.beforeCapitalShipHP = CapitalRepairsSystem.getCapitalHealthPercent(ShipSelectable.SELECTED_CAPITAL);
         float hp = CapitalRepairsSystem.getCapitalHealth(ShipSelectable.SELECTED_CAPITAL);
@@ -842,16 +842,16 @@ public class BattleResultSystem : MonoBehaviour
         for (int i = 0; i < healthSystems.Length; i++)
         {
             Status st = healthSystems[i].gameObject.GetComponent<Status>();
-            if (st.alliance != Alliance.ENEMY)
+            if (st.alliance != Status.TYPE_ENEMY)
                 continue;
 
-            if (st.idType == Status.TYPE_CAPITAL)
+            if (st.idType == Status.ID_TYPE_CAPITAL)
             {
                 continue;
             }
             else
             {
-                if (st.idType == Status.TYPE_TURRET)
+                if (st.idType == Status.ID_TYPE_TURRET)
                 {
                     healthSystems[i].selfDestructDelay(0.5f);
                 }
@@ -903,7 +903,7 @@ public class BattleResultSystem : MonoBehaviour
             // Null objects are always reported as 0.
             if (result == WIN || structuresObjects[i] == null)
             {
-                if (structuresObjects[i] != null && Status.getIDType(this.structuresIDs[i]) == Status.TYPE_CAPITAL)
+                if (structuresObjects[i] != null && Status.getIDType(this.structuresIDs[i]) == Status.ID_TYPE_CAPITAL)
                 {
                     var healthSystem = structuresObjects[i].GetComponent<HealthSystem>();
                     data += "{_id:" + this.structuresObjectIDs[i] + ", id:" + this.structuresIDs[i] + ", health:" + Mathf.Round(healthSystem.percent) + ", realHealth:" + healthSystem.health + "}";
@@ -918,7 +918,7 @@ public class BattleResultSystem : MonoBehaviour
             {
                 var healthSystem = structuresObjects[i].GetComponent<HealthSystem>();
                 data += "{_id:" + this.structuresObjectIDs[i] + ", id:" + this.structuresIDs[i] + ", health:" + Mathf.Round(healthSystem.percent) + ", realHealth:" + healthSystem.health + "}";
-                if (Status.getIDType(this.structuresIDs[i])  == Status.TYPE_CAPITAL)
+                if (Status.getIDType(this.structuresIDs[i])  == Status.ID_TYPE_CAPITAL)
                 {
                     this.alliance["capitalHP"] = Mathf.Round(healthSystem.percent);
                 }

@@ -108,7 +108,7 @@ public class BattleSystem : MonoBehaviour
 			if (playerCapital_ == null) {
 				Status[] statuses = FindObjectsOfType (typeof(Status)) as Status[];
 				for (int i = 0; i < statuses.Length; i++) {
-					if (statuses [i].GetComponent<HealthSystem>() != null && statuses [i].idType == 1 && statuses [i].alliance == (int)ALLIANCE.PLAYER && statuses [i].isAliment == false) {
+					if (statuses [i].GetComponent<HealthSystem>() != null && statuses [i].idType == 1 && statuses [i].alliance == Status.TYPE_PLAYER && statuses [i].isAliment == false) {
 						playerCapital_ = statuses [i].gameObject;
 						break;
 					}
@@ -126,7 +126,7 @@ public class BattleSystem : MonoBehaviour
 			List<GameObject> droneList = new List<GameObject> (statuses.Length);
 			
 			for (int i = 0; i < statuses.Length; i++) {
-				if (statuses [i].idType == 3 && statuses [i].alliance == (int)ALLIANCE.PLAYER) {
+				if (statuses [i].idType == 3 && statuses [i].alliance == Status.TYPE_PLAYER) {
 					droneList.Add(statuses [i].gameObject);
 				}
 			}
@@ -142,7 +142,7 @@ public class BattleSystem : MonoBehaviour
 			if (enemyStarCommand_ == null) {
 				Status[] statuses = FindObjectsOfType (typeof(Status)) as Status[];
 				for (int i = 0; i < statuses.Length; i++) {
-					if (statuses [i].id == 0 && statuses [i].alliance == (int)ALLIANCE.ENEMY) {
+					if (statuses [i].id == 0 && statuses [i].alliance == Status.TYPE_ENEMY) {
 						enemyStarCommand_ = statuses [i].gameObject;
 						break;
 					}
@@ -158,7 +158,7 @@ public class BattleSystem : MonoBehaviour
 			if (enemyAllianceHall_ == null) {
 				Status[] statuses = FindObjectsOfType (typeof(Status)) as Status[];
 				for (int i = 0; i < statuses.Length; i++) {
-					if (statuses [i].id == 50 && statuses [i].alliance == (int)ALLIANCE.ENEMY) {
+					if (statuses [i].id == 50 && statuses [i].alliance == Status.TYPE_ENEMY) {
 						enemyAllianceHall_ = statuses [i].gameObject;
 						break;
 					}
@@ -173,13 +173,13 @@ public class BattleSystem : MonoBehaviour
 	/// </summary>
 	public ElementBoard getElementBoard(int alliance, bool isAliment)
 	{
-		if (alliance == (int)ALLIANCE.PLAYER && !isAliment)
+		if (alliance == Status.TYPE_PLAYER && !isAliment)
 			return playerElementBoard;
-		else if (alliance == (int)ALLIANCE.PLAYER && isAliment)
+		else if (alliance == Status.TYPE_PLAYER && isAliment)
 			return playerAlimentElementBoard;
-		else if (alliance == (int)ALLIANCE.ENEMY && !isAliment)
+		else if (alliance == Status.TYPE_ENEMY && !isAliment)
 			return enemyElementBoard;
-		else if (alliance == (int)ALLIANCE.ENEMY && isAliment)
+		else if (alliance == Status.TYPE_ENEMY && isAliment)
 			return enemyAlimentElementBoard;
 		else
 			return null;
@@ -211,7 +211,7 @@ public class BattleSystem : MonoBehaviour
 		//迎撃中を無視してリタイア対象とする
 		AIShipBehaviour[] behaviours = FindObjectsOfType (typeof(AIShipBehaviour)) as AIShipBehaviour[];
 		for (int i=0; i<behaviours.Length; i++) {
-			if (behaviours[i].alliance == (int)ALLIANCE.PLAYER) {
+			if (behaviours[i].alliance == Status.TYPE_PLAYER) {
 				behaviours[i].retreating = true;
 			}
 		}
@@ -219,7 +219,7 @@ public class BattleSystem : MonoBehaviour
 		//退却可能に
 		Status[] statuses = FindObjectsOfType (typeof(Status)) as Status[];
 		foreach (Status status in statuses) {
-			if (status.GetComponent<HealthSystem> () != null && status.alliance == (int)ALLIANCE.PLAYER) {
+			if (status.GetComponent<HealthSystem> () != null && status.alliance == Status.TYPE_PLAYER) {
 				//コロニー船などは上に影響がないので影響なし
 				if (status.idType == 1 && status.isAliment) {
 					continue;
@@ -236,7 +236,7 @@ public class BattleSystem : MonoBehaviour
 			Status tStatus = weapons[i].gameObject.GetComponent<Status>();
 			// Only non-aliment player units stop firing and drop their targets; aliment units keep
 			// attacking.
-			if(tStatus.alliance == (int)ALLIANCE.PLAYER && !tStatus.isAliment){
+			if(tStatus.alliance == Status.TYPE_PLAYER && !tStatus.isAliment){
 				weapons[i].ignoreEnemy = true;
 				AIShipBehaviour tBehaviour = weapons[i].gameObject.GetComponent<AIShipBehaviour>();
 				tBehaviour.setTarget(null);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -107,7 +106,7 @@ public class Beacon : MonoBehaviour
 		Vector3 touchPoint = Vector3.zero;
 		if (ReplaySystem.mode != ReplaySystem.Mode.PLAYER) {
 			Vector3 dir = Vector3.back;
-			List<Status> list = Status.getAllStatusObject();
+			List<Status> list = new List<Status>(Status.getAllStatusObject());
 			foreach (Status s in list) {
 				if (s.id == 50) {
 					if (0.1f < transform.position.magnitude) {

@@ -76,7 +76,7 @@ public class BossShipSystem : MonoBehaviour
 				// not it was found.
 				if(time >= 0.2f){
 					foreach(Status stat in Status.getAllStatusObject()){
-						if(stat.alliance == (int)BattleSystem.ALLIANCE_TYPE.ENEMY && stat.idType == Status.IDTYPE_CAPITAL){
+						if(stat.alliance == Status.TYPE_ENEMY && stat.idType == Status.ID_TYPE_CAPITAL){
 							enemyCapital = stat.gameObject;
 							break;
 						}
@@ -104,7 +104,7 @@ public class BossShipSystem : MonoBehaviour
 					for(int i=0;i < statusList.Length;i++){
 						// No break, so if several player capitals exist the last one in the list
 						// is kept.
-						if(Status.getIDType((int)statusList[i].id) == Status.IDTYPE_CAPITAL && statusList[i].alliance == (int)BattleSystem.ALLIANCE_TYPE.PLAYER){
+						if(Status.getIDType((int)statusList[i].id) == Status.ID_TYPE_CAPITAL && statusList[i].alliance == Status.TYPE_PLAYER){
 							playerCapital = statusList[i].gameObject;
 						}
 					}

@@ -99,7 +99,7 @@ public class Buildable : MonoBehaviour {
                 if( status != null )
                 {
                     // Completion is only checked for structures with no alliance.
-                    if( status.alliance == Alliance.NON )
+                    if( status.alliance == Status.TYPE_PLAYER )
                     {
                         bool isTime = false;
                         bool isExp = false;
@@ -179,9 +179,9 @@ public class Buildable : MonoBehaviour {
         {
             if( isEnoughResource == false )
             {
-                du.setTargetAndMode(DiamondUsable.Mode.MODE_11_NOT_ENOUGH_RESOURCE, this.gameObject, DragSystem.LAST_SELECTED);
+                du.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_AND_BUSY, this.gameObject, DragSystem.LAST_SELECTED);
             }else{
-                du.setTargetAndMode(DiamondUsable.Mode.MODE_10_ENOUGH_RESOURCE_ADD_QUEUE, this.gameObject);
+                du.setTargetAndMode(DiamondUsable.MODE_ENOUGH_AND_BUSY, this.gameObject);
             }
         }else{
             if( isEnoughResource == false )
@@ -190,9 +190,9 @@ public class Buildable : MonoBehaviour {
                 // always false here and the no-worker mode is always the one chosen.
                 if( remainingWorkerCount > 0 )
                 {
-                    du.setTargetAndMode(DiamondUsable.Mode.MODE_11_NOT_ENOUGH_RESOURCE, this.gameObject);
+                    du.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_AND_BUSY, this.gameObject);
                 }else{
-                    du.setTargetAndMode(DiamondUsable.Mode.MODE_14_NO_WORKER, this.gameObject);
+                    du.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_AND_NOT_BUSY, this.gameObject);
                 }
                 return;
             }
@@ -251,9 +251,9 @@ public class Buildable : MonoBehaviour {
             SceneSystem.DATA.updateCurrentConstructionAmount();
             if( !string.IsNullOrEmpty( end_id ) )
             {
-                du.setTargetAndMode(DiamondUsable.Mode.MODE_17_BUILD_NOT_COMPLETE, DragSystem.SELECTED);
+                du.setTargetAndMode(DiamondUsable.MODE_INSTANT_ENOUGH_AND_BUSY, DragSystem.SELECTED);
             }else{
-                du.setTargetAndMode(DiamondUsable.Mode.MODE_14_NO_WORKER, this.gameObject);
+                du.setTargetAndMode(DiamondUsable.MODE_INSTANT_WITH_TIME_AND_RESOURCES, this.gameObject);
             }
         }else{
             Hashtable data = this.loadSlugData();
@@ -290,18 +290,18 @@ public class Buildable : MonoBehaviour {
         if (isEnoughResource == false)
         {
             if( researchFacility.isResearching ){
-                du.setTargetAndMode(DiamondUsable.Mode.MODE_12_NOT_ENOUGH_RESOURCE_NOW_RESERCHING, this.gameObject);
+                du.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_AND_RESEARCH_BUSY, this.gameObject);
 				du.targetTimable = researchFacility.currentResearchStatus.GetComponent<Timable>();
                 
             }else{
-                du.setTargetAndMode(DiamondUsable.Mode.MODE_13_NOT_ENOUGH_RESOURCE, this.gameObject);
+                du.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_FOR_RESEARCH, this.gameObject);
             }
 
             return;
         }
 
         if( researchFacility.isResearching ){
-            du.setTargetAndMode(DiamondUsable.Mode.MODE_17_NOW_RESERCHING, this.gameObject);
+            du.setTargetAndMode(DiamondUsable.MODE_ENOUGH_AND_RESEARCH_BUSY, this.gameObject);
             du.targetTimable = researchFacility.currentResearchStatus.GetComponent<Timable>();
             return;
         }
@@ -312,7 +312,7 @@ public class Buildable : MonoBehaviour {
     public void requestResearchWithInstant()
     {
         DiamondUsable du = GameObject.Find("Panel (uiElements)").GetComponent<UISystem>().panelPopup.AddComponent<DiamondUsable>();
-        du.setTargetAndMode(DiamondUsable.Mode.MODE_16_RESERCH_INCOMPLETE, this.gameObject);
+        du.setTargetAndMode(DiamondUsable.MODE_INSTANT_WITH_TIME_AND_RESOURCES_RESEARCH, this.gameObject);
     }
     
     public void requestResearchWithInstantWithoutCheck()

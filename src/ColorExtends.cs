@@ -9,7 +9,7 @@ public static class ColorExtends
 	/// <summary>
 	/// A color from "RRGGBB" or "RRGGBBAA" hex text; without alpha it is opaque.
 	/// </summary>
-	public static Color SetFromHexString(string hex)
+	public static Color SetFromHexString(this string hex)
 	{
 		float[] channels = { 1f, 1f, 1f, 1f };
 		for (int i = 0; i * 2 < hex.Length; i++) {

@@ -66,11 +66,6 @@ public class DataSystem : MonoBehaviour
 	public const int RESOURCES_1_ID = 1;
 	public const int RESOURCES_2_ID = 2;
 	public const int RESOURCES_3_ID = 3;
-	/// <summary>
-	/// Structures that can be under construction at once.
-	/// </summary>
-	public const int MAX_CONSTRUCTION_AMOUNT = 1;
-
 	public DataList dataList = new DataList(22);
 
 	public ElementSystem elementSystem = new ElementSystem();
@@ -655,7 +650,7 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counts the player's structures under construction and returns the builders still free.
+	/// Counts the player's structures under construction and returns that count.
 	/// </summary>
 	public int updateCurrentConstructionAmount()
 	{
@@ -666,7 +661,7 @@ public class DataSystem : MonoBehaviour
 			}
 		}
 		currentConstructionAmount = amount;
-		return MAX_CONSTRUCTION_AMOUNT - amount;
+		return amount;
 	}
 
 	/// <summary>

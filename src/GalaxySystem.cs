@@ -175,7 +175,7 @@ public class GalaxySystem : MonoBehaviour
 			
 			// Stardust is spawned only once the scene wipe is fully open, and only once per map
 			// since the reference stays set until the map is destroyed.
-			if(ENABLE_STARDUST && stardust == null && SceneTransition.getWipeState() == SceneTransition.WipeState.Open)
+			if(ENABLE_STARDUST && stardust == null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY)
 			{
 				UnityEngine.Object asset = SceneSystem.ASSET.preLoadAsset("Prefabs/environments/GameObject (galaxyStardust)", typeof(GameObject), AssetSystem.LoadAssetMode.RESOURCES);
 				stardust = (GameObject)Instantiate(asset, Vector3.zero, Quaternion.identity);
@@ -183,7 +183,7 @@ public class GalaxySystem : MonoBehaviour
 			}
 			
 			// victory battle for npc
-			if(ATTACK_WIN && SceneTransition.getWipeState() == SceneTransition.WipeState.Open)
+			if(ATTACK_WIN && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY)
 			{
 				// Every fifth recorded win (5, 10, 15...) shows the review prompt instead of the
 				// new-ship unlock check; a count of 0 never triggers it.
@@ -325,7 +325,7 @@ public class GalaxySystem : MonoBehaviour
 			}
 
             // Base panning is turned off only in the main scene so drags move only the galaxy.
-            if (SceneSystem.SCENE == SceneSystem.SCENE_MAIN)
+            if (SceneSystem.SCENE == SceneSystem.SCENE_HOME)
 			    gameObject.GetComponent<InertiaPanable>().enabled = false;
 
 			if(shopButton == null)
@@ -356,7 +356,7 @@ public class GalaxySystem : MonoBehaviour
 				galaxyButton.GetComponent<UIButton>().normalSprite = "Home_Button_Galaxy";
 			}
 
-            if (SceneSystem.SCENE == SceneSystem.SCENE_MAIN)
+            if (SceneSystem.SCENE == SceneSystem.SCENE_HOME)
             {
                 gameObject.GetComponent<InertiaPanable>().enabled = true;
                 // Reassigning the current position re-applies it after panning is re-enabled.
@@ -377,7 +377,7 @@ public class GalaxySystem : MonoBehaviour
             UISystem.instance.statusDisplayContainer.SetActive(true);
 			
             // The side menu stays hidden when returning in the attack-scout scene.
-            if (SceneSystem.SCENE != SceneSystem.SCENE_ATTACKSCOUT)
+            if (SceneSystem.SCENE != SceneSystem.SCENE_TUTORIAL_HOME)
             {
 				UISystem.instance.panelSideMenu.SetActive(true);
             }
@@ -422,7 +422,7 @@ public class GalaxySystem : MonoBehaviour
 		
 		// Starts the closing wipe only if it is fully open, so a running transition is not
 		// restarted.
-		if(SceneTransition.getWipeState() == SceneTransition.WipeState.Open)
+		if(SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY)
 			SceneTransition.wipeIn();
 
 		StartCoroutine(delayWipeOut()); 
@@ -563,7 +563,7 @@ public class GalaxySystem : MonoBehaviour
 			}
 		}		
 		
-        if (SceneSystem.SCENE != SceneSystem.SCENE_ATTACKSCOUT && SceneSystem.SCENE != SceneSystem.SCENE_DETAIL)
+        if (SceneSystem.SCENE != SceneSystem.SCENE_TUTORIAL_HOME && SceneSystem.SCENE != SceneSystem.SCENE_TUTORIAL_BATTLE)
 		{
 			// Outside the attack-scout and detail scenes the player star in area 1 must exist;
 			// this line assumes findPlayerStarGameObject returns non-null.
@@ -714,7 +714,7 @@ public class GalaxySystem : MonoBehaviour
         }
 		
 		// for tutorial.
-		if (isAdd && SceneSystem.SCENE == SceneSystem.SCENE_MAIN)
+		if (isAdd && SceneSystem.SCENE == SceneSystem.SCENE_HOME)
 		{
             if (false == AdvancedTutorialSystem.isExecTutorial(1012) && SceneSystem.DATA.getPlayerInfoData(0).level < 3)
             {
@@ -728,7 +728,7 @@ public class GalaxySystem : MonoBehaviour
                         ats = SceneSystem.WORLD.AddComponent<AdvancedTutorialSystem>();
 
                     if (ats.tutorialQueue.Count == 0)
-                        ats.tutorialQueue.Enqueue((int)AdvancedTutorialSystem.TutorialStep.GALAXY_INTRODUCTION);
+                        ats.tutorialQueue.Enqueue(AdvancedTutorialSystem.TYPE_GALAXY_NAVI_FIRST);
                 }
             }
 			else if(false == AdvancedTutorialSystem.isExecTutorial(1009) 
@@ -743,7 +743,7 @@ public class GalaxySystem : MonoBehaviour
                 {
                     ats.target = effect_event_1;
 
-					ats.tutorialQueue.Enqueue((int)AdvancedTutorialSystem.TutorialStep.GALAXY_DIAMONDS);
+					ats.tutorialQueue.Enqueue(AdvancedTutorialSystem.TYPE_GALAXY_NAVI);
 				}
 			}
 			else if(false == AdvancedTutorialSystem.isExecTutorial(1013) && null != effect_boss 
@@ -759,7 +759,7 @@ public class GalaxySystem : MonoBehaviour
                     if (ats.tutorialQueue.Count == 0)
                     {
                         ats.target = effect_boss;
-                        ats.tutorialQueue.Enqueue((int)AdvancedTutorialSystem.TutorialStep.SHIP_BATTLE);
+                        ats.tutorialQueue.Enqueue(AdvancedTutorialSystem.TYPE_GALAXY_BOSS_NAVI);
                     }
                 }
             }
@@ -774,7 +774,7 @@ public class GalaxySystem : MonoBehaviour
                 {
                     ats.target = refTarget;
 
-                    ats.tutorialQueue.Enqueue((int)AdvancedTutorialSystem.TutorialStep.SPACE_STATION);
+                    ats.tutorialQueue.Enqueue(AdvancedTutorialSystem.TYPE_PVP);
                 }
             }
 		}
@@ -881,7 +881,7 @@ public class GalaxySystem : MonoBehaviour
 	{
 		SceneSystem.setNebulaActive(false);
 
-        if (SceneSystem.SCENE != SceneSystem.SCENE_ATTACKSCOUT && SceneSystem.SCENE != SceneSystem.SCENE_DETAIL)
+        if (SceneSystem.SCENE != SceneSystem.SCENE_TUTORIAL_HOME && SceneSystem.SCENE != SceneSystem.SCENE_TUTORIAL_BATTLE)
         {
 			SceneSystem.WORLD.GetComponent<SoundSystem>().playBGM(0);
 		}
@@ -921,7 +921,7 @@ public class GalaxySystem : MonoBehaviour
 		PinchView.MIN_ZOOM = 70f;
 		PinchView.DEFAULT_ZOOM = 35f;	
 
-        if( SceneSystem.SCENE != SceneSystem.SCENE_ATTACKSCOUT && SceneSystem.SCENE != SceneSystem.SCENE_DETAIL)
+        if( SceneSystem.SCENE != SceneSystem.SCENE_TUTORIAL_HOME && SceneSystem.SCENE != SceneSystem.SCENE_TUTORIAL_BATTLE)
 		{
             // The first opening centres on the player star p1 in area 1; later openings restore
             // the cached zoom and position.
@@ -1058,12 +1058,12 @@ public class GalaxySystem : MonoBehaviour
 		}
 		
 		SceneSystem.setNebulaActive(true);
-        if (SceneSystem.SCENE == SceneSystem.SCENE_MAIN)
+        if (SceneSystem.SCENE == SceneSystem.SCENE_HOME)
 		{
 			SceneSystem.WORLD.GetComponent<SoundSystem>().playBGM(4);
 		}
 
-		SceneSystem.setHomePinchViewSettings();
+		SceneSystem.setHomePinchViewSettings(0);
 		
 		float temp = PinchView.ZOOM;
 		PinchView.ZOOM = previousZoomLevel;
@@ -1544,7 +1544,7 @@ public class GalaxySystem : MonoBehaviour
 	void checkRewards()
 	{
         // No rewards are collected in attack-scout or detail scenes.
-        if (SceneSystem.SCENE == SceneSystem.SCENE_ATTACKSCOUT || SceneSystem.SCENE == SceneSystem.SCENE_DETAIL)
+        if (SceneSystem.SCENE == SceneSystem.SCENE_TUTORIAL_HOME || SceneSystem.SCENE == SceneSystem.SCENE_TUTORIAL_BATTLE)
 		{			
 			return;
 		}
@@ -1707,7 +1707,7 @@ public class GalaxySystem : MonoBehaviour
 		}
 		
 		bool isTutorialAttack = false;
-        if(SceneSystem.SCENE == SceneSystem.SCENE_ATTACKSCOUT || SceneSystem.SCENE == SceneSystem.SCENE_DETAIL)
+        if(SceneSystem.SCENE == SceneSystem.SCENE_TUTORIAL_HOME || SceneSystem.SCENE == SceneSystem.SCENE_TUTORIAL_BATTLE)
 		{
 			isTutorialAttack = true;
 		}

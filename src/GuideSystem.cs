@@ -39,7 +39,7 @@ public class GuideSystem : MonoBehaviour
 			return;
 		}
 
-		if (SceneTransition.getWipeState() != SceneTransition.WipeState.WAIT) return;
+		if (SceneTransition.getWipeState() != SceneTransition.WipeState.EMPTY) return;
 		if (UIBuildDecision.instance_count > 0) {
 			return;
 		}

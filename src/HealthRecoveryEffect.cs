@@ -1,6 +1,5 @@
 using UnityEngine;
 using SimpleJSON;
-using UnityEngine.UI;
 
 /// <summary>
 /// Heals a damaged structure to full, showing a ruin prefab while health is 20% or below.

@@ -74,7 +74,7 @@ public class HealthSystem : MonoBehaviour
 
 
         status = GetComponent<Status>();
-        if (status.alliance == AllianceSystem.ENEMY)
+        if (status.alliance == Status.TYPE_ENEMY)
         {
             sliderFront.color = ENEMY_HP_COLOR;
         }
@@ -86,7 +86,7 @@ public class HealthSystem : MonoBehaviour
         int idType = Status.getIDType(status.id);
         // Only capital ships and the star command keep the full-size bar; every other unit gets a
         // bar scaled to 70 percent.
-        if (idType != Status.ID_TYPE_CAPITALSHIP && status.id != Status.ID_STAR_COMMAND)
+        if (idType != Status.ID_TYPE_CAPITAL && status.id != Status.ID_SPACE_STATION)
         {
             sliderGM.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
         }
@@ -192,7 +192,7 @@ public class HealthSystem : MonoBehaviour
         else if (isDenger && 20 < percent)
         {
             isDenger = false;
-            if (status.alliance == AllianceSystem.ENEMY)
+            if (status.alliance == Status.TYPE_ENEMY)
             {
                 sliderFront.color = ENEMY_HP_COLOR;
             }
@@ -209,7 +209,7 @@ public class HealthSystem : MonoBehaviour
     /// </summary>
     private void writebackBattleResultSystem()
     {
-        if (status.idType == Status.ID_TYPE_CAPITALSHIP)
+        if (status.idType == Status.ID_TYPE_CAPITAL)
         {
             GameObject uiRoot = GameObject.Find("Panel (uiElements)");
             if (uiRoot != null)
@@ -238,16 +238,16 @@ public class HealthSystem : MonoBehaviour
             healthBar = null;
         }
         if (SceneSystem.isBattle && SceneSystem.isTutorial
-            && status.idType == Status.ID_TYPE_DRONES
-            && status.alliance == AllianceSystem.PLAYER)
+            && status.idType == Status.ID_TYPE_DRONE
+            && status.alliance == Status.TYPE_PLAYER)
         {
             TutorialBattleSystem.decrementDroneCount();
         }
 
         
         // Only structures are on the target grid, so ships, drones and bugs are skipped.
-        if (status.idType != Status.ID_TYPE_CAPITALSHIP
-            && status.idType != Status.ID_TYPE_DRONES
+        if (status.idType != Status.ID_TYPE_CAPITAL
+            && status.idType != Status.ID_TYPE_DRONE
             && status.idType != Status.ID_TYPE_BUG)
         {
             TargetGrid grid = SceneSystem.WORLD.GetComponent<TargetGrid>();
@@ -382,7 +382,7 @@ public class HealthSystem : MonoBehaviour
         SceneSystem.ASSET.Destroy(prefab3, 4f);
 
         playExplosionSnd();
-        SoundSystem.playSE(SoundSystem.SE210_explosion);
+        SoundSystem.playSE(SoundList.SE_STRUCTURE_DESTROYED_2);
     }
 
     private void playDroneExplosion()
@@ -399,7 +399,7 @@ public class HealthSystem : MonoBehaviour
         prefab.transform.localRotation = Quaternion.identity;
         prefab.transform.localScale = Vector3.one;
         SceneSystem.ASSET.Destroy(prefab, 4f);
-        SoundSystem.playSE(SoundSystem.SE210_explosion);
+        SoundSystem.playSE(SoundList.SE_STRUCTURE_DESTROYED_2);
     }
 
     /// <summary>
@@ -410,7 +410,7 @@ public class HealthSystem : MonoBehaviour
         int statusId = (int)this.status.id;
         if (Status.getIDType(statusId) != Status.ID_TYPE_BUG)
         {
-            SoundSystem.playSE(SoundSystem.SE200_explosion);
+            SoundSystem.playSE(SoundList.SE_STRUCTURE_DESTROYED_1);
         }
     }
 
@@ -467,7 +467,7 @@ public class HealthSystem : MonoBehaviour
         }
 
         {
-            SoundSystem.playSE(SoundSystem.SE210_explosion);
+            SoundSystem.playSE(SoundList.SE_STRUCTURE_DESTROYED_2);
             string prefix = "Eff_Battle_Explosion_Large";
             string prefix_Path = "Prefabs/effects/Battle/";
             GameObject prefab = SceneSystem.ASSET.Instantiate(prefix_Path + prefix) as GameObject;
@@ -605,7 +605,7 @@ public class HealthSystem : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         playExplosionSnd();
 
-        SoundSystem.playSE(SoundSystem.SE210_explosion);
+        SoundSystem.playSE(SoundList.SE_STRUCTURE_DESTROYED_2);
 
         // 画面を揺らす
         WorldShakable worldShakable = SceneSystem.WORLD.GetComponent<WorldShakable>();
@@ -621,7 +621,7 @@ public class HealthSystem : MonoBehaviour
     private void playResourceFountainEffect()
     {
         Status status = GetComponent<Status>();
-        if (status.id == Status.ID_STAR_COMMAND)
+        if (status.id == Status.ID_SPACE_STATION)
         {
             string prefix = "GameObject (resourceFountain)";
             string prefix_Path = "Prefabs/effects/";
@@ -637,16 +637,16 @@ public class HealthSystem : MonoBehaviour
             delayActionable.excuteAction(() => {
                 if(UnityEngine.Random.Range(0, 2) == 0)
                 {
-                    SoundSystem.playSE(SoundSystem.SE235_pompom_Res1);
+                    SoundSystem.playSE(SoundList.SE_COLLECT_RESOURCE_1);
                 }
                 else
                 {
-                    SoundSystem.playSE(SoundSystem.SE236_pompom_Res2);
+                    SoundSystem.playSE(SoundList.SE_COLLECT_RESOURCE_2);
                 }
                 }, 0.2f, 15);
             
         }
-        if (status.id == Status.ID_RESOURCE_1_MINE || status.id == Status.ID_RESOURCE_1_MINE_LV2)
+        if (status.id == Status.ID_RESOURCE_1)
         {
             string prefix = "GameObject (resource1Fountain)";
             string prefix_Path = "Prefabs/effects/";
@@ -657,9 +657,9 @@ public class HealthSystem : MonoBehaviour
             prefab.transform.localRotation = Quaternion.identity;
             prefab.transform.localScale = Vector3.one;
             SceneSystem.ASSET.Destroy(prefab, 3f);
-            SoundSystem.playSE(SoundSystem.SE235_pompom_Res1);
+            SoundSystem.playSE(SoundList.SE_COLLECT_RESOURCE_1);
         }
-        if (status.id == Status.ID_RESOURCE_2_MINE || status.id == Status.ID_RESOURCE_2_MINE_LV2)
+        if (status.id == Status.ID_RESOURCE_2)
         {
             string prefix = "GameObject (resource2Fountain)";
             string prefix_Path = "Prefabs/effects/";
@@ -670,7 +670,7 @@ public class HealthSystem : MonoBehaviour
             prefab.transform.localRotation = Quaternion.identity;
             prefab.transform.localScale = Vector3.one;
             SceneSystem.ASSET.Destroy(prefab, 3f);
-            SoundSystem.playSE(SoundSystem.SE236_pompom_Res2);
+            SoundSystem.playSE(SoundList.SE_COLLECT_RESOURCE_2);
         }
     }
 
@@ -689,9 +689,9 @@ public class HealthSystem : MonoBehaviour
             movable.isDisabled = true;
         }
 
-        if (status.alliance == AllianceSystem.ENEMY
-            && status.id != Status.ID_STAR_COMMAND
-            && status.idType != Status.ID_TYPE_DRONES
+        if (status.alliance == Status.TYPE_ENEMY
+            && status.id != Status.ID_SPACE_STATION
+            && status.idType != Status.ID_TYPE_DRONE
             && status.idType != Status.ID_TYPE_BUG)
         {
             GameObject ui = GameObject.Find("UI");
@@ -720,15 +720,15 @@ public class HealthSystem : MonoBehaviour
             healthBar = null;
         }
 
-        if (status.idType == Status.ID_TYPE_CAPITALSHIP)
+        if (status.idType == Status.ID_TYPE_CAPITAL)
         {
             return StartCoroutine(selfDestructCapitalShip());
         }
-        else if (status.id == Status.ID_STAR_COMMAND || status.id == 500 || status.id == Status.ID_SANCTUARY)
+        else if (status.id == Status.ID_SPACE_STATION || status.id == 500 || status.id == Status.ID_SANCTUARY)
         {
             return StartCoroutine(selfDestructSpaceStation());
         }
-        else if (status.idType == Status.ID_TYPE_DRONES)
+        else if (status.idType == Status.ID_TYPE_DRONE)
         {
             playDroneExplosion();
             Destroy(gameObject);

@@ -45,15 +45,15 @@ public class HomeSystem
         // プレイヤー構造物リスト
         Dictionary<int, int> playerStructureList = data.getPlayerStructureAmountAllID();
 
-        int resources1Amount = data.getResourceValue(THEPlayer.PLAYER_ID, DataSystem.RESOURCES_1_ID);
-        int resources2Amount = data.getResourceValue(THEPlayer.PLAYER_ID, DataSystem.RESOURCES_2_ID);
-        int resources3Amount = data.getResourceValue(THEPlayer.PLAYER_ID, DataSystem.RESOURCES_3_ID);
-        int starCommandLevel = data.getStarCommandLevel(THEPlayer.PLAYER_ID);
+        int resources1Amount = data.getResourceValue(Status.TYPE_PLAYER, DataSystem.RESOURCES_1_ID);
+        int resources2Amount = data.getResourceValue(Status.TYPE_PLAYER, DataSystem.RESOURCES_2_ID);
+        int resources3Amount = data.getResourceValue(Status.TYPE_PLAYER, DataSystem.RESOURCES_3_ID);
+        int starCommandLevel = data.getStarCommandLevel(Status.TYPE_PLAYER);
 
         foreach (int id in Status.allPlayerSideIDs)
         {
             if (Status.isResearchable(id)
-                || Status.getIDType(id) == Status.ID_TYPE_CAPITALSHIP 
+                || Status.getIDType(id) == Status.ID_TYPE_CAPITAL 
                 )
             {
                 continue; // 艦船、研究対象は除く
@@ -105,9 +105,9 @@ public class HomeSystem
     {
         DataSystem data = SceneSystem.DATA;
 
-        int resource1Amount = data.getResourceValue(THEPlayer.PLAYER_ID, DataSystem.RESOURCES_1_ID);
-        int resource2Amount = data.getResourceValue(THEPlayer.PLAYER_ID, DataSystem.RESOURCES_2_ID);
-        int resource3Amount = data.getResourceValue(THEPlayer.PLAYER_ID, DataSystem.RESOURCES_3_ID);
+        int resource1Amount = data.getResourceValue(Status.TYPE_PLAYER, DataSystem.RESOURCES_1_ID);
+        int resource2Amount = data.getResourceValue(Status.TYPE_PLAYER, DataSystem.RESOURCES_2_ID);
+        int resource3Amount = data.getResourceValue(Status.TYPE_PLAYER, DataSystem.RESOURCES_3_ID);
         HashSet<UpgragableData> targetTypes = new HashSet<UpgragableData>();
 
         foreach (var structure in Buildable.instances)
@@ -135,7 +135,7 @@ public class HomeSystem
         {
             foreach (var status in Status.getAllStatusObject())
             {
-                if(status.alliance == AllianceSystem.PLAYER)
+                if(status.alliance == Status.TYPE_PLAYER)
                 {
                     if(!Status.isResearchable(status.id))
                     {
@@ -151,7 +151,7 @@ public class HomeSystem
     }
 
     /// <summary>
-    /// Research is free only when no player research target and no prototype hangar is still
+    /// Research is free only when no player research target and no research facility is still
     /// building.
     /// </summary>
     public static bool canResearch
@@ -161,9 +161,9 @@ public class HomeSystem
             bool result = true;
             foreach (var status in Status.getAllStatusObject())
             {
-                if(status.alliance == AllianceSystem.PLAYER)
+                if(status.alliance == Status.TYPE_PLAYER)
                 {
-                    if(Status.isResearchable(status.id) || status.id == Status.ID_PROTOTYPE_HANGAR)
+                    if(Status.isResearchable(status.id) || status.id == Status.ID_RESEARCH_LAB)
                     {
                         if(!TimeSystem.timeInPast(status.builtDateTime))
                         {

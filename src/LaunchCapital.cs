@@ -24,7 +24,7 @@ public class LaunchCapital
 		warpable.uniqueID = uniqueID;
 		warpable.shipIndex = -1;
 		warpable.shipID = dropShipID;
-		warpable.shipAlliance = BattleSystem.ALLIANCE_TYPE.PLAYER;
+		warpable.shipAlliance = Status.TYPE_PLAYER;
 		// Location is stored relative to the world object, so the touch point is converted out of
 		// world-local space.
 		warpable.location = (dropShipTouchPoint - playerCS.transform.localPosition);
@@ -46,7 +46,7 @@ public class LaunchCapital
 				for(int i=0;i < layouts.Count;i++){
 					int tmpId = layouts[i]["id"].AsInt;
 					// The first capital-type id in the layout wins; later capitals are ignored.
-					if(Status.getIDType(tmpId) == Status.IDTYPE_CAPITAL){
+					if(Status.getIDType(tmpId) == Status.ID_TYPE_CAPITAL){
 						shipID = tmpId;
 						break;
 					}
@@ -60,7 +60,7 @@ public class LaunchCapital
 			warpable.uniqueID = uniqueID;
 			warpable.shipIndex = -1;
 			warpable.shipID = shipID;
-			warpable.shipAlliance = BattleSystem.ALLIANCE_TYPE.PLAYER;
+			warpable.shipAlliance = Status.TYPE_PLAYER;
 			warpable.isAliment = true;
 			warpable.location = Vector3.zero;
 		}

@@ -135,7 +135,7 @@ public class LayoutSystem : MonoBehaviour {
             Warpable warpable = SceneSystem.WORLD.AddComponent<Warpable>();
             // During replay the layout index doubles as the unique ID, so the same layout always
             // yields the same IDs.
-            warpable.uniqueID = ReplaySystem.mode != ReplayMode.Disabled ? index.ToString() : string.Empty;
+            warpable.uniqueID = ReplaySystem.mode != ReplaySystem.Mode.NONE ? index.ToString() : string.Empty;
             warpable.shipIndex = index;
             warpable.shipID = id;
             warpable.shipAlliance = alliance;
@@ -160,7 +160,7 @@ public class LayoutSystem : MonoBehaviour {
             ShipSelectable.instance.refresh();
         }
 
-        if(ReplaySystem.mode != ReplayMode.Disabled) {
+        if(ReplaySystem.mode != ReplaySystem.Mode.NONE) {
             // Later generated IDs continue from count, after every layout index, even the skipped
             // ones.
             ReplaySystem.setGenerateUniqueID(count);

@@ -652,7 +652,7 @@ public class Localizable : MonoBehaviour
 			// Outside NORMAL mode an unknown key comes back prefixed with "UNDEFINED:" so it
 			// stands out on screen. In NORMAL mode the bare key is shown instead, so players never
 			// see the marker.
-			if (SceneSystem.GAME_MODE != SceneSystem.Mode.NORMAL) {
+			if (SceneSystem.GAME_MODE != SceneSystem.GAME_MODE_PRODUCTION) {
 				return "UNDEFINED:" + key;
 			}
 			return key;

@@ -88,7 +88,7 @@ public class ModelDisplayable : MonoBehaviour
 	private void instantiateModel()
 	{
 		// Name model.
-		string name = this.getPrefabName(this.id);
+		string name = getPrefabName(this.id);
 		// This merges those three names into a single droneBase prefab.
 		if (name == "GameObject (droneBase1)" || name == "GameObject (droneBase2)" || name == "GameObject (droneBase3)") {
 			name = "GameObject (droneBase)";
@@ -149,7 +149,7 @@ public class ModelDisplayable : MonoBehaviour
 	/// Maps ids to prefab names under Prefabs/structures. Several ids share one prefab, and an
 	/// unknown id gives "none".
 	/// </summary>
-	private string getPrefabName(int id)
+	public static string getPrefabName(int id)
 	{
 		string result = "none";
 

@@ -277,7 +277,7 @@ public class MonthlyRobotSystem : MonoBehaviour
         else
         {
             // 購入UIを開いて、引き続き購入を促す
-            UISystem.instance.panelShopList.GetComponent<ShopList>().openShop((int)Item.ItemCateg.SHOP_EXACLUSIVE, true);
+            UISystem.instance.panelShopList.GetComponent<ShopList>().openShop(ShopList.CATEGORY_RESOURCES, true);
         }
     }
 

@@ -90,8 +90,8 @@ public class Profile : MonoBehaviour {
 		else {
 			playerDataParts.allianceName.text	= playerInfo.allianceName;
 			
-			if( playerInfo.allianceRank == (int) UIAllianceSystem.MemberType.GENERAL ||
-				playerInfo.allianceRank == (int) UIAllianceSystem.MemberType.CHIEF ) {
+			if( playerInfo.allianceRank == UIAllianceSystem.ALLIANCE_MEMBER_TYPE_SUBLEADER ||
+				playerInfo.allianceRank == UIAllianceSystem.ALLIANCE_MEMBER_TYPE_LEADER ) {
 				playerDataParts.alliancePost.text	= Localizable.parse("MSG_ALLIANCE_POSITION") + ": " + UIAllianceSystem.getMemberTypeString(playerInfo.allianceRank);
 			}
 			else {
@@ -142,7 +142,7 @@ public class Profile : MonoBehaviour {
 		foreach( ResearchData research in researchData ) {
 			int type = Status.getIDType(research.id);
 
-			if( type == Status.TYPE_DRONE ) {
+			if( type == Status.ID_TYPE_DRONE ) {
 				// Add throws if the same research id appears twice.
 				itemIDList.Add(research.id, research.level);
 				int index = unlockDroneOrderList.IndexOf(research.id);
@@ -154,7 +154,7 @@ public class Profile : MonoBehaviour {
 				itemIsUnlocked.Add(research.id, unlockDroneTable.checkUnlockFromID(research.id));
 				droneIndex++;
 			}
-			else if( type == Status.TYPE_SKILL ) {
+			else if( type == Status.ID_TYPE_SKILL ) {
 				ResearchSkillData researchSkillData = research as ResearchSkillData;
 				itemIDList.Add(research.id, research.level);
 				// "3itemShip07-Skill12" sorts right after "3itemShip07", so each ship is followed
@@ -197,7 +197,7 @@ public class Profile : MonoBehaviour {
 				isBlank = true;
 				targetItem = playerDataParts.itemBlank;
 			}
-			else if( type == Status.TYPE_DRONE || type == Status.TYPE_SKILL ) { // Drone Item
+			else if( type == Status.ID_TYPE_DRONE || type == Status.ID_TYPE_SKILL ) { // Drone Item
 				targetItem = playerDataParts.itemDroneOrSkill;
 			}
 			else { // Ship Item

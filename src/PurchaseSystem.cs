@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
 
-using Metaps.Analytics.Unity;
 
 /// <summary>
 /// Sells gem packs through the platform store. Each receipt is kept in PlayerPrefs until the server
@@ -176,8 +175,8 @@ public class PurchaseSystem : MonoBehaviour
 			if (json["productID"] != null && json["enable"].AsBool) {
 				if (platform == RuntimePlatform.Android)
 				{
-					// ToString on a SimpleJSON string node may keep the quotes, unlike .Value used
-					// in the lookups; the IDs sent to the store depend on that.
+					// ToString on a SimpleJSON string node gives the bare text, as .Value does in
+					// the lookups; the IDs sent to the store depend on that.
 					AndroidInAppPurchaseManager.Instance.AddProduct(json["productID"].ToString());
 				}
 				else if (platform == RuntimePlatform.IPhonePlayer)

@@ -23,7 +23,7 @@ public class QuartzMerchantShipSystem : MonoBehaviour {
 	}
 
 	public GameObject robot;
-	public QuartzMerchantShipMovable robotMovable;
+	public MonthlyRobotMovable robotMovable;
 	public int robotInitDelay = 1;
 
 	public bool isExsitUI;
@@ -61,7 +61,7 @@ public class QuartzMerchantShipSystem : MonoBehaviour {
 			 // otherwise it waits in READY.
 			 if (canBuyQuartzFlag) {
 				createRobot ();
-				robotMovable = robot.AddComponent<QuartzMerchantShipMovable> ();
+				robotMovable = robot.AddComponent<MonthlyRobotMovable> ();
 				robotMovable.appearImmediate ();
 				createUI ();
 				isExsitUI = true;
@@ -73,7 +73,7 @@ public class QuartzMerchantShipSystem : MonoBehaviour {
 		case RobotState.READY:
 			if (canBuyQuartzFlag) {
 				createRobot ();
-				robotMovable = robot.AddComponent<QuartzMerchantShipMovable> ();
+				robotMovable = robot.AddComponent<MonthlyRobotMovable> ();
 				robotMovable.appear ();
 				robotState = RobotState.APPEAR;
 			}

@@ -48,7 +48,7 @@ public class ReplaySystem : MonoBehaviour
 		{
 			// Replayed events live in slot 0 of the replay event slot, which loadReplayData fills
 			// with the saved "eventData" array.
-			var eventList = SceneSystem.DATA.dataList[(int)SceneSystem.DataType.REPLAY_EVENT_DATA_INDEX][0];
+			var eventList = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayEvent][0];
 			// Dispatches every event whose time has been reached in this frame, in list order, so
 			// several events recorded at nearly the same time can all fire in one frame.
 			while(playEventCount < eventList.Count)
@@ -236,7 +236,7 @@ public class ReplaySystem : MonoBehaviour
 	public static void recordPlayerData()
 	{
 		Dictionary<String, object> player = new Dictionary<String, object>();
-		foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_DATA_INDEX][0].AsObject)
+		foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0].AsObject)
 		{
 			if	(item.Value == null)
 			{
@@ -248,7 +248,7 @@ public class ReplaySystem : MonoBehaviour
 			}
 		}
 		List<object> layout = new List<object>();
-		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_DATA_INDEX][0]["layout"].AsArray)
+		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["layout"].AsArray)
 		{
 			Dictionary<String, object> item = new Dictionary<String, object>();
 			foreach(KeyValuePair<string, JSONNode> hashItem in arrayItem.AsObject)
@@ -268,9 +268,9 @@ public class ReplaySystem : MonoBehaviour
 		}
 		player.Add("layout", layout);
 		
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_DATA_INDEX][0]["elementSystem"] != null)
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["elementSystem"] != null)
 		{
-			var es = jsonToObject(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_DATA_INDEX][0]["elementSystem"]);
+			var es = jsonToObject(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["elementSystem"]);
 			player.Add("elementSystem", es);
 		}
 
@@ -283,11 +283,11 @@ public class ReplaySystem : MonoBehaviour
 	/// </summary>
 	public static void recordPlayerAlimentData()
 	{
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX] == null) return;
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX].Count == 0) return;
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment] == null) return;
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment].Count == 0) return;
 
 		var aliment = new Dictionary<String, object>();
-		foreach(var item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX][0].AsObject)
+		foreach(var item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment][0].AsObject)
 		{
 			if	(item.Value == null)
 			{
@@ -301,7 +301,7 @@ public class ReplaySystem : MonoBehaviour
 
 		{
 			var rates = new Dictionary<String, object>();
-			foreach(var item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX][0]["rate"].AsObject)
+			foreach(var item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment][0]["rate"].AsObject)
 			{
 				if	(item.Value == null)
 				{
@@ -316,7 +316,7 @@ public class ReplaySystem : MonoBehaviour
 		}
 
 		var layout = new List<object>();
-		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX][0]["layout"].AsArray)
+		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment][0]["layout"].AsArray)
 		{
 			var item = new Dictionary<String, object>();
 			foreach(var hashItem in arrayItem.AsObject)
@@ -334,9 +334,9 @@ public class ReplaySystem : MonoBehaviour
 		}
 		aliment.Add("layout", layout);
 		
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX][0]["elementSystem"] != null)
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment][0]["elementSystem"] != null)
 		{
-			var es = jsonToObject(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX][0]["elementSystem"]);
+			var es = jsonToObject(SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment][0]["elementSystem"]);
 			aliment.Add("elementSystem", es);
 		}
 		
@@ -350,7 +350,7 @@ public class ReplaySystem : MonoBehaviour
 	public static void recordEnemyData()
 	{
 		Dictionary<String, object> enemy = new Dictionary<String, object>();
-		foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0].AsObject)
+		foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0].AsObject)
 		{
 			if	(item.Value == null)
 			{
@@ -364,7 +364,7 @@ public class ReplaySystem : MonoBehaviour
 
 		{
 			var rates = new Dictionary<String, object>();
-			foreach(var item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["rate"].AsObject)
+			foreach(var item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["rate"].AsObject)
 			{
 				if	(item.Value == null)
 				{
@@ -379,7 +379,7 @@ public class ReplaySystem : MonoBehaviour
 		}
 
 		List<object> layout = new List<object>();
-		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["layout"].AsArray)
+		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["layout"].AsArray)
 		{
 			Dictionary<String, object> item = new Dictionary<String, object>();
 			foreach(KeyValuePair<string, JSONNode> hashItem in arrayItem.AsObject)
@@ -397,10 +397,10 @@ public class ReplaySystem : MonoBehaviour
 		}
 		enemy.Add("layout", layout);
 
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["taStructuresLevel"] != null)
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"] != null)
 		{
 			Dictionary<String, object> taStructuresLevel = new Dictionary<String, object>();
-			foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["taStructuresLevel"].AsObject)
+			foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"].AsObject)
 			{
 				if	(item.Value == null)
 				{
@@ -412,10 +412,10 @@ public class ReplaySystem : MonoBehaviour
 			enemy.Add("taStructuresLevel", taStructuresLevel);
 		}
 
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["damages"] != null)
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["damages"] != null)
 		{
 			var damages = new List<object>();
-			foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["damages"].AsArray)
+			foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["damages"].AsArray)
 			{
 				var item = new Dictionary<String, object>();
 				foreach(var hashItem in arrayItem.AsObject)
@@ -434,9 +434,9 @@ public class ReplaySystem : MonoBehaviour
 			enemy.Add("damages", damages);
 		}
 		
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["elementSystem"] != null)
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["elementSystem"] != null)
 		{
-			var es = jsonToObject(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["elementSystem"]);
+			var es = jsonToObject(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["elementSystem"]);
 			enemy.Add("elementSystem", es);
 		}
 		
@@ -449,11 +449,11 @@ public class ReplaySystem : MonoBehaviour
 	/// </summary>
 	public static void recordEnemyAlimentData()
 	{
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX] == null) return;
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX].Count == 0) return;
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment] == null) return;
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment].Count == 0) return;
 
 		var aliment = new Dictionary<String, object>();
-		foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX][0].AsObject)
+		foreach(KeyValuePair<string, JSONNode> item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0].AsObject)
 		{
 			if	(item.Value == null)
 			{
@@ -467,7 +467,7 @@ public class ReplaySystem : MonoBehaviour
 
 		{
 			var rates = new Dictionary<String, object>();
-			foreach(var item in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX][0]["rate"].AsObject)
+			foreach(var item in SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0]["rate"].AsObject)
 			{
 				if	(item.Value == null)
 				{
@@ -482,7 +482,7 @@ public class ReplaySystem : MonoBehaviour
 		}
 
 		var layout = new List<object>();
-		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX][0]["layout"].AsArray)
+		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0]["layout"].AsArray)
 		{
 			var item = new Dictionary<String, object>();
 			foreach(var hashItem in arrayItem.AsObject)
@@ -500,9 +500,9 @@ public class ReplaySystem : MonoBehaviour
 		}
 		aliment.Add("layout", layout);
 		
-		if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX][0]["elementSystem"] != null)
+		if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0]["elementSystem"] != null)
 		{
-			var es = jsonToObject(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX][0]["elementSystem"]);
+			var es = jsonToObject(SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0]["elementSystem"]);
 			aliment.Add("elementSystem", es);
 		}
 		
@@ -970,12 +970,12 @@ public class ReplaySystem : MonoBehaviour
 			deltaTime = serverTime - dateTime;
 		}
 	
-		SceneSystem.DATA.dataList[(int)SceneSystem.DataType.REPLAY_PLAYER_DATA_INDEX] = new JSONArray();
-		SceneSystem.DATA.dataList[(int)SceneSystem.DataType.REPLAY_PLAYER_DATA_INDEX].Add(json["playerData"]);
-		SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX] = new JSONArray();
-		SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX].Add(json["enemyData"]);
+		SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayPlayer] = new JSONArray();
+		SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayPlayer].Add(json["playerData"]);
+		SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy] = new JSONArray();
+		SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy].Add(json["enemyData"]);
 		
-		string enemyType = SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["type"].Value;
+		string enemyType = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["type"].Value;
 		// The special-area fields are only present for this enemy type; the area level comes from
 		// the enemy data rather than from a separate key.
 		if	(enemyType == "titanArea") {
@@ -985,10 +985,10 @@ public class ReplaySystem : MonoBehaviour
 			SceneSystem.DATA.titanAssaultSystem.currentAreaCurrentPoint = json["titanAreaCurrentPoint"].AsInt;
 			SceneSystem.DATA.titanAssaultSystem.currentAreaMapID = json["titanAreaMapID"].AsInt;
 			SceneSystem.DATA.titanAssaultSystem.currentAreaCameraRotate = json["titanAreaCameraRotate"].AsInt;
-			SceneSystem.DATA.titanAssaultSystem.currentAreaLevel = SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["level"].AsInt;
+			SceneSystem.DATA.titanAssaultSystem.currentAreaLevel = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["level"].AsInt;
 		}
 
-		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.REPLAY_PLAYER_DATA_INDEX][0]["layout"].AsArray)
+		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayPlayer][0]["layout"].AsArray)
 		{
 			foreach(KeyValuePair<string, JSONNode> hashItem in arrayItem.AsObject)
 			{
@@ -1011,15 +1011,15 @@ public class ReplaySystem : MonoBehaviour
 		{
 			// A null slot marks "no support units"; recordPlayerAlimentData also treats a null
 			// slot as absent.
-			SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX] = null;
+			SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment] = null;
 		}
 		else
 		{
-			SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX] = new JSONArray();
-			SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX].Add(json["playerAlimentData"]);
+			SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment] = new JSONArray();
+			SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment].Add(json["playerAlimentData"]);
 			
-			if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX] != null) {
-				foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.PLAYER_ALIMENT_DATA_INDEX][0]["layout"].AsArray)
+			if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment] != null) {
+				foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment][0]["layout"].AsArray)
 				{
 					foreach(KeyValuePair<string, JSONNode> hashItem in arrayItem.AsObject)
 					{
@@ -1036,7 +1036,7 @@ public class ReplaySystem : MonoBehaviour
 			}
 		}
 
-		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_DATA_INDEX][0]["layout"].AsArray)
+		foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["layout"].AsArray)
 		{
 			foreach(KeyValuePair<string, JSONNode> hashItem in arrayItem.AsObject)
 			{
@@ -1054,15 +1054,15 @@ public class ReplaySystem : MonoBehaviour
 		// 介入システムノードは Optional
 		if	(json["enemyAlimentData"] == null)
 		{
-			SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX] = null;
+			SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment] = null;
 		}
 		else
 		{
-			SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX] = new JSONArray();
-			SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX].Add(json["enemyAlimentData"]);
+			SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment] = new JSONArray();
+			SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment].Add(json["enemyAlimentData"]);
 			
-			if	(SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX][0]["layout"] != null) {
-				foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)SceneSystem.DataType.ENEMY_ALIMENT_DATA_INDEX][0]["layout"].AsArray)
+			if	(SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0]["layout"] != null) {
+				foreach(JSONNode arrayItem in SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0]["layout"].AsArray)
 				{
 					foreach(KeyValuePair<string, JSONNode> hashItem in arrayItem.AsObject)
 					{
@@ -1081,8 +1081,8 @@ public class ReplaySystem : MonoBehaviour
 
 		// Playback reads the event array from slot 0 of this slot in Update and in
 		// beginPlayEvents.
-		SceneSystem.DATA.dataList[(int)SceneSystem.DataType.REPLAY_EVENT_DATA_INDEX] = new JSONArray();
-		SceneSystem.DATA.dataList[(int)SceneSystem.DataType.REPLAY_EVENT_DATA_INDEX].Add(json["eventData"]);
+		SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayEvent] = new JSONArray();
+		SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayEvent].Add(json["eventData"]);
 	}
 	
 	/// <summary>
@@ -1091,7 +1091,7 @@ public class ReplaySystem : MonoBehaviour
 	/// </summary>
 	public static void beginPlayEvents()
 	{
-		JSONNode eventList = SceneSystem.DATA.dataList[(int)SceneSystem.DataType.REPLAY_EVENT_DATA_INDEX][0];
+		JSONNode eventList = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayEvent][0];
 		JSONNode lastEvent = eventList[eventList.Count-1];
 		float time = float.Parse((string)lastEvent[EventParam.EVENT_TIME]);
 		var battleSystem = BattleSystem.instance;

@@ -14,7 +14,7 @@ public class SNSRewardSystem {
 
     public void initializeMasterFromDataList() {
         this.masterData.Clear();
-        JSONNode jsonNode = SceneSystem.DATA.dataList[Global.TableData.SNSRewards]["sns"];
+        JSONNode jsonNode = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["sns"];
         // Dictionary.Add throws on a duplicate key, so each key under "sns" must be unique.
         foreach (KeyValuePair<string, JSONNode> keyValuePair in jsonNode.AsObject) {
             this.masterData.Add(keyValuePair.Key, new SNSRewardData(keyValuePair.Value));
@@ -24,7 +24,7 @@ public class SNSRewardSystem {
     public void refreshFromPlayerData() {
         this.playerRewardData.Clear();
         // A player with no "snsRewards" entry ends up with no claimed rewards.
-        JSONNode jsonNode = SceneSystem.DATA.dataList[Global.TableData.Player][0]["snsRewards"];
+        JSONNode jsonNode = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["snsRewards"];
         if (jsonNode == null) {
             return;
         }

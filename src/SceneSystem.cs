@@ -25,6 +25,7 @@ public class SceneSystem : MonoBehaviour {
 	public const int PHASE_SCOUT_ENEMY = 1;
 	public const int PHASE_ATTACK_ENEMY = 2;
 	public const int PHASE_TUTORIAL = 3;
+	public const int BOSS = 4;
 
 	public const int GAME_MODE_PRODUCTION = 0; 
 	public const int GAME_MODE_STAGING = 10; 

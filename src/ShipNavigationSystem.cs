@@ -63,7 +63,7 @@ public class ShipNavigationSystem : MonoBehaviour {
 			Debug.Log("Status is missing!");
 			return;	
 		}
-		if(status.alliance != Alliance.FRIEND){
+		if(status.alliance != Status.TYPE_PLAYER){
 			Debug.Log("Cannot talk down enemy ship!");
 			return;
 		}
@@ -120,7 +120,7 @@ public class ShipNavigationSystem : MonoBehaviour {
 								Inputs.mouseDown = false;
 								// Only visible neutral objects are targets; other Status hits are
 								// skipped and the next hit is tried.
-								if(stg.alliance != Alliance.NEUTRAL || stg.isHidden){
+								if(stg.alliance != Status.TYPE_ENEMY || stg.isHidden){
 									continue;
 								}
 								isStructure = true;
@@ -201,7 +201,7 @@ public class ShipNavigationSystem : MonoBehaviour {
 		specTarget = null;
 		Status[] stats = GameObject.FindObjectsOfType(typeof(Status)) as Status[];
 		for(int i = 0; i < stats.Length; i++){
-			if(stats[i].alliance != Alliance.NEUTRAL){
+			if(stats[i].alliance != Status.TYPE_ENEMY){
 				continue;	
 			}
 			// The hit radius is half the BoxCollider's x size. All neutral objects are scanned, so
@@ -352,7 +352,7 @@ public class ShipNavigationSystem : MonoBehaviour {
 					if(stg != null)
 					{
 						Inputs.mouseDown = false;
-						if(stg.alliance != Alliance.NEUTRAL || stg.isHidden){
+						if(stg.alliance != Status.TYPE_ENEMY || stg.isHidden){
 							continue;
 						}
 						isStructure = true;

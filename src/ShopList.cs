@@ -89,7 +89,7 @@ public class ShopList : MonoBehaviour {
 
 		// During the tutorial, every button goes to the tutorial handler, including tabs and
 		// close.
-		if (SceneSystem.PHASE == SceneSystem.Phase.Tutorial) {
+		if (SceneSystem.PHASE == SceneSystem.PHASE_TUTORIAL) {
 			tutorialAction (buttonPressed);
 			return;
 		}
@@ -385,7 +385,7 @@ public class ShopList : MonoBehaviour {
 		TweenAnchorOffset toBottom = TweenAnchorOffset.Begin (this.gameObject, 0.1f, new Vector2 (0.0f, 0.0f));
 		EventDelegate.Add(toBottom.onFinished, () => {
 			this.gameObject.SetActive(false);
-			if (UISystem.getUIPhase () != UISystem.Phase.Animation)
+			if (UISystem.getUIPhase () != (int)UIPhase.IN_ANIMATION)
 				UISystem.PHASE = 0;
 		});
 

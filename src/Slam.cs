@@ -16,7 +16,7 @@ public class Slam : SkillCharge {
     /// </summary>
     public override void Start () {
         // id
-        id = SkillType.SLAM;
+        id = Status.ID_SKILL_15;
         base.Start ();
     }
 

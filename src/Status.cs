@@ -66,6 +66,9 @@ public class Status : MonoBehaviour
     public const int ID_ANTI_CAPITAL            = 54;
     public const int ID_BARRIER   				= 58;
     public const int ID_PREDATOR 			    = 59;
+    public const int ID_ONCE_SHIELD             = 62;
+    public const int ID_ALIEN_WEAPON_GENERATOR  = 63;
+    public const int ID_SANCTUARY               = 64;
 	public const int ID_CAPITAL_1				= 100;
 	public const int ID_CAPITAL_2				= 101;
 	public const int ID_CAPITAL_3				= 102;
@@ -116,6 +119,7 @@ public class Status : MonoBehaviour
 	public const int ID_TYPE_RESOURCE 			= 7;
     public const int ID_TYPE_MINE_DATA          = 8;
     public const int ID_TYPE_DECORATION         = 9;
+    public const int ID_TYPE_BUG                = 10;
 
     /// <summary>
     /// The epoch start is the default, so an object with no built value counts as already finished.

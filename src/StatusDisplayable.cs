@@ -66,13 +66,13 @@ public class StatusDisplayable : MonoBehaviour {
 		iconSprite2 = o.FindChild("Sprite (icon2)").gameObject;
 		
 		// set sprite for resource
-		if(this.id == STRUCTURE.RESOURCE1.ID) setFloatingResource(PREFAB_NAME_FLOAT_RES1); else
-		if(this.id == STRUCTURE.RESOURCE2.ID) setFloatingResource(PREFAB_NAME_FLOAT_RES2); else
-		if(this.id == STRUCTURE.RESOURCE3.ID) setFloatingResource(PREFAB_NAME_FLOAT_RES2); else
+		if(this.id == Status.ID_RESOURCE_1) setFloatingResource(PREFAB_NAME_FLOAT_RES1); else
+		if(this.id == Status.ID_RESOURCE_2) setFloatingResource(PREFAB_NAME_FLOAT_RES2); else
+		if(this.id == Status.ID_RESOURCE_3) setFloatingResource(PREFAB_NAME_FLOAT_RES2); else
 		// set state for research facility
-		if(this.id == STRUCTURE.RESEARCH_FACILITY.ID) iconSprite.GetComponent<UISprite>().spriteName = "HomeBase_Icon_Researching"; else
+		if(this.id == Status.ID_RESEARCH_LAB) iconSprite.GetComponent<UISprite>().spriteName = "HomeBase_Icon_Researching"; else
 		// set state for alliance base
-		if(this.id == STRUCTURE.SOS_BASE.ID) iconSprite.GetComponent<UISprite>().spriteName = "HomeBase_Icon_SOS";
+		if(this.id == Status.ID_ALLIANCE_HALL) iconSprite.GetComponent<UISprite>().spriteName = "HomeBase_Icon_SOS";
 		
 		// All icons start hidden until refresh or the periodic check shows them.
 		iconSprite.SetActive(false);
@@ -154,14 +154,14 @@ public class StatusDisplayable : MonoBehaviour {
 	public void refresh() {
 		Buildable buildable = GetComponent<Buildable>();
 		Buildable buildable2 = null;
-		if(this.id == STRUCTURE.RESEARCH_FACILITY.ID) // set sprite for research facilit
+		if(this.id == Status.ID_RESEARCH_LAB) // set sprite for research facilit
 		{
 			ResearchFacility researchFacility = GetComponent<ResearchFacility>();
 			if(researchFacility != null && researchFacility.currentResearchStatus != null) {
 				buildable2 = researchFacility.currentResearchStatus.GetComponent<Buildable>();
 			}
 		}
-		else if(this.id == STRUCTURE.SOS_BASE.ID) {
+		else if(this.id == Status.ID_ALLIANCE_HALL) {
 			// A pending response count takes priority over the plain request icon; iconSprite2
 			// carries the count label.
 			if(UISosRequest.getResponseCount() > 0) {
@@ -202,7 +202,7 @@ public class StatusDisplayable : MonoBehaviour {
 
 	IEnumerator displayShipBayNewIconWithDelay() {
 		yield return new WaitForSeconds(1f);
-		if(this.id == STRUCTURE.SHIPBAY.ID) {
+		if(this.id == Status.ID_SHIP_BAY) {
 			int lockedCapitals = SceneSystem.DATA.getLockedCapitals();
 			// Reuses a notice already in the scene by name, so at most one is created while it
 			// stays active.
@@ -235,9 +235,9 @@ public class StatusDisplayable : MonoBehaviour {
 	void checkShouldDisplayIcon() {
 		
 		// check resources
-		if(id == STRUCTURE.RESOURCE1.ID ||
-		   id == STRUCTURE.RESOURCE2.ID ||
-		   id == STRUCTURE.RESOURCE3.ID) {
+		if(id == Status.ID_RESOURCE_1 ||
+		   id == Status.ID_RESOURCE_2 ||
+		   id == Status.ID_RESOURCE_3) {
 			
 			ResourcePool resourcePool = GetComponent<ResourcePool>();
 			
@@ -252,7 +252,7 @@ public class StatusDisplayable : MonoBehaviour {
 			}
 		} else
 		// check reasearch
-		if(this.id == STRUCTURE.RESEARCH_FACILITY.ID) {
+		if(this.id == Status.ID_RESEARCH_LAB) {
 			
 			ResearchFacility researchFacility = GetComponent<ResearchFacility>();
 			
@@ -262,7 +262,7 @@ public class StatusDisplayable : MonoBehaviour {
 			}			
 		} else
 		// check alliancebase
-		if(this.id == STRUCTURE.SOS_BASE.ID) {			
+		if(this.id == Status.ID_ALLIANCE_HALL) {			
 			// && binds tighter than ||, so pending responses alone show the icon even outside an
 			// alliance.
 			if(UIAllianceSystem.checkIsInAlliance() && UISosRequest.checkRequestPossible() || UISosRequest.getResponseCount() > 0) {
@@ -270,7 +270,7 @@ public class StatusDisplayable : MonoBehaviour {
 			} else {
 				isDisplayingIcon = false;
 			}
-		} else if(this.id == STRUCTURE.ELEMENTREFINERY.ID) {
+		} else if(this.id == Status.ID_ELEMENT_REFINERY) {
 			if(SceneSystem.DATA.elementSystem.canGenerationElement()) {
 				isDisplayingIcon = true;
 				// The refinery swaps between the make and collect sprites on each poll.
@@ -294,7 +294,7 @@ public class StatusDisplayable : MonoBehaviour {
 				}
 			} else {
 				if(!iconSprite.activeSelf) {
-					if(id == STRUCTURE.SOS_BASE.ID && UISosRequest.getResponseCount() > 0) {
+					if(id == Status.ID_ALLIANCE_HALL && UISosRequest.getResponseCount() > 0) {
 						this.iconSprite.SetActive(false);
 						this.iconSprite2.SetActive(true);
 					} else {
@@ -351,7 +351,7 @@ public class StatusDisplayable : MonoBehaviour {
 			
 			// 아이콘 보이기
 			if(isDisplay) {
-				if(buildable.status.upgradable == STRUCTURE.UPGRADABLE.TRUE) {
+				if(buildable.status.upgradable == Status.UPGRADABLE) {
 					isDisplay = true;
 				} else {
 					isDisplay = false;
@@ -359,7 +359,7 @@ public class StatusDisplayable : MonoBehaviour {
 			}
 
 			// 5캡 제한
-			if(buildable.status.id == STRUCTURE.SHIPBAY.ID && isDisplay) {
+			if(buildable.status.id == Status.ID_SHIP_BAY && isDisplay) {
 				if(SceneSystem.DATA.getLockedCapitals() > 0) {
 					isDisplay = true;
 				} else {

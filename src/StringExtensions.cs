@@ -7,7 +7,7 @@ public static class StringExtensions
 	/// The longest start of the text within the byte limit, counting one byte for an ASCII
 	/// character and two for any other (a limit of 0 or less keeps the text whole).
 	/// </summary>
-	public static string SubstringInByte(string text, int byteLimit)
+	public static string SubstringInByte(this string text, int byteLimit)
 	{
 		if (byteLimit <= 0) {
 			return text;

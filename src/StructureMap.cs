@@ -15,6 +15,7 @@ public class StructureStatus
 [System.Serializable]
 public class StructureLevel
 {
+	public const int FIRST_LEVEL = 1;
 	public SafeInt level;
 	public SafeString name;
 	public SafeInt resource1;
@@ -292,8 +293,7 @@ public class StructureMap : MonoBehaviour {
 				}
 				if ((jsonResult = levelNode["debug"]) != null)
 				{
-					// ToString keeps the JSON text of the node, so a string value includes its
-					// quotes.
+					// ToString of a string value gives its bare text.
 					structureStatusEntries[i].levels[j].debug = (SafeString)jsonResult.ToString ();
 				}
 

@@ -9,7 +9,7 @@ public class StunShot : SkillCharge {
      */ 
     public override  void Start(){
         // The id is set first, as in the other skills, before base.Start runs.
-        id = SkillType.STUN_SHOT;	
+        id = Status.ID_SKILL_3;	
         
         // prevent triggering interfafce execution
         interfaced = false;

@@ -33,7 +33,7 @@ public class TARewardRobotSystem : MonoBehaviour
 		}
 	}
 	public GameObject robot;
-	public TARewardRobotMovable robotMovable;
+	public MonthlyRobotMovable robotMovable;
 	/// <summary>
 	/// Frames to wait in INIT before the first reward check; with 1, the check happens on the
 	/// second Update.
@@ -85,7 +85,7 @@ public class TARewardRobotSystem : MonoBehaviour
 						this.createRobot();
 						// A reward already pending at start skips APPEAR: the robot appears at
 						// once and its label is shown in the same frame.
-						this.robotMovable = this.robot.AddComponent<TARewardRobotMovable>();
+						this.robotMovable = this.robot.AddComponent<MonthlyRobotMovable>();
 						// 出現
 						this.robotMovable.appearImmediate();
 						// UI表示
@@ -110,7 +110,7 @@ public class TARewardRobotSystem : MonoBehaviour
 
 				// 生成
 				this.createRobot();
-				this.robotMovable = this.robot.AddComponent<TARewardRobotMovable>();
+				this.robotMovable = this.robot.AddComponent<MonthlyRobotMovable>();
 				// 出現
 				this.robotMovable.appear();
 				// Status遷移
@@ -255,7 +255,7 @@ public class TARewardRobotSystem : MonoBehaviour
 	public void onTouchRobot()
 	{
 		// UI演出中はクリック不可にしておく
-		if (UISystem.getUIPhase() == UISystem.UIPhase.CLOSING) {
+		if (UISystem.getUIPhase() == (int)UIPhase.IN_ANIMATION) {
 			return;
 		}
 

@@ -23,7 +23,7 @@ public class Teleport : SkillCharge {
     /// </summary>
     public override void Start () {
         // id
-        id = SkillType.TELEPORT;
+        id = Status.ID_SKILL_16;
         
         base.Start ();
     }

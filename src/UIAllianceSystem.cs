@@ -304,9 +304,9 @@ public class UIAllianceSystem : MonoBehaviour
 					confirm.message = Localizable.parse("MSG_ALREADY_APPLIED");
 				}
 				// "No" is the default button, so a careless tap does not send the request.
-				confirm.positive = UICommonConfirm.BUTTON_ID_NO;
+				confirm.positive = UICommonConfirm.NO;
 				confirm.onClickButton += delegate(int result) {
-					if(result == UICommonConfirm.BUTTON_ID_YES){
+					if(result == UICommonConfirm.YES){
 						// dataList[9] holds the alliance currently being viewed.
 						seqid = SceneSystem.DATA.joinAlliance(SceneSystem.DATA.dataList[9]["_id"],false);
 						phase = CREATE_JOIN;
@@ -337,9 +337,9 @@ public class UIAllianceSystem : MonoBehaviour
 				UICommonConfirm approvalConfirm = UICommonConfirm.create();
 				approvalConfirm.title = Localizable.parse("MSG_TITLE_ALLIANCE_APPLICATION_CONFIRMATION");
 				approvalConfirm.message = Localizable.parse("MSG_ALLIANCE_APPLICATION_CONFIRMATION").Replace("<name>",getWaitingName(sender.name.Replace("APPROVAL",string.Empty)));
-				approvalConfirm.positive = UICommonConfirm.BUTTON_ID_NO;
+				approvalConfirm.positive = UICommonConfirm.NO;
 				approvalConfirm.onClickButton += delegate(int result) {
-					if (result == UICommonConfirm.BUTTON_ID_YES){
+					if (result == UICommonConfirm.YES){
 						// The lambda captures sender, so the id is read from the button name when
 						// the dialog is answered.
 						seqid = SceneSystem.DATA.approvalAlliance(sender.name.Replace("APPROVAL",string.Empty));
@@ -355,9 +355,9 @@ public class UIAllianceSystem : MonoBehaviour
 				UICommonConfirm rejectConfirm = UICommonConfirm.create();
 				rejectConfirm.title = Localizable.parse("MSG_TITLE_ALLIANCE_EXPEL_CONFIRMATION");
 				rejectConfirm.message = Localizable.parse("MSG_ALLIANCE_EXPEL_CONFIRMATION").Replace("<name>",getWaitingName(sender.name.Replace("REJECT",string.Empty)));
-				rejectConfirm.positive = UICommonConfirm.BUTTON_ID_NO;
+				rejectConfirm.positive = UICommonConfirm.NO;
 				rejectConfirm.onClickButton += delegate(int result) {
-					if (result == UICommonConfirm.BUTTON_ID_YES){
+					if (result == UICommonConfirm.YES){
 						seqid = SceneSystem.DATA.rejectAlliance(sender.name.Replace("REJECT",string.Empty));
 						phase = CREATE_JOIN;
 					}
@@ -742,9 +742,9 @@ public class UIAllianceSystem : MonoBehaviour
 		UICommonConfirm confirm = UICommonConfirm.create();
 		confirm.title = Localizable.parse("MSG_TITLE_LEAVE_ALLIANCE_CONFIRMATION");
 		confirm.message = Localizable.parse("MSG_LEAVE_ALLIANCE_CONFIRMATION").Replace("<allianceName>",SceneSystem.DATA.dataList[8]["name"]);
-		confirm.positive = UICommonConfirm.BUTTON_ID_NO;
+		confirm.positive = UICommonConfirm.NO;
 		confirm.onClickButton += delegate(int result) {
-			if(result == UICommonConfirm.BUTTON_ID_YES){
+			if(result == UICommonConfirm.YES){
 				seqid = SceneSystem.DATA.leaveAlliance();
 			}
 		};

@@ -670,7 +670,7 @@ public class UIDropShipSystem : MonoBehaviour
     /// </summary>
     private void findCapitalShipAndGetSkills()
     {
-        List<Status> list = Status.getAllStatusObject();
+        List<Status> list = new List<Status>(Status.getAllStatusObject());
         foreach(Status status in list)
         {
             if(status.GetComponent<HealthSystem>() == null) continue;

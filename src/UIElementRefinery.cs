@@ -95,7 +95,7 @@ public class UIElementRefinery : MonoBehaviour {
         Destroy(completeEffect, 3.0f);
 
         //Sound
-        SoundSystem.playSE(SEID.ELEMENT_COMPLETE);
+        SoundSystem.playSE(SoundList.SE_CONSTRUCTION_COMPLETE);
     }
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UI.ScrollablePanel;
 using System.Linq;
 using SimpleJSON;
 using System;

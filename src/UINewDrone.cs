@@ -51,7 +51,7 @@ public sealed class UINewDrone : MonoBehaviour {
 	{
 		// Closing the ground capital ship announcement starts the advanced tutorial unless
 		// tutorial 1005 has already run, so it is added only once.
-		if( unlockType == (int)DRONE_TYPE.TYPE_CS_GROUND && !AdvancedTutorialSystem.isExecTutorial(1005))
+		if( unlockType == Status.ID_CAPITAL_2 && !AdvancedTutorialSystem.isExecTutorial(1005))
 		{
 			SceneSystem.WORLD.AddComponent<AdvancedTutorialSystem>();
 		}
@@ -106,56 +106,56 @@ public sealed class UINewDrone : MonoBehaviour {
 		string title = string.Empty, imageName = string.Empty, name = string.Empty, disc = string.Empty;
 		switch (this.unlockType)
 		{
-		case (int)DRONE_TYPE.TYPE_DRONE_ROCKET://02
+		case Status.ID_DRONE_2://02
 			title = Localizable.parse ("UNLOCKED_DRONE_TITLE");
 			imageName = "Home_img_Drone_02";
 			name = Localizable.parse ("STRUCTURE_NAME_DRONE_ROCKET");
 			disc = Localizable.parse ("MSG_UNLOCK_DRONE_02");
 			break;
-		case (int)DRONE_TYPE.TYPE_DRONE_HEAVY://03
+		case Status.ID_DRONE_3://03
 			title = Localizable.parse ("UNLOCKED_DRONE_TITLE");
 			imageName = "Home_img_Drone_03";
 			name = Localizable.parse ("STRUCTURE_NAME_DRONE_HEAVY");
 			disc = Localizable.parse ("MSG_UNLOCK_DRONE_03");
 			break;
 			
-		case (int)DRONE_TYPE.TYPE_DRONE_SAUCER://7
+		case Status.ID_DRONE_7://7
 			title = Localizable.parse ("UNLOCKED_DRONE_TITLE");
 			imageName = "Home_img_Drone_07";
 			name = Localizable.parse ("STRUCTURE_NAME_DRONE_SAUCER");
 			disc = Localizable.parse ("MSG_UNLOCK_DRONE_07");
 			break;
-		case (int)DRONE_TYPE.TYPE_DRONE_MINE://08
+		case Status.ID_DRONE_8://08
 			title = Localizable.parse ("UNLOCKED_DRONE_TITLE");
 			imageName = "Home_img_Drone_08";
 			name = Localizable.parse ("STRUCTURE_NAME_DRONE_MINE");
 			disc = Localizable.parse ("MSG_UNLOCK_DRONE_08");
 			break;
-		case (int)DRONE_TYPE.TYPE_DRONE_MISSILE://09
+		case Status.ID_DRONE_9://09
 			title = Localizable.parse ("UNLOCKED_DRONE_TITLE");
 			imageName = "Home_img_Drone_09";
 			name = Localizable.parse ("STRUCTURE_NAME_DRONE_MISSILE");
 			disc = Localizable.parse ("MSG_UNLOCK_DRONE_09");
 			break;
-		case (int)DRONE_TYPE.TYPE_DRONE_SLASH://10
+		case Status.ID_DRONE_10://10
 			title = Localizable.parse ("UNLOCKED_DRONE_TITLE");
 			imageName = "Home_img_Drone_10";
 			name = Localizable.parse ("STRUCTURE_NAME_DRONE_SLASH");
 			disc = Localizable.parse ("MSG_UNLOCK_DRONE_10");
 			break;
-		case (int)DRONE_TYPE.TYPE_DRONE_NINJA://11
+		case Status.ID_DRONE_11://11
 			title = Localizable.parse ("UNLOCKED_DRONE_TITLE");
 			imageName = "Home_img_Drone_11";
 			name = Localizable.parse ("STRUCTURE_NAME_DRONE_NINJA");
 			disc = Localizable.parse ("MSG_UNLOCK_DRONE_11");
 			break;
-		case (int)DRONE_TYPE.TYPE_CS_GROUND:
+		case Status.ID_CAPITAL_2:
 			title = Localizable.parse ("UNLOCKED_CS_TITLE");
 			imageName = "Common_Img_Model_CapicalShip_02_L";
 			name = Localizable.parse ("STRUCTURE_NAME_CAPITAL_2");
 			disc = Localizable.parse ("MSG_UNLOCK_CAPITAL_SHIP_02");
 			break;
-		case (int)DRONE_TYPE.TYPE_CS_AIR:
+		case Status.ID_CAPITAL_3:
 			title = Localizable.parse ("UNLOCKED_CS_TITLE");
 			imageName = "Common_Img_Model_CapicalShip_03_L";
 			name = Localizable.parse ("STRUCTURE_NAME_CAPITAL_3");

@@ -412,7 +412,7 @@ public class UISettingsSystem : MonoBehaviour {
 				case "Button (tutorialReplay)":
 					TutorialSystem.replay = true;
 					UISystem.PHASE = UISystem.PHASE_NONE;
-					SceneSystem.SCENE = (int)SceneKeyType.HOME;
+					SceneSystem.SCENE = SceneSystem.SCENE_HOME;
 					break;
 				default:
 					break;

@@ -1,4 +1,3 @@
-using Extends;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using SimpleJSON;
 using System;
 using System.Globalization;
-using Facebook.MiniJSON;
 
 
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using SimpleJSON;
-using Cloud;
-using MessagingSystem;
 
 /// <summary>
 /// Lists the player's unlocked capital ships as buttons so one can be sent to answer the distress
@@ -67,7 +65,7 @@ public class UISosResponse : MonoBehaviour {
 		shipList = new JSONArray();
 		
 		for (int i = 0; i < SceneSystem.DATA.dataList[1][0]["layout"].Count; i++) {
-			if (Status.getIDType(SceneSystem.DATA.dataList[1][0]["layout"][i]["id"].AsInt) == (int) Status.IDType.CAPITAL && SceneSystem.DATA.dataList[1][0]["layout"][i]["locked"].AsInt == 0) {
+			if (Status.getIDType(SceneSystem.DATA.dataList[1][0]["layout"][i]["id"].AsInt) == Status.ID_TYPE_CAPITAL && SceneSystem.DATA.dataList[1][0]["layout"][i]["locked"].AsInt == 0) {
 				
 				shipList.Add (SceneSystem.DATA.dataList[1][0]["layout"][i]);
 			}

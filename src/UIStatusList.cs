@@ -1,4 +1,3 @@
-using Extends;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -57,11 +56,11 @@ public class UIStatusList : MonoBehaviour {
     /// Each non-null entry must hold at least five strings: icon sprite, text, added text, prefix
     /// and detail popup text. A null entry produces a spacer row.
     /// </summary>
-    public void setDisplayItem(List<string[]> item)
+    public void setDisplayItem(List<string[]> items)
     {
 		initialize();
 
-        listItem = item;
+        listItem = items;
 
         // Templates are switched on so clones start active, then hidden again after cloning so
         // they never show as rows themselves.

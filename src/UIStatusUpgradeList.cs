@@ -1,4 +1,3 @@
-using Extends;
 using System.Collections.Generic;
 
 public class UIStatusUpgradeList : UIStatusInfoList {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extends;
 
 /// <summary>
 /// Opens a popup under the anchor showing this row's detail text; the Closer trigger destroys it.

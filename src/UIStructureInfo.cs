@@ -97,16 +97,16 @@ public class UIStructureInfo : MonoBehaviour {
 
 		if (enemyForceBoard != null) {
 			switch (status.idType) {
-			case (int) Status.IDType.CAPITAL :
+			case Status.ID_TYPE_CAPITAL :
 				elementForceFactor = enemyForceBoard.getElementPower(ElementType.CapitalShipAttackUp);
 				break;
-			case (int) Status.IDType.DRONE :
+			case Status.ID_TYPE_DRONE :
 				elementForceFactor = enemyForceBoard.getElementPower(ElementType.DroneAttackUp);
 				break;
-			case (int) Status.IDType.FIXABLE :
+			case Status.ID_TYPE_TURRET :
 				elementForceFactor = enemyForceBoard.getElementPower(ElementType.TrurretAttackUp);
 				break;
-			case (int) Status.IDType.HARVEST :
+			case Status.ID_TYPE_MINE :
 				elementForceFactor = enemyForceBoard.getElementPower(ElementType.MineAttackUp);
 				break;
 			default :
@@ -115,7 +115,7 @@ public class UIStructureInfo : MonoBehaviour {
 		}
 		
 		switch (status.id) {
-			case (int) Status.DPSID.PSYCHIC_WAVE :
+			case Status.ID_TURRET_5 :
                 // This case prints a range "a-b" made of attack1 and attack3, each scaled by the
                 // factor and divided by rate; with attack1=10, attack3=20, factor 0.5 and rate 5
                 // it shows "3-6".
@@ -124,7 +124,7 @@ public class UIStructureInfo : MonoBehaviour {
                 dpsText += 
 				string.Format("{0:0.#}-{1:0.#}", reloadtime/(float)status.rate, timecost/(float)status.rate);
 				break;
-			case (int) Status.DPSID.UNKNOWN :
+			case Status.ID_TURRET_7 :
 				float attackPower = (float)status.attack + (float)status.attack * elementForceFactor;
 				// Example: attack 10, factor 0, duration 2, rate 60 gives 10*2/60*30 = 10.
 				dpsText += (attackPower * (float)status.duration / (float)status.rate * 30f).ToString("0.##");

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SBGameScene;
 
 /// <summary>
 /// Popup of up to four action buttons shown above the object selected in DragSystem; a single live

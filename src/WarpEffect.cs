@@ -153,7 +153,7 @@ public class WarpEffect : MonoBehaviour {
         Vector3 startPoint = gameObject.transform.position;
         Vector3 endPoint = gameObject.transform.position + gameObject.transform.forward * 10.0f;
 
-        SoundSystem.playSE((int)SE.Name.BattleWarpIn, 1.0f);
+        SoundSystem.playSE(SoundList.SE_WARP_IN_CAPITAL, 1.0f);
 
         GameObject effectContainer = SceneSystem.getEffectContainer();
         string path = "Prefabs/effects/Battle/";
@@ -203,7 +203,7 @@ public class WarpEffect : MonoBehaviour {
 
         yield return new WaitForSeconds(0.30f);
 
-        SoundSystem.playSE((int)SE.Name.BattleWarpIn, 1.0f);
+        SoundSystem.playSE(SoundList.SE_WARP_IN_CAPITAL, 1.0f);
 
         GameObject effectContainer = SceneSystem.getEffectContainer();
         string path = "Prefabs/effects/Battle/";

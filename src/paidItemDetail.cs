@@ -84,7 +84,7 @@ public class PaidItemDetail
     }
 
     /// <summary>
-    /// Restores a backup entry; the text fields use ToString and so may keep their JSON quotes.
+    /// Restores a backup entry; the text fields use ToString, which gives their bare text.
     /// </summary>
     public void setDataFromJson(JSONNode json)
     {

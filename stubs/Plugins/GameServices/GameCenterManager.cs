@@ -8,4 +8,7 @@ public class GameCenterManager
 	public static GameCenterPlayerTemplate Player { get { return null; } }
 
 	public static void ShowAchievements() { }
+	// A sign-in never succeeds here.
+	public static void init() { }
+	public static void SubmitAchievement(float percent, string achievementId) { }
 }
