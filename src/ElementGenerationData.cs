@@ -34,7 +34,7 @@ public class ElementGenerationData
     {
         get
         {
-            return DataSystem.calcDiamondCostOfTime((float)(TimeSystem.UtcNow - this.refineEnd).TotalSeconds);
+            return DataSystem.calcDiamondCostOfTime((float)(this.refineEnd - TimeSystem.UtcNow).TotalSeconds);
 		}
 	}
 }

@@ -23,10 +23,12 @@ public class PurchaseSystem : MonoBehaviour
 		addCallBacks();
 		
 		// Waits until the master data slot is filled before hooking validation events, so
-		// restoring a backup can read the product list.
+		// restoring a backup can read the product list. The login reply that fills it also
+		// holds the paid-item list (dataList[14]) that the store is set up from.
 		while(SceneSystem.DATA.dataList[1] == null){
 			yield return null;
 		}
+		initializeStore();
 		
 		SceneSystem.DATA.VALIDATE_PURCHASE_FINISH_EVENT += consumeBackUp;
 		// Restoring waits while the scene value is 3, so no backup receipts are sent during that

@@ -566,7 +566,7 @@ public class SceneSystem : MonoBehaviour {
 
         UIAllianceDispatch.checkForReward();
 
-        SceneSystem.setHomePinchViewSettings(1);
+        SceneSystem.setHomePinchViewSettings(0);
     }
     
     private void addSceneBattle()

@@ -1,4 +1,4 @@
-// Part of the engine stand-in: Unity's Resources, TextAsset and ScriptableObject (text assets from the Resources folder beside the program; blank placeholders for the rest).
+// Part of the engine stand-in: Unity's Resources, TextAsset and ScriptableObject (text assets and prefab descriptions from the Resources folder beside the program; blank placeholders for the rest).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +23,8 @@ namespace UnityEngine
 				return Cached(path, typeof(TextAsset), () => new TextAsset(File.ReadAllBytes(file)) { name = shortName });
 			if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(systemTypeInstance))
 			{
-				GameObject go = (GameObject)Cached(path, typeof(GameObject), () => new GameObject(shortName, false));
+				string prefab = FindFile(path + ".prefab");
+				GameObject go = (GameObject)Cached(path, typeof(GameObject), () => prefab != null ? Prefab.Read(File.ReadAllBytes(prefab)) : new GameObject(shortName, false));
 				if (!typeof(Component).IsAssignableFrom(systemTypeInstance)) return go;
 				return go.GetComponent(systemTypeInstance) ?? go.AddComponent(systemTypeInstance);
 			}

@@ -1,4 +1,4 @@
-// Stands in for the Android in-app billing plug-in: no store here. Setup answers connected, product details cannot be had, and every purchase answers cancelled (unpaid); only a test's SimulatePaidPurchaseForTest makes one paid.
+// Stands in for the Android in-app billing plug-in: no store here. Setup answers connected, product details name the added products at a nominal price in no currency, and every purchase answers cancelled (unpaid); only a test's SimulatePaidPurchaseForTest makes one paid.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,6 +15,7 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
 	static int testOrders;
 
 	public readonly AndroidInventory inventory = new AndroidInventory();
+	readonly List<string> added = new List<string>();
 	// Answers go out on the next frame, as the store's would.
 	readonly List<Action> answers = new List<Action>();
 
@@ -40,17 +41,36 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
 		paidForTest.Add(SKU);
 	}
 
-	// Product details come from the store, which is not here, so the IDs are not kept.
-	public void AddProduct(string SKU) { }
+	public void AddProduct(string SKU)
+	{
+		added.Add(SKU);
+	}
 
 	public void loadStore()
 	{
 		answers.Add(() => Fire(ActionBillingSetupFinished, new BillingResult(true, null)));
 	}
 
+	// A store's prices can't be had here: each added product gets its SKU as description and the same
+	// price, 1 of "XXX" (the code for no currency). It is not 0, as the shop divides by prices, nor
+	// "XTS", which the shop grants through its debug command instead of a purchase.
 	public void retrieveProducDetails()
 	{
-		answers.Add(() => Fire(ActionRetrieveProducsFinished, new BillingResult(false, null)));
+		answers.Add(() =>
+		{
+			inventory.products.Clear();
+			foreach (string SKU in added)
+			{
+				GoogleProductTemplate product = new GoogleProductTemplate();
+				product.SKU = SKU;
+				product.description = SKU;
+				product.price = "1 XXX";
+				product.priceCurrencyCode = "XXX";
+				product.priceAmountMicros = 1000000;
+				inventory.products.Add(product);
+			}
+			Fire(ActionRetrieveProducsFinished, new BillingResult(true, null));
+		});
 	}
 
 	public void purchase(string SKU)

@@ -1,0 +1,87 @@
+// Part of the engine stand-in: a prefab from its plain description, "<path>.prefab.json" under Resources:
+// {"name", "active", "tag", "components": [{"type", "fields": {name: value}}], "children": [...]}.
+// Component types are found by name over the loaded assemblies; a field of an object type takes the path of an
+// object of the same prefab ("" is its root) and gets that object or its component of the field's type.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	static class Prefab
+	{
+		const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+		internal static GameObject Read(byte[] bytes)
+		{
+			using (JsonDocument doc = JsonDocument.Parse(bytes))
+			{
+				List<KeyValuePair<Component, JsonElement>> fields = new List<KeyValuePair<Component, JsonElement>>();
+				GameObject root = Build(doc.RootElement, null, fields);
+				foreach (KeyValuePair<Component, JsonElement> pair in fields)
+					foreach (JsonProperty p in pair.Value.EnumerateObject())
+						SetField(pair.Key, p.Name, p.Value, root);
+				return root;
+			}
+		}
+
+		static GameObject Build(JsonElement json, Transform parent, List<KeyValuePair<Component, JsonElement>> fields)
+		{
+			JsonElement value;
+			GameObject go = new GameObject(json.GetProperty("name").GetString(), false);
+			if (json.TryGetProperty("active", out value)) go.activeSelfValue = value.GetBoolean();
+			if (json.TryGetProperty("tag", out value)) go.tag = value.GetString();
+			if (parent != null) go.transform.Attach(parent, false);
+			if (json.TryGetProperty("components", out value))
+			{
+				foreach (JsonElement c in value.EnumerateArray())
+				{
+					string typeName = c.GetProperty("type").GetString();
+					Type type = FindType(typeName);
+					if (type == null) { Debug.LogWarning("Prefab " + go.name + ": no component type " + typeName); continue; }
+					Component component = go.GetComponent(type) ?? go.AddComponent(type);
+					JsonElement f;
+					if (c.TryGetProperty("fields", out f)) fields.Add(new KeyValuePair<Component, JsonElement>(component, f));
+				}
+			}
+			if (json.TryGetProperty("children", out value))
+				foreach (JsonElement child in value.EnumerateArray()) Build(child, go.transform, fields);
+			return go;
+		}
+
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+		static Type FindType(string name)
+		{
+			Type found;
+			if (types.TryGetValue(name, out found)) return found;
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				found = a.GetType(name) ?? a.GetType("UnityEngine." + name);
+				if (found != null && typeof(Component).IsAssignableFrom(found)) break;
+				found = null;
+			}
+			return types[name] = found;
+		}
+
+		static void SetField(Component target, string name, JsonElement json, GameObject root)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+				if (f == null) continue;
+				f.SetValue(target, typeof(Object).IsAssignableFrom(f.FieldType) ? Reference(root, json.GetString(), f.FieldType) : SerializedFields.Read(f.FieldType, json));
+				return;
+			}
+			Debug.LogWarning("Prefab " + root.name + ": no field " + target.GetType().Name + "." + name);
+		}
+
+		static Object Reference(GameObject root, string path, Type type)
+		{
+			Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
+			if (t == null) return null;
+			return type == typeof(GameObject) ? t.gameObject : (Object)t.GetComponent(type);
+		}
+	}
+}
