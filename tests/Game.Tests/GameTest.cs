@@ -97,6 +97,23 @@ public sealed class BootServer : System.IDisposable
 		server = BootScene.StartServer();
 	}
 
+	/// <summary>
+	/// Starts the program twice, as the player does: the first start creates the player (tutorial
+	/// home), the second logs the stored player in and rests at home.
+	/// </summary>
+	public void StartAtHome()
+	{
+		BootScene.Build();
+		Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+		Engine.Reset();
+		// A new process starts with these statics unset.
+		SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
+		SceneSystem.PHASE = SceneSystem.PHASE_NONE;
+		BootScene.Build();
+		Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+		Assert.Equal(SceneSystem.SCENE_HOME, SceneSystem.SCENE);
+	}
+
 	public void Dispose()
 	{
 		// The game closes its socket as the scene unloads, before the server stops.
