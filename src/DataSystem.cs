@@ -1615,13 +1615,13 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Asks the alliance for aid ships: the patch sets player.sos, and the server posts it to the
-	/// chat as type "sos".
+	/// Asks the alliance for aid ships: the patch sets player.sos (requestDate: when the next request
+	/// may be made), and the server posts it to the chat as type "sos".
 	/// </summary>
 	public int requestSOS(string message)
 	{
 		JSONClass sos = new JSONClass();
-		sos["requestDate"] = now();
+		sos["requestDate"] = secondsFromNow(dataList[(int)DataType.Settings]["alliance"]["sosInterval"].AsInt);
 		sos["message"] = message;
 		JSONClass player = new JSONClass();
 		player["sos"] = sos;

@@ -268,7 +268,7 @@ public class LoginSystem : MonoBehaviour
 				uisystem.panelDebugSettings.SetActive(true);
 				EventDelegate.Set(GameObject.Find("Button (login)").GetComponent<UIButton>().onClick, buttonClickHandler);
 				
-				this.label = GameObject.Find("Panel (playerLogin)Input/Label").GetComponent<UILabel>();
+				this.label = GameObject.Find("Panel (playerLogin)/Input/Label").GetComponent<UILabel>();
 			} else {
 				Debug.LogAssertion("Logout?");
 			}

@@ -150,6 +150,8 @@ public class ReplaySystem : MonoBehaviour
 	/// </summary>
 	public static string generateUniqueID()
 	{
+		// Only a recorded battle has a ReplaySystem; other battles need no ids.
+		if (instance == null) return string.Empty;
 		int id = instance.uniqueIDSeed;
 		instance.uniqueIDSeed++;
 		return id.ToString();

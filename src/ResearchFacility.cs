@@ -53,6 +53,11 @@ public class ResearchFacility : MonoBehaviour
 					_id = layout[i]["_id"].Value;
 				}
 			}
+			// A skill not researched yet has no level to take stats from.
+			if (_id == string.Empty && Status.getIDType(pair.Key) == Status.ID_TYPE_SKILL) {
+				pair.Value.id = pair.Key;
+				continue;
+			}
 			pair.Value.propogateStatus(pair.Key, _id);
 			if (!TimeSystem.timeInPast(pair.Value.builtDateTime) && pair.Value.GetComponent<Timable>() == null) {
 				pair.Value.gameObject.AddComponent<Timable>();

@@ -657,6 +657,7 @@ public class SceneSystem : MonoBehaviour {
 
         gameObject.AddComponent<BattleSystem>();
         gameObject.AddComponent<TABattleSystem>();
+        UITABattle.create();
 
         addBaseArea(1);
         addBaseAreaGrid(1);
@@ -762,6 +763,7 @@ public class SceneSystem : MonoBehaviour {
 
         gameObject.AddComponent<ReplaySystem>();
         ReplaySystem.instance.mode_ = ReplaySystem.Mode.PLAYER;
+        UIReplay.create();
 
         gameObject.AddComponent<BattleSystem>();
 
@@ -810,9 +812,11 @@ public class SceneSystem : MonoBehaviour {
 
         gameObject.AddComponent<ReplaySystem>();
         ReplaySystem.instance.mode_ = ReplaySystem.Mode.PLAYER;
+        UIReplay.create();
 
         gameObject.AddComponent<BattleSystem>();
         gameObject.AddComponent<TABattleSystem>();
+        UITABattle.create();
 
         addBaseArea(1);
         addBaseAreaGrid(1);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using SimpleJSON;
 
 public class UIPlayerInfo : MonoBehaviour 
 {
@@ -135,6 +136,35 @@ public class UIPlayerInfo : MonoBehaviour
 	void Start () 
 	{
 		
+	}
+
+	void OnEnable()
+	{
+		onDataUpdate((int)DataSystem.DataType.Player);
+		SceneSystem.DATA.dataList.onSetData += onDataUpdate;
+	}
+
+	void OnDisable()
+	{
+		SceneSystem.DATA.dataList.onSetData -= onDataUpdate;
+	}
+
+	/// <summary>
+	/// Shows the player's document; the gauge runs from this level's total exp to the next one's.
+	/// </summary>
+	void onDataUpdate(int dataType)
+	{
+		if (dataType != (int)DataSystem.DataType.Player) {
+			return;
+		}
+		PlayerInfoData info = SceneSystem.DATA.getPlayerInfoData(0);
+		JSONNode expTable = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["playerExp"];
+		playerName = info.name;
+		trophies = info.winPoint;
+		level = info.level;
+		beforeExp = info.level >= 2 ? expTable[info.level - 2].AsInt : 0;
+		nextExp = expTable[info.level - 1].AsInt;
+		currentExp = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["exp"].AsInt;
 	}
 	
 	// Update is called once per frame

@@ -119,6 +119,7 @@ public class UISubMenuSystem : MonoBehaviour
 			buttonTransform.parent = firstButton.parent;
 			buttonTransform.ResetLocalRTS();
 			buttonTransform.name = "GameObject (button)";
+			UISystem.instance.setButtonCallback(buttonTransform.gameObject);
 			
 			MenuButton button = new MenuButton();
 			button.button = buttonTransform.gameObject;

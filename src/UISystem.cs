@@ -64,6 +64,15 @@ public class UISystem : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		if (SceneSystem.SCENE == SceneSystem.SCENE_HOME) {
+			panelPlayerInfo.SetActive(true);
+			GetComponentInChildren<UIAttackLog>(true).gameObject.SetActive(true);
+		}
+		if (SceneSystem.isBattle) {
+			gameObject.AddComponent<BattleResultSystem>();
+			gameObject.AddComponent<UIBattleTimable>();
+			panelDropShipUI.SetActive(true);
+		}
 	}
 
 	/// <summary>
@@ -182,6 +191,22 @@ public class UISystem : MonoBehaviour
 		case "Button (endResult)":
 			onBackFromBattle();
 			break;
+		// The alliance hall's sub menu: the request for aid ships.
+		case "Button (sos)":
+			GetComponentInChildren<UISosRequest>(true).open();
+			break;
+		// The sub menu of the selected structure.
+		case "Button (cancelBuild)":
+			gameObject.AddComponent<Confirmation>().mode = Confirmation.CANCEL_BUILD;
+			break;
+		case "Button (instantBuild)":
+			panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_INSTANT, DragSystem.SELECTED);
+			break;
+		// Closed by UIResearchSystem.closeResearch, which pops the blocking count.
+		case "Button (research)":
+			pushBlockingUI();
+			SceneSystem.WORLD.GetComponent<SceneSystem>().instanceUI("ui/Panel (research)");
+			break;
 		}
 	}
 
@@ -205,6 +230,13 @@ public class UISystem : MonoBehaviour
 			return;
 		}
 		SceneSystem.PHASE = SceneSystem.PHASE_ATTACK_ENEMY;
+		BattleSystem.instance.beginAttack = true;
+		BattleSystem.instance.beginTimeCount();
+		if (ReplaySystem.mode == ReplaySystem.Mode.RECORDER) ReplaySystem.beginRecordEvents();
+		SceneSystem.addWarBackground();
+		GetComponent<BattleResultSystem>().startBattle();
+		GetComponent<UIBattleTimable>().addTimer();
+		panelDropShipUI.GetComponent<UIDropShipSystem>().addSkillsAndDronesUI();
 	}
 
 	public void onBackFromBattle()

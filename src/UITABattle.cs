@@ -13,6 +13,11 @@ public class UITABattle : MonoBehaviour
 		instance = this;
 	}
 
+	public static UITABattle create()
+	{
+		return SceneSystem.WORLD.GetComponent<SceneSystem>().instanceUI("ui/TitanAssault/Panel (TABattle)").GetComponent<UITABattle>();
+	}
+
 	void OnDestroy()
 	{
 		if (instance == this) {

@@ -116,6 +116,10 @@ public class Warpable : MonoBehaviour {
 			unit.AddComponent<AlimentTimable>();
 		} else {
 			unit.AddComponent<Draggable>();
+			// A docked capital shows its repairs, as one back from an aliment does.
+			if (idType == Status.ID_TYPE_CAPITAL) {
+				unit.AddComponent<CapitalRepairsSystem>();
+			}
 		}
 		if (isBuildable) {
 			UIBuildDecision buildDecision = unit.AddComponent<UIBuildDecision>();
@@ -133,6 +137,12 @@ public class Warpable : MonoBehaviour {
 	/// </summary>
 	private void addBattleParts(GameObject unit, Status status, int idType) {
 		if (idType == Status.ID_TYPE_CAPITAL && shipIndex == -1) {
+			if (unit.GetComponent<Movable>() == null) {
+				unit.AddComponent<Movable>();
+			}
+			if (unit.GetComponent<WarpEffect>() == null) {
+				unit.AddComponent<WarpEffect>();
+			}
 			WarpPointCalculatable warpPoint = unit.AddComponent<WarpPointCalculatable>();
 			if (isAliment) {
 				warpPoint.touchPoint = BattleSystem.instance.launchCapital.dropShipTouchPoint;
@@ -144,14 +154,15 @@ public class Warpable : MonoBehaviour {
 			status.isHidden = true;
 		}
 
-		if (idType == Status.ID_TYPE_CAPITAL || idType == Status.ID_TYPE_DRONE) {
-			BattleResultSystem battleResultSystem = UISystem.instance.GetComponent<BattleResultSystem>();
-			if (battleResultSystem != null) {
-				if (shipAlliance == 0) {
-					battleResultSystem.registerPlayerShip(unit);
-				} else {
-					battleResultSystem.registerEnemy(unit);
-				}
+		if (unit.GetComponent<HealthSystem>() == null) {
+			unit.AddComponent<HealthSystem>();
+		}
+		BattleResultSystem battleResultSystem = UISystem.instance.GetComponent<BattleResultSystem>();
+		if (battleResultSystem != null) {
+			if (shipAlliance != 0) {
+				battleResultSystem.registerEnemy(unit);
+			} else if (idType == Status.ID_TYPE_CAPITAL || idType == Status.ID_TYPE_DRONE) {
+				battleResultSystem.registerPlayerShip(unit);
 			}
 		}
 	}

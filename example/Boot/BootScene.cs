@@ -51,6 +51,10 @@ public static class BootScene
 		uiCamera.cullingMask = LayerMask.GetMask("2D");
 		ui.AddComponent<UICamera>();
 
+		// The camera of the nebula backdrop, where battles put their war background.
+		GameObject nebula = Root("CameraNebula");
+		nebula.AddComponent<Camera>().depth = -1f;
+
 		GameObject world = Root("World");
 		sceneSystem = world.AddComponent<SceneSystem>();
 		SoundSystem sound = world.AddComponent<SoundSystem>();
@@ -62,6 +66,7 @@ public static class BootScene
 		world.AddComponent<PushNotificationSystem>();
 
 		camera3D.SetActive(true);
+		nebula.SetActive(true);
 		ui.SetActive(true);
 		world.SetActive(true);
 		return sceneSystem;

@@ -92,6 +92,7 @@ namespace GameServer
 			view["maxMember"] = copy(rules["allianceMaxMember"]);
 			view["intel"] = members.Sum(m => num(m["intel"]));
 			view["log"] = new JsonArray();
+			titanView(alliance, view);
 			return view;
 		}
 

@@ -24,7 +24,6 @@ namespace GameServer
 			commands["getPlayerByUid"] = (s, doc, p, r) => enemy(s, r, str(p["_id"]), str(p["type"]));
 			commands["revengeMatching"] = revengeMatching;
 			commands["saveBattleResult"] = saveBattleResult;
-			commands["saveTitanBattleResult"] = saveTitanBattleResult;
 			commands["saveReplay"] = (s, doc, p, r) => {
 				string _id = newId();
 				replays[_id] = p.DeepClone();
@@ -46,9 +45,6 @@ namespace GameServer
 				entry.Remove("15");
 				r.List(1, playerList(doc));
 			};
-			// No titan assault is running on this stand-in: its operations and areas are not found.
-			commands["getTitanAssault"] = (s, doc, p, r) => { throw new Refused(NOT_FOUND); };
-			commands["getTitanArea"] = (s, doc, p, r) => { throw new Refused(NOT_FOUND); };
 		}
 
 		static JsonObject logEntry(JsonObject doc, string key, string value)
@@ -114,7 +110,7 @@ namespace GameServer
 					}
 					star["area"] = int.Parse(area.Key);
 					star["index"] = index;
-					star["occupied"] = string.Empty;
+					star["occupied"] = now();
 					map.Add(star);
 				}
 			}
@@ -177,7 +173,7 @@ namespace GameServer
 			r.List(1, playerList(doc));
 		}
 
-		// Stores the client's patch and result (quartzes won, a capital won, the capital's repair date, the win), and on the
+		// Stores the client's patch and result (quartzes won, a capital won, the capital's repairs ending repairDate seconds from now, the win), and on the
 		// defending player the stolen resources and trophies, the damages and an attack log entry; the star is occupied.
 		void saveBattleResult(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
@@ -185,7 +181,7 @@ namespace GameServer
 			applyPatch(doc, new JsonObject { ["player"] = copy(p["player"]) });
 			bool won = num(p["didWin"]) == 1;
 			JsonObject capital = entryWithId(doc, num(p["capital"]));
-			if (capital != null && p["repairDate"] != null) capital["subSystemBuilt"] = copy(p["repairDate"]);
+			if (capital != null && p["repairDate"] != null) capital["subSystemBuilt"] = format(DateTime.UtcNow.AddSeconds(num(p["repairDate"])));
 			if (p["capitalUnlocked"] != null) {
 				int id = num(p["capitalUnlocked"]);
 				JsonObject ship = entryWithId(doc, id);
@@ -211,25 +207,13 @@ namespace GameServer
 					["0"] = won ? 0 : 1, ["1"] = copy(doc["name"]), ["2"] = copy(p["stolenResource1"]), ["3"] = copy(p["stolenResource2"]),
 					["4"] = copy(p["stolenResource3"]), ["5"] = -trophies, ["6"] = now(), ["16"] = copy(doc["level"]), ["17"] = copy(doc["trophies"]),
 					["18"] = copy(p["capital"]), ["19"] = copy(p["capitalLevel"]), ["20"] = copy(p["capitalHealth"]), ["21"] = copy(p["beforeShipHP"]),
-					["23"] = copy(p["useUnits"]), ["24"] = copy(p["useSkills"]), ["25"] = copy(doc["allianceName"]), ["30"] = copy(p["replay_id"]),
+					["23"] = copy(p["useUnits"]), ["24"] = copy(p["useSkills"]), ["30"] = copy(p["replay_id"]),
 					["35"] = copy(doc["_id"]), ["36"] = false, ["50"] = ++lastLogId, ["51"] = true,
 				});
 				push(s.targetId, new JsonObject { ["1"] = playerList(defender) });
 			}
 			foreach (JsonNode star in mapOf(doc).Where(x => str(x["_id"]) == s.targetId)) star["occupied"] = now();
 			mapAnswer(doc, r);
-			r.result = result.DeepClone();
-		}
-
-		// The points won go to the alliance.
-		void saveTitanBattleResult(Session s, JsonObject doc, JsonObject p, Reply r)
-		{
-			JsonObject result = p["result"] as JsonObject ?? new JsonObject();
-			JsonObject alliance;
-			if (alliances.TryGetValue(str(doc["alliance"]), out alliance)) alliance["point"] = num(alliance["point"]) + num(result["point"]);
-			r.List(1, playerList(doc));
-			r.List(8, allianceView(str(doc["alliance"])));
-			r.List(17, null);
 			r.result = result.DeepClone();
 		}
 	}

@@ -75,7 +75,7 @@ namespace GameServer
 			commands = new Dictionary<string, Command> {
 				{ "getPlayersByName", (s, doc, p, r) => r.result = named(players.Values, p) },
 				{ "getNPCsByName", (s, doc, p, r) => r.result = named(npcs.Select(n => n.AsObject()), p) },
-				{ "getTitanAreasByName", (s, doc, p, r) => r.result = named(new JsonObject[0], p) },
+				{ "getTitanAreasByName", (s, doc, p, r) => r.result = named(titan["titans"].AsArray().SelectMany(t => t["areas"].AsArray()).Select(a => a.AsObject()), p) },
 				{ "errorReport", (s, doc, p, r) => { } },
 				{ "beginConstruction", patch }, { "beginConstructionWithInstantCompletion", patch }, { "instantConstruction", patch },
 				{ "cancelConstruction", patch }, { "instantRepairs", patch }, { "setResearch", patch }, { "setResearchWithInstant", patch },
@@ -89,6 +89,7 @@ namespace GameServer
 			};
 			addBattleCommands();
 			addAllianceCommands();
+			addTitanCommands(dataFolder);
 		}
 
 		static JsonNode load(string folder, string name)
@@ -348,8 +349,8 @@ namespace GameServer
 			r.List(8, allianceView(str(doc["alliance"])));
 			r.List(13, league(doc));
 			r.List(14, paidItems.DeepClone());
-			r.List(17, null);
-			r.List(18, new JsonArray());
+			r.List(17, titanStatus(doc));
+			r.List(18, titanLogs(doc));
 			r.List(19, recommendedAlliance(doc));
 			r.List(20, aidOf(doc).DeepClone());
 			r.List(21, null);

@@ -1,7 +1,7 @@
 // Part of the engine stand-in: a prefab from its plain description, "<path>.prefab.json" under Resources:
 // {"name", "active", "tag", "components": [{"type", "fields": {name: value}}], "children": [...]}.
 // Component types are found by name over the loaded assemblies; a field of an object type takes the path of an
-// object of the same prefab ("" is its root) and gets that object or its component of the field's type.
+// object of the same prefab ("" is its root) and gets that object or its component of the field's type (an array, a list of paths).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -65,13 +65,27 @@ namespace UnityEngine
 			return types[name] = found;
 		}
 
-		static void SetField(Component target, string name, JsonElement json, GameObject root)
+		static void SetField(object target, string name, JsonElement json, GameObject root)
 		{
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
 			{
 				FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
 				if (f == null) continue;
-				f.SetValue(target, typeof(Object).IsAssignableFrom(f.FieldType) ? Reference(root, json.GetString(), f.FieldType) : SerializedFields.Read(f.FieldType, json));
+				Type element = f.FieldType.GetElementType();
+				if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(element))
+				{
+					Array array = Array.CreateInstance(element, json.GetArrayLength());
+					for (int i = 0; i < array.Length; i++) array.SetValue(Reference(root, json[i].GetString(), element), i);
+					f.SetValue(target, array);
+				}
+				else if (f.FieldType.IsClass && f.FieldType.IsSerializable && !f.FieldType.IsGenericType && json.ValueKind == JsonValueKind.Object)
+				{
+					// A serializable class of the component holds its own fields, references among them.
+					object inner = Activator.CreateInstance(f.FieldType);
+					foreach (JsonProperty p in json.EnumerateObject()) SetField(inner, p.Name, p.Value, root);
+					f.SetValue(target, inner);
+				}
+				else f.SetValue(target, typeof(Object).IsAssignableFrom(f.FieldType) ? Reference(root, json.GetString(), f.FieldType) : SerializedFields.Read(f.FieldType, json));
 				return;
 			}
 			Debug.LogWarning("Prefab " + root.name + ": no field " + target.GetType().Name + "." + name);
@@ -79,6 +93,13 @@ namespace UnityEngine
 
 		static Object Reference(GameObject root, string path, Type type)
 		{
+			// An asset the prefab uses (a material, a texture) is a blank one of that name.
+			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+			{
+				Object asset = (Object)Activator.CreateInstance(type, true);
+				asset.name = path;
+				return asset;
+			}
 			Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
 			if (t == null) return null;
 			return type == typeof(GameObject) ? t.gameObject : (Object)t.GetComponent(type);

@@ -140,6 +140,9 @@ namespace UnityEngine
 
 		public Shader shader;
 
+		// A blank material, as a prefab's missing art.
+		Material() : this((Shader)null) { }
+
 		public Material(Shader shader)
 		{
 			this.shader = shader;

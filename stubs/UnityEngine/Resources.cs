@@ -1,4 +1,4 @@
-// Part of the engine stand-in: Unity's Resources, TextAsset and ScriptableObject (text assets and prefab descriptions from the Resources folder beside the program; blank placeholders for the rest).
+// Part of the engine stand-in: Unity's Resources, TextAsset and ScriptableObject (text assets, prefab descriptions and data assets from the Resources folder beside the program; blank placeholders for the rest).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +29,18 @@ namespace UnityEngine
 				return go.GetComponent(systemTypeInstance) ?? go.AddComponent(systemTypeInstance);
 			}
 			if (systemTypeInstance.IsAbstract) return null;
+			// A data asset from its serialized fields, "<path>.asset.json".
+			string asset = typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) ? FindFile(path + ".asset") : null;
+			if (asset != null)
+				return Cached(path, systemTypeInstance, () =>
+				{
+					using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(File.ReadAllBytes(asset)))
+					{
+						Object o = (Object)SerializedFields.Read(systemTypeInstance, doc.RootElement);
+						o.name = shortName;
+						return o;
+					}
+				});
 			return Cached(path, systemTypeInstance, () =>
 			{
 				Object o = (Object)Activator.CreateInstance(systemTypeInstance, true);

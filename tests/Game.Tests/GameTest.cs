@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using SimpleJSON;
 using UnityEngine;
@@ -34,14 +35,33 @@ public abstract class GameTest : IDisposable
 		Clear();
 	}
 
-	static void Clear()
+	// The game's and its libraries' statics as a new process has them, taken before any test runs.
+	static readonly List<KeyValuePair<FieldInfo, object>> initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+
+	static GameTest()
+	{
+		foreach (Assembly assembly in new[] { typeof(SceneSystem).Assembly, typeof(UIButton).Assembly }) {
+			foreach (Type type in assembly.GetTypes()) {
+				if (type.ContainsGenericParameters) continue;
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (!field.IsLiteral && !field.IsInitOnly) {
+						initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// An empty scene and the statics of a new process.
+	/// </summary>
+	internal static void Clear()
 	{
 		Engine.Reset();
-		SceneSystem.DATA = null;
-		SceneSystem.UI = null;
-		SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
-		SceneSystem.PHASE = SceneSystem.PHASE_NONE;
-		SceneSystem.GAME_MODE = SceneSystem.GAME_MODE_DEVELOPMENT;
+		foreach (KeyValuePair<FieldInfo, object> pair in initialStatics) {
+			pair.Key.SetValue(null, pair.Value);
+		}
 	}
 
 	protected static JSONNode J(string json)
@@ -105,10 +125,8 @@ public sealed class BootServer : System.IDisposable
 	{
 		BootScene.Build();
 		Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
-		Engine.Reset();
-		// A new process starts with these statics unset.
-		SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
-		SceneSystem.PHASE = SceneSystem.PHASE_NONE;
+		// The second start is a new process.
+		GameTest.Clear();
 		BootScene.Build();
 		Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
 		Assert.Equal(SceneSystem.SCENE_HOME, SceneSystem.SCENE);
@@ -116,8 +134,10 @@ public sealed class BootServer : System.IDisposable
 
 	public void Dispose()
 	{
-		// The game closes its socket as the scene unloads, before the server stops.
+		// The game closes its socket as the scene unloads, before the server stops; the stored
+		// player goes with the server.
 		Engine.Reset();
 		server.Stop();
+		PlayerPrefs.DeleteAll();
 	}
 }

@@ -32,7 +32,8 @@ public class UIInput : MonoBehaviour
 		{
 			if (value == null) value = "";
 			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-			string shown = value.Length == 0 ? defaultText : value;
+			string placeholder = defaultText;
+			string shown = value.Length == 0 ? placeholder : value;
 			if (label != null) label.text = shown;
 			if (mValue == value) return;
 			mValue = value;

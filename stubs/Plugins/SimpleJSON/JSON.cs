@@ -7,7 +7,7 @@ namespace SimpleJSON
 {
 	public static class JSON
 	{
-		// Empty text gives null; text that is not JSON throws a FormatException.
+		// Empty text gives null; keys and words may go unquoted; other text that is not JSON throws a FormatException.
 		public static JSONNode Parse(string aJSON)
 		{
 			int pos = 0;
@@ -50,8 +50,8 @@ namespace SimpleJSON
 				while (true)
 				{
 					SkipSpace(s, ref pos);
-					if (pos >= s.Length || s[pos] != '"') throw Error(s, pos);
-					string key = ReadString(s, ref pos);
+					if (pos >= s.Length) throw Error(s, pos);
+					string key = s[pos] == '"' ? ReadString(s, ref pos) : ReadWord(s, ref pos);
 					Expect(s, ref pos, ':');
 					obj.Add(key, ReadValue(s, ref pos));
 					SkipSpace(s, ref pos);
@@ -76,14 +76,21 @@ namespace SimpleJSON
 				}
 			}
 			if (c == '"') return new JSONData(ReadString(s, ref pos));
-			int start = pos;
-			while (pos < s.Length && (char.IsLetterOrDigit(s[pos]) || s[pos] == '-' || s[pos] == '+' || s[pos] == '.')) pos++;
-			string token = s.Substring(start, pos - start);
+			string token = ReadWord(s, ref pos);
 			double d;
 			if (token == "true" || token == "false" || token == "null"
 				|| double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
 				return new JSONData(token, true);
-			throw Error(s, start);
+			// A bare word, as in {_id:5d1f, id:8}, is text.
+			return new JSONData(token);
+		}
+
+		static string ReadWord(string s, ref int pos)
+		{
+			int start = pos;
+			while (pos < s.Length && (char.IsLetterOrDigit(s[pos]) || s[pos] == '-' || s[pos] == '+' || s[pos] == '.' || s[pos] == '_')) pos++;
+			if (pos == start) throw Error(s, pos);
+			return s.Substring(start, pos - start);
 		}
 
 		static string ReadString(string s, ref int pos)

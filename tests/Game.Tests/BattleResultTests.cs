@@ -1,0 +1,37 @@
+// Job 8: the battle's result: what it is worth, saved to the server and shown.
+using UnityEngine;
+using Xunit;
+
+public class BattleResultTests : GameTest
+{
+	[Fact]
+	public void EndedBattleIsSavedWithItsLootAndShown()
+	{
+		using (BootServer server = new BootServer()) {
+			BattleResultSystem result = BattleTests.Attack(server);
+			SimpleJSON.JSONNode enemy = SceneSystem.DATA.dataList[2][0];
+			int before = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
+			int trophies = SceneSystem.DATA.dataList[1][0]["trophies"].AsInt;
+			Assert.True(BootScene.RunUntil(() => result.didDropCapital, 300));
+
+			// What the battle's timer calls as its time runs out.
+			result.timeUp();
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 600));
+
+			int max = SceneSystem.DATA.getMaxResourceLevels(0)[0];
+			Assert.Equal(Mathf.Min(max, before + enemy["stealableResource1"].AsInt), SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
+			Assert.Equal(trophies, SceneSystem.DATA.dataList[1][0]["trophies"].AsInt);
+
+			UIBattleResult panel = UISystem.instance.GetComponentInChildren<UIBattleResult>();
+			Assert.Equal(Localizable.parse("DEFEAT_TITLE"), panel.transform.Find("GameObject (header)/Label (result)").GetComponent<UILabel>().text);
+			Transform loot = panel.transform.Find("GameObject (resources)/Table (resource)/03_GameObject (reward)");
+			Assert.Equal(enemy["stealableResource1"].Value, loot.Find("Label (value)").GetComponent<GainNumberTextEffect>().lastString);
+
+			// Its button takes the player home with the galaxy map open.
+			UICamera.Notify(panel.transform.Find("Button (endResult)").gameObject, "OnClick", null);
+			Assert.True(BootScene.RunUntil(BootScene.Rested, 3000));
+			Assert.Equal(SceneSystem.SCENE_HOME, SceneSystem.SCENE);
+			Assert.True(SceneSystem.WORLD.GetComponent<GalaxySystem>().viewGalaxy);
+		}
+	}
+}

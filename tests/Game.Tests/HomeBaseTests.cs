@@ -1,0 +1,123 @@
+// Job 2: home base, through the structures the home scene lays out.
+using System;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+public class HomeBaseTests : GameTest
+{
+	static JSONNode player
+	{
+		get { return SceneSystem.DATA.dataList[1][0]; }
+	}
+
+	static JSONNode entry(string _id)
+	{
+		foreach (JSONNode e in player["layout"].AsArray) {
+			if (e["_id"].Value == _id) return e;
+		}
+		return null;
+	}
+
+	static void run(Func<bool> done)
+	{
+		Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && done(), 3000));
+	}
+
+	// The tap on a structure.
+	static GameObject select(int id)
+	{
+		GameObject go = GameObject.Find("GameObject (" + id + ")[0]");
+		SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(go);
+		return go;
+	}
+
+	// A player who has played the home lessons: a lesson on screen holds back the completion of builds.
+	static void lessonsPlayed()
+	{
+		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN }) {
+			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
+		}
+	}
+
+	// A button of the sub menu that the selection opens.
+	static void menu(string button)
+	{
+		Assert.True(BootScene.RunUntil(() => GameObject.Find(button) != null, 60));
+		UICamera.Notify(GameObject.Find(button), "OnClick", null);
+	}
+
+	static void press(string popupButton)
+	{
+		UICamera.Notify(UISystem.instance.panelPopup.transform.Find(popupButton).gameObject, "OnClick", null);
+	}
+
+	[Fact]
+	public void UpgradePaysAndBuildsThenDiamondsFinishIt()
+	{
+		using (BootServer s = new BootServer()) {
+			lessonsPlayed();
+			s.StartAtHome();
+			Assert.True(AdvancedTutorialSystem.instance == null);
+			GameObject refinery = select(Status.ID_RESOURCE_1);
+			string _id = refinery.GetComponent<Status>()._id;
+			int diamonds = player["diamonds"].AsInt;
+
+			// What the upgrade panel's button and the build decision's yes call.
+			refinery.GetComponent<Buildable>().requestConstruction();
+			run(() => entry(_id)["level"].AsInt == 2);
+			Assert.Equal(1000 - 600, player["resource2"].AsInt);
+			Assert.False(TimeSystem.timeInPast(entry(_id)["built"].Value));
+			Assert.Equal(2, (int)refinery.GetComponent<Status>().level);
+			Assert.NotNull(refinery.GetComponent<Timable>());
+			Assert.Equal(1, SceneSystem.DATA.updateCurrentConstructionAmount());
+
+			// The instant button: the popup prices the time left, its action button pays it.
+			menu("Button (instantBuild)");
+			DiamondUsable popup = UISystem.instance.panelPopup.GetComponent<DiamondUsable>();
+			Assert.Equal(DiamondUsable.MODE_INSTANT, popup.mode);
+			Engine.RunFrame();
+			int price = popup.diamondsRequired;
+			Assert.Equal(DataSystem.calcDiamondCostOfTime(300), price);
+			press("Button (action)");
+			run(() => TimeSystem.timeInPast(entry(_id)["built"].Value) && refinery.GetComponent<ResourcePool>() != null);
+			Assert.Equal(diamonds - price, player["diamonds"].AsInt);
+			Assert.Null(refinery.GetComponent<Timable>());
+			Assert.Equal(0, SceneSystem.DATA.updateCurrentConstructionAmount());
+		}
+	}
+
+	[Fact]
+	public void WhileTheWorkerBuildsAnotherBuildAsksForDiamondsAndACancelRefunds()
+	{
+		using (BootServer s = new BootServer()) {
+			lessonsPlayed();
+			s.StartAtHome();
+			GameObject refinery = select(Status.ID_RESOURCE_1);
+			string _id = refinery.GetComponent<Status>()._id;
+			refinery.GetComponent<Buildable>().requestConstruction();
+			run(() => entry(_id)["level"].AsInt == 2);
+
+			GameObject other = select(Status.ID_RESOURCE_2);
+			other.GetComponent<Buildable>().requestConstruction();
+			DiamondUsable popup = UISystem.instance.panelPopup.GetComponent<DiamondUsable>();
+			Assert.Equal(DiamondUsable.MODE_ENOUGH_AND_BUSY, popup.mode);
+			Assert.True(UISystem.instance.panelPopup.activeSelf);
+			press("Button (closePopup)");
+			run(() => UISystem.instance.panelPopup.GetComponent<DiamondUsable>() == null);
+			Assert.Equal(1, entry(other.GetComponent<Status>()._id)["level"].AsInt);
+			Assert.Equal(1000, player["resource1"].AsInt);
+
+			// The cancel button of the building structure asks first; yes stops the build and gives its cost back.
+			select(Status.ID_RESOURCE_1);
+			menu("Button (cancelBuild)");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (confirmation)") != null, 60));
+			UICamera.Notify(GameObject.Find("Panel (confirmation)").transform.Find("Button (yes)").gameObject, "OnClick", null);
+			run(() => entry(_id)["level"].AsInt == 1);
+			Assert.Equal(1000, player["resource2"].AsInt);
+			Assert.True(TimeSystem.timeInPast(entry(_id)["built"].Value));
+			Assert.Equal(1, (int)refinery.GetComponent<Status>().level);
+			Assert.True(GameObject.Find("Panel (confirmation)") == null);
+		}
+	}
+}

@@ -1,0 +1,83 @@
+// Job 10: titan assault. The alliance's titan on the map starts its operation; a battle on its area destroys the area's
+// structures for their points; the saved result shows in the titan assault log, and the reward robot pays the reward.
+using UnityEngine;
+using Xunit;
+
+public class TitanAssaultTests : GameTest
+{
+	static void settle()
+	{
+		Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 600));
+	}
+
+	static UILabel label(Transform root, string path)
+	{
+		return root.Find(path).GetComponent<UILabel>();
+	}
+
+	[Fact]
+	public void AnAreaDestroyedInBattleEndsTheOperationInTheLogAndItsRewardIsClaimed()
+	{
+		using (BootServer server = new BootServer()) {
+			server.StartAtHome();
+			DataSystem data = SceneSystem.DATA;
+			// The player leads an alliance (the command the alliance panel sends).
+			WebSocketSystem.send("createOrUpdateAlliance", J("""{"create": true, "alliance": {"name": "Titans"}, "player": {}}"""));
+			settle();
+
+			// The titan's star on the map (GalaxySystem's tap on it).
+			string titanID = data.dataList[8]["taMap"][0]["_id"].Value;
+			SceneTransition.wipeIn();
+			data.getTitanAssaultByUid(titanID);
+			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_TA_MAP, 600));
+			Assert.Equal(titanID, data.titanAssaultSystem.taStatus._id);
+			Assert.True(data.titanAssaultSystem.taStatus.isBattleActive);
+
+			// The battle on the operation's area: the capital goes in and each structure destroyed adds its points.
+			foreach (int lesson in new[] { 8, 9, 13, 24, 25, 50, 53, 58 }) AdvancedTutorialSystem.saveTutorial(lesson, 1);
+			data.getDebugTitanAreaByUid(data.dataList[17]["areas"][0]["_id"].Value, SceneSystem.SCENE_TA_BATTLE);
+			Assert.True(BootScene.RunUntil(() => TABattleSystem.instance != null && LayoutSystem.instance != null && LayoutSystem.instance.isCreatedLayout, 3000));
+			Assert.Equal(0, TABattleSystem.instance.currentPoint);
+			UISystem.instance.attackButtonHandler(false);
+			BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
+			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
+			foreach (Status status in Status.getAllStatusObject()) {
+				if (0 < (int)status.taPoint) status.GetComponent<HealthSystem>().takeDamage(1e6f);
+			}
+			BattleResultSystem result = UISystem.instance.GetComponent<BattleResultSystem>();
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 900));
+			Assert.Equal(100, TABattleSystem.instance.currentPoint);
+			Assert.False(data.titanAssaultSystem.taStatus.isBattleActive);
+
+			// The result panel's button.
+			UISystem.instance.onBackFromBattle();
+			Assert.True(BootScene.RunUntil(BootScene.Rested, 3000));
+
+			// The titan assault log: the operation, then its battles.
+			UITABattleLog log = UITABattleLog.create();
+			Engine.RunFrame();
+			log.openTABattleLog();
+			Transform operation = log.transform.Find("GameObject (pastLogList)/Table/0000");
+			Assert.Equal("100 / 100", label(operation, "Label (point)").text);
+			UICamera.Notify(operation.gameObject, "OnClick", null);
+			Transform battle = log.transform.Find("GameObject (logList)/Table/0000");
+			Assert.Equal(Localizable.parse("MSG_AREA_DESTROYED").Replace("<name>", BootScene.PlayerName).Replace("<area_name>", TAOperationData.getAreaName(1, 0)),
+				label(battle, "Label (event)").text);
+
+			// The reward robot shows its label; a touch opens the reward and a slot is claimed.
+			Assert.NotNull(data.taRewardSystem.rewardID);
+			int diamonds = data.dataList[1][0]["diamonds"].AsInt;
+			Assert.True(BootScene.RunUntil(() => TARewardRobotSystem.instance.isExsitUI, 300));
+			UICamera.Notify(GameObject.Find("Button (robot)"), "OnClick", null);
+			UIClaimTAReward claim = Object.FindObjectOfType<UIClaimTAReward>();
+			Engine.RunFrame();
+			Transform slot = claim.transform.Find("claim1");
+			Assert.Equal(Localizable.parse("RESOURCE_NAME_DIAMOND") + "\n30", label(slot, "Label").text);
+			EventDelegate.Set(slot.GetComponent<UIButton>().onClick, claim.claim);
+			UICamera.Notify(slot.gameObject, "OnClick", null);
+			settle();
+			Assert.Equal(diamonds + 30, data.dataList[1][0]["diamonds"].AsInt);
+			Assert.Null(data.taRewardSystem.rewardID);
+		}
+	}
+}
