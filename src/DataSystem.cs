@@ -697,7 +697,7 @@ public class DataSystem : MonoBehaviour
 
 	/// <summary>
 	/// The drones in settings.droneUnlock order, each with the star command level that unlocks it
-	/// (the first level whose dronesUnlocked passes its place; int.MaxValue when none does).
+	/// (the level whose dronesUnlocked names it, as UISCLevelUp reads it; int.MaxValue when none does).
 	/// </summary>
 	public UnlockDroneTableData getUnlockDroneTable(int playerType)
 	{
@@ -726,7 +726,7 @@ public class DataSystem : MonoBehaviour
 			}
 			int level = int.MaxValue;
 			for (int j = 0; j < starCommand.Length; j++) {
-				if (starCommand[j].dronesUnlocked > i) {
+				if (starCommand[j].dronesUnlocked == id) {
 					level = j + 1;
 					break;
 				}
