@@ -82,10 +82,16 @@ public class Buildable : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		refresh();
+		// A structure of the base plays its builds: the build effect, and the worker bots going to it.
+		if( CompareTag("Structures") ){
+			gameObject.AddComponent<BuildingDirectionable>();
+		}
 	}
 	
     void Update()
     {
+		// A build started after Awake brings its Timable then.
+		timable = this.GetComponent<Timable>();
 		if( galaxySystem == null ){
 			galaxySystem = SceneSystem.WORLD.GetComponent<GalaxySystem>();
 		}

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Sends a unit off the field: its waypoint is a point straight out from the base centre, past the
-/// base edge. Drones read the waypoint themselves; a Movable is pointed at it here.
+/// base edge. Drones read the waypoint themselves; a Movable is pointed at it here and removes the
+/// unit there, so the battle result sees the ship gone.
 /// </summary>
 public class Retreatable : MonoBehaviour {
 	/// <summary>
@@ -28,6 +29,7 @@ public class Retreatable : MonoBehaviour {
 		if (movable != null) {
 			movable.currentSpeed = movable.speed;
 			movable.waypoint = waypoint;
+			movable.destroyOnArrival = true;
 		}
 	}
 }

@@ -202,10 +202,20 @@ public class UISystem : MonoBehaviour
 		case "Button (instantBuild)":
 			panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_INSTANT, DragSystem.SELECTED);
 			break;
+		case "Button (upgrade)":
+			panelUnitUpgrade.GetComponent<UIUnitUpgrade>().displayTouchedUnit(DragSystem.SELECTED);
+			break;
 		// Closed by UIResearchSystem.closeResearch, which pops the blocking count.
 		case "Button (research)":
 			pushBlockingUI();
 			SceneSystem.WORLD.GetComponent<SceneSystem>().instanceUI("ui/Panel (research)");
+			break;
+		// The element refinery's sub menu: making an element, and the refining one.
+		case "Button (elementMake)":
+			UIElementSystem.open("GENERATION");
+			break;
+		case "Button (elementBoard)":
+			UIElementSystem.open("REFINE");
 			break;
 		}
 	}

@@ -1,14 +1,20 @@
 using UnityEngine;
 
 /// <summary>
-/// The research screen's upgrade panel for a drone, ship or mine; its button researches the next
-/// level through the unit's Buildable.
+/// The upgrade panel for a unit chosen on the research screen or a structure's sub menu; its button
+/// researches a drone, skill or mine's next level, or builds a structure's, through its Buildable.
 /// </summary>
 public class UIUnitUpgrade : UISkillWindow
 {
 	protected override string createName(int id, int level)
 	{
 		return Localizable.parse("UPGRADE_TITLE").Replace("<structure>", Status.getNameFromID(id)).Replace("<level>", (level + 1).ToString());
+	}
+
+	// The panel's button, as the prefab's click list would call it.
+	void Awake()
+	{
+		EventDelegate.Set(transform.Find("Button (upgradeUnit)").GetComponent<UIButton>().onClick, upgradeUnit);
 	}
 
 	public void displayTouchedUnit(GameObject unit)
@@ -20,6 +26,10 @@ public class UIUnitUpgrade : UISkillWindow
 	public void upgradeUnit()
 	{
 		gameObject.SetActive(false);
-		status.GetComponent<Buildable>().requestResearch();
+		if (Status.isResearchable(status.id)) {
+			status.GetComponent<Buildable>().requestResearch();
+		} else {
+			status.GetComponent<Buildable>().requestConstruction();
+		}
 	}
 }

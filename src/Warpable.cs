@@ -157,6 +157,10 @@ public class Warpable : MonoBehaviour {
 		if (unit.GetComponent<HealthSystem>() == null) {
 			unit.AddComponent<HealthSystem>();
 		}
+		// While scouting, a unit can be selected (not moved) until the capital's launch removes this.
+		if (SceneSystem.PHASE == SceneSystem.PHASE_SCOUT_ENEMY) {
+			unit.AddComponent<Draggable>().allowMove = false;
+		}
 		BattleResultSystem battleResultSystem = UISystem.instance.GetComponent<BattleResultSystem>();
 		if (battleResultSystem != null) {
 			if (shipAlliance != 0) {

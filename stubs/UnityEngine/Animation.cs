@@ -79,6 +79,8 @@ namespace UnityEngine
 	{
 		List<Keyframe> _keys = new List<Keyframe>();
 
+		public AnimationCurve() { }
+
 		public AnimationCurve(params Keyframe[] keys)
 		{
 			this.keys = keys;

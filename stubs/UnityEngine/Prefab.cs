@@ -72,23 +72,27 @@ namespace UnityEngine
 				FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
 				if (f == null) continue;
 				Type element = f.FieldType.GetElementType();
-				if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(element))
+				bool objects = f.FieldType.IsArray && typeof(Object).IsAssignableFrom(element);
+				if (objects || f.FieldType.IsArray && element.IsSerializable && json.GetArrayLength() > 0 && json[0].ValueKind == JsonValueKind.Object)
 				{
 					Array array = Array.CreateInstance(element, json.GetArrayLength());
-					for (int i = 0; i < array.Length; i++) array.SetValue(Reference(root, json[i].GetString(), element), i);
+					for (int i = 0; i < array.Length; i++) array.SetValue(objects ? Reference(root, json[i].GetString(), element) : Inner(element, json[i], root), i);
 					f.SetValue(target, array);
 				}
 				else if (f.FieldType.IsClass && f.FieldType.IsSerializable && !f.FieldType.IsGenericType && json.ValueKind == JsonValueKind.Object)
-				{
-					// A serializable class of the component holds its own fields, references among them.
-					object inner = Activator.CreateInstance(f.FieldType);
-					foreach (JsonProperty p in json.EnumerateObject()) SetField(inner, p.Name, p.Value, root);
-					f.SetValue(target, inner);
-				}
+					f.SetValue(target, Inner(f.FieldType, json, root));
 				else f.SetValue(target, typeof(Object).IsAssignableFrom(f.FieldType) ? Reference(root, json.GetString(), f.FieldType) : SerializedFields.Read(f.FieldType, json));
 				return;
 			}
 			Debug.LogWarning("Prefab " + root.name + ": no field " + target.GetType().Name + "." + name);
+		}
+
+		// A serializable class of the component holds its own fields, references among them.
+		static object Inner(Type type, JsonElement json, GameObject root)
+		{
+			object inner = Activator.CreateInstance(type);
+			foreach (JsonProperty p in json.EnumerateObject()) SetField(inner, p.Name, p.Value, root);
+			return inner;
 		}
 
 		static Object Reference(GameObject root, string path, Type type)

@@ -6,16 +6,18 @@ public class BattleTests : GameTest
 {
 	/// <summary>
 	/// At home, the galaxy map's explore finds a base; in the battle scene the player attacks and sends the selected
-	/// capital in, as the drop-ship panel does. The player has had the lessons on the defences it will meet.
+	/// capital in, as the drop-ship panel does. While scouting, the lesson on the base's gattling turret selects it
+	/// and ends by itself first.
 	/// </summary>
 	internal static BattleResultSystem Attack(BootServer server)
 	{
 		server.StartAtHome();
-		foreach (int lesson in new[] { 8, 9, 13, 24, 25, 50, 53, 58 }) AdvancedTutorialSystem.saveTutorial(lesson, 1);
 		SceneSystem.WORLD.GetComponent<GalaxySystem>().exploreUnknownBase();
 		Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && LayoutSystem.instance != null
 			&& LayoutSystem.instance.isCreatedLayout && WebSocketSystem.isSentAll(), 3000));
 		Assert.Equal(SceneSystem.PHASE_SCOUT_ENEMY, SceneSystem.PHASE);
+		Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.isExecTutorial(AdvancedTutorialSystem.TYPE_GATTLING)
+			&& SceneSystem.WORLD.GetComponent<AdvancedTutorialSystem>() == null, 1200));
 
 		UISystem.instance.attackButtonHandler(false);
 		Assert.Equal(SceneSystem.PHASE_ATTACK_ENEMY, SceneSystem.PHASE);
@@ -67,6 +69,22 @@ public class BattleTests : GameTest
 			Assert.Equal(Localizable.parse("VICTORY_TITLE"), panel.transform.Find("GameObject (header)/Label (result)").GetComponent<UILabel>().text);
 			// The map shows the win when it next opens; a new start of the program has none.
 			GalaxySystem.ATTACK_WIN = false;
+		}
+	}
+
+	[Fact]
+	public void ARetreatTakesTheShipsOffTheFieldAndEndsTheBattle()
+	{
+		using (BootServer server = new BootServer()) {
+			BattleResultSystem result = Attack(server);
+			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
+
+			// The retreat button's second click.
+			SceneSystem.WORLD.GetComponent<BattleSystem>().RetreatPlayer();
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 3000));
+			Assert.True(result.capital == null);
+			Assert.True(result.retreat);
+			Assert.Equal(BattleResultSystem.LOSE, result.result);
 		}
 	}
 }

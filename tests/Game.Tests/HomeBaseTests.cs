@@ -24,6 +24,15 @@ public class HomeBaseTests : GameTest
 		Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && done(), 3000));
 	}
 
+	static int workersAt(GameObject structure)
+	{
+		int n = 0;
+		foreach (WorkerBot bot in UnityEngine.Object.FindObjectsOfType<WorkerBot>()) {
+			if (bot.isBuilding && bot.buildigTarget == structure) n++;
+		}
+		return n;
+	}
+
 	// The tap on a structure.
 	static GameObject select(int id)
 	{
@@ -63,7 +72,8 @@ public class HomeBaseTests : GameTest
 			string _id = refinery.GetComponent<Status>()._id;
 			int diamonds = player["diamonds"].AsInt;
 
-			// What the upgrade panel's button and the build decision's yes call.
+			// What the upgrade panel's button and the build decision's yes call: a refinery loaded
+			// without its pool shows the building menu, which has no upgrade.
 			refinery.GetComponent<Buildable>().requestConstruction();
 			run(() => entry(_id)["level"].AsInt == 2);
 			Assert.Equal(1000 - 600, player["resource2"].AsInt);
@@ -71,6 +81,8 @@ public class HomeBaseTests : GameTest
 			Assert.Equal(2, (int)refinery.GetComponent<Status>().level);
 			Assert.NotNull(refinery.GetComponent<Timable>());
 			Assert.Equal(1, SceneSystem.DATA.updateCurrentConstructionAmount());
+			// The workers head for the building structure.
+			Assert.True(BootScene.RunUntil(() => workersAt(refinery) == 3, 60));
 
 			// The instant button: the popup prices the time left, its action button pays it.
 			menu("Button (instantBuild)");
@@ -84,6 +96,16 @@ public class HomeBaseTests : GameTest
 			Assert.Equal(diamonds - price, player["diamonds"].AsInt);
 			Assert.Null(refinery.GetComponent<Timable>());
 			Assert.Equal(0, SceneSystem.DATA.updateCurrentConstructionAmount());
+			Assert.True(BootScene.RunUntil(() => workersAt(refinery) == 0, 60));
+
+			// Finished, the sub menu's upgrade opens the upgrade panel on it; the panel's button builds
+			// (not researches) the next level, short of resource2 here.
+			select(Status.ID_RESOURCE_1);
+			menu("Button (upgrade)");
+			Assert.True(UISystem.instance.panelUnitUpgrade.activeSelf);
+			UICamera.Notify(UISystem.instance.panelUnitUpgrade.transform.Find("Button (upgradeUnit)").gameObject, "OnClick", null);
+			Assert.False(UISystem.instance.panelUnitUpgrade.activeSelf);
+			Assert.Equal(DiamondUsable.MODE_NOT_ENOUGH_AND_NOT_BUSY, UISystem.instance.panelPopup.GetComponent<DiamondUsable>().mode);
 		}
 	}
 

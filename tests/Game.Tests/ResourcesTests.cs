@@ -95,6 +95,15 @@ public class ResourcesTests : GameTest
 				if (bar.target == refinery) time = bar.transform.Find("Label (time)").GetComponent<UILabel>();
 			}
 			Assert.NotEqual(string.Empty, time.text);
+
+			// The refinery's sub menu opens the element panel on the refining element's tab.
+			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(refinery.gameObject);
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (elementBoard)") != null, 60));
+			UICamera.Notify(GameObject.Find("Button (elementBoard)"), "OnClick", null);
+			Transform panel = UISystem.instance.transform.Find("Panel (element)(Clone)");
+			Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
+			Assert.True(panel.Find("Panel (refine)").gameObject.activeSelf);
+			Assert.False(panel.Find("Panel (generation)").gameObject.activeSelf);
 		} finally {
 			Engine.Reset();
 			server.Stop();
