@@ -33,7 +33,12 @@ public class UIGrid : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
-		Transform t = transform;
+		return ChildList(transform, hideInactive, onCustomSort, sorting);
+	}
+
+	// The children to lay out, in their order; UITable orders its children the same way.
+	internal static List<Transform> ChildList(Transform t, bool hideInactive, Comparison<Transform> onCustomSort, Sorting sorting)
+	{
 		List<Transform> list = new List<Transform>();
 		for (int i = 0; i < t.childCount; ++i)
 		{

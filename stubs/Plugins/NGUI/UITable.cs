@@ -31,18 +31,7 @@ public class UITable : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
-		Transform t = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < t.childCount; ++i)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-		}
-		if (onCustomSort != null) list.Sort(onCustomSort);
-		else if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		return list;
+		return UIGrid.ChildList(transform, hideInactive, onCustomSort, (UIGrid.Sorting)sorting);
 	}
 
 	// A column is as wide as its widest child and a row as tall as its tallest, plus padding on each side.
