@@ -90,8 +90,6 @@ public class Buildable : MonoBehaviour {
 	
     void Update()
     {
-		// A build started after Awake brings its Timable then.
-		timable = this.GetComponent<Timable>();
 		if( galaxySystem == null ){
 			galaxySystem = SceneSystem.WORLD.GetComponent<GalaxySystem>();
 		}

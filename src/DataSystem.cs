@@ -947,7 +947,12 @@ public class DataSystem : MonoBehaviour
 			buildable.refresh();
 		}
 		if (target != null && !TimeSystem.timeInPast(target.builtDateTime) && target.GetComponent<Timable>() == null) {
-			target.gameObject.AddComponent<Timable>();
+			Timable timable = target.gameObject.AddComponent<Timable>();
+			// Buildable looks for its Timable only when it wakes; a build started later is handed to it.
+			Buildable buildable = target.GetComponent<Buildable>();
+			if (buildable != null) {
+				buildable.timable = timable;
+			}
 		}
 		updateCurrentConstructionAmount();
 		StatusDisplayable.refreshAll();
