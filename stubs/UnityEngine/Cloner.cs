@@ -77,16 +77,22 @@ namespace UnityEngine
 			if (value is Array array && array.Rank == 1)
 			{
 				Array copy = (Array)array.Clone();
-				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyItem(copy.GetValue(i), map), i);
 				return copy;
 			}
 			if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList copy = (IList)Activator.CreateInstance(value.GetType());
-				foreach (object item in list) copy.Add(Remap(item, map));
+				foreach (object item in list) copy.Add(CopyItem(item, map));
 				return copy;
 			}
 			return Remap(value, map);
+		}
+
+		// An item of a serializable class (a button's click entry) is copied with its references remapped, as the engine does.
+		static object CopyItem(object item, Dictionary<Object, Object> map)
+		{
+			return item != null && !(item is Object) && Marked(item.GetType()) && item.GetType().Assembly != engine ? CopyValue(item, map, 1) : Remap(item, map);
 		}
 
 		static bool IsSerialized(FieldInfo f)

@@ -1,7 +1,9 @@
 // Part of the engine stand-in: a prefab from its plain description, "<path>.prefab.json" under Resources:
 // {"name", "active", "tag", "components": [{"type", "fields": {name: value}}], "children": [...]}.
 // Component types are found by name over the loaded assemblies; a field of an object type takes the path of an
-// object of the same prefab ("" is its root) and gets that object or its component of the field's type (an array, a list of paths).
+// object of the same prefab ("" is its root) and gets that object or its component of the field's type, or of the type named after
+// a '#' ("Button (ok)#UISystem"); an array or list takes a list of paths, or of objects where it holds a serializable class (a button's
+// onClick: [{"mTarget": "#UISystem", "mMethodName": "buttonClickHandler"}]).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -71,13 +73,14 @@ namespace UnityEngine
 			{
 				FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
 				if (f == null) continue;
-				Type element = f.FieldType.GetElementType();
-				bool objects = f.FieldType.IsArray && typeof(Object).IsAssignableFrom(element);
-				if (objects || f.FieldType.IsArray && element.IsSerializable && json.GetArrayLength() > 0 && json[0].ValueKind == JsonValueKind.Object)
+				bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+				Type element = list ? f.FieldType.GetGenericArguments()[0] : f.FieldType.GetElementType();
+				bool objects = (f.FieldType.IsArray || list) && typeof(Object).IsAssignableFrom(element);
+				if (objects || (f.FieldType.IsArray || list) && element.IsSerializable && json.GetArrayLength() > 0 && json[0].ValueKind == JsonValueKind.Object)
 				{
 					Array array = Array.CreateInstance(element, json.GetArrayLength());
 					for (int i = 0; i < array.Length; i++) array.SetValue(objects ? Reference(root, json[i].GetString(), element) : Inner(element, json[i], root), i);
-					f.SetValue(target, array);
+					f.SetValue(target, list ? Activator.CreateInstance(f.FieldType, array) : array);
 				}
 				else if (f.FieldType.IsClass && f.FieldType.IsSerializable && !f.FieldType.IsGenericType && json.ValueKind == JsonValueKind.Object)
 					f.SetValue(target, Inner(f.FieldType, json, root));
@@ -103,6 +106,12 @@ namespace UnityEngine
 				Object asset = (Object)Activator.CreateInstance(type, true);
 				asset.name = path;
 				return asset;
+			}
+			int hash = path.IndexOf('#');
+			if (hash >= 0)
+			{
+				type = FindType(path.Substring(hash + 1));
+				path = path.Substring(0, hash);
 			}
 			Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
 			if (t == null) return null;

@@ -36,8 +36,6 @@ public class ResearchTests : GameTest
 			Assert.True(drone.GetComponent<UIButton>().isEnabled);
 			Assert.Equal("500", drone.transform.Find("Label (cost)").GetComponent<UILabel>().text);
 
-			// The list's buttons call its click handler.
-			EventDelegate.Set(drone.GetComponent<UIButton>().onClick, research.buttonClickHandler);
 			UICamera.Notify(drone, "OnClick", null);
 			UIUnitUpgrade upgrade = UISystem.instance.panelUnitUpgrade.GetComponent<UIUnitUpgrade>();
 			Assert.True(upgrade.gameObject.activeSelf);

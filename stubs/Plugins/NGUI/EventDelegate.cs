@@ -1,20 +1,54 @@
 // Replaces NGUI (the engine's UI library): EventDelegate, a callback held in the event lists of buttons, tweens and inputs, and the helpers that fill and run those lists.
+// As the engine's prefabs hold it, an entry is a target component and the name of its method; a callback whose target is no
+// component (a closure) lives only in the running program and is not copied by Instantiate.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
-	Callback mCallback;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+	[NonSerialized] Callback mCallback;
 
-	public EventDelegate(Callback call) { mCallback = call; }
+	public EventDelegate() { }
 
-	public bool isValid { get { return mCallback != null; } }
+	public EventDelegate(Callback call)
+	{
+		mCallback = call;
+		if (call != null && call.Target is MonoBehaviour target)
+		{
+			mTarget = target;
+			mMethodName = call.Method.Name;
+		}
+	}
+
+	// The callback, made from the target and method name the first time an entry read from a prefab needs it.
+	Callback callback
+	{
+		get
+		{
+			if (mCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
+			{
+				MethodInfo method = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				if (method != null) mCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
+				else Debug.LogWarning("EventDelegate: " + mTarget.GetType().Name + " has no method " + mMethodName + "()");
+			}
+			return mCallback;
+		}
+	}
+
+	public bool isValid { get { return callback != null; } }
 
 	public bool Execute()
 	{
-		if (mCallback == null) return false;
-		mCallback();
+		Callback call = callback;
+		if (call == null) return false;
+		call();
 		return true;
 	}
 
@@ -46,7 +80,7 @@ public class EventDelegate
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
 		foreach (EventDelegate d in list)
-			if (d != null && d.mCallback == callback) return d;
+			if (d != null && d.callback == callback) return d;
 		EventDelegate del = new EventDelegate(callback);
 		list.Add(del);
 		return del;
@@ -56,7 +90,7 @@ public class EventDelegate
 	{
 		for (int i = 0; i < list.Count; ++i)
 		{
-			if (list[i] != null && list[i].mCallback == callback)
+			if (list[i] != null && list[i].callback == callback)
 			{
 				list.RemoveAt(i);
 				return true;
