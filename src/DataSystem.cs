@@ -1745,9 +1745,17 @@ public class DataSystem : MonoBehaviour
 		return request("canBuyQuartz", new JSONClass());
 	}
 
+	/// <summary>
+	/// Buys a random quartz from the visiting merchant for its price in diamonds: reply list 1, and
+	/// the result's buyQuartzType ("r1"), which the open merchant panel plays its gacha with.
+	/// </summary>
 	public int buyQuartz()
 	{
-		return request("buyQuartz", new JSONClass());
+		return request("buyQuartz", new JSONClass(), result => {
+			if (UIQuartzMerchant.instance != null) {
+				UIQuartzMerchant.instance.GetComponent<UIQuartzMerchant>().refresh(result["buyQuartzType"].Value);
+			}
+		});
 	}
 
 	/// <summary>

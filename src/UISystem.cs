@@ -217,6 +217,11 @@ public class UISystem : MonoBehaviour
 		case "Button (elementBoard)":
 			UIElementSystem.open("REFINE");
 			break;
+		// The home's shop, on its first tab; closeShop sets the phase back.
+		case "Button (shop)":
+			PHASE = PHASE_WINDOW_OPEN;
+			panelShopList.GetComponent<ShopList>().openShop(ShopList.CATEGORY_CIVIC, false);
+			break;
 		}
 	}
 

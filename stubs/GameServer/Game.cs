@@ -446,7 +446,7 @@ namespace GameServer
 			r.List(1, playerList(doc));
 		}
 
-		// A purchase from the visiting merchant: a random quartz for the price in diamonds; the price is -1 after the last.
+		// A purchase from the visiting merchant: a random quartz for the price in diamonds, named in the result; the price is -1 after the last.
 		void buyQuartz(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
 			JsonObject elements = elementSystem(doc);
@@ -456,7 +456,9 @@ namespace GameServer
 			JsonObject master = settings["elementSystem"].AsObject();
 			string[] colors = { "r", "g", "b" };
 			int level = random.Next(num(master["battleDropQuartzMin"]), num(master["battleDropQuartzMax"]) + 1);
-			addQuartz(elements["quartzes"].AsObject(), colors[random.Next(colors.Length)] + level, 1);
+			string quartz = colors[random.Next(colors.Length)] + level;
+			addQuartz(elements["quartzes"].AsObject(), quartz, 1);
+			r.result = new JsonObject { ["buyQuartzType"] = quartz };
 			int bought = num(merchant["buyCount"]) + 1;
 			JsonArray prices = rules["quartzMerchant"]["prices"].AsArray();
 			merchant["buyCount"] = bought;

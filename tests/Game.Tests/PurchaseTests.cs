@@ -1,88 +1,99 @@
-using System;
-using System.Reflection;
+// Job 13: the shop from home: a structure for resources, one the player cannot afford, VIP, the
+// monthly pass that the store leaves unbought, the quartz merchant once an element refinery stands,
+// and a purchase that only the test's own call makes paid, which the server does not grant.
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
 public class PurchaseTests : GameTest
 {
-	const string SKU = "bbg.diamonds.tier1";
-
-	static GameObject child(GameObject parent, string name)
+	static void click(string path)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
+		UICamera.Notify(GameObject.Find(path), "OnClick", null);
 	}
 
-	// What the scene's view sets: each serialized object field gets a child object of its name.
-	static void fill(Component c)
+	static string text(string path)
 	{
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
-			if (!f.IsDefined(typeof(SerializeField))) continue;
-			GameObject go = child(c.gameObject, f.Name);
-			f.SetValue(c, f.FieldType == typeof(GameObject) ? go : (object)go.AddComponent(f.FieldType));
-		}
+		return GameObject.Find(path).GetComponent<UILabel>().text;
 	}
 
-	// The shop panel with the children ShopList.Start looks up. The VIP panel stays hidden: its Start loads
-	// colour art these tests have none of.
-	static ShopList newShop()
+	static JSONNode player
 	{
-		GameObject panel = new GameObject("Panel (shopList)");
-		GameObject container = child(panel, "GameObject (container)");
-		container.AddComponent<UIGrid>();
-		container.AddComponent<UIScrollView>();
-		child(container, "ShopItem");
-		GameObject row = child(container, "ShopPaidItem");
-		row.AddComponent<UIWidget>();
-		row.AddComponent<UIButton>();
-		fill(row.AddComponent<ShopPaidItem>());
-		child(panel, "GameObject (tabs)");
-		GameObject vip = child(panel, "Panel (vip)");
-		vip.SetActive(false);
-		vip.AddComponent<UIWidget>();
-		fill(vip.AddComponent<UIVipStatus>());
-		child(panel, "Label (noItem)");
-		child(panel, "Button (legal)").AddComponent<UIButton>();
-		return panel.AddComponent<ShopList>();
+		get { return SceneSystem.DATA.dataList[1][0]; }
 	}
 
-	static void buyFirstItem(ShopList shop)
+	// The home's shop button, then a row: the new structure with its build decision.
+	static Buildable buyStructure(string tab, string row, int id)
 	{
-		shop.openShop(ShopList.CATEGORY_RESOURCES, true);
-		GameObject.Find("ShopItem_1").SendMessage("OnClick");
-		Assert.True(SceneSystem.PURCHASE.purchaseProcessing);
-		for (int i = 0; i < 3; i++) Engine.RunFrame();
-		Assert.False(SceneSystem.PURCHASE.purchaseProcessing);
+		UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
+		click(tab);
+		click(row);
+		Assert.True(BootScene.RunUntil(() => GameObject.Find("GameObject (" + id + ")[0]/Panel (buildDecision)") != null, 10));
+		return GameObject.Find("GameObject (" + id + ")[0]").GetComponent<Buildable>();
 	}
 
 	[Fact]
-	public void ShopPurchaseEndsUnpaidUnlessTheTestPaysAndOnlyThenIsValidated()
+	public void TheShopSellsStructuresAndTheMerchantQuartzWhileThePaidItemsAreNeverGranted()
 	{
-		StartLocalizable();
-		PlayerPrefs.DeleteKey("PURCHASE_RECEIPT_BACKUP");
-		SceneSystem.GAME_MODE = SceneSystem.GAME_MODE_PRODUCTION;
-		DataSystem data = NewData();
-		SceneSystem.PURCHASE = new GameObject("Purchase").AddComponent<PurchaseSystem>();
-		ShopList shop = newShop();
-		data.dataList[6] = J("""{"vip": [{"requirePoint": 0}]}""");
-		data.dataList[14] = J("""
-			[{"productID": "bbg.diamonds.tier1", "itemID": 1, "itemType": "diamond", "amount": 100, "vipPoint": 10,
-			  "icon": "Shop_Icon_Diamond_1", "dispOrder": 1, "enable": true, "origin": true, "popular": false, "estimatedJPY": 120}]
-			""");
-		data.dataList[1] = J("""[{"layout": [], "vip": {"point": 0}}]""");
-		for (int i = 0; i < 3; i++) Engine.RunFrame();
-		Assert.True(SceneSystem.PURCHASE.isInited);
+		using (BootServer s = new BootServer()) {
+			s.StartAtHome();
+			GameObject shop = UISystem.instance.panelShopList;
 
-		buyFirstItem(shop);
-		Assert.Equal(string.Empty, PlayerPrefs.GetString("PURCHASE_RECEIPT_BACKUP", string.Empty));
+			// The element refinery, which the star command's level 1 allows; the build decision's yes
+			// (a tap) reaches requestConstruction.
+			buyStructure("Button (tab1)", "ShopItem_8", Status.ID_ELEMENT_REFINERY).requestConstruction();
+			Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && !shop.activeSelf, 600));
+			Assert.Equal(200, player["resource1"].AsInt);
 
-		AndroidInAppPurchaseManager.SimulatePaidPurchaseForTest(SKU);
-		buyFirstItem(shop);
-		// The receipt is backed up on the line before validateReceiptWithAddItem sends it.
-		SimpleJSON.JSONNode backup = J(PlayerPrefs.GetString("PURCHASE_RECEIPT_BACKUP", "[]"));
-		Assert.Equal(1, backup.Count);
-		Assert.Contains(SKU, backup[0]["receipt"].Value);
-		Assert.Equal(SKU, J(backup[0]["itemDetail"].Value)["productID"].Value);
+			// The turret is beyond the 200 left: the popup offers the missing resources for diamonds.
+			buyStructure("Button (tab2)", "ShopItem_1", Status.ID_TURRET_2).requestConstruction();
+			GameObject popup = UISystem.instance.panelPopup;
+			Assert.True(popup.activeSelf && popup.transform.Find("GameObject (missingResources)").gameObject.activeSelf);
+			click("Panel (popup)/Button (closePopup)");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("GameObject (8)[0]") == null && !popup.activeSelf, 10));
+
+			// The paid items with VIP; the monthly pass is not bought.
+			UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
+			click("Button (tab4)");
+			Assert.Equal("0 / 100", text("Panel (vip)/Label (nextPoint)"));
+			Assert.Equal("600", text("ShopItem_1/Label (amount)"));
+			Assert.Equal(string.Empty, text("ShopItem_1/Label (remaining)"));
+			click("Button (vipInfo)");
+			Engine.RunFrame();
+			Assert.Equal(Localizable.parse("MSG_REQUIRED_VIP_POINT").Replace("<amount>", "0"), text("Panel (vipInfo)(Clone)/GameObject (table)/0"));
+			click("Panel (vipInfo)(Clone)/Button (close)");
+
+			// The store answers the pass unpaid: the shop closes and nothing is granted.
+			click("ShopItem_1");
+			Assert.True(BootScene.RunUntil(() => !SceneSystem.PURCHASE.purchaseProcessing && !shop.activeSelf, 10));
+			Assert.True(SceneSystem.DATA.monthlyPassSystem.getRemainingDays() <= 0);
+			Assert.Equal(50, player["diamonds"].AsInt);
+			Assert.Equal(string.Empty, PlayerPrefs.GetString("PURCHASE_RECEIPT_BACKUP", string.Empty));
+
+			// The next start: the refinery stands, so the quartz merchant visits and sells for diamonds.
+			GameTest.Clear();
+			BootScene.Build();
+			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (quartzMerchant)") != null, 60));
+			click("Button (quartzMerchant)");
+			Assert.Equal("0 / 1", text("Panel (quartzMerchant)(Clone)/Label (buyCount)"));
+			Assert.Equal("10", text("Panel (quartzMerchant)(Clone)/Button (buy)/Label (price)"));
+			click("Panel (quartzMerchant)(Clone)/Button (buy)");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Label (quartz)") != null, 600));
+			Assert.Equal(40, player["diamonds"].AsInt);
+			Assert.Equal(1, player["elementSystem"]["quartzes"].Count);
+			click("Panel (quartzMerchant)(Clone)/Button (close)");
+
+			// Made paid by the test, the diamonds are sent with their receipt, backed up first; the
+			// server refuses the receipt and grants nothing.
+			AndroidInAppPurchaseManager.SimulatePaidPurchaseForTest("bbg.diamonds.tier1");
+			UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
+			click("Button (tab4)");
+			click("ShopItem_2");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (error)") != null, 600));
+			JSONNode backup = J(PlayerPrefs.GetString("PURCHASE_RECEIPT_BACKUP", "[]"));
+			Assert.Equal("bbg.diamonds.tier1", J(backup[0]["itemDetail"].Value)["productID"].Value);
+			Assert.Equal(40, player["diamonds"].AsInt);
+		}
 	}
 }
