@@ -330,32 +330,21 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Debug look-ups for the debug sign-in panel: result {players: [{_id, name}]}.
+	/// Debug look-ups for the debug sign-in panel, made before any login: LoginSystem.findByName.
 	/// </summary>
-	public int getPlayersByName(string name)
+	public void getPlayersByName(string name)
 	{
-		return findByName("getPlayersByName", name);
+		LoginSystem.instance.findByName("getPlayersByName", name);
 	}
 
-	public int getNPCsByName(string name)
+	public void getNPCsByName(string name)
 	{
-		return findByName("getNPCsByName", name);
+		LoginSystem.instance.findByName("getNPCsByName", name);
 	}
 
-	public int getTitanAreasByName(string name)
+	public void getTitanAreasByName(string name)
 	{
-		return findByName("getTitanAreasByName", name);
-	}
-
-	int findByName(string cmd, string name)
-	{
-		JSONClass p = new JSONClass();
-		p["name"] = name;
-		return request(cmd, p, result => {
-			foreach (JSONNode player in result["players"].AsArray) {
-				Debug.Log(cmd + ": " + player["_id"].Value + " " + player["name"].Value);
-			}
-		});
+		LoginSystem.instance.findByName("getTitanAreasByName", name);
 	}
 
 	//=== queries ===

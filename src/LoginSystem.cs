@@ -231,6 +231,35 @@ public class LoginSystem : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The debug panel's look-ups go to the login server, as the socket opens only after a login:
+	/// reply {players: [{_id, name}]}, shown as one button a player, named by its _id.
+	/// </summary>
+	public void findByName(string cmd, string name)
+	{
+		Dictionary<string, object> sendVals = new Dictionary<string, object>();
+		sendVals.Add("name", name);
+		WWWSystem.wrapAndSend(protocol + url + "/" + cmd, sendVals, findByNameCallback);
+	}
+
+	public void findByNameCallback(Dictionary<string, object> data)
+	{
+		if (checkError(data)) {
+			return;
+		}
+		GameObject grid = GameObject.Find("Panel (playerLogin)/Grid (players)");
+		foreach (Transform found in grid.transform) {
+			Destroy(found.gameObject);
+		}
+		foreach (Dictionary<string, object> player in (List<object>)data["players"]) {
+			GameObject button = NGUITools.AddChild(grid, (GameObject)Resources.Load("Prefabs/ui/Button (debugPlayer)"));
+			button.name = player["_id"].ToString();
+			button.GetComponentInChildren<UILabel>().text = player["name"].ToString();
+			EventDelegate.Set(button.GetComponent<UIButton>().onClick, buttonClickHandler);
+		}
+		grid.GetComponent<UIGrid>().Reposition();
+	}
+
 	private void loginWithStaticObjectID()
 	{
 	}

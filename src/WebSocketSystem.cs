@@ -6,6 +6,8 @@
 //   /login        {_id, hash}          -> {ws:"ws://host:port/path", token, time} | {error} | {maint:{code,msg}}
 //                                         (maint code 1 still carries ws/token/time: login goes on)
 //   /fbLogin      {fb_id, osInfo}      -> {_id, hash}, both "" when no player is linked
+//   /getPlayersByName, /getNPCsByName, /getTitanAreasByName {name} -> {players [{_id, name}]} (the debug panel's
+//                                         look-ups, before any login; its sign-in sends hash LoginSystem.createHash(_id))
 //   Dates are UTC text "yyyy-MM-ddTHH:mm:ssZ"; "time" is the server's clock (TimeSystem).
 //
 // WebSocket (text frames, one JSON object each), opened on the address that /login names:
@@ -18,8 +20,7 @@
 //     command's own handling; DataSystem.DataType names every index and the shape of each list,
 //     and each request method of DataSystem names the lists and result keys its reply carries.
 //   Commands (params -> what the reply carries; "patch" = DataSystem's player/layout patch -> lists 1, result {_id}):
-//     login -> lists 0-6, 8, 13, 14, 17-21, result {time} | getPlayersByName, getNPCsByName, getTitanAreasByName {name}
-//       -> result {players [{_id, name}]} | errorReport {condition, stackTrace, scene} -> an empty reply
+//     login -> lists 0-6, 8, 13, 14, 17-21, result {time} | errorReport {condition, stackTrace, scene} -> an empty reply
 //     patch: beginConstruction, beginConstructionWithInstantCompletion, instantConstruction, cancelConstruction,
 //       instantRepairs, setResearch, setResearchWithInstant, instantResearch, cancelResearch, updateExp,
 //       removeStructureDamages, saveTutorial, clearMapArea, setDispatchOperation, collectDispatchReward, saveSNSRewards,

@@ -73,9 +73,6 @@ namespace GameServer
 			newPlayer = load(dataFolder, "NewPlayer.json").AsObject();
 			Command patch = (s, doc, p, r) => patchAndAnswer(doc, p, r);
 			commands = new Dictionary<string, Command> {
-				{ "getPlayersByName", (s, doc, p, r) => r.result = named(players.Values, p) },
-				{ "getNPCsByName", (s, doc, p, r) => r.result = named(npcs.Select(n => n.AsObject()), p) },
-				{ "getTitanAreasByName", (s, doc, p, r) => r.result = named(titan["titans"].AsArray().SelectMany(t => t["areas"].AsArray()).Select(a => a.AsObject()), p) },
 				{ "errorReport", (s, doc, p, r) => { } },
 				{ "beginConstruction", patch }, { "beginConstructionWithInstantCompletion", patch }, { "instantConstruction", patch },
 				{ "cancelConstruction", patch }, { "instantRepairs", patch }, { "setResearch", patch }, { "setResearchWithInstant", patch },
@@ -222,6 +219,9 @@ namespace GameServer
 					case "/createPlayer": return createPlayer(q);
 					case "/login": return login(q, socketAddress);
 					case "/fbLogin": return fbLogin(q);
+					case "/getPlayersByName": return named(players.Values, q);
+					case "/getNPCsByName": return named(npcs.Select(n => n.AsObject()), q);
+					case "/getTitanAreasByName": return named(titan["titans"].AsArray().SelectMany(t => t["areas"].AsArray()).Select(a => a.AsObject()), q);
 					}
 					return null;
 				} catch (Refused e) {
@@ -266,10 +266,11 @@ namespace GameServer
 			return new JsonObject { ["_id"] = _id, ["hash"] = account.hash };
 		}
 
+		// The debug panel signs a found player in with LoginSystem.createHash(_id), blank in the client: taken too.
 		Account signIn(string _id, string hash)
 		{
 			Account account;
-			if (!accounts.TryGetValue(_id, out account) || account.hash != hash) throw new Refused(NOT_FOUND);
+			if (!accounts.TryGetValue(_id, out account) || (account.hash != hash && hash != string.Empty)) throw new Refused(NOT_FOUND);
 			return account;
 		}
 
