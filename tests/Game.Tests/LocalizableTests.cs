@@ -1,3 +1,9 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -44,5 +50,36 @@ public class LocalizableTests : GameTest
 		Object.Destroy(localizable.gameObject);
 		Engine.RunFrame();
 		Assert.Equal(string.Empty, Localizable.parse("TEST_GREETING"));
+	}
+
+	static string Here([CallerFilePath] string path = "")
+	{
+		return path;
+	}
+
+	// The keys the code reads: the key-like literals of src/*.cs (Localizable.parse("..."), Localizable's constants, keys
+	// kept in fields and tables) and of the master data (titan and area names), the NPC names the map shows, and the
+	// descriptions' UILocalizable keys. Keys built at run time are listed in the README.
+	[Fact]
+	public void EveryTextKeyTheCodeReadsHasItsText()
+	{
+		string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Here()), "..", ".."));
+		string data = Path.Combine(root, "stubs", "GameServer", "Data");
+		Regex key = new Regex(@"""([A-Z][A-Z0-9]*(?:_[A-Z0-9]+)+)""|parse\s*\(\s*""([^""]+)""\s*\)|""variable"":\s*""([^""]+)""");
+		HashSet<string> keys = new HashSet<string>();
+		foreach (string file in Directory.GetFiles(Path.Combine(root, "src"), "*.cs").Concat(Directory.GetFiles(data, "*.json"))
+			.Concat(Directory.GetFiles(Path.Combine(root, "src", "Resources", "Prefabs"), "*.prefab.json", SearchOption.AllDirectories))) {
+			string text = Regex.Replace(File.ReadAllText(file), @"^\s*//.*$", string.Empty, RegexOptions.Multiline);
+			foreach (Match m in key.Matches(text)) keys.Add(m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value);
+		}
+		foreach (JSONNode npc in JSON.Parse(File.ReadAllText(Path.Combine(data, "Npcs.json"))).AsArray) keys.Add(npc["name"].Value);
+		// Literals of that form that are no text: stored-value names, animation states, review triggers, a button name.
+		keys.ExceptWith(new[] { "PHASE_RESUME", "PURCHASE_RECEIPT_BACKUP", "RED_NONE", "BATTLE_WIN", "STAR_COMMAND_LEVELUP", "UNLOCK_NEW_SHIP", "VIEW_ALLIANCE" });
+
+		StartLocalizable();
+		Localizable.overwriteLocalizeText(JSON.Parse(File.ReadAllText(Path.Combine(data, "AssetBundles", "data", "localize_dl.unity3d")))["Assets/AssetBundles/Data/Localize_DL.txt"].Value);
+		SceneSystem.GAME_MODE = SceneSystem.GAME_MODE_DEVELOPMENT;
+		List<string> missing = keys.Where(k => Localizable.parse(k) == "UNDEFINED:" + k).OrderBy(k => k).ToList();
+		Assert.True(missing.Count == 0, missing.Count + " keys have no text in src/Resources/other/text/Localize.txt: " + string.Join(" ", missing));
 	}
 }

@@ -17,7 +17,7 @@ public class RewardsTests : GameTest
 			UISystem.instance.StartCoroutine(data.snsRewardSystem.openSNS("fb"));
 			Assert.True(BootScene.RunUntil(() => Object.FindObjectOfType<UICommonConfirm>() != null, 300));
 			UICommonConfirm popup = Object.FindObjectOfType<UICommonConfirm>();
-			Assert.Contains("MSG_SNS_REWARD", popup.message);
+			Assert.Equal(Localizable.parse("MSG_SNS_REWARD").Replace("<amount>", amount.ToString()), popup.message);
 			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
 			Assert.Equal(diamonds + amount, data.dataList[1][0]["diamonds"].AsInt);
 			Assert.True(data.dataList[1][0]["snsRewards"]["fb"].AsBool);

@@ -16,7 +16,7 @@ public class TutorialTests : GameTest
 			Assert.True(BootScene.RunUntil(() => lesson.PHASE == 2, 600));
 			Assert.Equal(21f, PinchView.ZOOM);
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (character)") != null, 100));
-			Assert.Contains("TUTORIAL_GET_NEW_CS_MSG_8", GameObject.Find("Panel (character)").GetComponentInChildren<UILabel>().text);
+			Assert.Contains(Localizable.parse("TUTORIAL_GET_NEW_CS_MSG_8"), GameObject.Find("Panel (character)").GetComponentInChildren<UILabel>().text);
 
 			// The messages run out on their own; then the arrow points at the ship bay.
 			Assert.True(BootScene.RunUntil(() => lesson.PHASE == 4, 600));
@@ -52,7 +52,7 @@ public class TutorialTests : GameTest
 			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
 			Assert.NotNull(SceneSystem.DATA.dataList[1][0]["tutorial"]["tutorial_" + AdvancedTutorialSystem.TYPE_VIP_SHORTEN]);
 			UIGuideWindow guide = Object.FindObjectOfType<UIGuideWindow>();
-			Assert.Contains("GUIDE_BUILD_BUILDING", guide.transform.FindChild<UILabel>("Label (message)").text);
+			Assert.Contains(Localizable.parse("GUIDE_BUILD_BUILDING"), guide.transform.FindChild<UILabel>("Label (message)").text);
 		}
 	}
 }
