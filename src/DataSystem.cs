@@ -97,6 +97,9 @@ public class DataSystem : MonoBehaviour
 	void Awake()
 	{
 		dataList.onSetData += onSetData;
+		// Until the login reply, the player list reads as a JSON null: [0]["alliance"] is missing
+		// (UIChat.Start, in every scene, finds no alliance), and PurchaseSystem still waits for it.
+		dataList[(int)DataType.Player] = JSON.Parse("null");
 	}
 
 	//=== network ===
