@@ -1508,6 +1508,11 @@ public class DataSystem : MonoBehaviour
 
 	void onAllianceLoaded(JSONNode result)
 	{
+		// The open-chat button, hidden by UIChat at the start for a player without an alliance,
+		// follows a membership made or left in this run.
+		if (UISystem.instance != null) {
+			UISystem.instance.buttonOpenChat.SetActive(UIAllianceSystem.checkIsInAlliance());
+		}
 		if (ALLIANCE_DATA_LOADED_EVENT != null) {
 			ALLIANCE_DATA_LOADED_EVENT();
 		}
@@ -1602,6 +1607,22 @@ public class DataSystem : MonoBehaviour
 	public int rejectAlliance(string playerID)
 	{
 		return request("rejectAlliance", allianceRequest(playerID), onAllianceLoaded);
+	}
+
+	/// <summary>
+	/// Gives a member of the player's alliance a rank (UIAllianceSystem.ALLIANCE_MEMBER_TYPE_*):
+	/// reply lists 1 and 8.
+	/// </summary>
+	public int changeAllianceMemberRank(string playerID, int rank)
+	{
+		JSONClass p = allianceRequest(playerID);
+		p["rank"] = num(rank);
+		return request("changeAllianceMemberRank", p, onAllianceLoaded);
+	}
+
+	public int kickOutAllianceMember(string playerID)
+	{
+		return request("kickOutAllianceMember", allianceRequest(playerID), onAllianceLoaded);
 	}
 
 	/// <summary>

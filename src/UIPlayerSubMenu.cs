@@ -51,6 +51,19 @@ public class UIPlayerSubMenu : MonoBehaviour
 		case "Visit":
 			SceneSystem.DATA.getPlayerByUid(playerID, "player", SceneSystem.SCENE_VISIT);
 			break;
+		// What UIMembersListable offers the leader and sub-leaders on a member's row.
+		case "Promote to Leader":
+			SceneSystem.DATA.changeAllianceMemberRank(playerID, UIAllianceSystem.ALLIANCE_MEMBER_TYPE_LEADER);
+			break;
+		case "Promote to SubLeader":
+			SceneSystem.DATA.changeAllianceMemberRank(playerID, UIAllianceSystem.ALLIANCE_MEMBER_TYPE_SUBLEADER);
+			break;
+		case "Demote to member":
+			SceneSystem.DATA.changeAllianceMemberRank(playerID, UIAllianceSystem.ALLIANCE_MEMBER_TYPE_NORMAL);
+			break;
+		case "Kick Out":
+			SceneSystem.DATA.kickOutAllianceMember(playerID);
+			break;
 		}
 		Destroy(gameObject);
 		if (onClick != null) {

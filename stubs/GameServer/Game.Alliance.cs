@@ -22,7 +22,7 @@ namespace GameServer
 		void addAllianceCommands()
 		{
 			commands["getAlliance"] = (s, doc, p, r) => {
-				string _id = str(p["_id"]);
+				string _id = flag(p["own"]) ? ownOrApplied(doc) : str(p["_id"]);
 				if (!alliances.ContainsKey(_id)) throw new Refused(NOT_FOUND);
 				r.List(flag(p["own"]) ? 8 : 9, allianceView(_id));
 			};
@@ -32,6 +32,8 @@ namespace GameServer
 			commands["leaveAlliance"] = leaveAlliance;
 			commands["approvalAlliance"] = (s, doc, p, r) => answerApplicant(doc, p, r, true);
 			commands["rejectAlliance"] = (s, doc, p, r) => answerApplicant(doc, p, r, false);
+			commands["changeAllianceMemberRank"] = changeAllianceMemberRank;
+			commands["kickOutAllianceMember"] = kickOutAllianceMember;
 			commands["sendAllianceRecruit"] = (s, doc, p, r) => {
 				JsonObject alliance = ownAlliance(doc);
 				post(alliance, doc, "recruit", str(alliance["description"]));
@@ -56,6 +58,12 @@ namespace GameServer
 			JsonObject alliance;
 			if (!alliances.TryGetValue(str(doc["alliance"]), out alliance)) throw new Refused(NOT_ALLOWED);
 			return alliance;
+		}
+
+		// The player's alliance, or for an applicant the one applied to.
+		static string ownOrApplied(JsonObject doc)
+		{
+			return str(doc["alliance"]) != "-1" ? str(doc["alliance"]) : str(doc["requestAlliance"]);
 		}
 
 		static JsonObject memberOf(JsonObject alliance, string _id)
@@ -174,7 +182,7 @@ namespace GameServer
 		void answerMembership(JsonObject doc, Reply r)
 		{
 			r.List(1, playerList(doc));
-			r.List(8, allianceView(str(doc["alliance"])));
+			r.List(8, allianceView(ownOrApplied(doc)));
 		}
 
 		void searchAlliance(Session s, JsonObject doc, JsonObject p, Reply r)
@@ -288,6 +296,40 @@ namespace GameServer
 				push(_id, new JsonObject { ["1"] = playerList(other) });
 			}
 			r.List(8, allianceView(str(alliance["_id"])));
+		}
+
+		// The leader or a sub-leader gives a lower member another rank, not above the own; handing over the lead makes the
+		// leader a sub-leader.
+		void changeAllianceMemberRank(Session s, JsonObject doc, JsonObject p, Reply r)
+		{
+			JsonObject alliance = ownAlliance(doc);
+			JsonObject own = memberOf(alliance, str(doc["_id"])), member = memberOf(alliance, str(p["_id"]));
+			int rank = num(p["rank"]), ownRank = num(own["rank"]);
+			if (ownRank > SUBLEADER || member == null || num(member["rank"]) <= ownRank || rank < ownRank || rank > MEMBER) throw new Refused(NOT_ALLOWED);
+			member["rank"] = rank;
+			players[str(member["_id"])]["allianceRank"] = rank;
+			if (rank == LEADER) {
+				own["rank"] = SUBLEADER;
+				doc["allianceRank"] = SUBLEADER;
+			}
+			pushAlliance(alliance, str(doc["_id"]));
+			answerMembership(doc, r);
+		}
+
+		// The leader, or a sub-leader for a member, puts a member out of the alliance.
+		void kickOutAllianceMember(Session s, JsonObject doc, JsonObject p, Reply r)
+		{
+			JsonObject alliance = ownAlliance(doc);
+			JsonObject member = memberOf(alliance, str(p["_id"]));
+			int rank = num(memberOf(alliance, str(doc["_id"]))["rank"]);
+			if (member == null || rank > SUBLEADER || num(member["rank"]) <= rank) throw new Refused(NOT_ALLOWED);
+			JsonObject other = players[str(member["_id"])];
+			post(alliance, other, "leave", string.Empty);
+			alliance["members"].AsArray().Remove(member);
+			clearMembership(other);
+			push(str(other["_id"]), new JsonObject { ["1"] = playerList(other), ["8"] = null });
+			pushAlliance(alliance, str(doc["_id"]));
+			answerMembership(doc, r);
 		}
 
 		// Sends one of the player's capital ships to a member's aid (the patch marks it away until its aliment date): it is
