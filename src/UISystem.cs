@@ -195,6 +195,13 @@ public class UISystem : MonoBehaviour
 		case "Button (sos)":
 			GetComponentInChildren<UISosRequest>(true).open();
 			break;
+		// The alliance hall's sub menu: the aid ships received.
+		case "Button (aliment)":
+			UIAliment.open();
+			break;
+		case "Button (openChat)":
+			panelChat.GetComponent<UIChat>().openChatLog(buttonOpenChat);
+			break;
 		// The sub menu of the selected structure.
 		case "Button (cancelBuild)":
 			gameObject.AddComponent<Confirmation>().mode = Confirmation.CANCEL_BUILD;
