@@ -1,4 +1,6 @@
-// Job 11: the alliance panel as the profile, the chat and the rankings open it, driven through its buttons' handler.
+// Job 11: the alliance panel as the profile, the chat and the rankings open it, driven through its buttons; two players
+// on one server, each start of the program signed in as one of them.
+using System;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
@@ -6,12 +8,10 @@ using Xunit;
 
 public class AllianceTests : GameTest
 {
-	// What the panel's prefab buttons call: its handler, with the clicked button as UIButton.current.
-	internal static void click(UIAllianceSystem alliance, string path)
+	// A click on the object at path under root (on root itself with no path).
+	internal static void click(Component root, string path = "")
 	{
-		UIButton.current = alliance.transform.Find(path).GetComponent<UIButton>();
-		alliance.buttonClickHandler();
-		UIButton.current = null;
+		UICamera.Notify((path == "" ? root.transform : root.transform.Find(path)).gameObject, "OnClick", null);
 	}
 
 	static string announcement()
@@ -20,78 +20,221 @@ public class AllianceTests : GameTest
 		return UISystem.instance.transform.Find("Label (announcement)").GetComponent<UILabel>().text;
 	}
 
-	/// <summary>
-	/// Opens the alliance panel at home and creates an alliance of the given name from its settings page.
-	/// </summary>
-	internal static UIAllianceSystem createAlliance(string name, bool tryEmptyName = false)
+	static void run(Func<bool> done)
+	{
+		Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && done(), 600));
+	}
+
+	// A new start of the program: the stored player, or (name given) a new player on a new device, past the home
+	// lesson that would come before all else.
+	static void restart(BootServer server, string newName = null)
+	{
+		string name = BootScene.PlayerName;
+		try {
+			if (newName != null) {
+				PlayerPrefs.DeleteAll();
+				EncryptedPlayerPrefs.SetInt("tutorial_" + AdvancedTutorialSystem.TYPE_VIP_SHORTEN, 1);
+				BootScene.PlayerName = newName;
+			}
+			Engine.Reset();
+			SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
+			SceneSystem.PHASE = SceneSystem.PHASE_NONE;
+			server.StartAtHome();
+		} finally {
+			BootScene.PlayerName = name;
+		}
+	}
+
+	// The device of a player signed up before.
+	static void signIn(BootServer server, string[] account)
+	{
+		EncryptedPlayerPrefs.SetString("_id" + LoginSystem.idPostFix, account[0]);
+		EncryptedPlayerPrefs.SetString("hash" + LoginSystem.idPostFix, account[1]);
+		restart(server);
+	}
+
+	static UIAllianceSystem open(Func<UIAllianceSystem, GameObject> page)
 	{
 		UIAllianceSystem alliance = SceneSystem.WORLD.GetComponent<SceneSystem>().instanceUI("ui/Panel (alliance)").GetComponent<UIAllianceSystem>();
-		Assert.True(BootScene.RunUntil(() => alliance.createJoinUI.activeSelf && WebSocketSystem.isSentAll(), 600));
-		click(alliance, "GameObject (createJoin)/Button (createAlliance)");
-		Assert.True(alliance.settingsUI.activeSelf);
-		if (tryEmptyName) {
-			// A nameless alliance is refused with a message, and nothing is sent.
-			click(alliance, "GameObject (settings)/Button (createSettings)");
-			Assert.Equal(Localizable.parse("MSG_INPUT_ALLIANCE_NAME"), announcement());
-			Assert.True(WebSocketSystem.isSentAll());
-			Assert.Equal("-1", SceneSystem.DATA.dataList[1][0]["alliance"].Value);
-		}
-		alliance.settingsUI.GetComponent<UIAllianceSetting>().nameLabel.value = name;
-		click(alliance, "GameObject (settings)/Button (createSettings)");
-		Assert.True(BootScene.RunUntil(() => alliance.inAllianceUI.activeSelf && WebSocketSystem.isSentAll(), 600));
+		run(() => page(alliance).activeSelf);
 		return alliance;
 	}
 
+	// The yes of the confirmation that the last click opened.
+	static void confirm()
+	{
+		click(UnityEngine.Object.FindObjectOfType<UICommonConfirm>(), "GameObject (buttons)/Button (yes)");
+	}
+
+	/// <summary>
+	/// Opens the alliance panel at home and creates an alliance of the given name from its settings page, with what
+	/// choose picks there.
+	/// </summary>
+	internal static UIAllianceSystem createAlliance(string name, Action<UIAllianceSystem> choose = null)
+	{
+		UIAllianceSystem alliance = open(a => a.createJoinUI);
+		click(alliance, "GameObject (createJoin)/Button (createAlliance)");
+		Assert.True(alliance.settingsUI.activeSelf);
+		if (choose != null) choose(alliance);
+		alliance.settingsUI.GetComponent<UIAllianceSetting>().nameLabel.value = name;
+		click(alliance, "GameObject (settings)/Button (createSettings)");
+		run(() => alliance.inAllianceUI.activeSelf);
+		return alliance;
+	}
+
+	static Transform memberRow(UIAllianceSystem alliance, string name)
+	{
+		return alliance.inAllianceUI.transform.Find("GameObject (list)/GameObject (scrollable)/GameObject (member)").Cast<Transform>()
+			.First(row => row.Find("Label (name)").GetComponent<UILabel>().text == name);
+	}
+
+	// The leader's menu on a member's row.
+	static void memberAction(string name, string action)
+	{
+		UIAllianceSystem alliance = open(a => a.inAllianceUI);
+		click(memberRow(alliance, name), "Button (view)");
+		click(UISystem.instance, "Panel (playerSubMenu)/" + action);
+		run(() => alliance == null);
+	}
+
 	[Fact]
-	public void PlayerPaysForANewAllianceAndLeadsIt()
+	public void PlayerPaysForANewAllianceWithAChosenSymbolAndSetsItUpOnALaterStart()
 	{
 		using (BootServer server = new BootServer()) {
 			server.StartAtHome();
 			int resource1 = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
-			UIAllianceSystem alliance = createAlliance("Vanguard", true);
+			UIAllianceSystem alliance = createAlliance("Vanguard", a => {
+				// A nameless alliance is refused with a message, and nothing is sent.
+				click(a, "GameObject (settings)/Button (createSettings)");
+				Assert.Equal(Localizable.parse("MSG_INPUT_ALLIANCE_NAME"), announcement());
+				Assert.True(WebSocketSystem.isSentAll());
+				Assert.Equal("-1", SceneSystem.DATA.dataList[1][0]["alliance"].Value);
+				// The symbol opens its editor: a field and an emblem picked, then OK.
+				click(a, "GameObject (settings)/Sprite (symbol)");
+				UIAllianceSymbolEdit edit = a.GetComponentInChildren<UIAllianceSymbolEdit>();
+				for (int i = 0; i < 10; i++) Engine.RunFrame();
+				click(edit.fieldGrid.transform.GetChild(2));
+				click(edit.emblemGrid.transform.GetChild(3));
+				click(edit, "Button (ok)");
+				Assert.False(edit.gameObject.activeSelf);
+			});
 
 			JSONNode player = SceneSystem.DATA.dataList[1][0];
 			Assert.Equal(SceneSystem.DATA.dataList[8]["_id"].Value, player["alliance"].Value);
+			Assert.Equal("2,3", SceneSystem.DATA.dataList[8]["emblem"].Value);
 			Assert.Equal(resource1 - SceneSystem.DATA.dataList[6]["alliance"]["allianceCreateCost"].AsInt, player["resource1"].AsInt);
 			Transform list = alliance.inAllianceUI.transform.Find("GameObject (list)/GameObject (scrollable)");
-			Assert.Equal("Vanguard", list.Find("GameObject (header)/Label (allianceName)").GetComponent<UILabel>().text);
 			Assert.Equal("1/50", list.Find("GameObject (header)/Label (allianceMembers)").GetComponent<UILabel>().text);
-			Transform row = list.Find("GameObject (member)/0");
-			Assert.Equal(BootScene.PlayerName, row.Find("Label (name)").GetComponent<UILabel>().text);
-			Assert.Equal("◇" + UIAllianceSystem.getMemberTypeString(UIAllianceSystem.ALLIANCE_MEMBER_TYPE_LEADER), row.Find("Label (type)").GetComponent<UILabel>().text);
-			Assert.Equal(UIAllianceSystem.ALLIANCE_MEMBER_TYPE_LEADER, alliance.memberType);
+			Assert.Equal("◇" + UIAllianceSystem.getMemberTypeString(UIAllianceSystem.ALLIANCE_MEMBER_TYPE_LEADER), memberRow(alliance, BootScene.PlayerName).Find("Label (type)").GetComponent<UILabel>().text);
 			Assert.True(alliance.settingsButton.activeSelf);
+
+			// On a later start the panel opens on the own alliance; its settings show the stored symbol and save.
+			restart(server);
+			alliance = open(a => a.inAllianceUI);
+			Assert.Equal("Vanguard", alliance.inAllianceUI.transform.Find("GameObject (list)/GameObject (scrollable)/GameObject (header)/Label (allianceName)").GetComponent<UILabel>().text);
+			click(alliance, "GameObject (inAlliance)/Button (settings)");
+			UIAllianceSetting settings = alliance.settingsUI.GetComponent<UIAllianceSetting>();
+			Assert.Equal(new[] { 2, 3 }, new[] { settings.symbol.fieldNo, settings.symbol.emblemNo });
+			settings.descriptionLabel.value = "Friends welcome";
+			click(alliance, "GameObject (settings)/Button (saveSettings)");
+			run(() => alliance.inAllianceUI.activeSelf);
+			Assert.Equal("Friends welcome", SceneSystem.DATA.dataList[8]["description"].Value);
+			Assert.Equal("2,3", SceneSystem.DATA.dataList[8]["emblem"].Value);
 		}
 	}
 
 	[Fact]
-	public void SosRequestIsPostedToTheAllianceLogAndTheNextWaitsForTheInterval()
+	public void AnApplicantIsApprovedOnTheLeadersNextStartThenPromotedAndKickedOut()
 	{
 		using (BootServer server = new BootServer()) {
 			server.StartAtHome();
+			string[] leader = { LoginSystem._id, LoginSystem.hash };
+			createAlliance("Vanguard", a => a.settingsUI.GetComponent<UIAllianceSetting>().joinMethodBox.index = UIAllianceSystem.ALLIANCE_JOIN_REQUIRES_APPROVAL);
+
+			// Another player finds the alliance and applies; the panel shows the alliance with the application.
+			restart(server, "Applicant");
+			UIAllianceSystem alliance = open(a => a.createJoinUI);
+			click(alliance, "GameObject (createJoin)/Button (joinAlliance)");
+			click(alliance, "GameObject (search)/Button (search)");
+			Transform found = null;
+			run(() => (found = alliance.searchAllianceTable.transform.Find("0000")) != null);
+			Assert.Equal("Vanguard", found.Find("Label (name)").GetComponent<UILabel>().text);
+			click(found, found.Cast<Transform>().First(t => t.name.StartsWith("VIEW")).name);
+			run(() => alliance.joinButton.activeInHierarchy);
+			click(alliance, "GameObject (inAlliance)/Button (join)");
+			confirm();
+			run(() => alliance.memberType == UIAllianceSystem.ALLIANCE_MEMBER_TYPE_WAITING && alliance.inAllianceUI.activeSelf);
+			Assert.Equal("Vanguard", SceneSystem.DATA.dataList[8]["name"].Value);
+			Assert.True(memberRow(alliance, "Applicant").Find("Sprite (frame)").gameObject.activeSelf);
+			string applicant = SceneSystem.DATA.dataList[1][0]["_id"].Value;
+
+			// The leader's next start: the own page lists the applicant, who is approved.
+			signIn(server, leader);
+			alliance = open(a => a.inAllianceUI);
+			click(memberRow(alliance, "Applicant"), "APPROVAL" + applicant);
+			confirm();
+			run(() => SceneSystem.DATA.dataList[8]["members"].Count == 2);
+			click(alliance, "Button (closeAlliance)");
+			run(() => alliance == null);
+
+			memberAction("Applicant", "Promote to SubLeader");
+			Assert.Equal(UIAllianceSystem.ALLIANCE_MEMBER_TYPE_SUBLEADER, SceneSystem.DATA.dataList[8]["members"][1]["rank"].AsInt);
+			memberAction("Applicant", "Kick Out");
+			Assert.Equal(1, SceneSystem.DATA.dataList[8]["members"].Count);
+		}
+	}
+
+	[Fact]
+	public void AMemberJoinsTheRecommendedAllianceAsksForAidAndSendsADispatch()
+	{
+		using (BootServer server = new BootServer()) {
+			server.StartAtHome();
+			string[] leader = { LoginSystem._id, LoginSystem.hash };
 			click(createAlliance("Vanguard"), "Button (closeAlliance)");
+
+			// A new player is shown the open alliance at home and joins it; the chat opens from its button.
+			restart(server, "Ally");
+			UIRecommendAlliance recommended = UnityEngine.Object.FindObjectOfType<UIRecommendAlliance>();
+			Assert.Equal("Vanguard", recommended.transform.Find("GameObject (alliance)/Label (allianceName)").GetComponent<UILabel>().text);
+			click(recommended, "Button (join)");
+			run(() => UIAllianceSystem.checkIsInAlliance());
 			UIChat chat = UISystem.instance.panelChat.GetComponent<UIChat>();
-			chat.openChatLog(UISystem.instance.buttonOpenChat);
-			SceneSystem.DATA.addChatLog("Hello, allies");
+			click(UISystem.instance.buttonOpenChat.transform);
+			Assert.True(chat.gameObject.activeSelf);
+			click(chat, "Button (closeChat)");
+
 			// What the alliance hall's sub menu and the request panel's send button call.
 			UISosRequest sos = UISystem.instance.GetComponentInChildren<UISosRequest>(true);
 			sos.open();
-			Assert.True(sos.gameObject.activeSelf);
 			sos.inputHelp.value = "Send ships";
 			sos.submit();
-			Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && SceneSystem.DATA.chatSystem.getChatDataList().Count() == 2, 600));
-
-			UICamera.Notify(chat.transform.Find("Button (tabAllianceLog)").gameObject, "OnClick", null);
-			for (int i = 0; i < 5; i++) Engine.RunFrame();
-			UIChatRow[] rows = chat.transform.Find("GameObject (container)/Table").GetComponentsInChildren<UIChatRow>().Where(r => r.data != null).ToArray();
-			Assert.Single(rows);
-			Assert.Equal("sos", rows[0].data.type);
-			Assert.Equal("Send ships", rows[0].transform.Find("Label (message)").GetComponent<UILabel>().text);
-			Assert.Equal("Vanguard", chat.transform.Find("Panel (allianceLog)/Label (allianceName)").GetComponent<UILabel>().text);
-
+			run(() => SceneSystem.DATA.chatSystem.getChatDataList().Count() == 2);
 			sos.open();
 			Assert.Equal(Localizable.parse("MSG_WAIT_BEFORE_NEXT_REQUEST"), announcement());
 			Assert.False(sos.gameObject.activeSelf);
+
+			// The dispatch, from the alliance panel: the small plan, confirmed, is paid and under way.
+			int resource1 = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
+			UIAllianceSystem alliance = open(a => a.inAllianceUI);
+			click(alliance, "GameObject (inAlliance)/Button (dispatch)");
+			Engine.RunFrame();
+			click(alliance, "GameObject (dispatch)/GameObject (plans)/ListObject_1");
+			click(GameObject.Find("Panel (confirmation)").transform, "Button (yes)");
+			run(() => SceneSystem.DATA.dataList[1][0]["dispatch"] != null);
+			Assert.Equal(resource1 - SceneSystem.DATA.dataList[6]["dispatch"]["data"][0][0][0].AsInt, SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
+			Assert.False(alliance.transform.Find("GameObject (dispatch)/GameObject (plans)/ListObject_2").gameObject.activeSelf);
+
+			// The leader's alliance log holds the request; its send button wants an alliance hall, which a new base lacks.
+			signIn(server, leader);
+			chat = UISystem.instance.panelChat.GetComponent<UIChat>();
+			click(UISystem.instance.buttonOpenChat.transform);
+			click(chat, "Button (tabAllianceLog)");
+			for (int i = 0; i < 5; i++) Engine.RunFrame();
+			UIChatRow row = chat.transform.Find("GameObject (container)/Table").GetComponentsInChildren<UIChatRow>().Single(r => r.data != null && r.data.type == "sos");
+			Assert.Equal("Send ships", row.transform.Find("Label (message)").GetComponent<UILabel>().text);
+			Assert.Equal("Vanguard", chat.transform.Find("Panel (allianceLog)/Label (allianceName)").GetComponent<UILabel>().text);
+			click(row, "Button (send)");
+			Assert.Equal(Localizable.parse("MSG_BUILD_ALLILANCE_HALL_FOR_REINFORCEMENT"), announcement());
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Job 12: the alliance chat, opened from its button's handler and sent through its submit button.
+// Job 12: the alliance chat, opened from its button after the alliance is made and sent through its submit button.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,8 +13,10 @@ public class ChatTests : GameTest
 			UIAllianceSystem alliance = AllianceTests.createAlliance("Vanguard");
 			AllianceTests.click(alliance, "Button (closeAlliance)");
 
+			// The open-chat button, hidden at the start for a player without an alliance, shows and opens the chat.
+			Assert.True(UISystem.instance.buttonOpenChat.activeSelf);
+			AllianceTests.click(UISystem.instance.buttonOpenChat.transform);
 			UIChat chat = UISystem.instance.panelChat.GetComponent<UIChat>();
-			chat.openChatLog(UISystem.instance.buttonOpenChat);
 			Assert.True(chat.gameObject.activeSelf);
 			Transform panel = chat.transform.Find("Panel (chatLog)");
 			panel.Find("Input").GetComponent<UIInput>().value = "Hello, allies";
