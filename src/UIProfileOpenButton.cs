@@ -24,4 +24,12 @@ public class UIProfileOpenButton : MonoBehaviour
             this._targetPlayerID = value;
         }
     }
+
+    /// <summary>
+    /// The button's click: the profile of the target player, the player's own when none was set.
+    /// </summary>
+    public void click()
+    {
+        SceneSystem.WORLD.GetComponent<SceneSystem>().instanceUI("ui/Panel (profile)").GetComponent<Profile>().open(this.targetPlayerID);
+    }
 }

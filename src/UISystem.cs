@@ -66,7 +66,10 @@ public class UISystem : MonoBehaviour
 		instance = this;
 		if (SceneSystem.SCENE == SceneSystem.SCENE_HOME) {
 			panelPlayerInfo.SetActive(true);
+			panelSideMenu.SetActive(true);
 			GetComponentInChildren<UIAttackLog>(true).gameObject.SetActive(true);
+			// Built hidden, as the attack log is, for the galaxy map's titan assault log button.
+			UITABattleLog.create();
 		}
 		if (SceneSystem.isBattle) {
 			gameObject.AddComponent<BattleResultSystem>();
@@ -216,6 +219,50 @@ public class UISystem : MonoBehaviour
 			break;
 		case "Button (elementBoard)":
 			UIElementSystem.open("REFINE");
+			break;
+		// The galaxy button and the options of the star or cloud chosen on the map.
+		case "Button (galaxyView)":
+			GalaxySystem.instance.switchView();
+			break;
+		case "Button (scout)":
+			GalaxySystem.instance.scoutSelectedEnemy();
+			break;
+		case "Button (explore)":
+			GalaxySystem.instance.exploreUnknownBase();
+			break;
+		case "Button (removeMapArea)":
+			GalaxySystem.instance.clearMapArea();
+			break;
+		// The galaxy map's logs; each log's close button ends its phase.
+		case "Button (attackLog)":
+			PHASE = PHASE_WINDOW_OPEN;
+			GetComponentInChildren<UIAttackLog>(true).gameObject.SetActive(true);
+			break;
+		case "Button (TALog)":
+			pushBlockingUI();
+			UITABattleLog.instance.openTABattleLog();
+			break;
+		case "Button (openChat)":
+			panelChat.GetComponent<UIChat>().openChatLog(UIButton.current.gameObject);
+			break;
+		// The home's side menu.
+		case "Button (ranking)":
+			UIRankings.open();
+			break;
+		case "Button (alliance)":
+			SceneSystem.WORLD.GetComponent<SceneSystem>().instanceUI("ui/Panel (alliance)");
+			break;
+		// The panel destroys itself on closing, so each opening is a new one from the template this panel holds.
+		case "Button (achievements)":
+			PHASE = PHASE_WINDOW_OPEN;
+			NGUITools.AddChild(gameObject, transform.Find("Panel (achievements)").gameObject).SetActive(true);
+			break;
+		case "Button (news)":
+			UINewsAndMessagesSystem.open();
+			break;
+		case "Button (taJump)":
+			SceneTransition.wipeIn();
+			SceneSystem.DATA.getTitanAssaultByUid(SceneSystem.DATA.titanAssaultSystem.taStatus._id);
 			break;
 		}
 	}

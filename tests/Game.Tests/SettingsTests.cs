@@ -17,9 +17,8 @@ public class SettingsTests : GameTest
 			AudioSource music = SceneSystem.WORLD.GetComponents<AudioSource>()[0];
 			Assert.True(music.isPlaying);
 
-			// What the side menu's settings button calls.
 			UISettingsSystem settings = UISystem.instance.panelSettings.GetComponent<UISettingsSystem>();
-			settings.open();
+			click(UISystem.instance.transform, "Panel (sideMenu)/Button (settings)");
 			Engine.RunFrame();
 			click(settings.transform, "GameObject (settings)/Button (music)");
 			Engine.RunFrame();
@@ -27,15 +26,21 @@ public class SettingsTests : GameTest
 			Assert.True(settings.transform.Find("GameObject (settings)/Button (music)/Label (buttonLabelOff)/Sprite (panel)").gameObject.activeSelf);
 			Assert.Equal("English", settings.transform.FindChild<UILabel>("GameObject (settings)/Button (language)/Label (languageName)").text);
 
+			// The news tab lists the server's news; an item opens its page.
+			click(settings.transform, "Button (tabNews)");
+			Assert.Equal("Welcome", settings.transform.FindChild<UILabel>("GameObject (news)/0/Label (buttonTitle)").text);
+			click(settings.transform, "GameObject (news)/0");
+			Assert.Equal("Welcome, commander.", settings.transform.FindChild<UILabel>("GameObject (newsDetails)/GameObject (container)/GameObject (scrollView)/Label (content)").text);
+			click(settings.transform, "Button (tabSettings)");
+
 			click(settings.transform, "GameObject (settings)/Button (language)");
 			click(settings.transform, "GameObject (language)/GameObject (grid)/Japanese");
-			// The confirm dialog's yes button.
-			UISystem.instance.GetComponentInChildren<UICommonConfirm>().onYes();
+			click(UISystem.instance.GetComponentInChildren<UICommonConfirm>().transform, "GameObject (buttons)/Button (yes)");
 			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
 
 			Assert.Equal("jp", Localizable.SELECTED_LANGUAGE);
 			settings = UISystem.instance.panelSettings.GetComponent<UISettingsSystem>();
-			settings.open();
+			click(UISystem.instance.transform, "Panel (sideMenu)/Button (settings)");
 			Engine.RunFrame();
 			Assert.Equal("日本語", settings.transform.FindChild<UILabel>("GameObject (settings)/Button (language)/Label (languageName)").text);
 			Assert.False(music.isPlaying);
@@ -51,14 +56,8 @@ public class SettingsTests : GameTest
 			Assert.Equal(BootScene.PlayerName, header.FindChild<UILabel>("Label (name)").text);
 			Assert.Equal("1", header.FindChild<UILabel>("Label (playerLevel)").text);
 
-			// A list row as the alliance members list makes it for the player's own entry.
-			GameObject row = new GameObject("row");
-			row.AddComponent<UIPanel>();
-			UIPlayerSubMenuButton button = row.AddComponent<UIPlayerSubMenuButton>();
-			button.targetPlayerID = SceneSystem.DATA.dataList[1][0]["_id"].Value;
-			button.buttonList = new string[] {"Profile"};
-			button.click();
-			UICamera.Notify(UISystem.instance.transform.Find("Panel (playerSubMenu)/Profile").gameObject, "OnClick", null);
+			// The header opens the player's own profile.
+			UICamera.Notify(header.gameObject, "OnClick", null);
 
 			Transform view = SceneSystem.UI.GetComponentInChildren<Profile>().transform.Find("GameObject (view)");
 			Assert.True(view.gameObject.activeSelf);
