@@ -1,5 +1,6 @@
 // Job 9: replays and the attack log. Another player attacks the player's base and wins; the player's attack log lists
 // the attack and plays its replay.
+using System.Reflection;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -17,26 +18,41 @@ public class ReplayTests : GameTest
 		server.StartAtHome();
 	}
 
-	// The signed-in player scouts defenderID's star on the galaxy map, attacks it and destroys its star command; the
-	// battle scene records the replay and BattleResultSystem saves it with the result.
+	static void click(Transform root, string path)
+	{
+		UICamera.Notify(root.Find(path).gameObject, "OnClick", null);
+	}
+
+	// The home's galaxy button, pressed once the map may switch (half a second after the last switch).
+	static GalaxySystem openGalaxyMap()
+	{
+		GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
+		for (int i = 0; i < 20; i++) Engine.RunFrame();
+		click(UISystem.instance.transform, "Button (galaxyView)");
+		Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
+		return galaxy;
+	}
+
+	// The signed-in player taps defenderID's star on the galaxy map, scouts it, attacks it and destroys its star
+	// command; the battle scene records the replay and BattleResultSystem saves it with the result.
 	static void attackAndWin(string defenderID)
 	{
 		foreach (int lesson in new[] { 8, 9, 13, 24, 25, 50, 53, 58 }) AdvancedTutorialSystem.saveTutorial(lesson, 1);
-		GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
-		for (int i = 0; i < 20; i++) Engine.RunFrame();
-		galaxy.switchView();
-		Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
+		GalaxySystem galaxy = openGalaxyMap();
 		JSONNode map = SceneSystem.DATA.dataList[5];
 		for (int i = 0; i < map.Count; i++) {
-			if (map[i]["_id"].Value == defenderID) galaxy.selectedStar = galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt).GetComponent<GalaxyStar>();
+			if (map[i]["_id"].Value == defenderID) {
+				// The tap's hit; the map handles it on release.
+				Inputs.hits = new[] { new RaycastHit { collider = galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt).GetComponent<Collider>() } };
+				typeof(GalaxySystem).GetMethod("checkTouched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(galaxy, null);
+			}
 		}
-		galaxy.selectedObj = galaxy.selectedStar.gameObject;
-		galaxy.scoutSelectedEnemy();
+		click(UISystem.instance.panelNPCOptions.transform, "Button (scout)");
 		Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && LayoutSystem.instance != null
 			&& LayoutSystem.instance.isCreatedLayout && WebSocketSystem.isSentAll(), 3000));
 		Assert.Equal(ReplaySystem.Mode.RECORDER, ReplaySystem.mode);
 
-		UISystem.instance.attackButtonHandler(false);
+		click(UISystem.instance.transform, "Panel (dropShipUI)/Panel (scout)/Button (attackBase)");
 		BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
 		Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
 		HealthSystem starCommand = BattleSystem.instance.enemyStarCommand.GetComponent<HealthSystem>();
@@ -74,9 +90,11 @@ public class ReplayTests : GameTest
 			restart(server);
 			Assert.Equal(RAIDER, SceneSystem.DATA.dataList[1][0]["attackLog"][0][UIAttackLog.LOG_DATA_ID_ATTACKER].Value);
 
-			// The attack log button shows the panel; its rows were built when the home scene started.
+			// The galaxy map's attack log button shows the panel; its rows were built when the home scene started.
+			openGalaxyMap();
+			click(UISystem.instance.transform, "Button (attackLog)");
 			Transform log = UIAttackLog.instance.transform;
-			log.gameObject.SetActive(true);
+			Assert.True(log.gameObject.activeSelf);
 			Transform row = log.Find("GameObject (logList)/Panel (logList)/0");
 			Assert.Equal(Localizable.parse("MSG_BASE_DEFEATED_TITLE"), label(row, "Label (event)").text);
 			UICamera.Notify(row.gameObject, "OnClick", null);

@@ -15,6 +15,11 @@ public class TitanAssaultTests : GameTest
 		return root.Find(path).GetComponent<UILabel>();
 	}
 
+	static void click(Transform root, string path)
+	{
+		UICamera.Notify(root.Find(path).gameObject, "OnClick", null);
+	}
+
 	[Fact]
 	public void AnAreaDestroyedInBattleEndsTheOperationInTheLogAndItsRewardIsClaimed()
 	{
@@ -38,7 +43,7 @@ public class TitanAssaultTests : GameTest
 			data.getDebugTitanAreaByUid(data.dataList[17]["areas"][0]["_id"].Value, SceneSystem.SCENE_TA_BATTLE);
 			Assert.True(BootScene.RunUntil(() => TABattleSystem.instance != null && LayoutSystem.instance != null && LayoutSystem.instance.isCreatedLayout, 3000));
 			Assert.Equal(0, TABattleSystem.instance.currentPoint);
-			UISystem.instance.attackButtonHandler(false);
+			click(UISystem.instance.transform, "Panel (dropShipUI)/Panel (scout)/Button (attackBase)");
 			BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
 			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
 			foreach (Status status in Status.getAllStatusObject()) {
@@ -49,14 +54,12 @@ public class TitanAssaultTests : GameTest
 			Assert.Equal(100, TABattleSystem.instance.currentPoint);
 			Assert.False(data.titanAssaultSystem.taStatus.isBattleActive);
 
-			// The result panel's button.
-			UISystem.instance.onBackFromBattle();
-			Assert.True(BootScene.RunUntil(BootScene.Rested, 3000));
-
-			// The titan assault log: the operation, then its battles.
-			UITABattleLog log = UITABattleLog.create();
-			Engine.RunFrame();
-			log.openTABattleLog();
+			// The result panel's button goes back to the galaxy map, whose log button shows the titan assault log: the
+			// operation, then its battles.
+			click(UISystem.instance.GetComponentInChildren<UIBattleResult>().transform, "Button (endResult)");
+			Assert.True(BootScene.RunUntil(() => BootScene.Rested() && UISystem.instance.buttonTALog.activeInHierarchy, 3000));
+			click(UISystem.instance.transform, "Button (TALog)");
+			UITABattleLog log = UITABattleLog.instance;
 			Transform operation = log.transform.Find("GameObject (pastLogList)/Table/0000");
 			Assert.Equal("100 / 100", label(operation, "Label (point)").text);
 			UICamera.Notify(operation.gameObject, "OnClick", null);
@@ -64,7 +67,10 @@ public class TitanAssaultTests : GameTest
 			Assert.Equal(Localizable.parse("MSG_AREA_DESTROYED").Replace("<name>", BootScene.PlayerName).Replace("<area_name>", TAOperationData.getAreaName(1, 0)),
 				label(battle, "Label (event)").text);
 
-			// The reward robot shows its label; a touch opens the reward and a slot is claimed.
+			// Back home, the reward robot shows its label; a touch opens the reward and a slot is claimed.
+			click(log.transform, "Button (close)");
+			click(UISystem.instance.transform, "Button (galaxyView)");
+			Assert.True(BootScene.RunUntil(() => UISystem.instance.statusDisplayContainer.activeInHierarchy, 300));
 			Assert.NotNull(data.taRewardSystem.rewardID);
 			int diamonds = data.dataList[1][0]["diamonds"].AsInt;
 			Assert.True(BootScene.RunUntil(() => TARewardRobotSystem.instance.isExsitUI, 300));
@@ -73,7 +79,6 @@ public class TitanAssaultTests : GameTest
 			Engine.RunFrame();
 			Transform slot = claim.transform.Find("claim1");
 			Assert.Equal(Localizable.parse("RESOURCE_NAME_DIAMOND") + "\n30", label(slot, "Label").text);
-			EventDelegate.Set(slot.GetComponent<UIButton>().onClick, claim.claim);
 			UICamera.Notify(slot.gameObject, "OnClick", null);
 			settle();
 			Assert.Equal(diamonds + 30, data.dataList[1][0]["diamonds"].AsInt);
