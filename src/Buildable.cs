@@ -310,6 +310,7 @@ public class Buildable : MonoBehaviour {
             return;
         }
 
+        UnityEngine.Object.Destroy( du );
         requestResearchWithoutCheck();
     }
     

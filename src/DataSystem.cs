@@ -1195,7 +1195,8 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops the research in progress and gives its cost back.
+	/// Stops the research in progress and gives half its cost back (the confirmation's
+	/// MSG_HALF_REFUNDED).
 	/// </summary>
 	public int cancelResearch()
 	{
@@ -1204,7 +1205,7 @@ public class DataSystem : MonoBehaviour
 		int cost, time, exp;
 		researchCost(entry["id"].AsInt, level, out cost, out time, out exp);
 		JSONClass player = new JSONClass();
-		pay(player, -cost, 0, 0, false, 0);
+		pay(player, -cost / 2, 0, 0, false, 0);
 		JSONClass target = new JSONClass();
 		target["_id"] = entry["_id"].Value;
 		target["level"] = num(level - 1);
@@ -1213,6 +1214,28 @@ public class DataSystem : MonoBehaviour
 		JSONArray layout = new JSONArray();
 		layout.Add(target);
 		return patch("cancelResearch", player, layout, result => refreshStructures(null, result));
+	}
+
+	/// <summary>
+	/// Takes the VIP level's shortening (VipSystem) off the timer of the layout entry _id: its build
+	/// or research, or a capital ship's repairs; the player's vip.shortenUsed marks the mode used now.
+	/// </summary>
+	public int vipShorten(VipShortenMode mode, string _id)
+	{
+		string field = mode == VipShortenMode.CapitalRepair ? "subSystemBuilt" : "built";
+		JSONClass target = new JSONClass();
+		target["_id"] = _id;
+		target[field] = TimeSystem.format(TimeSystem.parseDateTime(findLayoutEntry(_id)[field].Value).AddSeconds(-vipSystem.getShortenValue(mode)));
+		JSONArray layout = new JSONArray();
+		layout.Add(target);
+		JSONClass vip = JSON.Parse(playerDoc["vip"].ToString()).AsObject;
+		vip["shortenUsed"][((int)mode).ToString()] = now();
+		JSONClass player = new JSONClass();
+		player["vip"] = vip;
+		return patch("vipShorten", player, layout, result => {
+			refreshStructures(null, result);
+			vipSystem.refreshFromPlayerData();
+		});
 	}
 
 	/// <summary>
@@ -1338,7 +1361,7 @@ public class DataSystem : MonoBehaviour
 
 	/// <summary>
 	/// Opens the selected cloud's area for its cost in resource 1: the patch adds it to
-	/// player.scanned.
+	/// player.scanned; on the reply the map lifts the cloud.
 	/// </summary>
 	public int clearMapArea(bool purchaseMissing)
 	{
@@ -1351,7 +1374,7 @@ public class DataSystem : MonoBehaviour
 		}
 		scanned.Add(num(cloud.areaIndex));
 		player["scanned"] = scanned;
-		return patch("clearMapArea", player, new JSONArray(), null);
+		return patch("clearMapArea", player, new JSONArray(), result => SceneSystem.WORLD.GetComponent<GalaxySystem>().checkCloudsForRemoval());
 	}
 
 	/// <summary>

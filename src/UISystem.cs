@@ -217,7 +217,66 @@ public class UISystem : MonoBehaviour
 		case "Button (elementBoard)":
 			UIElementSystem.open("REFINE");
 			break;
+		// The research facility's sub menu while a research runs.
+		case "Button (instantResearch)":
+			Timable research = DragSystem.SELECTED.GetComponent<ResearchFacility>().currentResearchStatus.GetComponent<Timable>();
+			if (hasDiamonds(research)) {
+				panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_INSTANT_RESEARCH, research.gameObject);
+			}
+			break;
+		case "Button (vipResearch)":
+			vipShorten(VipShortenMode.Research, DragSystem.SELECTED.GetComponent<ResearchFacility>().currentResearchStatus);
+			break;
+		case "Button (cancelResearch)":
+			gameObject.AddComponent<Confirmation>().mode = Confirmation.CANCEL_RESEARCH;
+			break;
+		// The damaged capital ship's sub menu.
+		case "Button (instantRepair)":
+			if (hasDiamonds(DragSystem.SELECTED.GetComponent<CapitalRepairsSystem>().repairsMeter.GetComponent<Timable>())) {
+				CapitalRepairsSystem.displayRepairsOption(DragSystem.SELECTED.GetComponent<Status>().id, DiamondUsable.MODE_INSTANT_REPAIR);
+			}
+			break;
+		case "Button (vipRepair)":
+			vipShorten(VipShortenMode.CapitalRepair, DragSystem.SELECTED.GetComponent<Status>());
+			break;
+		// The galaxy map's offer to clear the selected cloud; short of its cost, the popup offers the
+		// rest for diamonds.
+		case "Button (removeMapArea)":
+			GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
+			int missing = galaxy.selectedObj.GetComponent<GalaxyMapCloud>().cost - SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
+			if (missing > 0) {
+				DiamondUsable popup = panelPopup.AddComponent<DiamondUsable>();
+				popup.missingResource1 = missing;
+				popup.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_FOR_CLEAR_AREA, galaxy.gameObject);
+			} else {
+				galaxy.clearMapArea();
+			}
+			break;
 		}
+	}
+
+	/// <summary>
+	/// Short of the diamonds that finish the timer now (the price on the sub menu's button), the
+	/// popup says so and offers the shop instead.
+	/// </summary>
+	bool hasDiamonds(Timable timable)
+	{
+		if (SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt >= timable.diamondsRequired) {
+			return true;
+		}
+		DiamondUsable popup = panelPopup.AddComponent<DiamondUsable>();
+		popup.diamondsRequired = timable.diamondsRequired;
+		popup.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_DIAMONDS, timable.gameObject);
+		return false;
+	}
+
+	/// <summary>
+	/// The VIP level's free shortening of the status's timer (its sub menu's VIP button).
+	/// </summary>
+	void vipShorten(VipShortenMode mode, Status status)
+	{
+		SceneSystem.DATA.vipShorten(mode, status._id);
+		UIVipDiaplayable.playShortenEffect(status._id, mode);
 	}
 
 	public void displayDiamondShop()

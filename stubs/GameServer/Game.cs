@@ -81,7 +81,7 @@ namespace GameServer
 				{ "cancelConstruction", patch }, { "instantRepairs", patch }, { "setResearch", patch }, { "setResearchWithInstant", patch },
 				{ "instantResearch", patch }, { "cancelResearch", patch }, { "updateExp", patch }, { "removeStructureDamages", patch },
 				{ "saveTutorial", patch }, { "clearMapArea", patch }, { "setDispatchOperation", patch }, { "collectDispatchReward", patch },
-				{ "saveSNSRewards", patch }, { "claimMonthlyPassReward", claimMonthlyPassReward },
+				{ "saveSNSRewards", patch }, { "vipShorten", patch }, { "claimMonthlyPassReward", claimMonthlyPassReward },
 				{ "validateReceiptWithAddItem", (s, doc, p, r) => { throw new Refused(UNVERIFIED); } },
 				{ "buyPaidItemDebug", (s, doc, p, r) => { throw new Refused(NOT_ALLOWED); } },
 				{ "canBuyQuartz", canBuyQuartz }, { "buyQuartz", buyQuartz }, { "beginElemenetGeneration", beginElementGeneration },

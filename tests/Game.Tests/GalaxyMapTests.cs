@@ -1,4 +1,5 @@
-// Job 6: the galaxy map: its stars from the server's map, and a target scouted from it.
+// Job 6: the galaxy map: its stars from the server's map, a target scouted from it, and a cloud cleared.
+using System.Reflection;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -44,6 +45,49 @@ public class GalaxyMapTests : GameTest
 			Assert.Equal(SceneSystem.SCENE_BATTLE, SceneSystem.SCENE);
 			Assert.Equal(SceneSystem.PHASE_SCOUT_ENEMY, SceneSystem.PHASE);
 			Assert.Equal(targetId, SceneSystem.DATA.dataList[2][0]["_id"].Value);
+		}
+	}
+
+	[Fact]
+	public void ClearingACloudShortOfItsCostOffersTheRestForDiamondsAndOnlyThatClearsIt()
+	{
+		using (BootServer server = new BootServer()) {
+			server.StartAtHome();
+			// The player upgrades the star command through its sub menu and the upgrade panel, buying the 1000
+			// resources it lacks with diamonds as the popup offers.
+			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(GameObject.Find("GameObject (0)[0]"));
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (upgrade)") != null, 60));
+			UICamera.Notify(GameObject.Find("Button (upgrade)"), "OnClick", null);
+			UICamera.Notify(GameObject.Find("Button (upgradeUnit)"), "OnClick", null);
+			UICamera.Notify(GameObject.Find("Panel (popup)/Button (action)"), "OnClick", null);
+			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 600));
+			JSONNode player = SceneSystem.DATA.dataList[1][0];
+			Assert.Equal(0, player["resource1"].AsInt);
+			int diamonds = player["diamonds"].AsInt;
+
+			GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
+			for (int i = 0; i < 20; i++) Engine.RunFrame();
+			galaxy.switchView();
+			Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
+			// The tap on area 2's cloud (500 to clear) reaches the map's touch handler with the cloud hit.
+			GalaxyMapCloud cloud = galaxy.findStarGameObject(2, 0).transform.parent.GetComponent<GalaxyMapCloud>();
+			Inputs.hits = new[] { new RaycastHit { collider = cloud.GetComponent<Collider>() } };
+			typeof(GalaxySystem).GetMethod("checkTouched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(galaxy, null);
+			Assert.Equal("500", GameObject.Find("Panel (npcOptions)/Button (removeMapArea)/Label (cost)").GetComponent<UILabel>().text);
+
+			// Short by all 500: the popup offers them for 3 diamonds, and the area stays closed until its action.
+			UICamera.Notify(GameObject.Find("Button (removeMapArea)"), "OnClick", null);
+			Assert.Equal(Localizable.parse("NOT_ENOUGH_FOR_CLEAR_AREA_MSG"), GameObject.Find("Panel (popup)/Label (message)").GetComponent<UILabel>().text);
+			for (int i = 0; i < 10; i++) Engine.RunFrame();
+			Assert.Equal("3", GameObject.Find("Panel (popup)/Button (action)/Label").GetComponent<UILabel>().text);
+			Assert.Equal(0, SceneSystem.DATA.dataList[1][0]["scanned"].Count);
+			UICamera.Notify(GameObject.Find("Panel (popup)/Button (action)"), "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => cloud == null && WebSocketSystem.isSentAll(), 600));
+			player = SceneSystem.DATA.dataList[1][0];
+			Assert.Equal(0, player["resource1"].AsInt);
+			Assert.Equal(diamonds - 3, player["diamonds"].AsInt);
+			Assert.Equal(2, player["scanned"][0].AsInt);
+			Assert.True(galaxy.findStarGameObject(2, 0).activeSelf);
 		}
 	}
 }

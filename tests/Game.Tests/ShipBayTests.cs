@@ -6,6 +6,16 @@ using Xunit;
 
 public class ShipBayTests : GameTest
 {
+	static void click(string name)
+	{
+		UICamera.Notify(GameObject.Find(name), "OnClick", null);
+	}
+
+	static void tap(string name)
+	{
+		SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(GameObject.Find(name));
+	}
+
 	[Fact]
 	public void FinishedStarCommandUpgradeShowsTheLevelUpWithWhatItUnlocks()
 	{
@@ -16,10 +26,21 @@ public class ShipBayTests : GameTest
 				AdvancedTutorialSystem.instance.nextTutorial(AdvancedTutorialSystem.TYPE);
 				Engine.RunFrame();
 			}
-			Buildable starCommand = GameObject.Find("GameObject (0)[0]").GetComponent<Buildable>();
-			// What the instant upgrade popup's confirm button runs.
-			starCommand.requestConstructionAndInstantCompletion();
-
+			// The star command's sub menu and upgrade panel, buying the 1000 resources it lacks as the popup offers;
+			// then its sub menu's instant build and that popup's action.
+			tap("GameObject (0)[0]");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (upgrade)") != null, 60));
+			click("Button (upgrade)");
+			click("Button (upgradeUnit)");
+			click("Panel (popup)/Button (action)");
+			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 600));
+			// A tap beside it, then on it again: the menu of the building star command.
+			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
+			Engine.RunFrame();
+			tap("GameObject (0)[0]");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (instantBuild)") != null, 60));
+			click("Button (instantBuild)");
+			click("Panel (popup)/Button (action)");
 			Assert.True(BootScene.RunUntil(() => Object.FindObjectOfType<UISCLevelUp>() != null, 600));
 			Assert.Equal(2, SceneSystem.DATA.getStarCommandLevel(0));
 			Transform panel = Object.FindObjectOfType<UISCLevelUp>().transform.Find("root");
@@ -29,6 +50,16 @@ public class ShipBayTests : GameTest
 			Assert.Contains(UISystem.structureIconFromID(Status.ID_STORAGE_3) + " NEW", items);
 			Assert.Contains(UISystem.structureIconFromID(Status.ID_DRONE_2) + " NEW", items);
 			Assert.Contains(UISystem.structureIconFromID(Status.ID_TURRET_2) + " x1", items);
+			// 5 diamonds for the resources, 3 for the 600 seconds.
+			Assert.Equal(42, SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt);
+
+			// Closed, it slides out and shows the drone that the level unlocks.
+			click("Panel (scLevelUp)/Button (close)");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (newDrone)") != null && GameObject.Find("Panel (scLevelUp)") == null, 600));
+			Assert.Equal(Localizable.parse("STRUCTURE_NAME_DRONE_ROCKET"), GameObject.Find("Panel (newDrone)/root/Label (name)").GetComponent<UILabel>().text);
+			click("Panel (newDrone)/Button (close)");
+			Engine.RunFrame();
+			Assert.Null(GameObject.Find("Panel (newDrone)"));
 		}
 	}
 
@@ -56,8 +87,13 @@ public class ShipBayTests : GameTest
 			Assert.NotNull(capital.GetComponent<CapitalRepairsSystem>());
 			Assert.NotNull(GameObject.Find("GameObject (repairsMeter)"));
 
+			// Its sub menu's instant repair, then the popup's action.
 			int diamonds = SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt;
-			capital.GetComponent<Buildable>().requestInstantRepairs();
+			tap("GameObject (100)[0]");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (instantRepair)") != null, 60));
+			click("Button (instantRepair)");
+			Assert.Equal(Localizable.parse("DIAMONDS_INSTANT_RECOVERY_MSG"), GameObject.Find("Panel (popup)/Label (message)").GetComponent<UILabel>().text);
+			click("Panel (popup)/Button (action)");
 			Assert.True(BootScene.RunUntil(() => capital.GetComponent<CapitalRepairsSystem>() == null, 600));
 			Assert.Equal(100f, CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1));
 			Assert.Null(GameObject.Find("GameObject (repairsMeter)"));
