@@ -55,6 +55,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			Resources.Clear();
 			Time.Reset();
+			Input.Reset();
 		}
 
 		static bool Running(MonoBehaviour b) { return b.enabledState && !b.destroyed; }

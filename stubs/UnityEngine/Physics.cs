@@ -1,4 +1,5 @@
-// Part of the Unity engine stand-in: colliders hold their values; nothing is simulated, so casts hit nothing and overlaps find nothing.
+// Part of the Unity engine stand-in: colliders hold their values; nothing is simulated, so casts hit nothing (but the collider
+// of a tap, see Input.Tap, while it lasts, on a layer of the mask) and overlaps find nothing.
 using System;
 using System.Collections.Generic;
 
@@ -51,6 +52,9 @@ namespace UnityEngine
 
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
+			Collider tapped = Input.tappedCollider;
+			if (tapped != null && tapped.enabled && tapped.gameObject.activeInHierarchy && (layerMask & (1 << tapped.gameObject.layer)) != 0)
+				return new[] { new RaycastHit { collider = tapped } };
 			return new RaycastHit[0];
 		}
 

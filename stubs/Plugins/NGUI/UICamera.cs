@@ -3,9 +3,12 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	// Sends the event message (OnClick, OnPress, OnHover, ...) to the object's components.
+	// Sends the event message (OnClick, OnPress, OnHover, ...) to the object's components. A click on a world object (one
+	// with a collider that no UICamera draws) is a tap that the engine's input sees as well.
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
-		if (go != null && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+		if (go == null || !go.activeInHierarchy) return;
+		if (funcName == "OnClick" && go.GetComponent<Collider>() != null && go.GetComponentInParent<UICamera>() == null) Input.Tap(go.GetComponent<Collider>());
+		go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 	}
 }
