@@ -404,7 +404,7 @@ public class DataSystem : MonoBehaviour
 		return null;
 	}
 
-	JSONNode findLayoutEntry(string _id)
+	public JSONNode findLayoutEntry(string _id)
 	{
 		foreach (JSONNode entry in dataList[(int)DataType.Player][0]["layout"].AsArray) {
 			if (entry["_id"].Value == _id) {
@@ -1060,8 +1060,8 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// data {object_id}: stops the build and gives its cost back; a structure still being built
-	/// for the first time is removed.
+	/// data {object_id}: stops the build and gives half its cost back (Confirmation,
+	/// MSG_HALF_REFUNDED); a structure still being built for the first time is removed.
 	/// </summary>
 	public int cancelConstruction(Hashtable data)
 	{
@@ -1070,7 +1070,7 @@ public class DataSystem : MonoBehaviour
 		int level = entry["level"].AsInt;
 		StructureLevel building = StructureMap.getLevel(entry["id"].AsInt, level);
 		JSONClass player = new JSONClass();
-		pay(player, -building.resource1, -building.resource2, -building.resource3, false, 0);
+		pay(player, -building.resource1 / 2, -building.resource2 / 2, -building.resource3 / 2, false, 0);
 		JSONClass target = new JSONClass();
 		target["_id"] = _id;
 		if (level <= 1) {
@@ -1090,6 +1090,36 @@ public class DataSystem : MonoBehaviour
 			}
 			refreshStructures(status, result);
 		});
+	}
+
+	/// <summary>
+	/// data {object_id, x, z}: the structure's new place in the base (Draggable.drop).
+	/// </summary>
+	public int moveStructure(Hashtable data)
+	{
+		JSONClass target = new JSONClass();
+		target["_id"] = data["object_id"].ToString();
+		target["x"] = new JSONData(Convert.ToSingle(data["x"]));
+		target["z"] = new JSONData(Convert.ToSingle(data["z"]));
+		JSONArray layout = new JSONArray();
+		layout.Add(target);
+		return patch("moveStructure", new JSONClass(), layout, null);
+	}
+
+	/// <summary>
+	/// A refinery's yield (ResourcePool.collect): the amount is added to the player's resource and
+	/// the refinery's pool starts again from now (its layout entry's "updated").
+	/// </summary>
+	public int collectResource(string _id, int resourceID, int amount)
+	{
+		JSONClass player = new JSONClass();
+		player["resource" + resourceID] = num(getResourceValue(0, resourceID) + amount);
+		JSONClass target = new JSONClass();
+		target["_id"] = _id;
+		target["updated"] = now();
+		JSONArray layout = new JSONArray();
+		layout.Add(target);
+		return patch("collectResource", player, layout, result => refreshStructures(null, result));
 	}
 
 	/// <summary>

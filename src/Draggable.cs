@@ -1,9 +1,12 @@
+using System.Collections;
+using SimpleJSON;
 using UnityEngine;
 
 /// <summary>
 /// Lets the player move a selected base object by pressing on it and dragging; it follows the
 /// pointer on the ground in whole grid steps. overlapping tells whether its footprint (the grid
-/// size of its level) reaches outside the base circle or onto another structure.
+/// size of its level) reaches outside the base circle or onto another structure. Let go, it is
+/// stored where it stands (drop).
 /// </summary>
 public class Draggable : MonoBehaviour {
 	public enum TouchPhase {
@@ -25,6 +28,9 @@ public class Draggable : MonoBehaviour {
 		}
 
 		if (!Inputs.mouseDown || !allowMove) {
+			if (touchPhase == (int)TouchPhase.Moved) {
+				drop();
+			}
 			touchPhase = (int)TouchPhase.None;
 		} else if (touchPhase == (int)TouchPhase.None) {
 			if (isPressedOnSelf()) {
@@ -53,6 +59,29 @@ public class Draggable : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The end of a drag: a structure of the player's layout is stored at its new place; where it
+	/// overlaps, it goes back to its stored place. A new structure (still being placed) is stored
+	/// by its build.
+	/// </summary>
+	public void drop() {
+		Status status = GetComponent<Status>();
+		JSONNode entry = status == null ? null : SceneSystem.DATA.findLayoutEntry(status._id);
+		if (entry == null || GetComponent<UIBuildDecision>() != null) {
+			return;
+		}
+		Vector3 stored = new Vector3(entry["x"].AsFloat, transform.localPosition.y, entry["z"].AsFloat);
+		if (isOverlapping(gameObject, transform.localPosition)) {
+			transform.localPosition = stored;
+		} else if (transform.localPosition != stored) {
+			Hashtable data = new Hashtable();
+			data["object_id"] = (string)status._id;
+			data["x"] = transform.localPosition.x;
+			data["z"] = transform.localPosition.z;
+			SceneSystem.DATA.moveStructure(data);
+		}
+	}
+
+	/// <summary>
 	/// True when target, standing at localPosition, would reach past the base edge or onto another
 	/// structure. Footprints are squares of the level's grid size.
 	/// </summary>
@@ -77,11 +106,11 @@ public class Draggable : MonoBehaviour {
 
 	/// <summary>
 	/// The side of the object's square footprint in grid cells, from its level data; 1 without
-	/// data.
+	/// data. The star command's grid size is the side of the base area, not its footprint.
 	/// </summary>
 	public static int getGridSize(GameObject target) {
 		Status status = target.GetComponent<Status>();
-		if (status == null) {
+		if (status == null || status.id == Status.ID_SPACE_STATION) {
 			return 1;
 		}
 		StructureLevel level = StructureMap.getLevel(status.id, Mathf.Max(1, status.level));

@@ -7,7 +7,8 @@ using UnityEngine;
 /// seconds left), timeSpan is the time left and diamondsRequired what finishing it now costs.
 /// The time left goes to timeLabel when one is given; a Status-driven timer with no label shows
 /// a timer bar over its object unless nonDisplayable. At the end the component removes itself
-/// (taking its bar with it) unless destroyOnComplete is cleared.
+/// (taking its bar with it) unless destroyOnComplete is cleared, and has the Buildable on its
+/// object refresh.
 /// </summary>
 public class Timable : MonoBehaviour {
 	public string built = string.Empty;
@@ -56,6 +57,11 @@ public class Timable : MonoBehaviour {
 
 		if (left == TimeSpan.Zero && destroyOnComplete) {
 			Destroy(this);
+			// A structure's build is over: its Buildable looks for the completion.
+			Buildable buildable = GetComponent<Buildable>();
+			if (buildable != null) {
+				buildable.refresh();
+			}
 		}
 	}
 

@@ -82,6 +82,7 @@ namespace GameServer
 				{ "instantResearch", patch }, { "cancelResearch", patch }, { "updateExp", patch }, { "removeStructureDamages", patch },
 				{ "saveTutorial", patch }, { "clearMapArea", patch }, { "setDispatchOperation", patch }, { "collectDispatchReward", patch },
 				{ "saveSNSRewards", patch }, { "claimMonthlyPassReward", claimMonthlyPassReward },
+				{ "moveStructure", patch }, { "collectResource", patch },
 				{ "validateReceiptWithAddItem", (s, doc, p, r) => { throw new Refused(UNVERIFIED); } },
 				{ "buyPaidItemDebug", (s, doc, p, r) => { throw new Refused(NOT_ALLOWED); } },
 				{ "canBuyQuartz", canBuyQuartz }, { "buyQuartz", buyQuartz }, { "beginElemenetGeneration", beginElementGeneration },

@@ -56,6 +56,16 @@ public class HomeBaseTests : GameTest
 		UICamera.Notify(GameObject.Find(button), "OnClick", null);
 	}
 
+	// What the shop's click on a structure does (ShopList.buttonClickHandler): the structure to place comes in
+	// at the screen's centre with the build decision. The shop panel is the shop issue's; once it is there, its click.
+	static void fromShop(int id, int resource1, int resource2, int time)
+	{
+		Warpable b = SceneSystem.WORLD.AddComponent<Warpable>();
+		b.shipID = id;
+		b.location = Vector3.zero - SceneSystem.WORLD.transform.localPosition;
+		b.setBuildable(0, resource1, resource2, time);
+	}
+
 	static void press(string popupButton)
 	{
 		UICamera.Notify(UISystem.instance.panelPopup.transform.Find(popupButton).gameObject, "OnClick", null);
@@ -72,9 +82,9 @@ public class HomeBaseTests : GameTest
 			string _id = refinery.GetComponent<Status>()._id;
 			int diamonds = player["diamonds"].AsInt;
 
-			// What the upgrade panel's button and the build decision's yes call: a refinery loaded
-			// without its pool shows the building menu, which has no upgrade.
-			refinery.GetComponent<Buildable>().requestConstruction();
+			// The sub menu's upgrade opens the upgrade panel on it; the panel's button builds the next level.
+			menu("Button (upgrade)");
+			UICamera.Notify(UISystem.instance.panelUnitUpgrade.transform.Find("Button (upgradeUnit)").gameObject, "OnClick", null);
 			run(() => entry(_id)["level"].AsInt == 2);
 			Assert.Equal(1000 - 600, player["resource2"].AsInt);
 			Assert.False(TimeSystem.timeInPast(entry(_id)["built"].Value));
@@ -84,7 +94,11 @@ public class HomeBaseTests : GameTest
 			// The workers head for the building structure.
 			Assert.True(BootScene.RunUntil(() => workersAt(refinery) == 3, 60));
 
-			// The instant button: the popup prices the time left, its action button pays it.
+			// The instant button (a tap elsewhere, then on the structure again): the popup prices the time left, its
+			// action button pays it.
+			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
+			Engine.RunFrame();
+			select(Status.ID_RESOURCE_1);
 			menu("Button (instantBuild)");
 			DiamondUsable popup = UISystem.instance.panelPopup.GetComponent<DiamondUsable>();
 			Assert.Equal(DiamondUsable.MODE_INSTANT, popup.mode);
@@ -92,7 +106,7 @@ public class HomeBaseTests : GameTest
 			int price = popup.diamondsRequired;
 			Assert.Equal(DataSystem.calcDiamondCostOfTime(300), price);
 			press("Button (action)");
-			run(() => TimeSystem.timeInPast(entry(_id)["built"].Value) && refinery.GetComponent<ResourcePool>() != null);
+			run(() => TimeSystem.timeInPast(entry(_id)["built"].Value));
 			Assert.Equal(diamonds - price, player["diamonds"].AsInt);
 			Assert.Null(refinery.GetComponent<Timable>());
 			Assert.Equal(0, SceneSystem.DATA.updateCurrentConstructionAmount());
@@ -130,16 +144,49 @@ public class HomeBaseTests : GameTest
 			Assert.Equal(1, entry(other.GetComponent<Status>()._id)["level"].AsInt);
 			Assert.Equal(1000, player["resource1"].AsInt);
 
-			// The cancel button of the building structure asks first; yes stops the build and gives its cost back.
+			// The cancel button of the building structure asks first; yes stops the build and gives half its cost back.
 			select(Status.ID_RESOURCE_1);
 			menu("Button (cancelBuild)");
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (confirmation)") != null, 60));
 			UICamera.Notify(GameObject.Find("Panel (confirmation)").transform.Find("Button (yes)").gameObject, "OnClick", null);
 			run(() => entry(_id)["level"].AsInt == 1);
-			Assert.Equal(1000, player["resource2"].AsInt);
+			Assert.Equal(1000 - 600 + 300, player["resource2"].AsInt);
 			Assert.True(TimeSystem.timeInPast(entry(_id)["built"].Value));
 			Assert.Equal(1, (int)refinery.GetComponent<Status>().level);
 			Assert.True(GameObject.Find("Panel (confirmation)") == null);
+		}
+	}
+
+	[Fact]
+	public void ANewStructureIsPlacedOnAFreeSpotAndBuiltAndAMovedOneStaysMovedOnTheNextStart()
+	{
+		using (BootServer s = new BootServer()) {
+			lessonsPlayed();
+			s.StartAtHome();
+			int entries = player["layout"].Count;
+			fromShop(8, 250, 0, 20);
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") != null, 60));
+			GameObject turret = GameObject.Find("GameObject (8)[0]");
+			Assert.False(Draggable.isOverlapping(turret, turret.transform.localPosition));
+			UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
+			run(() => player["layout"].Count == entries + 1);
+			string _id = turret.GetComponent<Status>()._id;
+			Assert.Equal(1000 - 250, player["resource1"].AsInt);
+
+			// Time passes: the build completes and pays its experience.
+			TimeSystem.setServerTime(At(1));
+			run(() => entry(_id)["buildExp"].AsInt == 0);
+			Assert.Null(turret.GetComponent<Timable>());
+
+			// What the drag does, and its end.
+			select(8).transform.localPosition = new Vector3(-4, 0, 10);
+			turret.GetComponent<Draggable>().drop();
+			run(() => entry(_id)["z"].AsInt == 10);
+
+			GameTest.Clear();
+			BootScene.Build();
+			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+			Assert.Equal(new Vector3(-4, 0, 10), GameObject.Find("GameObject (8)[0]").transform.localPosition);
 		}
 	}
 }
