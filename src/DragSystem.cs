@@ -3,13 +3,25 @@ using UnityEngine;
 /// <summary>
 /// Keeps the world object the player has selected. A tap (a release without a drag) on a world
 /// object carrying a Draggable selects it; a tap on anything else in the world clears the
-/// selection. LAST_SELECTED keeps the latest selection after it is cleared.
+/// selection. LAST_SELECTED keeps the latest selection after it is cleared. The selected object
+/// shows its name and level over itself (UIStructureInfo) while it stays selected.
 /// </summary>
 public class DragSystem : MonoBehaviour {
 	public static GameObject SELECTED = null;
 	public static GameObject LAST_SELECTED = null;
 
+	private GameObject infoShown;
+
 	void Update() {
+		if (SELECTED != infoShown) {
+			if (infoShown != null) {
+				Destroy(infoShown.GetComponent<UIStructureInfo>());
+			}
+			if (SELECTED != null && SELECTED.GetComponent<UIStructureInfo>() == null) {
+				SELECTED.AddComponent<UIStructureInfo>();
+			}
+			infoShown = SELECTED;
+		}
 		if (!Input.GetMouseButtonUp(0) || Inputs.didMove || Inputs.isTouchingUI || Inputs.upHits == null) {
 			return;
 		}

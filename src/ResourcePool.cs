@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// On a resource structure (ids 2-4, making resource 1-3): what it has made since it was last
 /// collected (its layout entry's "updated"), at its hourly rate raised by the VIP and element
-/// bonuses, up to its own storage.
+/// bonuses, up to its own storage. Selected (a tap on it or its icon) while something waits and
+/// the player's storage has room, it is collected, and the sub menu stays closed (UISubMenuSystem).
 /// </summary>
 public class ResourcePool : MonoBehaviour
 {
@@ -12,6 +13,36 @@ public class ResourcePool : MonoBehaviour
 	void Awake()
 	{
 		status = GetComponent<Status>();
+	}
+
+	bool selected;
+
+	void Update()
+	{
+		if (DragSystem.SELECTED == gameObject && !selected && displayIcon && !strageFull) {
+			collect();
+		}
+		selected = DragSystem.SELECTED == gameObject;
+	}
+
+	/// <summary>
+	/// Adds the yield to the player's resource, up to the storage maximum, and starts the pool
+	/// again; a full storage takes nothing.
+	/// </summary>
+	public void collect()
+	{
+		if (strageFull) {
+			UISystem.displayAnnouncement(Localizable.parse(Localizable.MSG_MAX_STORAGE_REACHED));
+			return;
+		}
+		int room = SceneSystem.DATA.getMaxResourceLevels(0)[resourceID - 1] - SceneSystem.DATA.getResourceValue(0, resourceID);
+		int amount = Mathf.Min((int)currentYield, room);
+		if (amount < 1) {
+			return;
+		}
+		status.updated = TimeSystem.format(TimeSystem.UtcNow);
+		SceneSystem.DATA.collectResource(status._id, resourceID, amount);
+		CollectEffectable.create("Common_Icon_Resource_0" + resourceID, transform, UISystem.instance.panelResourceUI.transform);
 	}
 
 	int resourceID
@@ -44,7 +75,7 @@ public class ResourcePool : MonoBehaviour
 				rate += elementBoard.getElementPower(ElementType.Resource2ProductionUp);
 			}
 			double hours = (TimeSystem.UtcNow - TimeSystem.parseDateTime(status.updated)).TotalHours;
-			return Mathf.Min(maxYield, (float)(hours * status.resourcesPerHour * (1f + rate)));
+			return Mathf.Min(maxYield, (float)(hours * status.resourcesPerHour * rate));
 		}
 	}
 

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The home screen's resource panel; tells whether the player holds enough of each resource.
+/// The home screen's resource panel; tells whether the player holds enough of each resource. Its
+/// buttons, Button (resource1) to (resource3), open the detail of their resource.
 /// </summary>
 public class ResourceUI : MonoBehaviour
 {
@@ -18,5 +19,11 @@ public class ResourceUI : MonoBehaviour
 	public bool canUseResource3(int amount)
 	{
 		return SceneSystem.DATA.hasEnoughResources(0, 0, amount);
+	}
+
+	public void buttonClickHandler()
+	{
+		string name = UIButton.current.name;
+		UIResourceDetailPopup.create(transform, name[name.Length - 2] - '1');
 	}
 }

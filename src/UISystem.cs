@@ -205,6 +205,9 @@ public class UISystem : MonoBehaviour
 		case "Button (upgrade)":
 			panelUnitUpgrade.GetComponent<UIUnitUpgrade>().displayTouchedUnit(DragSystem.SELECTED);
 			break;
+		case "Button (collect)":
+			DragSystem.SELECTED.GetComponent<ResourcePool>().collect();
+			break;
 		// Closed by UIResearchSystem.closeResearch, which pops the blocking count.
 		case "Button (research)":
 			pushBlockingUI();

@@ -100,7 +100,9 @@ public class Warpable : MonoBehaviour {
 
 	/// <summary>
 	/// The player's own base: a timer while building, the build controls, and dragging; a capital
-	/// away on an aliment stays unseen at its dock, counting down to its return.
+	/// away on an aliment stays unseen at its dock, counting down to its return. A unit of the
+	/// layout shows its status marker, and a built refinery its pool (a new one gets both when its
+	/// build completes, Buildable).
 	/// </summary>
 	private void addHomeParts(GameObject unit, Status status, int idType) {
 		// Buildable looks for the Timable when it wakes, so the Timable comes first.
@@ -119,6 +121,12 @@ public class Warpable : MonoBehaviour {
 			// A docked capital shows its repairs, as one back from an aliment does.
 			if (idType == Status.ID_TYPE_CAPITAL) {
 				unit.AddComponent<CapitalRepairsSystem>();
+			}
+			if (!isBuildable && idType == Status.ID_TYPE_RESOURCE && (status.level > 1 || TimeSystem.timeInPast(status.builtDateTime))) {
+				unit.AddComponent<ResourcePool>();
+			}
+			if (!isBuildable) {
+				unit.AddComponent<StatusDisplayable>();
 			}
 		}
 		if (isBuildable) {

@@ -58,7 +58,7 @@ public class HomeBaseTests : GameTest
 
 	// What the shop's click on a structure does (ShopList.buttonClickHandler): the structure to place comes in
 	// at the screen's centre with the build decision. The shop panel is the shop issue's; once it is there, its click.
-	static void fromShop(int id, int resource1, int resource2, int time)
+	internal static void fromShop(int id, int resource1, int resource2, int time)
 	{
 		Warpable b = SceneSystem.WORLD.AddComponent<Warpable>();
 		b.shipID = id;
@@ -78,6 +78,8 @@ public class HomeBaseTests : GameTest
 			lessonsPlayed();
 			s.StartAtHome();
 			Assert.True(AdvancedTutorialSystem.instance == null);
+			// The ship bay tells of the capital ships still to unlock.
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("GameObject (newCapitalDisplay)") != null, 60));
 			GameObject refinery = select(Status.ID_RESOURCE_1);
 			string _id = refinery.GetComponent<Status>()._id;
 			int diamonds = player["diamonds"].AsInt;
@@ -178,8 +180,11 @@ public class HomeBaseTests : GameTest
 			run(() => entry(_id)["buildExp"].AsInt == 0);
 			Assert.Null(turret.GetComponent<Timable>());
 
-			// What the drag does, and its end.
+			// Selected, it shows its name and level over itself; what the drag does, and its end.
 			select(8).transform.localPosition = new Vector3(-4, 0, 10);
+			Engine.RunFrame();
+			Engine.RunFrame();
+			Assert.Equal(Localizable.parse("STATUS_LABEL_LEVEL") + " 1", GameObject.Find("GameObject (structureInfo)/Offset/Label (level)").GetComponent<UILabel>().text);
 			turret.GetComponent<Draggable>().drop();
 			run(() => entry(_id)["z"].AsInt == 10);
 

@@ -3,14 +3,32 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
 public class ResourcesTests : GameTest
 {
+	static JSONNode player
+	{
+		get { return SceneSystem.DATA.dataList[1][0]; }
+	}
+
+	static void played()
+	{
+		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN, AdvancedTutorialSystem.TYPE_ELEMENT_SYSTEM }) {
+			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
+		}
+	}
+
+	static void run(Func<bool> done)
+	{
+		Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && done(), 3000));
+	}
+
 	// The server stand-in keeps its players in a store file: the first start creates the player, the file then
-	// gives it a built element refinery and quartzes, and the second start logs it in at home.
-	static GameServer.Server startAtHomeWith(string store, string layoutEntry, string quartzes)
+	// gives it quartzes (which only battles and the merchant bring), and the second start logs it in at home.
+	static GameServer.Server startAtHomeWith(string store, string quartzes)
 	{
 		PlayerPrefs.DeleteAll();
 		GameServer.Server server = BootScene.StartServer(store);
@@ -19,14 +37,11 @@ public class ResourcesTests : GameTest
 		Engine.Reset();
 		server.Stop();
 		JsonObject file = JsonNode.Parse(File.ReadAllText(store)).AsObject();
-		foreach (var player in file["players"].AsObject()) {
-			player.Value["layout"].AsArray().Add(JsonNode.Parse(layoutEntry));
-			player.Value["elementSystem"]["quartzes"] = JsonNode.Parse(quartzes);
+		foreach (var p in file["players"].AsObject()) {
+			p.Value["elementSystem"]["quartzes"] = JsonNode.Parse(quartzes);
 		}
 		File.WriteAllText(store, file.ToJsonString());
-		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN, AdvancedTutorialSystem.TYPE_ELEMENT_SYSTEM }) {
-			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
-		}
+		played();
 		SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
 		SceneSystem.PHASE = SceneSystem.PHASE_NONE;
 		server = BootScene.StartServer(store);
@@ -66,11 +81,21 @@ public class ResourcesTests : GameTest
 	{
 		string store = Path.GetTempFileName();
 		File.Delete(store);
-		GameServer.Server server = startAtHomeWith(store,
-			"{\"_id\": \"refinery\", \"id\": 700, \"x\": 10, \"z\": -10, \"level\": 1, \"built\": \"2020-01-01T00:00:00Z\", \"updated\": \"2020-01-01T00:00:00Z\", \"buildExp\": 0}",
-			"{\"r1\": 6, \"r2\": 3}");
+		GameServer.Server server = startAtHomeWith(store, "{\"r1\": 6, \"r2\": 3}");
 		try {
+			// The element refinery, placed from the shop and built at once for diamonds (its sub menu's instant button).
+			HomeBaseTests.fromShop(700, 800, 0, 120);
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") != null, 60));
+			UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
 			ElementSystem es = SceneSystem.DATA.elementSystem;
+			run(() => es.existElementRefinery());
+			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
+			Engine.RunFrame();
+			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(GameObject.Find("GameObject (700)[0]"));
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (instantBuild)") != null, 60));
+			UICamera.Notify(GameObject.Find("Button (instantBuild)"), "OnClick", null);
+			UICamera.Notify(UISystem.instance.panelPopup.transform.Find("Button (action)").gameObject, "OnClick", null);
+			run(() => es.canGenerationElement());
 			Assert.True(es.canGenerationElement());
 
 			// Level 2 needs a refinery of level 2: refused in the client.
@@ -92,7 +117,7 @@ public class ResourcesTests : GameTest
 			Transform refinery = GameObject.Find("GameObject (700)[0]").transform;
 			UILabel time = null;
 			foreach (WorldObjectTrackable bar in UISystem.instance.statusDisplayContainer.GetComponentsInChildren<WorldObjectTrackable>()) {
-				if (bar.target == refinery) time = bar.transform.Find("Label (time)").GetComponent<UILabel>();
+				if (bar.target == refinery && bar.transform.Find("Label (time)") != null) time = bar.transform.Find("Label (time)").GetComponent<UILabel>();
 			}
 			Assert.NotEqual(string.Empty, time.text);
 
@@ -104,10 +129,64 @@ public class ResourcesTests : GameTest
 			Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
 			Assert.True(panel.Find("Panel (refine)").gameObject.activeSelf);
 			Assert.False(panel.Find("Panel (generation)").gameObject.activeSelf);
+			// Its help button opens the element help, which closes.
+			UICamera.Notify(panel.Find("Button (help)").gameObject, "OnClick", null);
+			Transform help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)");
+			UICamera.Notify(help.Find("Button (close)").gameObject, "OnClick", null);
+			Engine.RunFrame();
+			Assert.True(help == null);
 		} finally {
 			Engine.Reset();
 			server.Stop();
 			File.Delete(store);
+		}
+	}
+
+	[Fact]
+	public void ARefineryYieldIsCollectedUpToTheStorageMaximumAndAFullStorageTakesNothing()
+	{
+		using (BootServer s = new BootServer()) {
+			played();
+			s.StartAtHome();
+			GameObject refinery = GameObject.Find("GameObject (" + Status.ID_RESOURCE_1 + ")[0]");
+			GameObject light = refinery.transform.Find("Particle (light)").gameObject;
+			int max = SceneSystem.DATA.getMaxResourceLevels(0)[0];
+
+			// Time passes: in 2.5 hours the refinery makes 500; its floating light shows, and a tap on it collects.
+			TimeSystem.setServerTime(At(2.5));
+			Assert.True(BootScene.RunUntil(() => light.activeSelf, 60));
+			UICamera.Notify(light, "OnClick", null);
+			run(() => player["resource1"].AsInt > 1000);
+			Assert.Equal(1000 + 500, player["resource1"].AsInt);
+			Assert.NotNull(GameObject.Find("Sprite (collect)"));
+
+			// Each 5 hours fill its pool (1000) until the storage holds its maximum: the last yield only up to it.
+			while (player["resource1"].AsInt < max) {
+				int before = player["resource1"].AsInt;
+				SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
+				TimeSystem.setServerTime(At(5));
+				Assert.True(BootScene.RunUntil(() => light.activeSelf, 60));
+				UICamera.Notify(light, "OnClick", null);
+				run(() => player["resource1"].AsInt > before);
+				Assert.Equal(Math.Min(before + 1000, max), player["resource1"].AsInt);
+			}
+
+			// Full: the tap opens the refinery's menu, whose collect is refused with a message and takes nothing.
+			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
+			TimeSystem.setServerTime(At(5));
+			Engine.RunFrame();
+			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(refinery);
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (collect)") != null, 60));
+			UICamera.Notify(GameObject.Find("Button (collect)"), "OnClick", null);
+			Assert.Equal(Localizable.parse(Localizable.MSG_MAX_STORAGE_REACHED), announcement());
+			run(() => true);
+			Assert.Equal(max, player["resource1"].AsInt);
+
+			// The resource panel's button shows the resource's detail: its maximum.
+			UICamera.Notify(UISystem.instance.panelResourceUI.transform.Find("Button (resource1)").gameObject, "OnClick", null);
+			Engine.RunFrame();
+			Transform detail = UISystem.instance.panelResourceUI.transform.Find("Panel (resourceDetail)(Clone)");
+			Assert.Equal(Localizable.parse("RESOURCE_DETAIL_MAX_STOCK").Replace("<max_stock>", max.ToString()), detail.Find("Label (maxStock)").GetComponent<UILabel>().text);
 		}
 	}
 }
