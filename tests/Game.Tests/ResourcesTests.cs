@@ -157,7 +157,8 @@ public class ResourcesTests : GameTest
 			Assert.True(BootScene.RunUntil(() => light.activeSelf, 60));
 			UICamera.Notify(light, "OnClick", null);
 			run(() => player["resource1"].AsInt > 1000);
-			Assert.Equal(1000 + 500, player["resource1"].AsInt);
+			// (and what the seconds of the start made)
+			Assert.InRange(player["resource1"].AsInt, 1000 + 500, 1000 + 510);
 			Assert.NotNull(GameObject.Find("Sprite (collect)"));
 
 			// Each 5 hours fill its pool (1000) until the storage holds its maximum: the last yield only up to it.
@@ -174,8 +175,8 @@ public class ResourcesTests : GameTest
 			// Full: the tap opens the refinery's menu, whose collect is refused with a message and takes nothing.
 			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
 			TimeSystem.setServerTime(At(5));
-			Engine.RunFrame();
-			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(refinery);
+			Assert.True(BootScene.RunUntil(() => light.activeSelf, 60));
+			UICamera.Notify(light, "OnClick", null);
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (collect)") != null, 60));
 			UICamera.Notify(GameObject.Find("Button (collect)"), "OnClick", null);
 			Assert.Equal(Localizable.parse(Localizable.MSG_MAX_STORAGE_REACHED), announcement());
