@@ -317,7 +317,7 @@ public class DataSystem : MonoBehaviour
 
 	/// <summary>
 	/// Reply to login: lists 0-6, 8, 13, 14, 17-21 and result {time}. A first sign-in goes on to the
-	/// home scene, or to the tutorial for a player just created.
+	/// home scene, or to the tutorial for a player just created or one who left it in its middle.
 	/// </summary>
 	void onLogin(JSONNode result)
 	{
@@ -325,6 +325,9 @@ public class DataSystem : MonoBehaviour
 			TimeSystem.setServerTime(result["time"].Value);
 		}
 		if (SceneSystem.SCENE == SceneSystem.SCENE_INITIAL) {
+			if (TutorialSystem.isUnfinished()) {
+				SceneSystem.PHASE = SceneSystem.PHASE_TUTORIAL;
+			}
 			SceneSystem.SCENE = SceneSystem.PHASE == SceneSystem.PHASE_TUTORIAL ? SceneSystem.SCENE_TUTORIAL_HOME : SceneSystem.SCENE_HOME;
 		}
 	}

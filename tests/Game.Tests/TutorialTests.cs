@@ -1,9 +1,75 @@
-// Job 15: the advanced tutorial as a new player meets it at home.
+// Job 15: the first tutorial from a first start to home, and the advanced tutorial as a new player meets it at home.
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests : GameTest
 {
+	// Runs frames until the first tutorial shows the phase's message; its talks run out on their own.
+	static void RunToPhase(int phase)
+	{
+		Assert.True(BootScene.RunUntil(() => TutorialSystem._PHASE == phase && GameObject.Find("Panel (message)") != null, 9000), "phase " + TutorialSystem._PHASE);
+	}
+
+	[Fact]
+	public void FirstStartPlaysTheTutorialThroughItsBattleToHome()
+	{
+		using (new BootServer()) {
+			BootScene.Build();
+			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+			Assert.Equal(SceneSystem.SCENE_TUTORIAL_HOME, SceneSystem.SCENE);
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (character)") != null, 100));
+			Assert.Equal("Welcome, Commander. This station is yours now.", GameObject.Find("Panel (character)").GetComponentInChildren<UILabel>().text);
+
+			RunToPhase(5);
+			Assert.Equal(UISystem.instance.buttonShop.transform, GameObject.Find("Panel (bouncingArrow)").transform.parent);
+			UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
+			RunToPhase(6);
+			UICamera.Notify(GameObject.Find("ShopItem_1"), "OnClick", null);
+			RunToPhase(7);
+			Assert.NotNull(GameObject.Find("GameObject (8)[0]"));
+			// The tap on the build decision's tick.
+			SceneSystem.WORLD.GetComponent<TutorialSystem>().build();
+
+			// The talks run out; the base grows twice on the way, then the battle begins.
+			RunToPhase(26);
+			Assert.Equal(SceneSystem.SCENE_TUTORIAL_BATTLE, SceneSystem.SCENE);
+			Assert.Equal(0, TutorialBattleSystem.BATTLE);
+			// The tap inside the ring reaches the capital's launch.
+			BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
+			RunToPhase(27);
+			HealthSystem starCommand = BattleSystem.instance.enemyStarCommand.GetComponent<HealthSystem>();
+			starCommand.takeDamage(starCommand.maxHealth);
+
+			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_HOME && BootScene.Rested(), 3000));
+			Assert.Equal(SceneSystem.PHASE_NONE, SceneSystem.PHASE);
+			Assert.NotNull(SceneSystem.DATA.dataList[1][0]["tutorial"][TutorialSystem.DONE_KEY]);
+
+			// The settings' replay starts it again.
+			UISettingsSystem settings = UISystem.instance.panelSettings.GetComponent<UISettingsSystem>();
+			settings.open();
+			Engine.RunFrame();
+			UICamera.Notify(settings.transform.Find("GameObject (settings)/Button (tutorialReplay)").gameObject, "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (character)") != null, 300));
+			Assert.Equal(SceneSystem.SCENE_TUTORIAL_HOME, SceneSystem.SCENE);
+			Assert.Equal(0, TutorialSystem._PHASE);
+		}
+	}
+
+	[Fact]
+	public void AStartStoppedInTheMiddleResumesAtItsPhase()
+	{
+		using (new BootServer()) {
+			BootScene.Build();
+			RunToPhase(5);
+			GameTest.Clear();
+			BootScene.Build();
+			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+			Assert.Equal(SceneSystem.SCENE_TUTORIAL_HOME, SceneSystem.SCENE);
+			RunToPhase(5);
+			Assert.Equal("Tap the shop.", GameObject.Find("Panel (message)").GetComponentInChildren<UILabel>().text);
+		}
+	}
+
 	[Fact]
 	public void NewCapitalLessonShowsTheShipBayAndWaitsForItsTap()
 	{
