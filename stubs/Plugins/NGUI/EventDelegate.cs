@@ -34,9 +34,17 @@ public class EventDelegate
 		{
 			if (mCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
 			{
-				MethodInfo method = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+				MethodInfo method = mTarget.GetType().GetMethod(mMethodName, flags, null, Type.EmptyTypes, null);
 				if (method != null) mCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
-				else Debug.LogWarning("EventDelegate: " + mTarget.GetType().Name + " has no method " + mMethodName + "()");
+				else
+				{
+					// A method with parameters gets, as NGUI gives a parameter left unset in the prefab, each one's default value.
+					method = Array.Find(mTarget.GetType().GetMethods(flags), m => m.Name == mMethodName);
+					MonoBehaviour target = mTarget;
+					if (method != null) mCallback = () => method.Invoke(target, new object[method.GetParameters().Length]);
+					else Debug.LogWarning("EventDelegate: " + mTarget.GetType().Name + " has no method " + mMethodName + "()");
+				}
 			}
 			return mCallback;
 		}
