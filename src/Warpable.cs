@@ -133,16 +133,33 @@ public class Warpable : MonoBehaviour {
 	/// <summary>
 	/// A battle: a capital arriving from outside the layout warps in toward the point it was sent
 	/// to (an aliment capital toward the cavalry point) and stays unseen until it is in; ships are
-	/// handed to the battle result for counting.
+	/// handed to the battle result for counting. The prefab holds the unit's body (moving, weapon,
+	/// sensor); its mind depends on its side, so it comes here: a capital's ship AI with the enemy
+	/// mothership's decisions, an aid ship's sortie, or the player's orders and the skills its
+	/// levels name; a drone's ship AI for the player, the enemy drone's chase otherwise. Health is
+	/// the level's, a player's capital's less what its repairs still lack.
 	/// </summary>
 	private void addBattleParts(GameObject unit, Status status, int idType) {
+		if (idType == Status.ID_TYPE_CAPITAL) {
+			unit.AddComponent<AIShipBehaviour>();
+			if (shipAlliance != Status.TYPE_PLAYER) {
+				unit.AddComponent<AIEnemyCapitalBehaviour>();
+			} else if (isAliment) {
+				unit.AddComponent<AIPlayerAlimentCapitalBehaviour>();
+			} else {
+				unit.AddComponent<ShipNavigationSystem>();
+				foreach (int skill in SceneSystem.DATA.getSkillIDs(shipID)) {
+					addSkill(unit, skill);
+				}
+			}
+		} else if (idType == Status.ID_TYPE_DRONE) {
+			if (shipAlliance == Status.TYPE_PLAYER) {
+				unit.AddComponent<AIShipBehaviour>();
+			} else {
+				unit.AddComponent<AIEnemyDroneBehaviour>();
+			}
+		}
 		if (idType == Status.ID_TYPE_CAPITAL && shipIndex == -1) {
-			if (unit.GetComponent<Movable>() == null) {
-				unit.AddComponent<Movable>();
-			}
-			if (unit.GetComponent<WarpEffect>() == null) {
-				unit.AddComponent<WarpEffect>();
-			}
 			WarpPointCalculatable warpPoint = unit.AddComponent<WarpPointCalculatable>();
 			if (isAliment) {
 				warpPoint.touchPoint = BattleSystem.instance.launchCapital.dropShipTouchPoint;
@@ -154,8 +171,13 @@ public class Warpable : MonoBehaviour {
 			status.isHidden = true;
 		}
 
-		if (unit.GetComponent<HealthSystem>() == null) {
-			unit.AddComponent<HealthSystem>();
+		HealthSystem health = unit.GetComponent<HealthSystem>();
+		if (health == null) {
+			health = unit.AddComponent<HealthSystem>();
+		}
+		health.setHealth(status.health);
+		if (idType == Status.ID_TYPE_CAPITAL && shipAlliance == Status.TYPE_PLAYER && !isAliment && !SceneSystem.isReplay) {
+			health.health = CapitalRepairsSystem.getCapitalRemainingHealth(shipID, status.level);
 		}
 		// While scouting, a unit can be selected (not moved) until the capital's launch removes this.
 		if (SceneSystem.PHASE == SceneSystem.PHASE_SCOUT_ENEMY) {
@@ -168,6 +190,38 @@ public class Warpable : MonoBehaviour {
 			} else if (idType == Status.ID_TYPE_CAPITAL || idType == Status.ID_TYPE_DRONE) {
 				battleResultSystem.registerPlayerShip(unit);
 			}
+		}
+	}
+
+	/// <summary>
+	/// The skill kind each skill id names.
+	/// </summary>
+	private static void addSkill(GameObject unit, int skill) {
+		switch (skill) {
+		case Status.ID_SKILL_1:
+			unit.AddComponent<OneShot>();
+			break;
+		case Status.ID_SKILL_3:
+			unit.AddComponent<StunShot>();
+			break;
+		case Status.ID_SKILL_4:
+			unit.AddComponent<FiveShot>();
+			break;
+		case Status.ID_SKILL_11:
+			unit.AddComponent<Hacking>();
+			break;
+		case Status.ID_SKILL_12:
+			unit.AddComponent<Rage>();
+			break;
+		case Status.ID_SKILL_14:
+			unit.AddComponent<Deflect>();
+			break;
+		case Status.ID_SKILL_15:
+			unit.AddComponent<Slam>();
+			break;
+		case Status.ID_SKILL_16:
+			unit.AddComponent<Teleport>();
+			break;
 		}
 	}
 }
