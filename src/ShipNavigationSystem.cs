@@ -87,6 +87,8 @@ public class ShipNavigationSystem : MonoBehaviour {
 		GameObject capitalModeObj = GameObject.Find("Button (capitalMode)");
 		if(capitalModeObj != null){
 			capitalModeSwitch = capitalModeObj.GetComponent<UICapitalMode>();
+			// The capital mode button switches this ship's targeting, which refreshes the button.
+			capitalModeSwitch.onSwicth += switchTargetingMode;
 		}
 	}
 	
@@ -189,6 +191,9 @@ public class ShipNavigationSystem : MonoBehaviour {
 		}
 		if(marker != null){
 			Destroy(marker);
+		}
+		if(capitalModeSwitch != null){
+			capitalModeSwitch.onSwicth -= switchTargetingMode;
 		}
 	}
 	

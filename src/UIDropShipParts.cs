@@ -265,6 +265,7 @@ public class UIDropShipParts : MonoBehaviour
 		Transform g = Instantiate(skillCloneItem) as Transform;
 		// in
 		g.FindChild<UISprite>("Sprite (icon)").spriteName = UISystem.iconFromStatusID(id);
+		g.FindChild<UILabel>("Label (cost)").text = cost.ToString();
 		// out
 		g.parent = skillButtonPoint[skillCount];
 		g.localScale = skillCloneItem.localScale;
