@@ -1,13 +1,16 @@
-// Job 7: the battle, from a base found on the galaxy map through the attack and the capital's warp-in to its time limit.
+// Job 7: the battle, from a base found on the galaxy map through the attack and the capital's warp-in to its end by the fighting.
 using UnityEngine;
 using Xunit;
 
 public class BattleTests : GameTest
 {
+	// Where the player taps inside the drop zone to send the capital in.
+	static readonly Vector3 TOUCH = new Vector3(0, 0, -12);
+
 	/// <summary>
-	/// At home, the galaxy map's explore finds a base; in the battle scene the player attacks and sends the selected
-	/// capital in, as the drop-ship panel does. While scouting, the lesson on the base's gattling turret selects it
-	/// and ends by itself first.
+	/// At home, the galaxy map's explore finds a base; in the battle scene, while scouting, the lesson on the base's
+	/// gattling turret selects it and ends by itself first. The drop-ship panel's attack button starts the attack, and
+	/// the tap inside the drop zone (the handler it reaches) sends the selected capital in.
 	/// </summary>
 	internal static BattleResultSystem Attack(BootServer server)
 	{
@@ -19,48 +22,44 @@ public class BattleTests : GameTest
 		Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.isExecTutorial(AdvancedTutorialSystem.TYPE_GATTLING)
 			&& SceneSystem.WORLD.GetComponent<AdvancedTutorialSystem>() == null, 1200));
 
-		UISystem.instance.attackButtonHandler(false);
+		UICamera.Notify(UISystem.instance.buttonAttackBase, "OnClick", null);
 		Assert.Equal(SceneSystem.PHASE_ATTACK_ENEMY, SceneSystem.PHASE);
-		BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
-		return UISystem.instance.GetComponent<BattleResultSystem>();
+		BattleSystem.instance.launchCapital.dropShipTouchPoint = TOUCH;
+		UISystem.instance.panelDropShipUI.SendMessage("launchCapital");
+		BattleResultSystem result = UISystem.instance.GetComponent<BattleResultSystem>();
+		Assert.True(BootScene.RunUntil(() => result.capital != null && !result.capital.GetComponent<Status>().isHidden, 300));
+		return result;
 	}
 
 	[Fact]
-	public void AttackWarpsTheCapitalInAndTheTimeLimitEndsTheBattleAsALoss()
-	{
-		using (BootServer server = new BootServer()) {
-			BattleResultSystem result = Attack(server);
-			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
-			Assert.Equal(ShipSelectable.SELECTED_CAPITAL, (int)result.capital.GetComponent<Status>().id);
-			Assert.True(result.didDropCapital);
-			Assert.NotEmpty(result.enemies);
-			Assert.Equal(BattleResultSystem.NON_RESULT, result.result);
-
-			UILabel timeLabel = UISystem.instance.panelBattleTime.transform.Find("Label (time)").GetComponent<UILabel>();
-			Assert.True(BootScene.RunUntil(() => timeLabel.text != null && timeLabel.text.Length > 0, 60));
-			Assert.True(BattleSystem.instance.getTimeLeftInt() > 200);
-
-			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.getTimeLeftInt() == 0, 7500));
-			Engine.RunFrame();
-			Assert.Equal(BattleResultSystem.LOSE, result.result);
-			Assert.True(UISystem.instance.GetComponent<UIBattleTimable>().didEnd);
-			Assert.True(result.capital.GetComponent<HealthSystem>().ignoreDamage);
-		}
-	}
-
-	[Fact]
-	public void DestroyingTheStarCommandWinsAndTheWinBringsTrophies()
+	public void TheCapitalAndItsDronesDestroyTheBaseUnderFireAndTheWinBringsTrophies()
 	{
 		using (BootServer server = new BootServer()) {
 			BattleResultSystem result = Attack(server);
 			int trophies = SceneSystem.DATA.dataList[1][0]["trophies"].AsInt;
 			int winTrophies = SceneSystem.DATA.dataList[2][0]["winTrophies"].AsInt;
-			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
+			HealthSystem capital = result.capital.GetComponent<HealthSystem>();
+			Assert.Equal(2000f, capital.maxHealth);
 
-			// A hit that takes all its health.
-			HealthSystem starCommand = BattleSystem.instance.enemyStarCommand.GetComponent<HealthSystem>();
-			starCommand.takeDamage(starCommand.maxHealth);
-			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 900));
+			// The capital mode button makes the capital seek the enemy by itself once it reaches the point the launch
+			// tap chose; the base's mortar fires on it.
+			Transform drop = UISystem.instance.panelDropShipUI.transform;
+			UICamera.Notify(drop.Find("Button (capitalMode)").gameObject, "OnClick", null);
+			Assert.Equal(ShipNavigationSystem.MODE_AUTO, result.capital.GetComponent<ShipNavigationSystem>().mode);
+			result.capital.GetComponent<ShipNavigationSystem>().touchPanCollider(TOUCH.x, TOUCH.z);
+			Assert.True(BootScene.RunUntil(() => capital.health < capital.maxHealth, 600));
+
+			// The capital's skill, then a drone for each unit of antimatter left.
+			OneShot skill = result.capital.GetComponent<OneShot>();
+			UICamera.Notify(drop.Find("GameObject (container)/GameObject (skill1)/Button (skill1)").gameObject, "OnClick", null);
+			Assert.False(skill.didFire);
+			GameObject launch = drop.Find("GameObject (container)/GameObject (drone1)/launch10").gameObject;
+			for (int i = 0; i < 10; i++) {
+				UICamera.Notify(launch, "OnClick", null);
+			}
+			Assert.True(BootScene.RunUntil(() => skill.didFire && BattleSystem.instance.playerDrones.Count == 10, 60));
+
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 4000));
 			Assert.Equal(BattleResultSystem.WIN, result.result);
 			Assert.Equal(BattleResultSystem.TARGET_TYPE_COMMAND_CENTER, result.targetType);
 			Assert.True(GalaxySystem.ATTACK_WIN);
@@ -73,11 +72,29 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
+	public void ACapitalLeftWaitingOutOfReachOfTheMortarIsDestroyedAndTheBattleIsLost()
+	{
+		using (BootServer server = new BootServer()) {
+			BattleResultSystem result = Attack(server);
+			Assert.Equal(BattleResultSystem.NON_RESULT, result.result);
+			UILabel timeLabel = UISystem.instance.panelBattleTime.transform.Find("Label (time)").GetComponent<UILabel>();
+			Assert.True(BootScene.RunUntil(() => timeLabel.text != null && timeLabel.text.Length > 0, 60));
+
+			// Waiting where it warped in, the capital fights what its range reaches; the mortar outranges it.
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 7500));
+			Assert.Equal(BattleResultSystem.LOSE, result.result);
+			Assert.True(result.capital == null);
+			Assert.True(BattleSystem.instance.getTimeLeftInt() > 0);
+			HealthSystem starCommand = BattleSystem.instance.enemyStarCommand.GetComponent<HealthSystem>();
+			Assert.True(starCommand.health < starCommand.maxHealth);
+		}
+	}
+
+	[Fact]
 	public void ARetreatTakesTheShipsOffTheFieldAndEndsTheBattle()
 	{
 		using (BootServer server = new BootServer()) {
 			BattleResultSystem result = Attack(server);
-			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
 
 			// The retreat button's second click.
 			SceneSystem.WORLD.GetComponent<BattleSystem>().RetreatPlayer();
