@@ -176,7 +176,7 @@ public class Warpable : MonoBehaviour {
 			health = unit.AddComponent<HealthSystem>();
 		}
 		health.setHealth(status.health);
-		if (idType == Status.ID_TYPE_CAPITAL && shipAlliance == Status.TYPE_PLAYER && !isAliment && !SceneSystem.isReplay) {
+		if (idType == Status.ID_TYPE_CAPITAL && shipAlliance == Status.TYPE_PLAYER && !isAliment) {
 			health.health = CapitalRepairsSystem.getCapitalRemainingHealth(shipID, status.level);
 		}
 		// While scouting, a unit can be selected (not moved) until the capital's launch removes this.
