@@ -8,15 +8,14 @@ public class BattleResultTests : GameTest
 	public void EndedBattleIsSavedWithItsLootAndShown()
 	{
 		using (BootServer server = new BootServer()) {
-			BattleResultSystem result = BattleTests.Attack(server);
+			// The player attacks and sends no ship until the time runs out.
+			BattleResultSystem result = BattleTests.Attack(server, false);
 			SimpleJSON.JSONNode enemy = SceneSystem.DATA.dataList[2][0];
 			int before = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
 			int trophies = SceneSystem.DATA.dataList[1][0]["trophies"].AsInt;
-			Assert.True(BootScene.RunUntil(() => result.didDropCapital, 300));
-
-			// What the battle's timer calls as its time runs out.
-			result.timeUp();
-			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 600));
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 7500));
+			Assert.Equal(0, BattleSystem.instance.getTimeLeftInt());
+			Assert.True(UISystem.instance.GetComponent<UIBattleTimable>().didEnd);
 
 			int max = SceneSystem.DATA.getMaxResourceLevels(0)[0];
 			Assert.Equal(Mathf.Min(max, before + enemy["stealableResource1"].AsInt), SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);

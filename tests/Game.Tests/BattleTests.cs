@@ -10,9 +10,9 @@ public class BattleTests : GameTest
 	/// <summary>
 	/// At home, the galaxy map's explore finds a base; in the battle scene, while scouting, the lesson on the base's
 	/// gattling turret selects it and ends by itself first. The drop-ship panel's attack button starts the attack, and
-	/// the tap inside the drop zone (the handler it reaches) sends the selected capital in.
+	/// the tap inside the drop zone (the handler it reaches) sends the selected capital in, unless launch is false.
 	/// </summary>
-	internal static BattleResultSystem Attack(BootServer server)
+	internal static BattleResultSystem Attack(BootServer server, bool launch = true)
 	{
 		server.StartAtHome();
 		SceneSystem.WORLD.GetComponent<GalaxySystem>().exploreUnknownBase();
@@ -24,10 +24,12 @@ public class BattleTests : GameTest
 
 		UICamera.Notify(UISystem.instance.buttonAttackBase, "OnClick", null);
 		Assert.Equal(SceneSystem.PHASE_ATTACK_ENEMY, SceneSystem.PHASE);
-		BattleSystem.instance.launchCapital.dropShipTouchPoint = TOUCH;
-		UISystem.instance.panelDropShipUI.SendMessage("launchCapital");
 		BattleResultSystem result = UISystem.instance.GetComponent<BattleResultSystem>();
-		Assert.True(BootScene.RunUntil(() => result.capital != null && !result.capital.GetComponent<Status>().isHidden, 300));
+		if (launch) {
+			BattleSystem.instance.launchCapital.dropShipTouchPoint = TOUCH;
+			UISystem.instance.panelDropShipUI.SendMessage("launchCapital");
+			Assert.True(BootScene.RunUntil(() => result.capital != null && !result.capital.GetComponent<Status>().isHidden, 300));
+		}
 		return result;
 	}
 
