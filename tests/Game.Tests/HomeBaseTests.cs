@@ -42,7 +42,7 @@ public class HomeBaseTests : GameTest
 	}
 
 	// A player who has played the home lessons: a lesson on screen holds back the completion of builds.
-	static void lessonsPlayed()
+	internal static void lessonsPlayed()
 	{
 		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN }) {
 			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
@@ -56,14 +56,24 @@ public class HomeBaseTests : GameTest
 		UICamera.Notify(GameObject.Find(button), "OnClick", null);
 	}
 
-	// What the shop's click on a structure does (ShopList.buttonClickHandler): the structure to place comes in
-	// at the screen's centre with the build decision. The shop panel is the shop issue's; once it is there, its click.
-	internal static void fromShop(int id, int resource1, int resource2, int time)
+	// The sub menu's upgrade, then the upgrade panel's button.
+	static void upgrade()
 	{
-		Warpable b = SceneSystem.WORLD.AddComponent<Warpable>();
-		b.shipID = id;
-		b.location = Vector3.zero - SceneSystem.WORLD.transform.localPosition;
-		b.setBuildable(0, resource1, resource2, time);
+		menu("Button (upgrade)");
+		UICamera.Notify(UISystem.instance.panelUnitUpgrade.transform.Find("Button (upgradeUnit)").gameObject, "OnClick", null);
+	}
+
+	// The home's shop button, a tab and the structure's row: the structure comes in with its build decision, whose
+	// tick (a tap) builds it.
+	internal static GameObject buy(string tab, string row, int id)
+	{
+		UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
+		UICamera.Notify(GameObject.Find(tab), "OnClick", null);
+		UICamera.Notify(GameObject.Find(row), "OnClick", null);
+		Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") != null, 60));
+		UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
+		Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") == null, 60));
+		return GameObject.Find("GameObject (" + id + ")[0]");
 	}
 
 	static void press(string popupButton)
@@ -85,8 +95,7 @@ public class HomeBaseTests : GameTest
 			int diamonds = player["diamonds"].AsInt;
 
 			// The sub menu's upgrade opens the upgrade panel on it; the panel's button builds the next level.
-			menu("Button (upgrade)");
-			UICamera.Notify(UISystem.instance.panelUnitUpgrade.transform.Find("Button (upgradeUnit)").gameObject, "OnClick", null);
+			upgrade();
 			run(() => entry(_id)["level"].AsInt == 2);
 			Assert.Equal(1000 - 600, player["resource2"].AsInt);
 			Assert.False(TimeSystem.timeInPast(entry(_id)["built"].Value));
@@ -133,18 +142,20 @@ public class HomeBaseTests : GameTest
 			s.StartAtHome();
 			GameObject refinery = select(Status.ID_RESOURCE_1);
 			string _id = refinery.GetComponent<Status>()._id;
-			refinery.GetComponent<Buildable>().requestConstruction();
+			upgrade();
 			run(() => entry(_id)["level"].AsInt == 2);
 
+			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
+			Engine.RunFrame();
 			GameObject other = select(Status.ID_RESOURCE_2);
-			other.GetComponent<Buildable>().requestConstruction();
+			upgrade();
 			DiamondUsable popup = UISystem.instance.panelPopup.GetComponent<DiamondUsable>();
-			Assert.Equal(DiamondUsable.MODE_ENOUGH_AND_BUSY, popup.mode);
+			Assert.Equal(DiamondUsable.MODE_NOT_ENOUGH_AND_BUSY, popup.mode);
 			Assert.True(UISystem.instance.panelPopup.activeSelf);
 			press("Button (closePopup)");
 			run(() => UISystem.instance.panelPopup.GetComponent<DiamondUsable>() == null);
 			Assert.Equal(1, entry(other.GetComponent<Status>()._id)["level"].AsInt);
-			Assert.Equal(1000, player["resource1"].AsInt);
+			Assert.Equal(1000 - 600, player["resource2"].AsInt);
 
 			// The cancel button of the building structure asks first; yes stops the build and gives half its cost back.
 			select(Status.ID_RESOURCE_1);
@@ -166,14 +177,10 @@ public class HomeBaseTests : GameTest
 			lessonsPlayed();
 			s.StartAtHome();
 			int entries = player["layout"].Count;
-			fromShop(8, 250, 0, 20);
-			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") != null, 60));
-			GameObject turret = GameObject.Find("GameObject (8)[0]");
-			Assert.False(Draggable.isOverlapping(turret, turret.transform.localPosition));
-			UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
+			GameObject turret = buy("Button (tab2)", "ShopItem_1", Status.ID_TURRET_2);
 			run(() => player["layout"].Count == entries + 1);
 			string _id = turret.GetComponent<Status>()._id;
-			Assert.Equal(1000 - 250, player["resource1"].AsInt);
+			Assert.Equal(1000 - 250, player["resource2"].AsInt);
 
 			// Time passes: the build completes and pays its experience.
 			TimeSystem.setServerTime(At(1));

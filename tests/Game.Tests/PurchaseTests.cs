@@ -22,31 +22,23 @@ public class PurchaseTests : GameTest
 		get { return SceneSystem.DATA.dataList[1][0]; }
 	}
 
-	// The home's shop button, then a row: the new structure with its build decision.
-	static Buildable buyStructure(string tab, string row, int id)
-	{
-		UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
-		click(tab);
-		click(row);
-		Assert.True(BootScene.RunUntil(() => GameObject.Find("GameObject (" + id + ")[0]/Panel (buildDecision)") != null, 10));
-		return GameObject.Find("GameObject (" + id + ")[0]").GetComponent<Buildable>();
-	}
-
 	[Fact]
 	public void TheShopSellsStructuresAndTheMerchantQuartzWhileThePaidItemsAreNeverGranted()
 	{
 		using (BootServer s = new BootServer()) {
+			HomeBaseTests.lessonsPlayed();
 			s.StartAtHome();
 			GameObject shop = UISystem.instance.panelShopList;
 
-			// The element refinery, which the star command's level 1 allows; the build decision's yes
-			// (a tap) reaches requestConstruction.
-			buyStructure("Button (tab1)", "ShopItem_8", Status.ID_ELEMENT_REFINERY).requestConstruction();
+			// The element refinery, which the star command's level 1 allows; its row shows the price it is charged.
+			UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
+			Assert.Equal("800", text("ShopItem_8/GameObject (cost1)/Label"));
+			HomeBaseTests.buy("Button (tab1)", "ShopItem_8", Status.ID_ELEMENT_REFINERY);
 			Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && !shop.activeSelf, 600));
-			Assert.Equal(200, player["resource1"].AsInt);
+			Assert.Equal(200, player["resource2"].AsInt);
 
 			// The turret is beyond the 200 left: the popup offers the missing resources for diamonds.
-			buyStructure("Button (tab2)", "ShopItem_1", Status.ID_TURRET_2).requestConstruction();
+			HomeBaseTests.buy("Button (tab2)", "ShopItem_1", Status.ID_TURRET_2);
 			GameObject popup = UISystem.instance.panelPopup;
 			Assert.True(popup.activeSelf && popup.transform.Find("GameObject (missingResources)").gameObject.activeSelf);
 			click("Panel (popup)/Button (closePopup)");

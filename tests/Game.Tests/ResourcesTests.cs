@@ -84,9 +84,7 @@ public class ResourcesTests : GameTest
 		GameServer.Server server = startAtHomeWith(store, "{\"r1\": 6, \"r2\": 3}");
 		try {
 			// The element refinery, placed from the shop and built at once for diamonds (its sub menu's instant button).
-			HomeBaseTests.fromShop(700, 800, 0, 120);
-			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") != null, 60));
-			UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
+			HomeBaseTests.buy("Button (tab1)", "ShopItem_8", Status.ID_ELEMENT_REFINERY);
 			ElementSystem es = SceneSystem.DATA.elementSystem;
 			run(() => es.existElementRefinery());
 			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
