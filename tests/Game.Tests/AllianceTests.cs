@@ -53,9 +53,11 @@ public class AllianceTests : GameTest
 		restart(server);
 	}
 
+	// The home side menu's alliance button.
 	static UIAllianceSystem open(Func<UIAllianceSystem, GameObject> page)
 	{
-		UIAllianceSystem alliance = SceneSystem.WORLD.GetComponent<SceneSystem>().instanceUI("ui/Panel (alliance)").GetComponent<UIAllianceSystem>();
+		click(UISystem.instance, "Panel (sideMenu)/Button (alliance)");
+		UIAllianceSystem alliance = UnityEngine.Object.FindObjectOfType<UIAllianceSystem>();
 		run(() => page(alliance).activeSelf);
 		return alliance;
 	}
@@ -203,11 +205,11 @@ public class AllianceTests : GameTest
 			Assert.True(chat.gameObject.activeSelf);
 			click(chat, "Button (closeChat)");
 
-			// What the alliance hall's sub menu and the request panel's send button call.
+			// What the alliance hall's sub menu calls; the request panel's send button.
 			UISosRequest sos = UISystem.instance.GetComponentInChildren<UISosRequest>(true);
 			sos.open();
 			sos.inputHelp.value = "Send ships";
-			sos.submit();
+			click(sos, "Button (sosRequest)");
 			run(() => SceneSystem.DATA.chatSystem.getChatDataList().Count() == 2);
 			sos.open();
 			Assert.Equal(Localizable.parse("MSG_WAIT_BEFORE_NEXT_REQUEST"), announcement());

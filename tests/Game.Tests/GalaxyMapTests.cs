@@ -6,16 +6,29 @@ using Xunit;
 
 public class GalaxyMapTests : GameTest
 {
+	// The home's galaxy button, pressed once the map may switch (half a second after the last switch).
+	static GalaxySystem openMap()
+	{
+		GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
+		for (int i = 0; i < 20; i++) Engine.RunFrame();
+		UICamera.Notify(UISystem.instance.buttonGalaxyView, "OnClick", null);
+		Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
+		return galaxy;
+	}
+
+	// A tap on the map: the map's touch handler with the object's collider hit.
+	static void tap(GalaxySystem galaxy, GameObject target)
+	{
+		Inputs.hits = new[] { new RaycastHit { collider = target.GetComponent<Collider>() } };
+		typeof(GalaxySystem).GetMethod("checkTouched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(galaxy, null);
+	}
+
 	[Fact]
 	public void MapShowsTheServersStarsAndScoutingAStarOpensItsBase()
 	{
 		using (BootServer server = new BootServer()) {
 			server.StartAtHome();
-			GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
-			// The galaxy button's handler; a press within half a second of the last is ignored.
-			for (int i = 0; i < 20; i++) Engine.RunFrame();
-			galaxy.switchView();
-			Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
+			GalaxySystem galaxy = openMap();
 			Assert.True(UISystem.instance.panelGalaxyCapitalShipUI.activeSelf);
 			Assert.Equal("Home_Button_Home", UISystem.instance.buttonGalaxyView.GetComponent<UIButton>().normalSprite);
 			Assert.NotNull(galaxy.findPlayerStarGameObject().GetComponent<GalaxyPlayerStar>());
@@ -37,10 +50,9 @@ public class GalaxyMapTests : GameTest
 			Assert.True(target.isCanScan);
 
 			// The player taps the star, then its scout button.
-			galaxy.selectedStar = target;
-			galaxy.selectedObj = target.gameObject;
+			tap(galaxy, target.gameObject);
 			string targetId = target._id;
-			galaxy.scoutSelectedEnemy();
+			UICamera.Notify(GameObject.Find("Panel (npcOptions)/Button (scout)"), "OnClick", null);
 			Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && WebSocketSystem.isSentAll(), 1000));
 			Assert.Equal(SceneSystem.SCENE_BATTLE, SceneSystem.SCENE);
 			Assert.Equal(SceneSystem.PHASE_SCOUT_ENEMY, SceneSystem.PHASE);
@@ -65,14 +77,10 @@ public class GalaxyMapTests : GameTest
 			Assert.Equal(0, player["resource1"].AsInt);
 			int diamonds = player["diamonds"].AsInt;
 
-			GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
-			for (int i = 0; i < 20; i++) Engine.RunFrame();
-			galaxy.switchView();
-			Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
-			// The tap on area 2's cloud (500 to clear) reaches the map's touch handler with the cloud hit.
+			GalaxySystem galaxy = openMap();
+			// The tap on area 2's cloud (500 to clear).
 			GalaxyMapCloud cloud = galaxy.findStarGameObject(2, 0).transform.parent.GetComponent<GalaxyMapCloud>();
-			Inputs.hits = new[] { new RaycastHit { collider = cloud.GetComponent<Collider>() } };
-			typeof(GalaxySystem).GetMethod("checkTouched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(galaxy, null);
+			tap(galaxy, cloud.gameObject);
 			Assert.Equal("500", GameObject.Find("Panel (npcOptions)/Button (removeMapArea)/Label (cost)").GetComponent<UILabel>().text);
 
 			// Short by all 500: the popup offers them for 3 diamonds, and the area stays closed until its action.

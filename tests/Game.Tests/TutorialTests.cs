@@ -28,7 +28,7 @@ public class TutorialTests : GameTest
 			RunToPhase(7);
 			Assert.NotNull(GameObject.Find("GameObject (8)[0]"));
 			// The tap on the build decision's tick.
-			SceneSystem.WORLD.GetComponent<TutorialSystem>().build();
+			UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
 
 			// The talks run out; the base grows twice on the way, then the battle begins.
 			RunToPhase(26);
@@ -46,7 +46,7 @@ public class TutorialTests : GameTest
 
 			// The settings' replay starts it again.
 			UISettingsSystem settings = UISystem.instance.panelSettings.GetComponent<UISettingsSystem>();
-			settings.open();
+			UICamera.Notify(GameObject.Find("Panel (sideMenu)/Button (settings)"), "OnClick", null);
 			Engine.RunFrame();
 			UICamera.Notify(settings.transform.Find("GameObject (settings)/Button (tutorialReplay)").gameObject, "OnClick", null);
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (character)") != null, 300));
