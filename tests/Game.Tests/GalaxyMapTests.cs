@@ -7,7 +7,7 @@ using Xunit;
 public class GalaxyMapTests : GameTest
 {
 	// The home's galaxy button, pressed once the map may switch (half a second after the last switch).
-	static GalaxySystem openMap()
+	internal static GalaxySystem openMap()
 	{
 		GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
 		for (int i = 0; i < 20; i++) Engine.RunFrame();
@@ -17,7 +17,7 @@ public class GalaxyMapTests : GameTest
 	}
 
 	// A tap on the map: the map's touch handler with the object's collider hit.
-	static void tap(GalaxySystem galaxy, GameObject target)
+	internal static void tap(GalaxySystem galaxy, GameObject target)
 	{
 		Inputs.hits = new[] { new RaycastHit { collider = target.GetComponent<Collider>() } };
 		typeof(GalaxySystem).GetMethod("checkTouched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(galaxy, null);

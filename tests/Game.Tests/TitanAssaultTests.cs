@@ -1,5 +1,6 @@
 // Job 10: titan assault. The alliance's titan on the map starts its operation; a battle on its area destroys the area's
 // structures for their points; the saved result shows in the titan assault log, and the reward robot pays the reward.
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -26,24 +27,26 @@ public class TitanAssaultTests : GameTest
 		using (BootServer server = new BootServer()) {
 			server.StartAtHome();
 			DataSystem data = SceneSystem.DATA;
-			// The player leads an alliance (the command the alliance panel sends).
-			WebSocketSystem.send("createOrUpdateAlliance", J("""{"create": true, "alliance": {"name": "Titans"}, "player": {}}"""));
-			settle();
+			// The player leads an alliance.
+			AllianceTests.click(AllianceTests.createAlliance("Titans"), "Button (closeAlliance)");
 
-			// The titan's star on the map (GalaxySystem's tap on it).
-			string titanID = data.dataList[8]["taMap"][0]["_id"].Value;
-			SceneTransition.wipeIn();
-			data.getTitanAssaultByUid(titanID);
+			// The tap on the titan's star on the map.
+			JSONNode titan = data.dataList[8]["taMap"][0];
+			string titanID = titan["_id"].Value;
+			GalaxySystem galaxy = GalaxyMapTests.openMap();
+			GalaxyMapTests.tap(galaxy, galaxy.findStarGameObject(titan["area"].AsInt, titan["index"].AsInt));
 			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_TA_MAP, 600));
 			Assert.Equal(titanID, data.titanAssaultSystem.taStatus._id);
 			Assert.True(data.titanAssaultSystem.taStatus.isBattleActive);
 
-			// The battle on the operation's area: the capital goes in and each structure destroyed adds its points.
+			// The battle on the operation's area: the alliance took the resource1 of the attack, which the popup sells for
+			// diamonds; the capital goes in and each structure destroyed adds its points.
 			foreach (int lesson in new[] { 8, 9, 13, 24, 25, 50, 53, 58 }) AdvancedTutorialSystem.saveTutorial(lesson, 1);
 			data.getDebugTitanAreaByUid(data.dataList[17]["areas"][0]["_id"].Value, SceneSystem.SCENE_TA_BATTLE);
 			Assert.True(BootScene.RunUntil(() => TABattleSystem.instance != null && LayoutSystem.instance != null && LayoutSystem.instance.isCreatedLayout, 3000));
 			Assert.Equal(0, TABattleSystem.instance.currentPoint);
 			click(UISystem.instance.transform, "Panel (dropShipUI)/Panel (scout)/Button (attackBase)");
+			click(UISystem.instance.transform, "Panel (popup)/Button (action)");
 			BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
 			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
 			foreach (Status status in Status.getAllStatusObject()) {
