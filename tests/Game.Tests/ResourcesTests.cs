@@ -1,7 +1,6 @@
 // Job 3: resources, through a player whose base holds an element refinery and quartzes.
 using System;
 using System.IO;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using SimpleJSON;
 using UnityEngine;
@@ -51,23 +50,19 @@ public class ResourcesTests : GameTest
 		return server;
 	}
 
-	// A row of the quartz list as UIQuartzList makes it for a color and level.
-	static UIQuartz quartzRow(string color, int level)
+	// A tap beside the structure, then on it: its sub menu's button.
+	static void menu(GameObject structure, string button)
 	{
-		GameObject row = new GameObject("Quartz");
-		UIQuartz quartz = row.AddComponent<UIQuartz>();
-		foreach (FieldInfo f in typeof(UIQuartz).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
-			if (f.IsDefined(typeof(SerializeField))) {
-				GameObject child = new GameObject(f.Name);
-				child.transform.parent = row.transform;
-				f.SetValue(quartz, child.AddComponent(f.FieldType));
-			}
-		}
-		UITabController tabs = row.GetComponentInChildren<UITabController>();
-		typeof(UITabController).GetField("tabs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tabs, new UITabController.TabPanelPair[0]);
-		ElementSystem es = SceneSystem.DATA.elementSystem;
-		quartz.setData(color, level, es.hasQuartzCount(color, level), es.getElementGenTime(level), es.quartzToElement);
-		return quartz;
+		SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
+		Engine.RunFrame();
+		SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(structure);
+		Assert.True(BootScene.RunUntil(() => GameObject.Find(button) != null, 60));
+		UICamera.Notify(GameObject.Find(button), "OnClick", null);
+	}
+
+	static void click(Transform root, string path)
+	{
+		UICamera.Notify(root.Find(path).gameObject, "OnClick", null);
 	}
 
 	static string announcement()
@@ -87,43 +82,47 @@ public class ResourcesTests : GameTest
 			HomeBaseTests.buy("Button (tab1)", "ShopItem_8", Status.ID_ELEMENT_REFINERY);
 			ElementSystem es = SceneSystem.DATA.elementSystem;
 			run(() => es.existElementRefinery());
-			SceneSystem.WORLD.GetComponent<DragSystem>().deselect();
-			Engine.RunFrame();
-			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(GameObject.Find("GameObject (700)[0]"));
-			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (instantBuild)") != null, 60));
-			UICamera.Notify(GameObject.Find("Button (instantBuild)"), "OnClick", null);
-			UICamera.Notify(UISystem.instance.panelPopup.transform.Find("Button (action)").gameObject, "OnClick", null);
+			GameObject refinery = GameObject.Find("GameObject (700)[0]");
+			menu(refinery, "Button (instantBuild)");
+			click(UISystem.instance.panelPopup.transform, "Button (action)");
 			run(() => es.canGenerationElement());
-			Assert.True(es.canGenerationElement());
+
+			// Its sub menu opens the element panel on the quartz list, a row a level of the red quartzes.
+			menu(refinery, "Button (elementMake)");
+			Transform panel = UISystem.instance.transform.Find("Panel (element)(Clone)");
+			Transform list = panel.Find("Panel (generation)/GameObject (quartzList)/Table");
+			Assert.Equal("6/3", list.Find("r1/Label (count)").GetComponent<UILabel>().text);
 
 			// Level 2 needs a refinery of level 2: refused in the client.
-			quartzRow("r", 2).onClick();
+			click(list, "r2");
 			Assert.Equal(Localizable.parse("MSG_LEVEL_UP_ELEMENT_STRUCTURE").Replace("<level>", "2"), announcement());
 
-			quartzRow("r", 1).onClick();
+			// Level 1 refines, and the panel turns to its refine tab.
+			click(list, "r1");
 			Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && es.getGenerationState() == ElementGenerationState.Generating, 3000));
+			Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
 			Assert.Equal(3, es.hasQuartzCount("r", 1));
 			Assert.Equal(3, es.hasQuartzCount("r", 2));
 			Assert.Equal(1, (int)es.generating.elementData.level);
 			Assert.False(es.canGenerationElement());
 			Assert.Equal(600, (int)Math.Round((es.generating.refineEnd - es.generating.refineStart).TotalSeconds));
 
-			quartzRow("r", 1).onClick();
+			// Back on the list, a second one is refused while the first refines; the panel closes.
+			click(panel, "Tab (generation)");
+			click(list, "r1");
 			Assert.Equal(Localizable.parse("MSG_ELEMENT_ALREADY_UNDERWAY"), announcement());
+			click(panel, "Button (close)");
 
 			// The refinery shows the refining time left over itself.
-			Transform refinery = GameObject.Find("GameObject (700)[0]").transform;
 			UILabel time = null;
 			foreach (WorldObjectTrackable bar in UISystem.instance.statusDisplayContainer.GetComponentsInChildren<WorldObjectTrackable>()) {
-				if (bar.target == refinery && bar.transform.Find("Label (time)") != null) time = bar.transform.Find("Label (time)").GetComponent<UILabel>();
+				if (bar.target == refinery.transform && bar.transform.Find("Label (time)") != null) time = bar.transform.Find("Label (time)").GetComponent<UILabel>();
 			}
 			Assert.NotEqual(string.Empty, time.text);
 
 			// The refinery's sub menu opens the element panel on the refining element's tab.
-			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(refinery.gameObject);
-			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (elementBoard)") != null, 60));
-			UICamera.Notify(GameObject.Find("Button (elementBoard)"), "OnClick", null);
-			Transform panel = UISystem.instance.transform.Find("Panel (element)(Clone)");
+			menu(refinery, "Button (elementBoard)");
+			panel = UISystem.instance.transform.Find("Panel (element)(Clone)");
 			Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
 			Assert.True(panel.Find("Panel (refine)").gameObject.activeSelf);
 			Assert.False(panel.Find("Panel (generation)").gameObject.activeSelf);
