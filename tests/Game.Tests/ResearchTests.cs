@@ -81,7 +81,7 @@ public class ResearchTests : GameTest
 			Transform row = UISystem.instance.panelUnitInfo.transform.Find("GameObject (statusList)/GameObject (statusList)/00000");
 			UICamera.Notify(row.gameObject, "OnClick", null);
 			Assert.Equal(Localizable.parse("STATUS_DETAIL_HEALTH"), row.Find("Panel (statusViewDetail)(Clone)/Label (text)").GetComponent<UILabel>().text);
-			research.closeResearch();
+			click("Panel (research)/Button (close)");
 
 			// The sub menu's cancel, confirmed: half the cost comes back.
 			click("Button (cancelResearch)");
