@@ -1,6 +1,5 @@
 // Job 9: replays and the attack log. Another player attacks the player's base and wins; the player's attack log lists
 // the attack and plays its replay.
-using System.Reflection;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -23,29 +22,15 @@ public class ReplayTests : GameTest
 		UICamera.Notify(root.Find(path).gameObject, "OnClick", null);
 	}
 
-	// The home's galaxy button, pressed once the map may switch (half a second after the last switch).
-	static GalaxySystem openGalaxyMap()
-	{
-		GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
-		for (int i = 0; i < 20; i++) Engine.RunFrame();
-		click(UISystem.instance.transform, "Button (galaxyView)");
-		Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
-		return galaxy;
-	}
-
 	// The signed-in player taps defenderID's star on the galaxy map, scouts it, attacks it and destroys its star
 	// command; the battle scene records the replay and BattleResultSystem saves it with the result.
 	static void attackAndWin(string defenderID)
 	{
 		foreach (int lesson in new[] { 8, 9, 13, 24, 25, 50, 53, 58 }) AdvancedTutorialSystem.saveTutorial(lesson, 1);
-		GalaxySystem galaxy = openGalaxyMap();
+		GalaxySystem galaxy = GalaxyMapTests.openMap();
 		JSONNode map = SceneSystem.DATA.dataList[5];
 		for (int i = 0; i < map.Count; i++) {
-			if (map[i]["_id"].Value == defenderID) {
-				// The tap's hit; the map handles it on release.
-				Inputs.hits = new[] { new RaycastHit { collider = galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt).GetComponent<Collider>() } };
-				typeof(GalaxySystem).GetMethod("checkTouched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(galaxy, null);
-			}
+			if (map[i]["_id"].Value == defenderID) GalaxyMapTests.tap(galaxy, galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt));
 		}
 		click(UISystem.instance.panelNPCOptions.transform, "Button (scout)");
 		Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && LayoutSystem.instance != null
@@ -91,7 +76,7 @@ public class ReplayTests : GameTest
 			Assert.Equal(RAIDER, SceneSystem.DATA.dataList[1][0]["attackLog"][0][UIAttackLog.LOG_DATA_ID_ATTACKER].Value);
 
 			// The galaxy map's attack log button shows the panel; its rows were built when the home scene started.
-			openGalaxyMap();
+			GalaxyMapTests.openMap();
 			click(UISystem.instance.transform, "Button (attackLog)");
 			Transform log = UIAttackLog.instance.transform;
 			Assert.True(log.gameObject.activeSelf);
