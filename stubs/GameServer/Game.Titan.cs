@@ -100,7 +100,7 @@ namespace GameServer
 			titanAnswer(doc, r);
 		}
 
-		// An area of the running operation to attack (list 2, the template's base of the area).
+		// An area of the running operation to attack (list 2, the template's base of the area, with nothing to steal).
 		void getTitanArea(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
 			JsonObject operation = runningOperation(allianceOf(doc));
@@ -111,6 +111,7 @@ namespace GameServer
 			r.List(2, new JsonArray(new JsonObject {
 				["_id"] = copy(area["_id"]), ["name"] = copy(area["name"]), ["type"] = "titanArea", ["level"] = copy(area["level"]),
 				["alliance"] = "-1", ["layout"] = copy(template["layout"]), ["elementSystem"] = new JsonObject { ["elements"] = new JsonObject() },
+				["stealableResource1"] = 0, ["stealableResource2"] = 0, ["stealableResource3"] = 0,
 			}));
 			r.List(3, new JsonArray());
 			r.result = new JsonObject {
