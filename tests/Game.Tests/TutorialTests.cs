@@ -37,8 +37,12 @@ public class TutorialTests : GameTest
 			// The tap inside the ring reaches the capital's launch.
 			BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
 			RunToPhase(27);
+			// The tap on their star command, where the arrow points, sends the capital at it; its fire destroys it.
 			HealthSystem starCommand = BattleSystem.instance.enemyStarCommand.GetComponent<HealthSystem>();
-			starCommand.takeDamage(starCommand.maxHealth);
+			UICamera.Notify(starCommand.gameObject, "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => starCommand.health < starCommand.maxHealth, 300));
+			Assert.True(BootScene.RunUntil(() => TutorialSystem._PHASE == 28, 2400));
+			Assert.True(starCommand == null);
 
 			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_HOME && BootScene.Rested(), 3000));
 			Assert.Equal(SceneSystem.PHASE_NONE, SceneSystem.PHASE);
