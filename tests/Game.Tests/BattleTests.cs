@@ -9,8 +9,7 @@ public class BattleTests : GameTest
 
 	/// <summary>
 	/// At home, the galaxy map's explore finds a base; in the battle scene, while scouting, the lesson on the base's
-	/// gattling turret selects it and ends by itself first. The drop-ship panel's attack button starts the attack, and
-	/// the tap inside the drop zone (the handler it reaches) sends the selected capital in, unless launch is false.
+	/// gattling turret selects it and ends by itself first; then the attack (Launch).
 	/// </summary>
 	internal static BattleResultSystem Attack(BootServer server, bool launch = true)
 	{
@@ -21,7 +20,15 @@ public class BattleTests : GameTest
 		Assert.Equal(SceneSystem.PHASE_SCOUT_ENEMY, SceneSystem.PHASE);
 		Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.isExecTutorial(AdvancedTutorialSystem.TYPE_GATTLING)
 			&& SceneSystem.WORLD.GetComponent<AdvancedTutorialSystem>() == null, 1200));
+		return Launch(launch);
+	}
 
+	/// <summary>
+	/// While scouting, the drop-ship panel's attack button starts the attack, and the tap inside the drop zone (the
+	/// handler it reaches) sends the selected capital in, unless launch is false.
+	/// </summary>
+	internal static BattleResultSystem Launch(bool launch = true)
+	{
 		UICamera.Notify(UISystem.instance.buttonAttackBase, "OnClick", null);
 		Assert.Equal(SceneSystem.PHASE_ATTACK_ENEMY, SceneSystem.PHASE);
 		BattleResultSystem result = UISystem.instance.GetComponent<BattleResultSystem>();
@@ -31,6 +38,17 @@ public class BattleTests : GameTest
 			Assert.True(BootScene.RunUntil(() => result.capital != null && !result.capital.GetComponent<Status>().isHidden, 300));
 		}
 		return result;
+	}
+
+	/// <summary>
+	/// The capital mode button makes the launched capital seek the enemy by itself once it reaches the point the launch
+	/// tap chose.
+	/// </summary>
+	internal static void Seek(BattleResultSystem result)
+	{
+		UICamera.Notify(UISystem.instance.panelDropShipUI.transform.Find("Button (capitalMode)").gameObject, "OnClick", null);
+		Assert.Equal(ShipNavigationSystem.MODE_AUTO, result.capital.GetComponent<ShipNavigationSystem>().mode);
+		result.capital.GetComponent<ShipNavigationSystem>().touchPanCollider(TOUCH.x, TOUCH.z);
 	}
 
 	[Fact]
@@ -43,15 +61,12 @@ public class BattleTests : GameTest
 			HealthSystem capital = result.capital.GetComponent<HealthSystem>();
 			Assert.Equal(2000f, capital.maxHealth);
 
-			// The capital mode button makes the capital seek the enemy by itself once it reaches the point the launch
-			// tap chose; the base's mortar fires on it.
-			Transform drop = UISystem.instance.panelDropShipUI.transform;
-			UICamera.Notify(drop.Find("Button (capitalMode)").gameObject, "OnClick", null);
-			Assert.Equal(ShipNavigationSystem.MODE_AUTO, result.capital.GetComponent<ShipNavigationSystem>().mode);
-			result.capital.GetComponent<ShipNavigationSystem>().touchPanCollider(TOUCH.x, TOUCH.z);
+			// The capital seeks the enemy; the base's mortar fires on it.
+			Seek(result);
 			Assert.True(BootScene.RunUntil(() => capital.health < capital.maxHealth, 600));
 
 			// The capital's skill, then a drone for each unit of antimatter left.
+			Transform drop = UISystem.instance.panelDropShipUI.transform;
 			OneShot skill = result.capital.GetComponent<OneShot>();
 			UICamera.Notify(drop.Find("GameObject (container)/GameObject (skill1)/Button (skill1)").gameObject, "OnClick", null);
 			Assert.False(skill.didFire);

@@ -22,8 +22,9 @@ public class ReplayTests : GameTest
 		UICamera.Notify(root.Find(path).gameObject, "OnClick", null);
 	}
 
-	// The signed-in player taps defenderID's star on the galaxy map, scouts it, attacks it and destroys its star
-	// command; the battle scene records the replay and BattleResultSystem saves it with the result.
+	// The signed-in player taps defenderID's star on the galaxy map, scouts it, attacks it, and the capital seeks the
+	// enemy and destroys its star command; the battle scene records the replay and BattleResultSystem saves it with
+	// the result.
 	static void attackAndWin(string defenderID)
 	{
 		foreach (int lesson in new[] { 8, 9, 13, 24, 25, 50, 53, 58 }) AdvancedTutorialSystem.saveTutorial(lesson, 1);
@@ -37,13 +38,10 @@ public class ReplayTests : GameTest
 			&& LayoutSystem.instance.isCreatedLayout && WebSocketSystem.isSentAll(), 3000));
 		Assert.Equal(ReplaySystem.Mode.RECORDER, ReplaySystem.mode);
 
-		click(UISystem.instance.transform, "Panel (dropShipUI)/Panel (scout)/Button (attackBase)");
-		BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
-		Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
-		HealthSystem starCommand = BattleSystem.instance.enemyStarCommand.GetComponent<HealthSystem>();
-		starCommand.takeDamage(starCommand.maxHealth);
-		BattleResultSystem result = UISystem.instance.GetComponent<BattleResultSystem>();
-		Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 900));
+		BattleResultSystem result = BattleTests.Launch();
+		BattleTests.Seek(result);
+		Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 6000));
+		Assert.Equal(BattleResultSystem.WIN, result.result);
 		Assert.NotNull(BattleResultSystem.savedReplayID);
 	}
 
