@@ -24,19 +24,25 @@ public class BattleTests : GameTest
 	}
 
 	/// <summary>
-	/// While scouting, the drop-ship panel's attack button starts the attack, and the tap inside the drop zone (the
-	/// handler it reaches) sends the selected capital in, unless launch is false.
+	/// While scouting, the drop-ship panel's attack button starts the attack; then the capital's drop (Drop), unless
+	/// launch is false.
 	/// </summary>
 	internal static BattleResultSystem Launch(bool launch = true)
 	{
 		UICamera.Notify(UISystem.instance.buttonAttackBase, "OnClick", null);
 		Assert.Equal(SceneSystem.PHASE_ATTACK_ENEMY, SceneSystem.PHASE);
+		return launch ? Drop() : UISystem.instance.GetComponent<BattleResultSystem>();
+	}
+
+	/// <summary>
+	/// The tap inside the drop zone (the handler it reaches) sends the selected capital in.
+	/// </summary>
+	internal static BattleResultSystem Drop()
+	{
 		BattleResultSystem result = UISystem.instance.GetComponent<BattleResultSystem>();
-		if (launch) {
-			BattleSystem.instance.launchCapital.dropShipTouchPoint = TOUCH;
-			UISystem.instance.panelDropShipUI.SendMessage("launchCapital");
-			Assert.True(BootScene.RunUntil(() => result.capital != null && !result.capital.GetComponent<Status>().isHidden, 300));
-		}
+		BattleSystem.instance.launchCapital.dropShipTouchPoint = TOUCH;
+		UISystem.instance.panelDropShipUI.SendMessage("launchCapital");
+		Assert.True(BootScene.RunUntil(() => result.capital != null && !result.capital.GetComponent<Status>().isHidden, 300));
 		return result;
 	}
 

@@ -1,5 +1,6 @@
 // Job 10: titan assault. The alliance's titan on the map starts its operation; a battle on its area destroys the area's
 // structures for their points; the saved result shows in the titan assault log, and the reward robot pays the reward.
+using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -47,13 +48,11 @@ public class TitanAssaultTests : GameTest
 			Assert.Equal(0, TABattleSystem.instance.currentPoint);
 			click(UISystem.instance.transform, "Panel (dropShipUI)/Panel (scout)/Button (attackBase)");
 			click(UISystem.instance.transform, "Panel (popup)/Button (action)");
-			BattleSystem.instance.launchCapital.launch(ShipSelectable.SELECTED_CAPITAL, ReplaySystem.generateUniqueID());
-			Assert.True(BootScene.RunUntil(() => BattleSystem.instance.didWarpOutCapital, 300));
-			foreach (Status status in Status.getAllStatusObject()) {
-				if (0 < (int)status.taPoint) status.GetComponent<HealthSystem>().takeDamage(1e6f);
-			}
-			BattleResultSystem result = UISystem.instance.GetComponent<BattleResultSystem>();
-			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 900));
+			BattleResultSystem result = BattleTests.Drop();
+			BattleTests.Seek(result);
+			// The tap on the area's turret sends the capital at it first: the star command falls last.
+			UICamera.Notify(Status.getAllStatusObject().First(status => status.id == Status.ID_TURRET_2).gameObject, "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 6000));
 			Assert.Equal(100, TABattleSystem.instance.currentPoint);
 			Assert.False(data.titanAssaultSystem.taStatus.isBattleActive);
 
