@@ -57,6 +57,16 @@ public class BattleTests : GameTest
 		result.capital.GetComponent<ShipNavigationSystem>().touchPanCollider(TOUCH.x, TOUCH.z);
 	}
 
+	/// <summary>
+	/// The retreat button, clicked twice: its confirmation, then the retreat.
+	/// </summary>
+	internal static void Retreat()
+	{
+		for (int i = 0; i < 2; i++) {
+			UICamera.Notify(UISystem.instance.panelDropShipUI.transform.Find("Button (retreat)").gameObject, "OnClick", null);
+		}
+	}
+
 	[Fact]
 	public void TheCapitalAndItsDronesDestroyTheBaseUnderFireAndTheWinBringsTrophies()
 	{
@@ -119,8 +129,7 @@ public class BattleTests : GameTest
 		using (BootServer server = new BootServer()) {
 			BattleResultSystem result = Attack(server);
 
-			// The retreat button's second click.
-			SceneSystem.WORLD.GetComponent<BattleSystem>().RetreatPlayer();
+			Retreat();
 			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 3000));
 			Assert.True(result.capital == null);
 			Assert.True(result.retreat);

@@ -63,17 +63,21 @@ public class ShipBayTests : GameTest
 	}
 
 	[Fact]
-	public void CapitalDestroyedInABattleShowsItsRepairsAtHomeAndIsRepairedAtOnceForDiamonds()
+	public void CapitalLeftDamagedByABattleShowsItsRepairsAtHomeAndIsRepairedAtOnceForDiamonds()
 	{
 		using (BootServer s = new BootServer()) {
-			// The player attacks a base found on the map and loses: the mortar destroys the capital, which waits where it
-			// warped in; the result panel's button goes home, where the capital is under repair.
+			// The player attacks a base found on the map; the mortar fires on the capital, which waits where it warped in,
+			// until the player retreats with a quarter of its health gone (a hit more as it leaves); the result panel's
+			// button goes home.
 			BattleResultSystem result = BattleTests.Attack(s);
-			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 7500));
-			Assert.Equal(BattleResultSystem.LOSE, result.result);
+			HealthSystem health = result.capital.GetComponent<HealthSystem>();
+			Assert.True(BootScene.RunUntil(() => health.health <= 1500f, 1500));
+			BattleTests.Retreat();
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 3000));
+			Assert.True(result.retreat);
 			UICamera.Notify(UISystem.instance.GetComponentInChildren<UIBattleResult>().transform.Find("Button (endResult)").gameObject, "OnClick", null);
 			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_HOME && BootScene.Rested(), 6000));
-			Assert.InRange(CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1), 0f, 1f);
+			Assert.InRange(CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1), 68f, 76f);
 
 			GameObject capital = GameObject.Find("GameObject (100)[0]");
 			Engine.RunFrame();
@@ -90,8 +94,8 @@ public class ShipBayTests : GameTest
 			Assert.True(BootScene.RunUntil(() => capital.GetComponent<CapitalRepairsSystem>() == null, 600));
 			Assert.Equal(100f, CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1));
 			Assert.Null(GameObject.Find("GameObject (repairsMeter)"));
-			// About 600 seconds of repairs at 240 seconds a diamond.
-			Assert.Equal(diamonds - 3, SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt);
+			// About 150 seconds of repairs at 240 seconds a diamond.
+			Assert.Equal(diamonds - 1, SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt);
 		}
 	}
 }
