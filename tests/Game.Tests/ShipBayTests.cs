@@ -1,5 +1,4 @@
 // Job 5: the star command's level-up and the capital's repairs.
-using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -67,20 +66,18 @@ public class ShipBayTests : GameTest
 	public void CapitalLeftDamagedByABattleShowsItsRepairsAtHomeAndIsRepairedAtOnceForDiamonds()
 	{
 		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
-			// The player attacks a base found at random and loses, the capital left with a quarter of its health;
-			// the result is saved as the battle result saves it, and the player goes home.
-			SceneSystem.DATA.pullRandomPlayer();
-			Assert.True(BootScene.RunUntil(() => SceneSystem.DATA.dataList[2] != null && WebSocketSystem.isSentAll(), 600));
-			Hashtable send = new Hashtable();
-			send["didWin"] = BattleResultSystem.LOSE;
-			send["capital"] = Status.ID_CAPITAL_1;
-			send["repairDate"] = CapitalRepairsSystem.setCapitalRepairDate(500f, 2000f);
-			SceneSystem.DATA.saveBattleResult(send);
-			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 600));
-			UISystem.instance.onBackFromBattle();
-			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
-			Assert.InRange(CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1), 24f, 26f);
+			// The player attacks a base found on the map; the mortar fires on the capital, which waits where it warped in,
+			// until the player retreats with a quarter of its health gone (a hit more as it leaves); the result panel's
+			// button goes home.
+			BattleResultSystem result = BattleTests.Attack(s);
+			HealthSystem health = result.capital.GetComponent<HealthSystem>();
+			Assert.True(BootScene.RunUntil(() => health.health <= 1500f, 1500));
+			BattleTests.Retreat();
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 3000));
+			Assert.True(result.retreat);
+			UICamera.Notify(UISystem.instance.GetComponentInChildren<UIBattleResult>().transform.Find("Button (endResult)").gameObject, "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_HOME && BootScene.Rested(), 6000));
+			Assert.InRange(CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1), 68f, 76f);
 
 			GameObject capital = GameObject.Find("GameObject (100)[0]");
 			Engine.RunFrame();
@@ -97,8 +94,8 @@ public class ShipBayTests : GameTest
 			Assert.True(BootScene.RunUntil(() => capital.GetComponent<CapitalRepairsSystem>() == null, 600));
 			Assert.Equal(100f, CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1));
 			Assert.Null(GameObject.Find("GameObject (repairsMeter)"));
-			// 450 seconds of repairs at 240 seconds a diamond.
-			Assert.Equal(diamonds - 2, SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt);
+			// About 150 seconds of repairs at 240 seconds a diamond.
+			Assert.Equal(diamonds - 1, SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt);
 		}
 	}
 }
