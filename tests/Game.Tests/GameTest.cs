@@ -132,6 +132,18 @@ public sealed class BootServer : System.IDisposable
 		Assert.Equal(SceneSystem.SCENE_HOME, SceneSystem.SCENE);
 	}
 
+	/// <summary>
+	/// A new player at home past the home lessons.
+	/// </summary>
+	public void StartPastTheLessons()
+	{
+		// For now the lessons are marked played; they are to be played by the player's taps and clicks.
+		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN }) {
+			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
+		}
+		StartAtHome();
+	}
+
 	public void Dispose()
 	{
 		// The game closes its socket as the scene unloads, before the server stops; the stored
