@@ -67,7 +67,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 	{
 		// Normal input stays off for the life of this component and the battle timer is paused;
 		// both are restored only in OnDestroy.
-		Inputs.MODE = Inputs.INPUT_DISABLED;
+		Inputs.MODE = Inputs.MODE_DISABLE;
 
 		if (UISystem.instance != null)
 		{
@@ -83,7 +83,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		Inputs.MODE = Inputs.INPUT_ENABLED;
+		Inputs.MODE = Inputs.MODE_NORMAL;
 		if (timer != null)
 		{
 			timer.isActive = true;

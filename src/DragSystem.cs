@@ -22,7 +22,7 @@ public class DragSystem : MonoBehaviour {
 			}
 			infoShown = SELECTED;
 		}
-		if (!Input.GetMouseButtonUp(0) || Inputs.didMove || Inputs.isTouchingUI || Inputs.upHits == null) {
+		if (Inputs.MODE == Inputs.MODE_DISABLE || !Input.GetMouseButtonUp(0) || Inputs.didMove || Inputs.isTouchingUI || Inputs.upHits == null) {
 			return;
 		}
 		for (int i = 0; i < Inputs.upHits.Length; i++) {

@@ -27,7 +27,7 @@ public class Draggable : MonoBehaviour {
 			return;
 		}
 
-		if (!Inputs.mouseDown || !allowMove) {
+		if (!Inputs.mouseDown || !allowMove || Inputs.MODE == Inputs.MODE_DISABLE) {
 			if (touchPhase == (int)TouchPhase.Moved) {
 				drop();
 			}

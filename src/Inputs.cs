@@ -3,6 +3,10 @@ using UnityEngine;
 public class Inputs : MonoBehaviour {
 	public const int INPUT_ENABLED 	= 0;
 	public const int INPUT_DISABLED = 1;
+	public const int MODE_NORMAL = INPUT_ENABLED;
+	// A lesson's mode: the press and its hits are still recorded for the lesson, which handles the tap
+	// itself; the world's own handling of it (selection, drag) is held back.
+	public const int MODE_DISABLE = 2;
 	
 	
 	public static bool mouseDown = false;

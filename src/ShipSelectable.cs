@@ -58,10 +58,10 @@ public class ShipSelectable : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// One of the player's capitals, at its dock and not leaving, away or coming back.
+	/// One of the player's unlocked capitals, at its dock and not leaving, away or coming back.
 	/// </summary>
 	private static bool isDocked(Status status) {
-		return status.alliance == 0
+		return status.alliance == 0 && status.locked == 0
 			&& Status.getIDType(status.id) == Status.ID_TYPE_CAPITAL
 			&& status.GetComponent<AlimentSortie>() == null
 			&& status.GetComponent<AlimentTimable>() == null

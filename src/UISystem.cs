@@ -188,6 +188,19 @@ public class UISystem : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A home lesson whose arrow points at the clicked button waits for this click: it moves on.
+	/// </summary>
+	static bool lessonClick()
+	{
+		AdvancedTutorialSystem lesson = AdvancedTutorialSystem.instance;
+		if (lesson == null || lesson.bounceArrow == null || lesson.bounceArrow.transform.parent != UIButton.current.transform) {
+			return false;
+		}
+		AdvancedTutorialSystem.incrementPhase();
+		return true;
+	}
+
 	public void buttonClickHandler()
 	{
 		switch (UIButton.current.gameObject.name) {
@@ -196,7 +209,12 @@ public class UISystem : MonoBehaviour
 			break;
 		// The alliance hall's sub menu: the request for aid ships.
 		case "Button (sos)":
-			GetComponentInChildren<UISosRequest>(true).open();
+			// In the lesson on aid ships, the request's lesson form.
+			if (lessonClick()) {
+				GetComponentInChildren<UISosRequest>(true).openTutorial();
+			} else {
+				GetComponentInChildren<UISosRequest>(true).open();
+			}
 			break;
 		// The alliance hall's sub menu: the aid ships received.
 		case "Button (aliment)":
@@ -213,6 +231,7 @@ public class UISystem : MonoBehaviour
 			panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_INSTANT, DragSystem.SELECTED);
 			break;
 		case "Button (upgrade)":
+			lessonClick();
 			panelUnitUpgrade.GetComponent<UIUnitUpgrade>().displayTouchedUnit(DragSystem.SELECTED);
 			break;
 		case "Button (collect)":

@@ -259,7 +259,7 @@ namespace GameServer
 				entry["built"] = now();
 				entry["updated"] = now();
 				entry["buildExp"] = 0;
-				entry["locked"] = 0;
+				entry["locked"] = entry["locked"]?.DeepClone() ?? 0;
 			}
 			players[_id] = doc;
 			Account account = new Account { hash = Guid.NewGuid().ToString("N") };

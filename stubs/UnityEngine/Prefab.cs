@@ -1,5 +1,6 @@
 // Part of the engine stand-in: a prefab from its plain description, "<path>.prefab.json" under Resources:
-// {"name", "active", "tag", "components": [{"type", "fields": {name: value}}], "children": [...]}.
+// {"name", "active", "tag", "layer" (a layer's name; a child without one takes its parent's), "components": [{"type", "fields": {name: value}}],
+// "children": [...]}.
 // Component types are found by name over the loaded assemblies; a field of an object type takes the path of an
 // object of the same prefab ("" is its root) and gets that object or its component of the field's type, or of the type named after
 // a '#' ("Button (ok)#UISystem"); an array or list takes a list of paths, or of objects where it holds a serializable class (a button's
@@ -34,6 +35,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(json.GetProperty("name").GetString(), false);
 			if (json.TryGetProperty("active", out value)) go.activeSelfValue = value.GetBoolean();
 			if (json.TryGetProperty("tag", out value)) go.tag = value.GetString();
+			go.layer = json.TryGetProperty("layer", out value) ? LayerMask.NameToLayer(value.GetString()) : parent != null ? parent.gameObject.layer : 0;
 			if (parent != null) go.transform.Attach(parent, false);
 			if (json.TryGetProperty("components", out value))
 			{

@@ -133,15 +133,44 @@ public sealed class BootServer : System.IDisposable
 	}
 
 	/// <summary>
-	/// A new player at home past the home lessons.
+	/// A new player at home past the home lessons (PlayTheLessons).
 	/// </summary>
 	public void StartPastTheLessons()
 	{
-		// For now the lessons are marked played; they are to be played by the player's taps and clicks.
-		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN }) {
-			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
-		}
 		StartAtHome();
+		PlayTheLessons();
+	}
+
+	/// <summary>
+	/// Plays the lessons on screen to their end as the player does: a tap on the structure each arrow points at, a
+	/// click on the button it points at, the close button of the help window a lesson opens; the diamond popup that
+	/// such a click may open is declined.
+	/// </summary>
+	public static void PlayTheLessons()
+	{
+		GameObject pointed = null;
+		Assert.True(BootScene.RunUntil(() => {
+			AdvancedTutorialSystem lesson = AdvancedTutorialSystem.instance;
+			if (lesson == null) {
+				return WebSocketSystem.isSentAll();
+			}
+			GameObject help = GameObject.Find("Panel (elementHelp)/Button (close)");
+			if (help != null) {
+				UICamera.Notify(help, "OnClick", null);
+			}
+			GameObject arrow = lesson.bounceArrow;
+			GameObject at = arrow == null ? null : arrow.GetComponent<CameraTranslatable>() != null ? arrow.GetComponent<CameraTranslatable>().target
+				: arrow.transform.parent == null ? null : arrow.transform.parent.gameObject;
+			if (at != null && at != pointed) {
+				pointed = at;
+				UICamera.Notify(at, "OnClick", null);
+			}
+			return false;
+		}, 6000));
+		if (UISystem.instance.panelPopup.GetComponent<DiamondUsable>() != null) {
+			UICamera.Notify(UISystem.instance.panelPopup.transform.Find("Button (closePopup)").gameObject, "OnClick", null);
+			Engine.RunFrame();
+		}
 	}
 
 	public void Dispose()
