@@ -1523,7 +1523,8 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One area of a titan assault: reply list 2 (the area's base, type "titanArea") and result
+	/// One area of a titan assault, to attack from the titan assault map or the debug panel: reply
+	/// list 2 (the area's base, type "titanArea", with the damages of its past battles) and result
 	/// {titanType, areaIndex, point, currentPoint, mapID, cameraRotate}; the scene moves to the one
 	/// given.
 	/// </summary>

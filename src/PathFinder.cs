@@ -105,7 +105,9 @@ public class PathFinder : MonoBehaviour {
 	}
 
 	private int getGridSize() {
-		return SceneSystem.DATA.getBaseAreaSize(SceneSystem.isHome && !SceneSystem.isVisit ? 0 : 1);
+		// The enemy's base in a battle or a visit; the own base elsewhere, also in the frames after home that a scene
+		// with no enemy (the titan assault map) starts in.
+		return SceneSystem.DATA.getBaseAreaSize(SceneSystem.isBattle || SceneSystem.isVisit ? 1 : 0);
 	}
 
 	/// <summary>

@@ -740,6 +740,7 @@ public class SceneSystem : MonoBehaviour {
         nebula.transform.parent = null;
         nebula.name = "GameObject (nebula)";
         nebula.transform.ResetLocalRTS();
+        UITAMap.create();
         
         SceneTransition.wipeOut();
     }

@@ -100,7 +100,8 @@ namespace GameServer
 			titanAnswer(doc, r);
 		}
 
-		// An area of the running operation to attack (list 2, the template's base of the area, with nothing to steal).
+		// An area of the running operation to attack (list 2, the template's base of the area with the damages of its past
+		// battles, which the client's layout reads; nothing to steal).
 		void getTitanArea(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
 			JsonObject operation = runningOperation(allianceOf(doc));
@@ -110,7 +111,7 @@ namespace GameServer
 			JsonNode template = titan["titans"].AsArray().SelectMany(t => t["areas"].AsArray()).First(a => str(a["_id"]) == str(p["_id"]));
 			r.List(2, new JsonArray(new JsonObject {
 				["_id"] = copy(area["_id"]), ["name"] = copy(area["name"]), ["type"] = "titanArea", ["level"] = copy(area["level"]),
-				["alliance"] = "-1", ["layout"] = copy(template["layout"]), ["elementSystem"] = new JsonObject { ["elements"] = new JsonObject() },
+				["alliance"] = "-1", ["layout"] = copy(template["layout"]), ["damages"] = copy(area["damages"]), ["elementSystem"] = new JsonObject { ["elements"] = new JsonObject() },
 				["stealableResource1"] = 0, ["stealableResource2"] = 0, ["stealableResource3"] = 0,
 			}));
 			r.List(3, new JsonArray());
@@ -122,7 +123,8 @@ namespace GameServer
 			s.targetType = "titanArea";
 		}
 
-		// The points won go to the area, the operation and the alliance, with a log entry of the battle (no units used: {}).
+		// The points won go to the area, the operation and the alliance, with a log entry of the battle (no units used: {});
+		// the battle's damages replace those of the same structures on the area.
 		void saveTitanBattleResult(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
 			JsonObject result = p["result"] as JsonObject ?? new JsonObject();
@@ -132,6 +134,13 @@ namespace GameServer
 			if (area == null) throw new Refused(NOT_FOUND);
 			int point = num(result["point"]);
 			area["currentPoint"] = num(area["currentPoint"]) + point;
+			if (p["damages"] is JsonArray) {
+				JsonArray damages = p["damages"].DeepClone().AsArray();
+				foreach (JsonNode stored in area["damages"] as JsonArray ?? new JsonArray()) {
+					if (!damages.Any(d => str(d["_id"]) == str(stored["_id"]))) damages.Add(stored.DeepClone());
+				}
+				area["damages"] = damages;
+			}
 			operation["currentPoint"] = num(operation["currentPoint"]) + point;
 			alliance["point"] = num(alliance["point"]) + point;
 			operation["attackLog"].AsArray().Add(new JsonObject {
