@@ -17,7 +17,7 @@ public class UITAMap : MonoBehaviour
 	void Start()
 	{
 		TitanAssaultSystem titanAssault = SceneSystem.DATA.titanAssaultSystem;
-		// The explosion of the area the last battle destroyed came with the map's asset bundle, which holds none here.
+		// The explosion of the area the last battle destroyed has no effect in the code.
 		titanAssault.requestCurrentAreaExplosion = false;
 
 		// Rows are named with the area's index, which onClickArea reads back.
