@@ -5,6 +5,7 @@ public class Confirmation : MonoBehaviour {
 
 	public const int CANCEL_BUILD = 0;
 	public const int CANCEL_RESEARCH = 1;
+	public const int CANCEL_ELEMENT_GENERATION = 2;
 
 	public int mode = 0;
 	
@@ -46,11 +47,13 @@ public class Confirmation : MonoBehaviour {
 		EventDelegate.Set(yes.GetComponent<UIButton>().onClick, yesHandler);
 		EventDelegate.Set(no.GetComponent<UIButton>().onClick, noHandler);
 		
-		// Any mode other than the two constants keeps the prefab's title text.
+		// Any mode other than the constants keeps the prefab's title text.
 		if(mode == CANCEL_BUILD) {
 			confirmationPanel.transform.FindChild("GameObject (title)/Label (title)").GetComponent<UILabel>().text = Localizable.parse("MSG_TITLE_CANCEL_BUILD");
 		} else if(mode == CANCEL_RESEARCH) {
 			confirmationPanel.transform.FindChild("GameObject (title)/Label (title)").GetComponent<UILabel>().text = Localizable.parse("MSG_TITLE_CANCEL_RESEARCH");
+		} else if(mode == CANCEL_ELEMENT_GENERATION) {
+			confirmationPanel.transform.FindChild("GameObject (title)/Label (title)").GetComponent<UILabel>().text = Localizable.parse("MSG_TITLE_CANCEL_ELEMENT_GENERATION");
 		}
 		confirmationPanel.transform.FindChild("Label (message)").GetComponent<UILabel>().text = Localizable.parse("MSG_HALF_REFUNDED");
 		// The sprite must match normalSprite, or UIButton would restore the old look when hover
@@ -84,6 +87,11 @@ public class Confirmation : MonoBehaviour {
 			}
 		} else if(mode == CANCEL_RESEARCH) {
 			SceneSystem.DATA.cancelResearch();
+		} else if(mode == CANCEL_ELEMENT_GENERATION) {
+			// As a build's, only while the refining time still lies ahead.
+			if(SceneSystem.DATA.elementSystem.getGenerationState() == ElementGenerationState.Generating) {
+				SceneSystem.DATA.cancelElementGeneration();
+			}
 		}
 
 		Destroy(this);

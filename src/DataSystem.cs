@@ -1839,6 +1839,58 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Sets the generated element in its slot of the board (player.elementSystem.elements[color][slot]
+	/// {level, pow}, in place of the one there); a new element can then be refined.
+	/// </summary>
+	public int collectElement()
+	{
+		ElementData element = elementSystem.generating.elementData;
+		JSONClass es = elementSystemWithoutGenerating();
+		JSONClass slot = new JSONClass();
+		slot["level"] = num(element.level);
+		slot["pow"] = num(element.power);
+		es["elements"][(string)element.color][(string)element.slot] = slot;
+		JSONClass player = new JSONClass();
+		player["elementSystem"] = es;
+		return patch("collectElement", player, new JSONArray(), null);
+	}
+
+	/// <summary>
+	/// Ends the refining now for the diamonds of its time left.
+	/// </summary>
+	public int instantElementGeneration()
+	{
+		JSONClass es = JSON.Parse(playerDoc["elementSystem"].ToString()).AsObject;
+		es["generating"]["genEnd"] = now();
+		JSONClass player = new JSONClass();
+		player["diamonds"] = num(playerDoc["diamonds"].AsInt - elementSystem.generating.requireInstantDiamonds);
+		player["elementSystem"] = es;
+		return patch("instantElementGeneration", player, new JSONArray(), null);
+	}
+
+	/// <summary>
+	/// Stops the refining: half of the quartzes it took come back, as half of a cancelled build's cost
+	/// does.
+	/// </summary>
+	public int cancelElementGeneration()
+	{
+		ElementData element = elementSystem.generating.elementData;
+		string quartz = (string)element.color + (int)element.level;
+		JSONClass es = elementSystemWithoutGenerating();
+		es["quartzes"][quartz] = num(es["quartzes"][quartz].AsInt + elementSystem.quartzToElement / 2);
+		JSONClass player = new JSONClass();
+		player["elementSystem"] = es;
+		return patch("cancelElementGeneration", player, new JSONArray(), null);
+	}
+
+	JSONClass elementSystemWithoutGenerating()
+	{
+		JSONClass es = JSON.Parse(playerDoc["elementSystem"].ToString()).AsObject;
+		es.Remove("generating");
+		return es;
+	}
+
+	/// <summary>
 	/// Records a visit to a social network page: the patch marks player.snsRewards[key] and adds
 	/// its reward diamonds.
 	/// </summary>

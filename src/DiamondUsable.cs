@@ -29,6 +29,7 @@ public class DiamondUsable : MonoBehaviour
 	public const int MODE_INSTANT_WITH_TIME_AND_RESOURCES_RESEARCH = 19;
 	public const int MODE_NOT_ENOUGH_FOR_CREATE_ALLIANCE = 20;
 	public const int MODE_REVENGE_MATCHING = 21;
+	public const int MODE_INSTANT_ELEMENT_GENERATION = 22;
 
 	/// <summary>
 	/// Starts invalid so that a popup that is enabled before setTargetAndMode is called destroys
@@ -170,6 +171,8 @@ public class DiamondUsable : MonoBehaviour
 				// For revenge the price is a fixed value from the data list instead of a computed
 				// one.
 				diamondsRequired = SceneSystem.DATA.dataList [6] ["revenge"] ["diamondsRequired"].AsInt;
+			} else if (mode == MODE_INSTANT_ELEMENT_GENERATION) {
+				diamondsRequired = SceneSystem.DATA.elementSystem.generating.requireInstantDiamonds;
 			}
 				
 			// init reusable var
@@ -256,6 +259,8 @@ public class DiamondUsable : MonoBehaviour
 				SceneSystem.DATA.createOrUpdateAlliance (true);
 			} else if (mode == MODE_REVENGE_MATCHING) {
 				SceneSystem.DATA.revengeMatching (UIAttackLog.instance.revenge_id);
+			} else if (mode == MODE_INSTANT_ELEMENT_GENERATION) {
+				SceneSystem.DATA.instantElementGeneration ();
 			}
 			break;
 		}
@@ -349,6 +354,9 @@ public class DiamondUsable : MonoBehaviour
 		} else if (mode == MODE_REVENGE_MATCHING) {
 			titleLabel.text = Localizable.parse ("NOT_ENOUGH_FOR_REVENGE_TITLE");
 			messageLabel.text = Localizable.parse ("NOT_ENOUGH_FOR_REVENGE_MSG");
+		} else if (mode == MODE_INSTANT_ELEMENT_GENERATION) {
+			titleLabel.text = Localizable.parse ("DIAMONDS_INSTANT_TITLE");
+			messageLabel.text = Localizable.parse ("DIAMONDS_INSTANT_MSG");
 		}
 		gameObject.SetActive (true);
 		// Opens at 90% scale and tweens to full size over 0.4 seconds.

@@ -230,6 +230,14 @@ public class UISystem : MonoBehaviour
 		case "Button (elementBoard)":
 			UIElementSystem.open("REFINE");
 			break;
+		case "Button (instantElementGen)":
+			if (hasDiamonds(SceneSystem.DATA.elementSystem.generating.requireInstantDiamonds, DragSystem.SELECTED)) {
+				panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_INSTANT_ELEMENT_GENERATION, DragSystem.SELECTED);
+			}
+			break;
+		case "Button (cancelElementGen)":
+			gameObject.AddComponent<Confirmation>().mode = Confirmation.CANCEL_ELEMENT_GENERATION;
+			break;
 		// The home's shop, on its first tab; closeShop sets the phase back.
 		case "Button (shop)":
 			PHASE = PHASE_WINDOW_OPEN;
@@ -317,12 +325,17 @@ public class UISystem : MonoBehaviour
 	/// </summary>
 	bool hasDiamonds(Timable timable)
 	{
-		if (SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt >= timable.diamondsRequired) {
+		return hasDiamonds(timable.diamondsRequired, timable.gameObject);
+	}
+
+	bool hasDiamonds(int required, GameObject target)
+	{
+		if (SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt >= required) {
 			return true;
 		}
 		DiamondUsable popup = panelPopup.AddComponent<DiamondUsable>();
-		popup.diamondsRequired = timable.diamondsRequired;
-		popup.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_DIAMONDS, timable.gameObject);
+		popup.diamondsRequired = required;
+		popup.setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_DIAMONDS, target);
 		return false;
 	}
 
