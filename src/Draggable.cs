@@ -106,12 +106,17 @@ public class Draggable : MonoBehaviour {
 
 	/// <summary>
 	/// The side of the object's square footprint in grid cells, from its level data; 1 without
-	/// data. The star command's grid size is the side of the base area, not its footprint.
+	/// data. The star command's grid size is the side of the base area, so its footprint is its
+	/// collider's side.
 	/// </summary>
 	public static int getGridSize(GameObject target) {
 		Status status = target.GetComponent<Status>();
-		if (status == null || status.id == Status.ID_SPACE_STATION) {
+		if (status == null) {
 			return 1;
+		}
+		if (status.id == Status.ID_SPACE_STATION) {
+			BoxCollider box = target.GetComponent<BoxCollider>();
+			return box == null ? 1 : Mathf.RoundToInt(box.size.x);
 		}
 		StructureLevel level = StructureMap.getLevel(status.id, Mathf.Max(1, status.level));
 		if (level == null || level.gridSize <= 0) {

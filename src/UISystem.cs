@@ -215,6 +215,9 @@ public class UISystem : MonoBehaviour
 		case "Button (upgrade)":
 			panelUnitUpgrade.GetComponent<UIUnitUpgrade>().displayTouchedUnit(DragSystem.SELECTED);
 			break;
+		case "Button (info)":
+			panelUnitInfo.GetComponent<UIUnitInfo>().displayTouchedUnit(DragSystem.SELECTED);
+			break;
 		case "Button (collect)":
 			DragSystem.SELECTED.GetComponent<ResourcePool>().collect();
 			break;

@@ -448,7 +448,8 @@ namespace GameServer
 			r.List(1, playerList(doc));
 		}
 
-		// A purchase from the visiting merchant: a random quartz for the price in diamonds, named in the result; the price is -1 after the last.
+		// A purchase from the visiting merchant: a random quartz for the price in diamonds, named in the result; the price is -1 after the last,
+		// the last of the price list or of the VIP level's buyQuartzCount.
 		void buyQuartz(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
 			JsonObject elements = elementSystem(doc);
@@ -464,7 +465,11 @@ namespace GameServer
 			int bought = num(merchant["buyCount"]) + 1;
 			JsonArray prices = rules["quartzMerchant"]["prices"].AsArray();
 			merchant["buyCount"] = bought;
-			merchant["price"] = bought < prices.Count ? num(prices[bought]) : -1;
+			int count = 0;
+			foreach (JsonNode vip in settings["vip"].AsArray()) {
+				if (num(vip["requirePoint"]) <= num(doc["vip"]["point"])) count = num(vip["buyQuartzCount"]);
+			}
+			merchant["price"] = bought < prices.Count && bought < count ? num(prices[bought]) : -1;
 			r.List(1, playerList(doc));
 		}
 

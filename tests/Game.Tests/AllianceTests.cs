@@ -138,9 +138,13 @@ public class AllianceTests : GameTest
 			UIAllianceSetting settings = alliance.settingsUI.GetComponent<UIAllianceSetting>();
 			Assert.Equal(new[] { 2, 3 }, new[] { settings.symbol.fieldNo, settings.symbol.emblemNo });
 			settings.descriptionLabel.value = "Friends welcome";
+			// The play style's arrow goes round from beginner to casual.
+			click(alliance, "GameObject (settings)/SlideBox (playStyle)/Button (next)");
+			Assert.Equal(UIAllianceSystem.getPlayStyleString(UIAllianceSystem.ALLIANCE_PLAYSTYLE_CASUAL), settings.playStyleBox.label.text);
 			click(alliance, "GameObject (settings)/Button (saveSettings)");
 			run(() => alliance.inAllianceUI.activeSelf);
 			Assert.Equal("Friends welcome", SceneSystem.DATA.dataList[8]["description"].Value);
+			Assert.Equal(UIAllianceSystem.ALLIANCE_PLAYSTYLE_CASUAL, SceneSystem.DATA.dataList[8]["playStyle"].AsInt);
 			Assert.Equal("2,3", SceneSystem.DATA.dataList[8]["emblem"].Value);
 		}
 	}
@@ -151,7 +155,9 @@ public class AllianceTests : GameTest
 		using (BootServer server = new BootServer()) {
 			server.StartAtHome();
 			string[] leader = { LoginSystem._id, LoginSystem.hash };
-			createAlliance("Vanguard", a => a.settingsUI.GetComponent<UIAllianceSetting>().joinMethodBox.index = UIAllianceSystem.ALLIANCE_JOIN_REQUIRES_APPROVAL);
+			// The join method's arrow steps back from open to approval, which the alliance stores.
+			createAlliance("Vanguard", a => click(a, "GameObject (settings)/SlideBox (joinMethod)/Button (prev)"));
+			Assert.Equal(UIAllianceSystem.ALLIANCE_JOIN_REQUIRES_APPROVAL, SceneSystem.DATA.dataList[8]["joinType"].AsInt);
 
 			// Another player finds the alliance and applies; the panel shows the alliance with the application.
 			restart(server, "Applicant");

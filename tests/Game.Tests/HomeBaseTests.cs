@@ -63,17 +63,29 @@ public class HomeBaseTests : GameTest
 		UICamera.Notify(UISystem.instance.panelUnitUpgrade.transform.Find("Button (upgradeUnit)").gameObject, "OnClick", null);
 	}
 
-	// The home's shop button, a tab and the structure's row: the structure comes in with its build decision, whose
-	// tick (a tap) builds it.
-	internal static GameObject buy(string tab, string row, int id)
+	// The home's shop button, a tab and the structure's row: the structure comes in with its build decision.
+	static GameObject place(string tab, string row, int id)
 	{
 		UICamera.Notify(UISystem.instance.buttonShop, "OnClick", null);
 		UICamera.Notify(GameObject.Find(tab), "OnClick", null);
 		UICamera.Notify(GameObject.Find(row), "OnClick", null);
 		Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") != null, 60));
-		UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
-		Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") == null, 60));
 		return GameObject.Find("GameObject (" + id + ")[0]");
+	}
+
+	// The tap on the build decision's tick.
+	static void tick()
+	{
+		UICamera.Notify(GameObject.Find("Panel (buildDecision)/Sprite (yes)"), "OnClick", null);
+	}
+
+	// A structure placed from the shop, then built by the tick.
+	internal static GameObject buy(string tab, string row, int id)
+	{
+		GameObject structure = place(tab, row, id);
+		tick();
+		Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (buildDecision)") == null, 60));
+		return structure;
 	}
 
 	static void press(string popupButton)
@@ -93,6 +105,11 @@ public class HomeBaseTests : GameTest
 			GameObject refinery = select(Status.ID_RESOURCE_1);
 			string _id = refinery.GetComponent<Status>()._id;
 			int diamonds = player["diamonds"].AsInt;
+
+			// The sub menu's info shows the selected structure in the unit info panel.
+			menu("Button (info)");
+			Assert.True(UISystem.instance.panelUnitInfo.activeSelf);
+			Assert.Equal(Status.getNameFromID(Status.ID_RESOURCE_1) + " (lv.1)", UISystem.instance.panelUnitInfo.transform.FindChild<UILabel>("Label (name)").text);
 
 			// The sub menu's upgrade opens the upgrade panel on it; the panel's button builds the next level.
 			upgrade();
@@ -177,7 +194,22 @@ public class HomeBaseTests : GameTest
 			lessonsPlayed();
 			s.StartAtHome();
 			int entries = player["layout"].Count;
-			GameObject turret = buy("Button (tab2)", "ShopItem_1", Status.ID_TURRET_2);
+			GameObject turret = place("Button (tab2)", "ShopItem_1", Status.ID_TURRET_2);
+			Vector3 free = turret.transform.localPosition;
+			// Dragged inside the star command, or a unit beside a refinery's centre, the tick is refused.
+			Vector3 refinery = GameObject.Find("GameObject (" + Status.ID_RESOURCE_1 + ")[0]").transform.localPosition;
+			foreach (Vector3 spot in new[] { new Vector3(-1, free.y, 0), new Vector3(refinery.x + 1, free.y, refinery.z) }) {
+				turret.transform.localPosition = spot;
+				Engine.RunFrame();
+				GameObject before = GameObject.Find("Label (announcement)");
+				tick();
+				Assert.True(BootScene.RunUntil(() => GameObject.Find("Label (announcement)") != null && GameObject.Find("Label (announcement)") != before, 10));
+				Assert.Equal("You can't build here.", GameObject.Find("Label (announcement)").GetComponent<UILabel>().text);
+				Assert.NotNull(GameObject.Find("Panel (buildDecision)"));
+			}
+			turret.transform.localPosition = free;
+			Engine.RunFrame();
+			tick();
 			run(() => player["layout"].Count == entries + 1);
 			string _id = turret.GetComponent<Status>()._id;
 			Assert.Equal(1000 - 250, player["resource2"].AsInt);

@@ -81,5 +81,11 @@ public class LocalizableTests : GameTest
 		SceneSystem.GAME_MODE = SceneSystem.GAME_MODE_DEVELOPMENT;
 		List<string> missing = keys.Where(k => Localizable.parse(k) == "UNDEFINED:" + k).OrderBy(k => k).ToList();
 		Assert.True(missing.Count == 0, missing.Count + " keys have no text in src/Resources/other/text/Localize.txt: " + string.Join(" ", missing));
+
+		// Every language's column holds a text.
+		string[] rows = File.ReadAllLines(Path.Combine(root, "src", "Resources", "other", "text", "Localize.txt"));
+		int columns = rows[0].Split('\t').Length;
+		List<string> blank = rows.Skip(1).Select(row => row.Split('\t')).Where(cells => cells.Length < columns || cells.Any(string.IsNullOrEmpty)).Select(cells => cells[0]).ToList();
+		Assert.True(blank.Count == 0, blank.Count + " keys have an empty column in Localize.txt: " + string.Join(" ", blank));
 	}
 }

@@ -74,7 +74,14 @@ public class PurchaseTests : GameTest
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("Label (quartz)") != null, 600));
 			Assert.Equal(40, player["diamonds"].AsInt);
 			Assert.Equal(1, player["elementSystem"]["quartzes"].Count);
-			click("Panel (quartzMerchant)(Clone)/Button (close)");
+			// That was VIP 0's one sale: a tap a second after the quartz shows ends its effect (the stand-ins tap a world
+			// object), the panel closes and the merchant sells no more.
+			float shown = Time.time;
+			Assert.True(BootScene.RunUntil(() => Time.time > shown + 1f, 600));
+			UICamera.Notify(GameObject.Find("GameObject (" + Status.ID_SPACE_STATION + ")[0]"), "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => UIQuartzMerchant.instance == null && GameObject.Find("Button (quartzMerchant)") == null, 600));
+			Assert.Equal(-1, player["elementSystem"]["merchant"]["price"].AsInt);
+			Assert.Equal(40, player["diamonds"].AsInt);
 
 			// Made paid by the test, the diamonds are sent with their receipt, backed up first; the
 			// server refuses the receipt and grants nothing.

@@ -47,6 +47,7 @@ public class RewardsTests : GameTest
 	{
 		using (BootServer s = new BootServer()) {
 			s.StartAtHome();
+			int blocking = UISystem.blockingUICount;
 			click(UISystem.instance.transform, "Panel (sideMenu)/Button (ranking)");
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("rankingColumn000") != null, 300));
 			Transform row = GameObject.Find("rankingColumn000").transform;
@@ -63,6 +64,12 @@ public class RewardsTests : GameTest
 			Assert.Null(GameObject.Find("GameObject (ranking)"));
 			Assert.Equal("Shop_Button_On_Tab", allianceTab.transform.FindChild<UISprite>("Background").spriteName);
 			Assert.Equal("Shop_Button_Off_Tab", rankings.tabs[0].transform.FindChild<UISprite>("Background").spriteName);
+
+			// Its close button ends the panel and the UI it blocked.
+			click(rankings.transform, "Button (close)");
+			Engine.RunFrame();
+			Assert.Null(Object.FindObjectOfType<UIRankings>());
+			Assert.Equal(blocking, UISystem.blockingUICount);
 		}
 	}
 

@@ -33,6 +33,14 @@ public class SettingsTests : GameTest
 			Assert.Equal("Welcome, commander.", settings.transform.FindChild<UILabel>("GameObject (newsDetails)/GameObject (container)/GameObject (scrollView)/Label (content)").text);
 			click(settings.transform, "Button (tabSettings)");
 
+			// The credits name the libraries; the back button returns to the settings.
+			click(settings.transform, "GameObject (settings)/Button (credit)");
+			Assert.True(settings.creditPanel.activeSelf);
+			Assert.Contains("NGUI", settings.transform.FindChild<UILabel>("GameObject (credit)/GameObject (container)/GameObject (scrollView)/Label (content)").text);
+			Engine.RunFrame();
+			click(settings.transform, "Button (backSettings)");
+			Assert.True(settings.settingsPanel.activeSelf && !settings.creditPanel.activeSelf);
+
 			click(settings.transform, "GameObject (settings)/Button (language)");
 			click(settings.transform, "GameObject (language)/GameObject (grid)/Japanese");
 			click(UISystem.instance.GetComponentInChildren<UICommonConfirm>().transform, "GameObject (buttons)/Button (yes)");

@@ -48,14 +48,23 @@ public class TutorialTests : GameTest
 			Assert.Equal(SceneSystem.PHASE_NONE, SceneSystem.PHASE);
 			Assert.NotNull(SceneSystem.DATA.dataList[1][0]["tutorial"][TutorialSystem.DONE_KEY]);
 
-			// The settings' replay starts it again.
+			// In French (the game restarts in it), the settings' replay starts it again, its talks in that language.
 			UISettingsSystem settings = UISystem.instance.panelSettings.GetComponent<UISettingsSystem>();
+			UICamera.Notify(GameObject.Find("Panel (sideMenu)/Button (settings)"), "OnClick", null);
+			Engine.RunFrame();
+			UICamera.Notify(settings.transform.Find("GameObject (settings)/Button (language)").gameObject, "OnClick", null);
+			UICamera.Notify(settings.transform.Find("GameObject (language)/GameObject (grid)/French").gameObject, "OnClick", null);
+			UICamera.Notify(UISystem.instance.GetComponentInChildren<UICommonConfirm>().transform.Find("GameObject (buttons)/Button (yes)").gameObject, "OnClick", null);
+			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+			Assert.Equal("fr", Localizable.SELECTED_LANGUAGE);
+			settings = UISystem.instance.panelSettings.GetComponent<UISettingsSystem>();
 			UICamera.Notify(GameObject.Find("Panel (sideMenu)/Button (settings)"), "OnClick", null);
 			Engine.RunFrame();
 			UICamera.Notify(settings.transform.Find("GameObject (settings)/Button (tutorialReplay)").gameObject, "OnClick", null);
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (character)") != null, 300));
 			Assert.Equal(SceneSystem.SCENE_TUTORIAL_HOME, SceneSystem.SCENE);
 			Assert.Equal(0, TutorialSystem._PHASE);
+			Assert.Equal("Welcome, Commander. This station is yours now.", GameObject.Find("Panel (character)").GetComponentInChildren<UILabel>().text);
 		}
 	}
 
