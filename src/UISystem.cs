@@ -234,6 +234,9 @@ public class UISystem : MonoBehaviour
 			lessonClick();
 			panelUnitUpgrade.GetComponent<UIUnitUpgrade>().displayTouchedUnit(DragSystem.SELECTED);
 			break;
+		case "Button (info)":
+			panelUnitInfo.GetComponent<UIUnitInfo>().displayTouchedUnit(DragSystem.SELECTED);
+			break;
 		case "Button (collect)":
 			DragSystem.SELECTED.GetComponent<ResourcePool>().collect();
 			break;
