@@ -26,20 +26,19 @@ public class AllianceTests : GameTest
 	}
 
 	// A new start of the program: the stored player, or (name given) a new player on a new device, past the home
-	// lesson that would come before all else.
+	// lessons.
 	static void restart(BootServer server, string newName = null)
 	{
 		string name = BootScene.PlayerName;
 		try {
 			if (newName != null) {
 				PlayerPrefs.DeleteAll();
-				EncryptedPlayerPrefs.SetInt("tutorial_" + AdvancedTutorialSystem.TYPE_VIP_SHORTEN, 1);
 				BootScene.PlayerName = newName;
 			}
 			Engine.Reset();
 			SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
 			SceneSystem.PHASE = SceneSystem.PHASE_NONE;
-			server.StartAtHome();
+			server.StartPastTheLessons();
 		} finally {
 			BootScene.PlayerName = name;
 		}
@@ -103,7 +102,7 @@ public class AllianceTests : GameTest
 	public void PlayerPaysForANewAllianceWithAChosenSymbolAndSetsItUpOnALaterStart()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			int resource1 = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
 			UIAllianceSystem alliance = createAlliance("Vanguard", a => {
 				// A nameless alliance is refused with a message, and nothing is sent.
@@ -153,7 +152,7 @@ public class AllianceTests : GameTest
 	public void AnApplicantIsApprovedOnTheLeadersNextStartThenPromotedAndKickedOut()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			string[] leader = { LoginSystem._id, LoginSystem.hash };
 			// The join method's arrow steps back from open to approval, which the alliance stores.
 			createAlliance("Vanguard", a => click(a, "GameObject (settings)/SlideBox (joinMethod)/Button (prev)"));
@@ -196,12 +195,15 @@ public class AllianceTests : GameTest
 	public void AMemberJoinsTheRecommendedAllianceAsksForAidAndSendsADispatch()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			string[] leader = { LoginSystem._id, LoginSystem.hash };
 			click(createAlliance("Vanguard"), "Button (closeAlliance)");
 
-			// A new player is shown the open alliance at home and joins it; the chat opens from its button.
+			// A new player, past the lessons, is shown the open alliance at home on the next start and joins it; the chat
+			// opens from its button.
 			restart(server, "Ally");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<UIRecommendAlliance>());
+			restart(server);
 			UIRecommendAlliance recommended = UnityEngine.Object.FindObjectOfType<UIRecommendAlliance>();
 			Assert.Equal("Vanguard", recommended.transform.Find("GameObject (alliance)/Label (allianceName)").GetComponent<UILabel>().text);
 			click(recommended, "Button (join)");

@@ -9,7 +9,7 @@ public class ChatTests : GameTest
 	public void MessageSentInTheChatComesBackAsTheOwnRow()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			UIAllianceSystem alliance = AllianceTests.createAlliance("Vanguard");
 			AllianceTests.click(alliance, "Button (closeAlliance)");
 

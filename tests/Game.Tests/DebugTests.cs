@@ -10,7 +10,7 @@ public class DebugTests : GameTest
 	public void DevelopmentModeWithNoStoredPlayerShowsTheDebugSettingsPanelAndSignsAFoundPlayerIn()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			string stored = LoginSystem._id;
 			Clear();
 			BootScene.Build();

@@ -27,7 +27,7 @@ public class GalaxyMapTests : GameTest
 	public void MapShowsTheServersStarsAndScoutingAStarOpensItsBase()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			GalaxySystem galaxy = openMap();
 			Assert.True(UISystem.instance.panelGalaxyCapitalShipUI.activeSelf);
 			Assert.Equal("Home_Button_Home", UISystem.instance.buttonGalaxyView.GetComponent<UIButton>().normalSprite);
@@ -64,7 +64,7 @@ public class GalaxyMapTests : GameTest
 	public void ClearingACloudShortOfItsCostOffersTheRestForDiamondsAndOnlyThatClearsIt()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			// The player upgrades the star command through its sub menu and the upgrade panel, buying the 1000
 			// resources it lacks with diamonds as the popup offers.
 			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(GameObject.Find("GameObject (0)[0]"));

@@ -41,14 +41,6 @@ public class HomeBaseTests : GameTest
 		return go;
 	}
 
-	// A player who has played the home lessons: a lesson on screen holds back the completion of builds.
-	internal static void lessonsPlayed()
-	{
-		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN }) {
-			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
-		}
-	}
-
 	// A button of the sub menu that the selection opens.
 	static void menu(string button)
 	{
@@ -97,8 +89,7 @@ public class HomeBaseTests : GameTest
 	public void UpgradePaysAndBuildsThenDiamondsFinishIt()
 	{
 		using (BootServer s = new BootServer()) {
-			lessonsPlayed();
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			Assert.True(AdvancedTutorialSystem.instance == null);
 			// The ship bay tells of the capital ships still to unlock.
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("GameObject (newCapitalDisplay)") != null, 60));
@@ -155,8 +146,7 @@ public class HomeBaseTests : GameTest
 	public void WhileTheWorkerBuildsAnotherBuildAsksForDiamondsAndACancelRefunds()
 	{
 		using (BootServer s = new BootServer()) {
-			lessonsPlayed();
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			GameObject refinery = select(Status.ID_RESOURCE_1);
 			string _id = refinery.GetComponent<Status>()._id;
 			upgrade();
@@ -191,8 +181,7 @@ public class HomeBaseTests : GameTest
 	public void ANewStructureIsPlacedOnAFreeSpotAndBuiltAndAMovedOneStaysMovedOnTheNextStart()
 	{
 		using (BootServer s = new BootServer()) {
-			lessonsPlayed();
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			int entries = player["layout"].Count;
 			GameObject turret = place("Button (tab2)", "ShopItem_1", Status.ID_TURRET_2);
 			Vector3 free = turret.transform.localPosition;

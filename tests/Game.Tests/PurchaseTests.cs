@@ -26,8 +26,7 @@ public class PurchaseTests : GameTest
 	public void TheShopSellsStructuresAndTheMerchantQuartzWhileThePaidItemsAreNeverGranted()
 	{
 		using (BootServer s = new BootServer()) {
-			HomeBaseTests.lessonsPlayed();
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			GameObject shop = UISystem.instance.panelShopList;
 
 			// The element refinery, which the star command's level 1 allows; its row shows the price it is charged.

@@ -42,7 +42,7 @@ public class ResearchTests : GameTest
 	public void ResearchingADroneSpendsItsCostAndIsCancelledForHalfOrFinishedForDiamondsFromTheSubMenu()
 	{
 		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			ResearchFacility facility = Object.FindObjectOfType<ResearchFacility>();
 			Assert.False(facility.isResearching);
 

@@ -14,13 +14,6 @@ public class ResourcesTests : GameTest
 		get { return SceneSystem.DATA.dataList[1][0]; }
 	}
 
-	static void played()
-	{
-		foreach (int type in new int[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE_VIP_SHORTEN, AdvancedTutorialSystem.TYPE_ELEMENT_SYSTEM }) {
-			EncryptedPlayerPrefs.SetInt("tutorial_" + type, 1);
-		}
-	}
-
 	static void run(Func<bool> done)
 	{
 		Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && done(), 3000));
@@ -226,8 +219,7 @@ public class ResourcesTests : GameTest
 	public void ARefineryYieldIsCollectedUpToTheStorageMaximumAndAFullStorageTakesNothing()
 	{
 		using (BootServer s = new BootServer()) {
-			played();
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			GameObject refinery = GameObject.Find("GameObject (" + Status.ID_RESOURCE_1 + ")[0]");
 			GameObject light = refinery.transform.Find("Particle (light)").gameObject;
 			int max = SceneSystem.DATA.getMaxResourceLevels(0)[0];

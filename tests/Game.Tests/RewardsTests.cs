@@ -13,7 +13,7 @@ public class RewardsTests : GameTest
 	public void SnsRewardIsPaidOnceThroughTheServer()
 	{
 		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			DataSystem data = SceneSystem.DATA;
 			int diamonds = data.dataList[1][0]["diamonds"].AsInt;
 			int amount = data.dataList[(int)DataSystem.DataType.Settings]["sns"]["fb"]["amount"].AsInt;
@@ -46,7 +46,7 @@ public class RewardsTests : GameTest
 	public void RankingsListThePlayerAndSwitchToAlliances()
 	{
 		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			int blocking = UISystem.blockingUICount;
 			click(UISystem.instance.transform, "Panel (sideMenu)/Button (ranking)");
 			Assert.True(BootScene.RunUntil(() => GameObject.Find("rankingColumn000") != null, 300));
@@ -77,7 +77,7 @@ public class RewardsTests : GameTest
 	public void AchievementsAndNewsOpenFromTheSideMenu()
 	{
 		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
+			s.StartPastTheLessons();
 			Transform ui = UISystem.instance.transform;
 			click(ui, "Panel (sideMenu)/Button (achievements)");
 			UIAchievementsSystem achievements = Object.FindObjectOfType<UIAchievementsSystem>();

@@ -13,7 +13,7 @@ public class SettingsTests : GameTest
 	public void MusicOffStopsTheMusicAndAChosenLanguageRestartsTheGameInIt()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			AudioSource music = SceneSystem.WORLD.GetComponents<AudioSource>()[0];
 			Assert.True(music.isPlaying);
 
@@ -59,7 +59,7 @@ public class SettingsTests : GameTest
 	public void TheHomeHeaderAndTheProfileShowThePlayersData()
 	{
 		using (BootServer server = new BootServer()) {
-			server.StartAtHome();
+			server.StartPastTheLessons();
 			Transform header = UISystem.instance.panelPlayerInfo.transform;
 			Assert.Equal(BootScene.PlayerName, header.FindChild<UILabel>("Label (name)").text);
 			Assert.Equal("1", header.FindChild<UILabel>("Label (playerLevel)").text);

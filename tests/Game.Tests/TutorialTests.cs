@@ -1,4 +1,4 @@
-// Job 15: the first tutorial from a first start to home, and the advanced tutorial as a new player meets it at home.
+// Job 15: the first tutorial from a first start to home, and the home lessons that a new player meets there.
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +48,34 @@ public class TutorialTests : GameTest
 			Assert.Equal(SceneSystem.PHASE_NONE, SceneSystem.PHASE);
 			Assert.NotNull(SceneSystem.DATA.dataList[1][0]["tutorial"][TutorialSystem.DONE_KEY]);
 
+			// Home, the lesson on the ship bay: its talks run out, then the arrow points at the ship bay. A tap elsewhere
+			// selects nothing and the lesson waits; the tap on the ship bay opens its sub menu, where the arrow moves to the
+			// upgrade button; its click opens the upgrade panel, where the arrow moves on, and the lesson ends by itself.
+			AdvancedTutorialSystem lesson = AdvancedTutorialSystem.instance;
+			Assert.Equal(AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE);
+			Assert.True(BootScene.RunUntil(() => lesson.PHASE == 4, 900));
+			GameObject shipBay = GameObject.Find("GameObject (6)[0]");
+			Assert.Equal(shipBay, lesson.bounceArrow.GetComponent<CameraTranslatable>().target);
+			UICamera.Notify(GameObject.Find("GameObject (0)[0]"), "OnClick", null);
+			for (int i = 0; i < 5; i++) Engine.RunFrame();
+			Assert.Null(DragSystem.SELECTED);
+			Assert.Equal(4, lesson.PHASE);
+			UICamera.Notify(shipBay, "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => lesson.PHASE == 6, 60));
+			Assert.Equal("Button (upgrade)", lesson.bounceArrow.transform.parent.name);
+			UICamera.Notify(lesson.bounceArrow.transform.parent.gameObject, "OnClick", null);
+			Assert.True(UISystem.instance.panelUnitUpgrade.activeSelf);
+			Assert.True(BootScene.RunUntil(() => lesson.PHASE == 8, 60));
+			Assert.Equal("Button (upgradeUnit)", lesson.bounceArrow.transform.parent.name);
+			// Then the VIP lesson's talks; both are saved, and once the player idles the guide opens.
+			Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.TYPE == AdvancedTutorialSystem.TYPE_VIP_SHORTEN, 300));
+			Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.instance == null && WebSocketSystem.isSentAll(), 1200));
+			Assert.NotNull(SceneSystem.DATA.dataList[1][0]["tutorial"]["tutorial_" + AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4]);
+			Assert.True(EncryptedPlayerPrefs.HasKey("tutorial_" + AdvancedTutorialSystem.TYPE_VIP_SHORTEN));
+			Assert.Equal(Inputs.MODE_NORMAL, Inputs.MODE);
+			Assert.Equal(0, UISystem.blockingUICount);
+			Assert.True(BootScene.RunUntil(() => UIGuideWindow.isOpend, 600));
+
 			// In French (the game restarts in it), the settings' replay starts it again, its talks in that language.
 			UISettingsSystem settings = UISystem.instance.panelSettings.GetComponent<UISettingsSystem>();
 			UICamera.Notify(GameObject.Find("Panel (sideMenu)/Button (settings)"), "OnClick", null);
@@ -80,58 +108,6 @@ public class TutorialTests : GameTest
 			Assert.Equal(SceneSystem.SCENE_TUTORIAL_HOME, SceneSystem.SCENE);
 			RunToPhase(5);
 			Assert.Equal("Tap the shop.", GameObject.Find("Panel (message)").GetComponentInChildren<UILabel>().text);
-		}
-	}
-
-	[Fact]
-	public void NewCapitalLessonShowsTheShipBayAndWaitsForItsTap()
-	{
-		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
-			AdvancedTutorialSystem lesson = AdvancedTutorialSystem.instance;
-			Assert.Equal(AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, AdvancedTutorialSystem.TYPE);
-			Assert.Equal(Inputs.INPUT_DISABLED, Inputs.MODE);
-
-			Assert.True(BootScene.RunUntil(() => lesson.PHASE == 2, 600));
-			Assert.Equal(21f, PinchView.ZOOM);
-			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (character)") != null, 100));
-			Assert.Contains(Localizable.parse("TUTORIAL_GET_NEW_CS_MSG_8"), GameObject.Find("Panel (character)").GetComponentInChildren<UILabel>().text);
-
-			// The messages run out on their own; then the arrow points at the ship bay.
-			Assert.True(BootScene.RunUntil(() => lesson.PHASE == 4, 600));
-			Assert.Null(GameObject.Find("Panel (character)"));
-			Assert.Equal("GameObject (6)[0]", lesson.target.name);
-			Assert.Equal("Panel (bouncingArrow)", lesson.bounceArrow.name);
-			Assert.True(UISystem.blockingUICount > 0);
-			for (int i = 0; i < 60; i++) Engine.RunFrame();
-			Assert.Equal(4, lesson.PHASE);
-		}
-	}
-
-	[Fact]
-	public void LessonDoneOnTheServerIsSkippedAndTheIdleGuideFollowsTheLast()
-	{
-		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
-			// Saved on the server only, as after playing it on another device.
-			AdvancedTutorialSystem.saveTutorial(AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4, 2);
-			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
-			// The program starts again.
-			Engine.Reset();
-			SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
-			SceneSystem.PHASE = SceneSystem.PHASE_NONE;
-			BootScene.Build();
-			Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
-
-			Assert.True(EncryptedPlayerPrefs.HasKey("tutorial_" + AdvancedTutorialSystem.TYPE_BOSS_BATTLE_4));
-			Assert.Equal(AdvancedTutorialSystem.TYPE_VIP_SHORTEN, AdvancedTutorialSystem.TYPE);
-			// The lesson's messages run out, it is saved and the system leaves; the guide opens once the player idles.
-			Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.instance == null, 1200));
-			Assert.True(BootScene.RunUntil(() => UIGuideWindow.isOpend, 300));
-			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
-			Assert.NotNull(SceneSystem.DATA.dataList[1][0]["tutorial"]["tutorial_" + AdvancedTutorialSystem.TYPE_VIP_SHORTEN]);
-			UIGuideWindow guide = Object.FindObjectOfType<UIGuideWindow>();
-			Assert.Contains(Localizable.parse("GUIDE_BUILD_BUILDING"), guide.transform.FindChild<UILabel>("Label (message)").text);
 		}
 	}
 }
