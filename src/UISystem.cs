@@ -191,7 +191,7 @@ public class UISystem : MonoBehaviour
 	/// <summary>
 	/// A home lesson whose arrow points at the clicked button waits for this click: it moves on.
 	/// </summary>
-	static bool lessonClick()
+	public static bool lessonClick()
 	{
 		AdvancedTutorialSystem lesson = AdvancedTutorialSystem.instance;
 		if (lesson == null || lesson.bounceArrow == null || lesson.bounceArrow.transform.parent != UIButton.current.transform) {
@@ -228,6 +228,7 @@ public class UISystem : MonoBehaviour
 			gameObject.AddComponent<Confirmation>().mode = Confirmation.CANCEL_BUILD;
 			break;
 		case "Button (instantBuild)":
+			lessonClick();
 			panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_INSTANT, DragSystem.SELECTED);
 			break;
 		case "Button (upgrade)":

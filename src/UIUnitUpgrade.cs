@@ -25,6 +25,7 @@ public class UIUnitUpgrade : UISkillWindow
 
 	public void upgradeUnit()
 	{
+		UISystem.lessonClick();
 		gameObject.SetActive(false);
 		if (Status.isResearchable(status.id)) {
 			status.GetComponent<Buildable>().requestResearch();
