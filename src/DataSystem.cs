@@ -1131,7 +1131,10 @@ public class DataSystem : MonoBehaviour
 		target["subSystemBuilt"] = now();
 		JSONArray layout = new JSONArray();
 		layout.Add(target);
-		return patch("instantRepairs", player, layout, result => refreshStructures(null, result));
+		return patch("instantRepairs", player, layout, result => {
+			refreshStructures(null, result);
+			vipSystem.refreshFromPlayerData();
+		});
 	}
 
 	/// <summary>
@@ -1403,8 +1406,18 @@ public class DataSystem : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Pays the attack's cost in resource 1, buying what is missing with diamonds when purchaseMissing.
+	/// </summary>
+	public int beginAttack(bool purchaseMissing)
+	{
+		JSONClass player = new JSONClass();
+		pay(player, getAttackCost(), 0, 0, purchaseMissing, 0);
+		return patch("beginAttack", player, new JSONArray(), null);
+	}
+
+	/// <summary>
 	/// send: what BattleResultSystem gathered. The client adds the rewards it grants as
-	/// result {stolen {resource1-3}, trophies, intel, quartzes {"&lt;color&gt;&lt;level&gt;": count}} and
+	/// result {stolen {resource1-3}, trophies, intel, quartzes {"&lt;color&gt;&lt;level&gt;": count}} (a lost raid wins none) and
 	/// the player patch; the server stores both and answers lists 1 and 5 with that result.
 	/// </summary>
 	public int saveBattleResult(Hashtable send)
@@ -1415,7 +1428,7 @@ public class DataSystem : MonoBehaviour
 		JSONClass player = new JSONClass();
 		int[] max = getMaxResourceLevels(0);
 		for (int i = 1; i <= 3; i++) {
-			int amount = toInt(send["stolenResource" + i]);
+			int amount = won ? toInt(send["stolenResource" + i]) : 0;
 			stolen["resource" + i] = num(amount);
 			player["resource" + i] = num(Mathf.Min(max[i - 1], getResourceValue(0, i) + amount));
 		}

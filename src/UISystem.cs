@@ -354,6 +354,7 @@ public class UISystem : MonoBehaviour
 			panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_FOR_ATTACK, gameObject);
 			return;
 		}
+		SceneSystem.DATA.beginAttack(purchase);
 		SceneSystem.PHASE = SceneSystem.PHASE_ATTACK_ENEMY;
 		BattleSystem.instance.beginAttack = true;
 		BattleSystem.instance.beginTimeCount();

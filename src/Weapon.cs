@@ -231,11 +231,14 @@ public class Weapon : MonoBehaviour
 
                 if (target != null)
                 {
-                    // Units of type 6 fire only at targets in front of the body's facing and close
-                    // to its line of fire.
+                    // Units of type 6 turn their body toward the target and fire only once it is
+                    // in front of the body's facing and close to its line of fire.
                     if (Status.getIDType(this.id) == 6)
                     {
                         Vector3 start = this.transform.position;
+                        Vector3 aim = target.transform.position - start;
+                        aim.y = 0;
+                        this.body.rotation = Quaternion.Slerp(this.body.rotation, Quaternion.LookRotation(aim), 5 * Time.deltaTime);
                         Vector3 direction = this.body.forward;
                         Vector3 targetToPoint = target.transform.position;
                         start.y = 0;
@@ -256,7 +259,7 @@ public class Weapon : MonoBehaviour
                         float t = Vector3.Dot(direction, targetToPoint) - Vector3.Dot(direction, start);
                         Vector3 p = start + direction * (t / d);
                         // A target more than 1.5 units to the side of the barrel line is skipped.
-                        // time is not reset, so the check repeats next frame.
+                        // time is not reset, so the body turns on and the check repeats next frame.
                         if (Vector3.Distance(targetToPoint, p) > 1.5f)
                         {
                             return;

@@ -24,7 +24,7 @@
 //     patch: beginConstruction, beginConstructionWithInstantCompletion, instantConstruction, cancelConstruction,
 //       instantRepairs, setResearch, setResearchWithInstant, instantResearch, cancelResearch, updateExp,
 //       removeStructureDamages, saveTutorial, clearMapArea, setDispatchOperation, collectDispatchReward, saveSNSRewards,
-//       claimMonthlyPassReward, vipShorten, moveStructure, collectResource
+//       claimMonthlyPassReward, vipShorten, moveStructure, collectResource, beginAttack
 //     requestSOS {message} + patch | responseSOS {target_id, capital} + patch (the ship joins the target's aliment)
 //     syncMapData -> lists 1, 5 | collectGalaxyMapRewardPoint {area, index} -> lists 1, 5
 //     pullRandomPlayer, getPlayerByUid {_id, type}, revengeMatching {_id, player} -> lists 2, 3 (revenge: 1 too)

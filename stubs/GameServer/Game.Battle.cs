@@ -22,6 +22,7 @@ namespace GameServer
 			commands["collectGalaxyMapRewardPoint"] = collectMapReward;
 			commands["pullRandomPlayer"] = pullRandomPlayer;
 			commands["getPlayerByUid"] = (s, doc, p, r) => enemy(s, r, str(p["_id"]), str(p["type"]));
+			commands["beginAttack"] = (s, doc, p, r) => patchAndAnswer(doc, p, r);
 			commands["revengeMatching"] = revengeMatching;
 			commands["saveBattleResult"] = saveBattleResult;
 			commands["saveReplay"] = (s, doc, p, r) => {
@@ -99,12 +100,7 @@ namespace GameServer
 					if (index == stars) {
 						star = new JsonObject { ["_id"] = "diamonds" + area.Key, ["type"] = "galaxyDiamonds", ["amount"] = copy(rules["mapDiamonds"]) };
 					} else if (targets.MoveNext()) {
-						JsonObject e = enemyOf(targets.Current);
-						star = new JsonObject {
-							["_id"] = copy(e["_id"]), ["id"] = copy(e["name"]), ["type"] = copy(e["type"]), ["level"] = copy(e["level"]),
-							["resource1"] = copy(e["stealableResource1"]), ["resource2"] = copy(e["stealableResource2"]),
-							["resource3"] = copy(e["stealableResource3"]), ["trophies"] = copy(e["winTrophies"]),
-						};
+						star = starOf(targets.Current);
 					} else {
 						continue;
 					}
@@ -116,6 +112,17 @@ namespace GameServer
 			}
 			maps[str(doc["_id"])] = map;
 			return map;
+		}
+
+		// A star holding the target's base.
+		JsonObject starOf(JsonObject target)
+		{
+			JsonObject e = enemyOf(target);
+			return new JsonObject {
+				["_id"] = copy(e["_id"]), ["id"] = copy(e["name"]), ["type"] = copy(e["type"]), ["level"] = copy(e["level"]),
+				["resource1"] = copy(e["stealableResource1"]), ["resource2"] = copy(e["stealableResource2"]),
+				["resource3"] = copy(e["stealableResource3"]), ["trophies"] = copy(e["winTrophies"]),
+			};
 		}
 
 		void collectMapReward(Session s, JsonObject doc, JsonObject p, Reply r)
@@ -161,20 +168,34 @@ namespace GameServer
 			attack(s, r, str(target["_id"]), str(target["type"]));
 		}
 
-		// Attacks the player who attacked: the patch pays the diamonds, and the log entry is marked revenged.
+		// Attacks the player who attacked: the patch pays the diamonds, and the attacker's log entries are marked revenged with
+		// the star of the map that holds it ("7": "area,index"), the first base's star when the map holds it nowhere.
 		void revengeMatching(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
 			string attacker = str(p["_id"]);
-			JsonObject entry = logEntry(doc, "35", attacker);
-			player(attacker);
+			logEntry(doc, "35", attacker);
+			JsonObject raider = player(attacker);
 			applyPatch(doc, p);
-			entry["36"] = true;
+			JsonArray map = mapOf(doc);
+			JsonNode star = map.FirstOrDefault(x => str(x["_id"]) == attacker);
+			if (star == null) {
+				JsonNode replaced = map.First(x => str(x["type"]) != "galaxyDiamonds");
+				star = starOf(raider);
+				star["area"] = copy(replaced["area"]);
+				star["index"] = copy(replaced["index"]);
+				star["occupied"] = now();
+				map[map.IndexOf(replaced)] = star;
+			}
+			foreach (JsonNode entry in doc["attackLog"].AsArray().Where(e => str(e["35"]) == attacker)) {
+				entry["36"] = true;
+				entry["7"] = str(star["area"]) + "," + str(star["index"]);
+			}
 			attack(s, r, attacker, "player");
 			r.List(1, playerList(doc));
 		}
 
 		// Stores the client's patch and result (quartzes won, a capital won, the capital's repairs ending repairDate seconds from now, the win), and on the
-		// defending player the stolen resources and trophies, the damages and an attack log entry; the star is occupied.
+		// defending player the resources the result stole and the trophies, the damages and an attack log entry; the star is occupied.
 		void saveBattleResult(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
 			JsonObject result = p["result"] as JsonObject ?? new JsonObject();
@@ -197,15 +218,16 @@ namespace GameServer
 			}
 			JsonObject defender;
 			if (s.targetType == "player" && players.TryGetValue(s.targetId, out defender)) {
+				JsonNode stolen = result["stolen"];
 				for (int i = 1; i <= 3; i++) {
-					defender["resource" + i] = Math.Max(0, num(defender["resource" + i]) - num(p["stolenResource" + i]));
+					defender["resource" + i] = Math.Max(0, num(defender["resource" + i]) - num(stolen?["resource" + i]));
 				}
 				int trophies = num(result["trophies"]);
 				defender["trophies"] = Math.Max(0, num(defender["trophies"]) - trophies);
 				if (p["damages"] != null) defender["damages"] = copy(p["damages"]);
 				defender["attackLog"].AsArray().Add(new JsonObject {
-					["0"] = won ? 0 : 1, ["1"] = copy(doc["name"]), ["2"] = copy(p["stolenResource1"]), ["3"] = copy(p["stolenResource2"]),
-					["4"] = copy(p["stolenResource3"]), ["5"] = -trophies, ["6"] = now(), ["16"] = copy(doc["level"]), ["17"] = copy(doc["trophies"]),
+					["0"] = won ? 0 : 1, ["1"] = copy(doc["name"]), ["2"] = copy(stolen?["resource1"]), ["3"] = copy(stolen?["resource2"]),
+					["4"] = copy(stolen?["resource3"]), ["5"] = -trophies, ["6"] = now(), ["16"] = copy(doc["level"]), ["17"] = copy(doc["trophies"]),
 					["18"] = copy(p["capital"]), ["19"] = copy(p["capitalLevel"]), ["20"] = copy(p["capitalHealth"]), ["21"] = copy(p["beforeShipHP"]),
 					["23"] = copy(p["useUnits"]), ["24"] = copy(p["useSkills"]), ["30"] = copy(p["replay_id"]),
 					["35"] = copy(doc["_id"]), ["36"] = false, ["50"] = ++lastLogId, ["51"] = true,

@@ -5,26 +5,24 @@ using Xunit;
 public class BattleResultTests : GameTest
 {
 	[Fact]
-	public void EndedBattleIsSavedWithItsLootAndShown()
+	public void ABattleLostToTheTimeIsSavedWithNothingWonAndShown()
 	{
 		using (BootServer server = new BootServer()) {
 			// The player attacks and sends no ship until the time runs out.
 			BattleResultSystem result = BattleTests.Attack(server, false);
-			SimpleJSON.JSONNode enemy = SceneSystem.DATA.dataList[2][0];
 			int before = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
 			int trophies = SceneSystem.DATA.dataList[1][0]["trophies"].AsInt;
-			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 7500));
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 7500));
 			Assert.Equal(0, BattleSystem.instance.getTimeLeftInt());
 			Assert.True(UISystem.instance.GetComponent<UIBattleTimable>().didEnd);
 
-			int max = SceneSystem.DATA.getMaxResourceLevels(0)[0];
-			Assert.Equal(Mathf.Min(max, before + enemy["stealableResource1"].AsInt), SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
+			// A lost raid takes nothing.
+			Assert.Equal(before, SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
 			Assert.Equal(trophies, SceneSystem.DATA.dataList[1][0]["trophies"].AsInt);
 
 			UIBattleResult panel = UISystem.instance.GetComponentInChildren<UIBattleResult>();
 			Assert.Equal(Localizable.parse("DEFEAT_TITLE"), panel.transform.Find("GameObject (header)/Label (result)").GetComponent<UILabel>().text);
-			Transform loot = panel.transform.Find("GameObject (resources)/Table (resource)/03_GameObject (reward)");
-			Assert.Equal(enemy["stealableResource1"].Value, loot.Find("Label (value)").GetComponent<GainNumberTextEffect>().lastString);
+			Assert.Null(panel.transform.Find("GameObject (resources)/Table (resource)/03_GameObject (reward)"));
 
 			// Its button takes the player home with the galaxy map open.
 			UICamera.Notify(panel.transform.Find("Button (endResult)").gameObject, "OnClick", null);

@@ -1,4 +1,5 @@
 // Job 7: the battle, from a base found on the galaxy map through the attack and the capital's warp-in to its end by the fighting.
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -8,19 +9,37 @@ public class BattleTests : GameTest
 	static readonly Vector3 TOUCH = new Vector3(0, 0, -12);
 
 	/// <summary>
-	/// At home, the galaxy map's explore finds a base; in the battle scene, while scouting, the lesson on the base's
-	/// gattling turret selects it and ends by itself first; then the attack (Launch).
+	/// A new player past the home lessons scouts the galaxy map's first NPC star (Scout), then the attack (Launch).
 	/// </summary>
 	internal static BattleResultSystem Attack(BootServer server, bool launch = true)
 	{
-		server.StartAtHome();
-		SceneSystem.WORLD.GetComponent<GalaxySystem>().exploreUnknownBase();
+		server.StartPastTheLessons();
+		Scout(NPC);
+		return Launch(launch);
+	}
+
+	internal static bool NPC(JSONNode star)
+	{
+		return star["type"].Value == "npc";
+	}
+
+	/// <summary>
+	/// The galaxy button, a tap on the first star of the map that is chosen and its scout button; in the battle scene,
+	/// while scouting, the lesson on the base's gattling turret selects it and ends by itself.
+	/// </summary>
+	internal static void Scout(System.Func<JSONNode, bool> chosen)
+	{
+		GalaxySystem galaxy = GalaxyMapTests.openMap();
+		JSONNode map = SceneSystem.DATA.dataList[5];
+		int i = 0;
+		while (!chosen(map[i])) i++;
+		GalaxyMapTests.tap(galaxy, galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt));
+		UICamera.Notify(UISystem.instance.panelNPCOptions.transform.Find("Button (scout)").gameObject, "OnClick", null);
 		Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && LayoutSystem.instance != null
 			&& LayoutSystem.instance.isCreatedLayout && WebSocketSystem.isSentAll(), 3000));
 		Assert.Equal(SceneSystem.PHASE_SCOUT_ENEMY, SceneSystem.PHASE);
 		Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.isExecTutorial(AdvancedTutorialSystem.TYPE_GATTLING)
 			&& SceneSystem.WORLD.GetComponent<AdvancedTutorialSystem>() == null, 1200));
-		return Launch(launch);
 	}
 
 	/// <summary>
@@ -74,6 +93,8 @@ public class BattleTests : GameTest
 			BattleResultSystem result = Attack(server);
 			int trophies = SceneSystem.DATA.dataList[1][0]["trophies"].AsInt;
 			int winTrophies = SceneSystem.DATA.dataList[2][0]["winTrophies"].AsInt;
+			int resource1 = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
+			string loot = SceneSystem.DATA.dataList[2][0]["stealableResource1"].Value;
 			HealthSystem capital = result.capital.GetComponent<HealthSystem>();
 			Assert.Equal(2000f, capital.maxHealth);
 
@@ -97,8 +118,10 @@ public class BattleTests : GameTest
 			Assert.Equal(BattleResultSystem.TARGET_TYPE_COMMAND_CENTER, result.targetType);
 			Assert.True(GalaxySystem.ATTACK_WIN);
 			Assert.Equal(trophies + winTrophies, SceneSystem.DATA.dataList[1][0]["trophies"].AsInt);
+			Assert.Equal(Mathf.Min(SceneSystem.DATA.getMaxResourceLevels(0)[0], resource1 + int.Parse(loot)), SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
 			UIBattleResult panel = UISystem.instance.GetComponentInChildren<UIBattleResult>();
 			Assert.Equal(Localizable.parse("VICTORY_TITLE"), panel.transform.Find("GameObject (header)/Label (result)").GetComponent<UILabel>().text);
+			Assert.Equal(loot, panel.transform.Find("GameObject (resources)/Table (resource)/03_GameObject (reward)/Label (value)").GetComponent<GainNumberTextEffect>().lastString);
 			// The map shows the win when it next opens; a new start of the program has none.
 			GalaxySystem.ATTACK_WIN = false;
 		}
@@ -113,27 +136,54 @@ public class BattleTests : GameTest
 			UILabel timeLabel = UISystem.instance.panelBattleTime.transform.Find("Label (time)").GetComponent<UILabel>();
 			Assert.True(BootScene.RunUntil(() => timeLabel.text != null && timeLabel.text.Length > 0, 60));
 
-			// Waiting where it warped in, the capital fights what its range reaches; the mortar outranges it.
+			// Waiting where it warped in, out of reach of the base, the capital is shelled by the mortar, which outranges it.
 			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 7500));
 			Assert.Equal(BattleResultSystem.LOSE, result.result);
 			Assert.True(result.capital == null);
 			Assert.True(BattleSystem.instance.getTimeLeftInt() > 0);
-			HealthSystem starCommand = BattleSystem.instance.enemyStarCommand.GetComponent<HealthSystem>();
-			Assert.True(starCommand.health < starCommand.maxHealth);
 		}
 	}
 
 	[Fact]
-	public void ARetreatTakesTheShipsOffTheFieldAndEndsTheBattle()
+	public void TheAttackIsPaidFromResource1AndARetreatTakesTheShipsOffTheFieldAndEndsTheBattle()
 	{
 		using (BootServer server = new BootServer()) {
-			BattleResultSystem result = Attack(server);
+			server.StartPastTheLessons();
+			Scout(NPC);
+			int resource1 = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt - SceneSystem.DATA.getAttackCost();
+			BattleResultSystem result = Launch();
+			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
+			Assert.Equal(resource1, SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
 
 			Retreat();
 			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 3000));
 			Assert.True(result.capital == null);
 			Assert.True(result.retreat);
 			Assert.Equal(BattleResultSystem.LOSE, result.result);
+		}
+	}
+
+	[Fact]
+	public void AnAttackShortOfItsCostOffersTheRestForDiamondsAndOnlyThePopupsActionStartsIt()
+	{
+		using (BootServer server = new BootServer()) {
+			server.StartPastTheLessons();
+			GalaxyMapTests.spendResource1();
+			Scout(NPC);
+			int diamonds = SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt;
+
+			// The attack button offers the missing resource1 for diamonds; the attack waits for the popup's action.
+			UICamera.Notify(UISystem.instance.buttonAttackBase, "OnClick", null);
+			Assert.Equal(Localizable.parse("NOT_ENOUGH_FOR_ATTACK_MSG"), GameObject.Find("Panel (popup)/Label (message)").GetComponent<UILabel>().text);
+			for (int i = 0; i < 10; i++) Engine.RunFrame();
+			Assert.Equal(SceneSystem.PHASE_SCOUT_ENEMY, SceneSystem.PHASE);
+			int price = int.Parse(GameObject.Find("Panel (popup)/Button (action)/Label").GetComponent<UILabel>().text);
+			Assert.True(price > 0);
+			UICamera.Notify(GameObject.Find("Panel (popup)/Button (action)"), "OnClick", null);
+			Assert.Equal(SceneSystem.PHASE_ATTACK_ENEMY, SceneSystem.PHASE);
+			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
+			Assert.Equal(0, SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
+			Assert.Equal(diamonds - price, SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt);
 		}
 	}
 }

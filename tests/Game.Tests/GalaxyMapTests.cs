@@ -23,6 +23,19 @@ public class GalaxyMapTests : GameTest
 		typeof(GalaxySystem).GetMethod("checkTouched", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(galaxy, null);
 	}
 
+	// The player upgrades the star command through its sub menu and the upgrade panel, buying the resources it lacks
+	// with diamonds as the popup offers: no resource1 is left.
+	internal static void spendResource1()
+	{
+		SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(GameObject.Find("GameObject (0)[0]"));
+		Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (upgrade)") != null, 60));
+		UICamera.Notify(GameObject.Find("Button (upgrade)"), "OnClick", null);
+		UICamera.Notify(GameObject.Find("Button (upgradeUnit)"), "OnClick", null);
+		UICamera.Notify(GameObject.Find("Panel (popup)/Button (action)"), "OnClick", null);
+		Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 600));
+		Assert.Equal(0, SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
+	}
+
 	[Fact]
 	public void MapShowsTheServersStarsAndScoutingAStarOpensItsBase()
 	{
@@ -65,16 +78,8 @@ public class GalaxyMapTests : GameTest
 	{
 		using (BootServer server = new BootServer()) {
 			server.StartAtHome();
-			// The player upgrades the star command through its sub menu and the upgrade panel, buying the 1000
-			// resources it lacks with diamonds as the popup offers.
-			SceneSystem.WORLD.GetComponent<DragSystem>().selectSpecified(GameObject.Find("GameObject (0)[0]"));
-			Assert.True(BootScene.RunUntil(() => GameObject.Find("Button (upgrade)") != null, 60));
-			UICamera.Notify(GameObject.Find("Button (upgrade)"), "OnClick", null);
-			UICamera.Notify(GameObject.Find("Button (upgradeUnit)"), "OnClick", null);
-			UICamera.Notify(GameObject.Find("Panel (popup)/Button (action)"), "OnClick", null);
-			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 600));
+			spendResource1();
 			JSONNode player = SceneSystem.DATA.dataList[1][0];
-			Assert.Equal(0, player["resource1"].AsInt);
 			int diamonds = player["diamonds"].AsInt;
 
 			GalaxySystem galaxy = openMap();

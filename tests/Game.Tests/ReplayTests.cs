@@ -28,14 +28,7 @@ public class ReplayTests : GameTest
 	static void attackAndWin(string defenderID)
 	{
 		foreach (int lesson in new[] { 8, 9, 13, 24, 25, 50, 53, 58 }) AdvancedTutorialSystem.saveTutorial(lesson, 1);
-		GalaxySystem galaxy = GalaxyMapTests.openMap();
-		JSONNode map = SceneSystem.DATA.dataList[5];
-		for (int i = 0; i < map.Count; i++) {
-			if (map[i]["_id"].Value == defenderID) GalaxyMapTests.tap(galaxy, galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt));
-		}
-		click(UISystem.instance.panelNPCOptions.transform, "Button (scout)");
-		Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && LayoutSystem.instance != null
-			&& LayoutSystem.instance.isCreatedLayout && WebSocketSystem.isSentAll(), 3000));
+		BattleTests.Scout(star => star["_id"].Value == defenderID);
 		Assert.Equal(ReplaySystem.Mode.RECORDER, ReplaySystem.mode);
 
 		BattleResultSystem result = BattleTests.Launch();
@@ -50,38 +43,61 @@ public class ReplayTests : GameTest
 		return root.Find(path).GetComponent<UILabel>();
 	}
 
+	// The signed-in player's base is raided: the raider, a new player on its own device, attacks it and wins; then the
+	// player's device starts again. Gives the raider's _id and hash.
+	static string[] raid(BootServer server)
+	{
+		string defenderID = LoginSystem._id, defenderHash = LoginSystem.hash;
+		string name = BootScene.PlayerName;
+		try {
+			BootScene.PlayerName = RAIDER;
+			PlayerPrefs.DeleteAll();
+			restart(server);
+		} finally {
+			BootScene.PlayerName = name;
+		}
+		string[] raider = { LoginSystem._id, LoginSystem.hash };
+		attackAndWin(defenderID);
+		signIn(server, defenderID, defenderHash);
+		return raider;
+	}
+
+	// A new start on the device of the player _id.
+	static void signIn(BootServer server, string _id, string hash)
+	{
+		EncryptedPlayerPrefs.SetString("_id" + LoginSystem.idPostFix, _id);
+		EncryptedPlayerPrefs.SetString("hash" + LoginSystem.idPostFix, hash);
+		restart(server);
+	}
+
+	// The galaxy map's attack log button, then the tap on its newest entry: the entry's summary.
+	static Transform openLatestLog()
+	{
+		GalaxyMapTests.openMap();
+		click(UISystem.instance.transform, "Button (attackLog)");
+		Transform log = UIAttackLog.instance.transform;
+		Assert.True(log.gameObject.activeSelf);
+		UICamera.Notify(log.Find("GameObject (logList)/Panel (logList)/0").gameObject, "OnClick", null);
+		return log.Find("Panel (summary)/Panel (attack)");
+	}
+
+	static string resources(JSONNode player)
+	{
+		return player["resource1"].Value + " " + player["resource2"].Value + " " + player["resource3"].Value;
+	}
+
 	[Fact]
 	public void AnAttackOnTheBaseIsListedInTheAttackLogAndItsReplayPlays()
 	{
 		using (BootServer server = new BootServer()) {
 			server.StartAtHome();
-			string defenderID = LoginSystem._id, defenderHash = LoginSystem.hash;
-			string name = BootScene.PlayerName;
-			try {
-				BootScene.PlayerName = RAIDER;
-				// The raider's own device.
-				PlayerPrefs.DeleteAll();
-				restart(server);
-			} finally {
-				BootScene.PlayerName = name;
-			}
-			attackAndWin(defenderID);
-
-			// The defender's device, with its own stored player.
-			EncryptedPlayerPrefs.SetString("_id" + LoginSystem.idPostFix, defenderID);
-			EncryptedPlayerPrefs.SetString("hash" + LoginSystem.idPostFix, defenderHash);
-			restart(server);
+			string defenderID = LoginSystem._id;
+			raid(server);
 			Assert.Equal(RAIDER, SceneSystem.DATA.dataList[1][0]["attackLog"][0][UIAttackLog.LOG_DATA_ID_ATTACKER].Value);
 
 			// The galaxy map's attack log button shows the panel; its rows were built when the home scene started.
-			GalaxyMapTests.openMap();
-			click(UISystem.instance.transform, "Button (attackLog)");
-			Transform log = UIAttackLog.instance.transform;
-			Assert.True(log.gameObject.activeSelf);
-			Transform row = log.Find("GameObject (logList)/Panel (logList)/0");
-			Assert.Equal(Localizable.parse("MSG_BASE_DEFEATED_TITLE"), label(row, "Label (event)").text);
-			UICamera.Notify(row.gameObject, "OnClick", null);
-			Transform summary = log.Find("Panel (summary)/Panel (attack)");
+			Transform summary = openLatestLog();
+			Assert.Equal(Localizable.parse("MSG_BASE_DEFEATED_TITLE"), label(UIAttackLog.instance.transform, "GameObject (logList)/Panel (logList)/0/Label (event)").text);
 			Assert.True(summary.gameObject.activeSelf);
 			Assert.Equal(RAIDER, label(summary, "Label (playerName)").text);
 			Assert.Equal(UISystem.iconFromStatusID(ShipSelectable.SELECTED_CAPITAL), summary.Find("Panel (unitDeployed)/GameObject (capitalShip)/Sprite (icon)").GetComponent<UISprite>().spriteName);
@@ -96,6 +112,41 @@ public class ReplayTests : GameTest
 			Assert.Equal(ReplaySystem.EventType.LAUNCH_CAPITAL, SceneSystem.DATA.dataList[16][0][0][ReplaySystem.EventParam.EVENT_TYPE].Value);
 			Engine.RunFrame();
 			Assert.Equal(RAIDER, label(Object.FindObjectOfType<UIReplay>().transform, "GameObject (enemyInfo)/Label (name)").text);
+		}
+	}
+
+	[Fact]
+	public void ARevengeLostByARetreatTakesNothingAndTheLogFindsTheRaidersStarOnALaterStart()
+	{
+		using (BootServer server = new BootServer()) {
+			server.StartPastTheLessons();
+			string[] raider = raid(server);
+
+			// The entry's revenge button, paid through the popup, scouts the raider's base; the attack, and a retreat as
+			// soon as the capital is in: the raid is lost and neither side's resources change.
+			click(openLatestLog(), "Button (revenge)");
+			click(UISystem.instance.panelPopup.transform, "Button (action)");
+			Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && LayoutSystem.instance != null
+				&& LayoutSystem.instance.isCreatedLayout && WebSocketSystem.isSentAll(), 3000));
+			Assert.Equal(raider[0], SceneSystem.DATA.dataList[2][0]["_id"].Value);
+			string raiderResources = resources(SceneSystem.DATA.dataList[2][0]);
+			BattleResultSystem result = BattleTests.Launch();
+			string playerResources = resources(SceneSystem.DATA.dataList[1][0]);
+			BattleTests.Retreat();
+			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 3000));
+			Assert.Equal(BattleResultSystem.LOSE, result.result);
+			Assert.Equal(playerResources, resources(SceneSystem.DATA.dataList[1][0]));
+
+			// On a later start the revenged entry's button moves the map to the raider's star.
+			restart(server);
+			click(openLatestLog(), "Button (revenge)");
+			GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
+			Assert.Equal(raider[0], galaxy.selectedStar._id);
+			Assert.Equal(galaxy.findStarGameObject(GalaxySystem.ATTACK_STAR_AREA_INDEX, GalaxySystem.ATTACK_STAR_INDEX), galaxy.selectedObj);
+			Assert.True(BootScene.RunUntil(() => UISystem.instance.panelNPCOptions.activeSelf, 10));
+
+			signIn(server, raider[0], raider[1]);
+			Assert.Equal(raiderResources, resources(SceneSystem.DATA.dataList[1][0]));
 		}
 	}
 }
