@@ -19,12 +19,7 @@ public class ShipBayTests : GameTest
 	public void FinishedStarCommandUpgradeShowsTheLevelUpWithWhatItUnlocks()
 	{
 		using (BootServer s = new BootServer()) {
-			s.StartAtHome();
-			// The player goes through the home lessons; a build finishes only with none running.
-			while (AdvancedTutorialSystem.instance != null) {
-				AdvancedTutorialSystem.instance.nextTutorial(AdvancedTutorialSystem.TYPE);
-				Engine.RunFrame();
-			}
+			s.StartPastTheLessons();
 			// The star command's sub menu and upgrade panel, buying the 1000 resources it lacks as the popup offers;
 			// then its sub menu's instant build and that popup's action.
 			tap("GameObject (0)[0]");
@@ -78,11 +73,17 @@ public class ShipBayTests : GameTest
 			UICamera.Notify(UISystem.instance.GetComponentInChildren<UIBattleResult>().transform.Find("Button (endResult)").gameObject, "OnClick", null);
 			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_HOME && BootScene.Rested(), 6000));
 			Assert.InRange(CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1), 68f, 76f);
+			// Home opens on the map; its galaxy button (which takes a click only half a second after the last switch) shows
+			// the base.
+			Assert.True(GalaxySystem.instance.viewGalaxy);
+			Assert.True(BootScene.RunUntil(() => {
+				UICamera.Notify(UISystem.instance.buttonGalaxyView, "OnClick", null);
+				return !GalaxySystem.instance.viewGalaxy;
+			}, 60));
 
 			GameObject capital = GameObject.Find("GameObject (100)[0]");
-			Engine.RunFrame();
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("GameObject (repairsMeter)") != null, 60));
 			Assert.NotNull(capital.GetComponent<CapitalRepairsSystem>());
-			Assert.NotNull(GameObject.Find("GameObject (repairsMeter)"));
 
 			// Its sub menu's instant repair, then the popup's action.
 			int diamonds = SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt;
