@@ -87,7 +87,7 @@ public class Draggable : MonoBehaviour {
 	/// </summary>
 	public static bool isOverlapping(GameObject target, Vector3 localPosition) {
 		float half = getGridSize(target) / 2.0f;
-		float radius = SceneSystem.DATA.getBaseAreaSize(SceneSystem.isHome && !SceneSystem.isVisit ? 0 : 1) / 2.0f;
+		float radius = SceneSystem.DATA.getBaseAreaSize(SceneSystem.isBattle || SceneSystem.isVisit ? 1 : 0) / 2.0f;
 		if (new Vector2(localPosition.x, localPosition.z).magnitude + half > radius) {
 			return true;
 		}
