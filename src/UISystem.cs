@@ -203,6 +203,7 @@ public class UISystem : MonoBehaviour
 
 	public void buttonClickHandler()
 	{
+		bool lesson = lessonClick();
 		switch (UIButton.current.gameObject.name) {
 		case "Button (endResult)":
 			onBackFromBattle();
@@ -210,7 +211,7 @@ public class UISystem : MonoBehaviour
 		// The alliance hall's sub menu: the request for aid ships.
 		case "Button (sos)":
 			// In the lesson on aid ships, the request's lesson form.
-			if (lessonClick()) {
+			if (lesson) {
 				GetComponentInChildren<UISosRequest>(true).openTutorial();
 			} else {
 				GetComponentInChildren<UISosRequest>(true).open();
@@ -228,11 +229,9 @@ public class UISystem : MonoBehaviour
 			gameObject.AddComponent<Confirmation>().mode = Confirmation.CANCEL_BUILD;
 			break;
 		case "Button (instantBuild)":
-			lessonClick();
 			panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_INSTANT, DragSystem.SELECTED);
 			break;
 		case "Button (upgrade)":
-			lessonClick();
 			panelUnitUpgrade.GetComponent<UIUnitUpgrade>().displayTouchedUnit(DragSystem.SELECTED);
 			break;
 		case "Button (info)":

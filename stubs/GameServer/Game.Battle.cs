@@ -22,7 +22,6 @@ namespace GameServer
 			commands["collectGalaxyMapRewardPoint"] = collectMapReward;
 			commands["pullRandomPlayer"] = pullRandomPlayer;
 			commands["getPlayerByUid"] = (s, doc, p, r) => enemy(s, r, str(p["_id"]), str(p["type"]));
-			commands["beginAttack"] = (s, doc, p, r) => patchAndAnswer(doc, p, r);
 			commands["revengeMatching"] = revengeMatching;
 			commands["saveBattleResult"] = saveBattleResult;
 			commands["saveReplay"] = (s, doc, p, r) => {

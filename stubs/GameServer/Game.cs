@@ -80,7 +80,7 @@ namespace GameServer
 				{ "saveTutorial", patch }, { "clearMapArea", patch }, { "setDispatchOperation", patch }, { "collectDispatchReward", patch },
 				{ "saveSNSRewards", patch }, { "vipShorten", patch }, { "claimMonthlyPassReward", claimMonthlyPassReward },
 				{ "moveStructure", patch }, { "collectResource", patch },
-				{ "collectElement", patch }, { "instantElementGeneration", patch }, { "cancelElementGeneration", patch },
+				{ "collectElement", patch }, { "instantElementGeneration", patch }, { "cancelElementGeneration", patch }, { "beginAttack", patch },
 				{ "validateReceiptWithAddItem", (s, doc, p, r) => { throw new Refused(UNVERIFIED); } },
 				{ "buyPaidItemDebug", (s, doc, p, r) => { throw new Refused(NOT_ALLOWED); } },
 				{ "canBuyQuartz", canBuyQuartz }, { "buyQuartz", buyQuartz }, { "beginElemenetGeneration", beginElementGeneration },
