@@ -25,33 +25,6 @@ public class AllianceTests : GameTest
 		Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && done(), 600));
 	}
 
-	// A new start of the program: the stored player, or (name given) a new player on a new device, past the home
-	// lessons.
-	static void restart(BootServer server, string newName = null)
-	{
-		string name = BootScene.PlayerName;
-		try {
-			if (newName != null) {
-				PlayerPrefs.DeleteAll();
-				BootScene.PlayerName = newName;
-			}
-			Engine.Reset();
-			SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
-			SceneSystem.PHASE = SceneSystem.PHASE_NONE;
-			server.StartPastTheLessons();
-		} finally {
-			BootScene.PlayerName = name;
-		}
-	}
-
-	// The device of a player signed up before.
-	static void signIn(BootServer server, string[] account)
-	{
-		EncryptedPlayerPrefs.SetString("_id" + LoginSystem.idPostFix, account[0]);
-		EncryptedPlayerPrefs.SetString("hash" + LoginSystem.idPostFix, account[1]);
-		restart(server);
-	}
-
 	// The home side menu's alliance button.
 	static UIAllianceSystem open(Func<UIAllianceSystem, GameObject> page)
 	{
@@ -130,7 +103,7 @@ public class AllianceTests : GameTest
 			Assert.True(alliance.settingsButton.activeSelf);
 
 			// On a later start the panel opens on the own alliance; its settings show the stored symbol and save.
-			restart(server);
+			server.Restart();
 			alliance = open(a => a.inAllianceUI);
 			Assert.Equal("Vanguard", alliance.inAllianceUI.transform.Find("GameObject (list)/GameObject (scrollable)/GameObject (header)/Label (allianceName)").GetComponent<UILabel>().text);
 			click(alliance, "GameObject (inAlliance)/Button (settings)");
@@ -159,7 +132,7 @@ public class AllianceTests : GameTest
 			Assert.Equal(UIAllianceSystem.ALLIANCE_JOIN_REQUIRES_APPROVAL, SceneSystem.DATA.dataList[8]["joinType"].AsInt);
 
 			// Another player finds the alliance and applies; the panel shows the alliance with the application.
-			restart(server, "Applicant");
+			server.Restart("Applicant");
 			UIAllianceSystem alliance = open(a => a.createJoinUI);
 			click(alliance, "GameObject (createJoin)/Button (joinAlliance)");
 			click(alliance, "GameObject (search)/Button (search)");
@@ -176,7 +149,7 @@ public class AllianceTests : GameTest
 			string applicant = SceneSystem.DATA.dataList[1][0]["_id"].Value;
 
 			// The leader's next start: the own page lists the applicant, who is approved.
-			signIn(server, leader);
+			server.SignIn(leader[0], leader[1]);
 			alliance = open(a => a.inAllianceUI);
 			click(memberRow(alliance, "Applicant"), "APPROVAL" + applicant);
 			confirm();
@@ -201,9 +174,9 @@ public class AllianceTests : GameTest
 
 			// A new player, past the lessons, is shown the open alliance at home on the next start and joins it; the chat
 			// opens from its button.
-			restart(server, "Ally");
+			server.Restart("Ally");
 			Assert.Null(UnityEngine.Object.FindObjectOfType<UIRecommendAlliance>());
-			restart(server);
+			server.Restart();
 			UIRecommendAlliance recommended = UnityEngine.Object.FindObjectOfType<UIRecommendAlliance>();
 			Assert.Equal("Vanguard", recommended.transform.Find("GameObject (alliance)/Label (allianceName)").GetComponent<UILabel>().text);
 			click(recommended, "Button (join)");
@@ -235,7 +208,7 @@ public class AllianceTests : GameTest
 			Assert.False(alliance.transform.Find("GameObject (dispatch)/GameObject (plans)/ListObject_2").gameObject.activeSelf);
 
 			// The leader's alliance log holds the request; its send button wants an alliance hall, which a new base lacks.
-			signIn(server, leader);
+			server.SignIn(leader[0], leader[1]);
 			chat = UISystem.instance.panelChat.GetComponent<UIChat>();
 			click(UISystem.instance.buttonOpenChat.transform);
 			click(chat, "Button (tabAllianceLog)");

@@ -133,6 +133,36 @@ public sealed class BootServer : System.IDisposable
 	}
 
 	/// <summary>
+	/// A new start of the program, past the home lessons: the stored player, or (name given) a new player on a new device.
+	/// </summary>
+	public void Restart(string newName = null)
+	{
+		string name = BootScene.PlayerName;
+		try {
+			if (newName != null) {
+				PlayerPrefs.DeleteAll();
+				BootScene.PlayerName = newName;
+			}
+			Engine.Reset();
+			SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
+			SceneSystem.PHASE = SceneSystem.PHASE_NONE;
+			StartPastTheLessons();
+		} finally {
+			BootScene.PlayerName = name;
+		}
+	}
+
+	/// <summary>
+	/// A new start on the device of the player _id, signed up before.
+	/// </summary>
+	public void SignIn(string _id, string hash)
+	{
+		EncryptedPlayerPrefs.SetString("_id" + LoginSystem.idPostFix, _id);
+		EncryptedPlayerPrefs.SetString("hash" + LoginSystem.idPostFix, hash);
+		Restart();
+	}
+
+	/// <summary>
 	/// A new player at home past the home lessons (PlayTheLessons).
 	/// </summary>
 	public void StartPastTheLessons()

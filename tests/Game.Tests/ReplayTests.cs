@@ -8,15 +8,6 @@ public class ReplayTests : GameTest
 {
 	const string RAIDER = "Raider";
 
-	// A new start of the program, signed in as the stored player.
-	static void restart(BootServer server)
-	{
-		Engine.Reset();
-		SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
-		SceneSystem.PHASE = SceneSystem.PHASE_NONE;
-		server.StartPastTheLessons();
-	}
-
 	static void click(Transform root, string path)
 	{
 		UICamera.Notify(root.Find(path).gameObject, "OnClick", null);
@@ -47,26 +38,11 @@ public class ReplayTests : GameTest
 	static string[] raid(BootServer server)
 	{
 		string defenderID = LoginSystem._id, defenderHash = LoginSystem.hash;
-		string name = BootScene.PlayerName;
-		try {
-			BootScene.PlayerName = RAIDER;
-			PlayerPrefs.DeleteAll();
-			restart(server);
-		} finally {
-			BootScene.PlayerName = name;
-		}
+		server.Restart(RAIDER);
 		string[] raider = { LoginSystem._id, LoginSystem.hash };
 		attackAndWin(defenderID);
-		signIn(server, defenderID, defenderHash);
+		server.SignIn(defenderID, defenderHash);
 		return raider;
-	}
-
-	// A new start on the device of the player _id.
-	static void signIn(BootServer server, string _id, string hash)
-	{
-		EncryptedPlayerPrefs.SetString("_id" + LoginSystem.idPostFix, _id);
-		EncryptedPlayerPrefs.SetString("hash" + LoginSystem.idPostFix, hash);
-		restart(server);
 	}
 
 	// The galaxy map's attack log button, then the tap on its newest entry: the entry's summary.
@@ -137,14 +113,14 @@ public class ReplayTests : GameTest
 			Assert.Equal(playerResources, resources(SceneSystem.DATA.dataList[1][0]));
 
 			// On a later start the revenged entry's button moves the map to the raider's star.
-			restart(server);
+			server.Restart();
 			click(openLatestLog(), "Button (revenge)");
 			GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
 			Assert.Equal(raider[0], galaxy.selectedStar._id);
 			Assert.Equal(galaxy.findStarGameObject(GalaxySystem.ATTACK_STAR_AREA_INDEX, GalaxySystem.ATTACK_STAR_INDEX), galaxy.selectedObj);
 			Assert.True(BootScene.RunUntil(() => UISystem.instance.panelNPCOptions.activeSelf, 10));
 
-			signIn(server, raider[0], raider[1]);
+			server.SignIn(raider[0], raider[1]);
 			Assert.Equal(raiderResources, resources(SceneSystem.DATA.dataList[1][0]));
 		}
 	}
