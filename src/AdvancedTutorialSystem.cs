@@ -432,8 +432,17 @@ public class AdvancedTutorialSystem : MonoBehaviour
 					case 2:
 						break;
 					case 3:
+						// The tap on the capital the hand points at, which selects it for the next battle.
+						if (checkMouseInputHit(target, Inputs.hits))
+						{
+							incrementPhase();
+						}
 						break;
 					case 4:
+						if (ShipSelectable.SELECTED_CAPITAL == target.GetComponent<Status>().id)
+						{
+							incrementPhase();
+						}
 						break;
 					case 5:
 						break;

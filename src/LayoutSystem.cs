@@ -75,7 +75,8 @@ public class LayoutSystem : MonoBehaviour {
             float z = data.dataList[dataSegment][0]["layout"][i]["z"].AsFloat + SceneSystem.WORLD.transform.localPosition.z;
 
             if(SceneSystem.isBattle) {
-                if(id == 100 || id == 101 || id == 102 || id == 103 || id == 104) {
+                // Of the capitals, only the enemy's boss takes part in the battle.
+                if((id == 100 || id == 101 || id == 102 || id == 103 || id == 104) && id != data.dataList[dataSegment][0]["boss"].AsInt) {
                     continue;
                 }
 

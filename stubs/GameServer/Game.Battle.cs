@@ -65,7 +65,7 @@ namespace GameServer
 		{
 			string alliance = str(doc["alliance"]);
 			IEnumerable<JsonObject> others = players.Values.Where(o => o != doc && (alliance == "-1" || str(o["alliance"]) != alliance));
-			return others.OrderBy(o => random.Next()).Concat(npcs.Select(n => n.AsObject()));
+			return others.OrderBy(o => random.Next()).Concat(npcs.Select(n => n.AsObject()).Where(n => str(n["type"]) == "npc"));
 		}
 
 		// A player's enemy view: its document with what an attacker may win from it.
@@ -134,14 +134,15 @@ namespace GameServer
 			mapAnswer(doc, r);
 		}
 
-		// The base to attack or visit (lists 2 and 3): a player's, with its aid ships, or an NPC base.
+		// The base to attack or visit (lists 2 and 3): a player's, with its aid ships, or a base of Npcs.json of the star's type (an
+		// NPC base, the resource base "event1", the enemy capital ship "boss", a stage of the Noise "noise").
 		void enemy(Session s, Reply r, string _id, string type)
 		{
 			JsonObject target;
 			if (type == "player" && players.TryGetValue(_id, out target)) {
 				r.List(3, aidOf(target).DeepClone());
 				r.List(2, new JsonArray(enemyOf(target)));
-			} else if (type == "npc" && (target = npcs.Select(n => n.AsObject()).FirstOrDefault(n => str(n["_id"]) == _id)) != null) {
+			} else if (type != "player" && (target = npcs.Select(n => n.AsObject()).FirstOrDefault(n => str(n["_id"]) == _id && str(n["type"]) == type)) != null) {
 				r.List(2, new JsonArray(target.DeepClone()));
 				r.List(3, new JsonArray());
 			} else {
@@ -193,7 +194,8 @@ namespace GameServer
 			r.List(1, playerList(doc));
 		}
 
-		// Stores the client's patch and result (quartzes won, a capital won, the capital's repairs ending repairDate seconds from now, the win), and on the
+		// Stores the client's patch and result (quartzes won, a capital won, the capital's repairs ending repairDate seconds from now, the win: a
+		// beaten event star leaves the player's eventMap, a beaten stage of the Noise moves its progress on), and on the
 		// defending player the resources the result stole and the trophies, the damages and an attack log entry; the star is occupied.
 		void saveBattleResult(Session s, JsonObject doc, JsonObject p, Reply r)
 		{
@@ -212,6 +214,10 @@ namespace GameServer
 				ship["locked"] = 0;
 			}
 			if (won) doc["won"].AsArray().Add(now());
+			if (won && s.targetType == "noise") doc["noiseStatus"]["progress"] = num(doc["noiseStatus"]["progress"]) + 1;
+			if (won && doc["eventMap"] is JsonArray events) {
+				foreach (JsonNode beaten in events.Where(e => str(e["_id"]) == s.targetId).ToList()) events.Remove(beaten);
+			}
 			if (result["quartzes"] is JsonObject) {
 				foreach (KeyValuePair<string, JsonNode> quartz in result["quartzes"].AsObject()) addQuartz(elementSystem(doc)["quartzes"].AsObject(), quartz.Key, num(quartz.Value));
 			}

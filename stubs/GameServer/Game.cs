@@ -55,7 +55,7 @@ namespace GameServer
 		readonly object sync = new object();
 		readonly Random random = new Random();
 		readonly JsonArray structures, skills, paidItems, npcs;
-		readonly JsonObject settings, rules, newPlayer;
+		readonly JsonObject settings, rules, newPlayer, noise;
 		readonly Dictionary<string, Command> commands;
 
 		readonly Dictionary<string, JsonObject> players = new Dictionary<string, JsonObject>();
@@ -71,6 +71,7 @@ namespace GameServer
 			settings = load(dataFolder, "Settings.json").AsObject();
 			rules = load(dataFolder, "Rules.json").AsObject();
 			newPlayer = load(dataFolder, "NewPlayer.json").AsObject();
+			noise = load(dataFolder, "Noise.json").AsObject();
 			Command patch = (s, doc, p, r) => patchAndAnswer(doc, p, r);
 			commands = new Dictionary<string, Command> {
 				{ "errorReport", (s, doc, p, r) => { } },
@@ -356,7 +357,7 @@ namespace GameServer
 			r.List(18, titanLogs(doc));
 			r.List(19, recommendedAlliance(doc));
 			r.List(20, aidOf(doc).DeepClone());
-			r.List(21, null);
+			r.List(21, noise.DeepClone());
 			r.result = new JsonObject { ["time"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture) };
 		}
 

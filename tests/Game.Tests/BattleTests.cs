@@ -34,7 +34,15 @@ public class BattleTests : GameTest
 		JSONNode map = SceneSystem.DATA.dataList[5];
 		int i = 0;
 		while (!chosen(map[i])) i++;
-		GalaxyMapTests.tap(galaxy, galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt));
+		Scout(galaxy, galaxy.findStarGameObject(map[i]["area"].AsInt, map[i]["index"].AsInt));
+	}
+
+	/// <summary>
+	/// A tap on the star of the open map and its scout button.
+	/// </summary>
+	internal static void Scout(GalaxySystem galaxy, GameObject star)
+	{
+		GalaxyMapTests.tap(galaxy, star);
 		UICamera.Notify(UISystem.instance.panelNPCOptions.transform.Find("Button (scout)").gameObject, "OnClick", null);
 		Assert.True(BootScene.RunUntil(() => BattleSystem.instance != null && LayoutSystem.instance != null
 			&& LayoutSystem.instance.isCreatedLayout && WebSocketSystem.isSentAll(), 3000));
@@ -74,6 +82,31 @@ public class BattleTests : GameTest
 		UICamera.Notify(UISystem.instance.panelDropShipUI.transform.Find("Button (capitalMode)").gameObject, "OnClick", null);
 		Assert.Equal(ShipNavigationSystem.MODE_AUTO, result.capital.GetComponent<ShipNavigationSystem>().mode);
 		result.capital.GetComponent<ShipNavigationSystem>().touchPanCollider(TOUCH.x, TOUCH.z);
+	}
+
+	/// <summary>
+	/// The capital's skill and a drone for each unit of antimatter go in, and the battle is fought to the end its result
+	/// shows.
+	/// </summary>
+	internal static void Fight(BattleResultSystem result)
+	{
+		Transform drop = UISystem.instance.panelDropShipUI.transform;
+		UICamera.Notify(drop.Find("GameObject (container)/GameObject (skill1)/Button (skill1)").gameObject, "OnClick", null);
+		GameObject launch = drop.Find("GameObject (container)/GameObject (drone1)/launch10").gameObject;
+		for (int i = 0; i < 10; i++) {
+			UICamera.Notify(launch, "OnClick", null);
+		}
+		Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay, 6000));
+	}
+
+	/// <summary>
+	/// The result panel's button: home, with the galaxy map open.
+	/// </summary>
+	internal static void Home()
+	{
+		Assert.True(BootScene.RunUntil(() => UISystem.instance.GetComponentInChildren<UIBattleResult>() != null, 600));
+		UICamera.Notify(UISystem.instance.GetComponentInChildren<UIBattleResult>().transform.Find("Button (endResult)").gameObject, "OnClick", null);
+		Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_HOME && BootScene.Rested(), 6000));
 	}
 
 	/// <summary>
@@ -184,6 +217,73 @@ public class BattleTests : GameTest
 			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
 			Assert.Equal(0, SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
 			Assert.Equal(diamonds - price, SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt);
+		}
+	}
+
+	// The map's first opening plays its lesson to the end; the player scouts the star at area 1's index, whose name it
+	// gives.
+	static string ScoutEvent(int index)
+	{
+		GalaxySystem galaxy = GalaxyMapTests.openMap();
+		Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.instance == null, 3000));
+		string name = galaxy.findStarGameObject(1, index).GetComponent<GalaxyStar>().starName;
+		Scout(galaxy, galaxy.findStarGameObject(1, index));
+		return name;
+	}
+
+	[Fact]
+	public void TheEnemyCapitalShipTauntsFightsAndLosesItsShipWhichThePlayerSelectsAndTakesIntoBattle()
+	{
+		using (BootServer server = new BootServer()) {
+			server.StartPastTheLessons();
+			Assert.StartsWith("BOSS101", ScoutEvent(4));
+			BattleResultSystem result = Launch();
+			// The enemy's capital taunts; the tap on it sends the player's capital at it and they fight.
+			Assert.Equal(BossShipSystem.PHASE_BATTLE_TAUNT, BossShipSystem.PHASE);
+			Assert.Equal(Localizable.parse("TUTORIAL_GET_NEW_CS_MSG_1"), Object.FindObjectOfType<CharacterActionable>().messages[0]);
+			GameObject boss = BossShipSystem.instance.enemyCapital;
+			Assert.Equal(101, (int)boss.GetComponent<Status>().id);
+			HealthSystem bossHealth = boss.GetComponent<HealthSystem>(), capital = result.capital.GetComponent<HealthSystem>();
+			UICamera.Notify(boss, "OnClick", null);
+			Assert.True(BootScene.RunUntil(() => bossHealth.health < bossHealth.maxHealth && capital.health < capital.maxHealth, 3000));
+			Seek(result);
+			Fight(result);
+			Assert.Equal(BattleResultSystem.WIN, result.result);
+			Assert.Equal(BossShipSystem.PHASE_PLAYER_WINS, BossShipSystem.PHASE);
+			Assert.Equal(Localizable.parse("TUTORIAL_GET_NEW_CS_MSG_3"), Object.FindObjectOfType<CharacterActionable>().messages[0]);
+			Home();
+			Assert.True(SceneSystem.DATA.hasUnlockCapital(101));
+
+			// On the next start its lesson's hand points at capital II in the ship bay; the tap on it selects it, and it is
+			// the capital the next attack launches.
+			server.Restart();
+			Assert.True(AdvancedTutorialSystem.isExecTutorial(AdvancedTutorialSystem.TYPE_CAPITAL_KIND2));
+			Assert.Equal(101, ShipSelectable.SELECTED_CAPITAL);
+			Scout(NPC);
+			Assert.Equal(101, (int)Launch().capital.GetComponent<Status>().id);
+		}
+	}
+
+	[Fact]
+	public void TheNoisesStageWonShowsItsMessageBringsItsNextStageAndTheAttackLogListsTheNoise()
+	{
+		using (BootServer server = new BootServer()) {
+			server.StartPastTheLessons();
+			Assert.Equal(Localizable.parse("BOSS_NOISE_01") + " 1/2", ScoutEvent(5));
+			Assert.True(SceneSystem.isNoise);
+			BattleResultSystem result = Launch();
+			Seek(result);
+			Fight(result);
+			Assert.Equal(BattleResultSystem.WIN, result.result);
+			Assert.Equal(new[] { Localizable.parse("MSG_NOISE_01_1") }, result.noiseCharacter.messages);
+			Home();
+			Assert.True(BootScene.RunUntil(() => GalaxySystem.instance.environmentGalaxy != null, 300));
+			GalaxyStar next = GalaxySystem.instance.findStarGameObject(1, 5).GetComponent<GalaxyStar>();
+			Assert.Equal(Localizable.parse("BOSS_NOISE_01") + " 2/2", next.starName);
+			Assert.Equal(5, next.level);
+			UICamera.Notify(UISystem.instance.transform.Find("Button (attackLog)").gameObject, "OnClick", null);
+			Assert.Equal(Localizable.parse("MSG_NOISE_1_APPEARED_TITLE"),
+				UIAttackLog.instance.transform.Find("GameObject (logList)/Panel (logList)/0/Label (event)").GetComponent<UILabel>().text);
 		}
 	}
 }

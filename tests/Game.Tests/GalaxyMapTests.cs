@@ -6,13 +6,14 @@ using Xunit;
 
 public class GalaxyMapTests : GameTest
 {
-	// The home's galaxy button, pressed once the map may switch (half a second after the last switch).
-	internal static GalaxySystem openMap()
+	// The home's galaxy button, pressed once the map may switch (half a second after the last switch): the map opens, or
+	// closes.
+	internal static GalaxySystem openMap(bool open = true)
 	{
 		GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
 		for (int i = 0; i < 20; i++) Engine.RunFrame();
 		UICamera.Notify(UISystem.instance.buttonGalaxyView, "OnClick", null);
-		Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy != null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
+		Assert.True(BootScene.RunUntil(() => (galaxy.environmentGalaxy != null) == open && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
 		return galaxy;
 	}
 
@@ -101,6 +102,50 @@ public class GalaxyMapTests : GameTest
 			Assert.Equal(diamonds - 3, player["diamonds"].AsInt);
 			Assert.Equal(2, player["scanned"][0].AsInt);
 			Assert.True(galaxy.findStarGameObject(2, 0).activeSelf);
+		}
+	}
+
+	[Fact]
+	public void AtLevelThreeTheMapsLessonsPointAtTheEventStarsAndTheResourceBaseWonLeavesTheMap()
+	{
+		using (BootServer server = new BootServer(true)) {
+			server.StartPastTheLessons();
+			server.ChangeStoredPlayers(p => p["level"] = 3);
+			// The map's first opening plays the lesson on the locked capitals, which closes the map; the next two point at the
+			// resource base (area 1's star 0) and at the enemy capital ship's star, and play to their end.
+			int[][] lessons = { new[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_3 }, new[] { AdvancedTutorialSystem.TYPE_GALAXY_NAVI, 0 },
+				new[] { AdvancedTutorialSystem.TYPE_GALAXY_BOSS_NAVI, 4 } };
+			GalaxySystem galaxy = null;
+			foreach (int[] lesson in lessons) {
+				galaxy = openMap();
+				Assert.Equal(lesson[0], AdvancedTutorialSystem.TYPE);
+				if (lesson.Length > 1) {
+					Assert.Same(galaxy.findStarGameObject(1, lesson[1]), AdvancedTutorialSystem.instance.bounceArrow.GetComponent<CameraTranslatable>().target);
+				}
+				Assert.True(BootScene.RunUntil(() => AdvancedTutorialSystem.instance == null, 3000));
+				Assert.True(AdvancedTutorialSystem.isExecTutorial(lesson[0]));
+				if (lesson.Length > 1) {
+					openMap(false);
+				}
+				Assert.True(BootScene.RunUntil(() => galaxy.environmentGalaxy == null && SceneTransition.getWipeState() == SceneTransition.WipeState.EMPTY, 300));
+			}
+
+			// The resource base, scouted and won: its resources are the player's, and its star leaves the map.
+			galaxy = openMap();
+			GalaxyStar star = galaxy.findStarGameObject(1, 0).GetComponent<GalaxyStar>();
+			Assert.Equal("event1", star.type);
+			BattleTests.Scout(galaxy, star.gameObject);
+			BattleResultSystem result = BattleTests.Launch();
+			Assert.True(BootScene.RunUntil(WebSocketSystem.isSentAll, 300));
+			int resource1 = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt + SceneSystem.DATA.dataList[2][0]["stealableResource1"].AsInt;
+			BattleTests.Seek(result);
+			BattleTests.Fight(result);
+			Assert.Equal(BattleResultSystem.WIN, result.result);
+			Assert.Equal(Mathf.Min(SceneSystem.DATA.getMaxResourceLevels(0)[0], resource1), SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
+			BattleTests.Home();
+			Assert.True(BootScene.RunUntil(() => GalaxySystem.instance.environmentGalaxy != null, 300));
+			Assert.Null(GalaxySystem.instance.findStarGameObject(1, 0).GetComponent<GalaxyStar>());
+			Assert.Equal("boss", GalaxySystem.instance.findStarGameObject(1, 4).GetComponent<GalaxyStar>().type);
 		}
 	}
 }

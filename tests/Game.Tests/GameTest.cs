@@ -109,12 +109,36 @@ public abstract class GameTest : IDisposable
 /// </summary>
 public sealed class BootServer : System.IDisposable
 {
-	readonly GameServer.Server server;
+	GameServer.Server server;
+	// The file the server keeps its players in, when the test asks for one (ChangeStoredPlayers).
+	public readonly string Store;
 
-	public BootServer()
+	public BootServer(bool store = false)
 	{
 		PlayerPrefs.DeleteAll();
-		server = BootScene.StartServer();
+		if (store) {
+			Store = Path.GetTempFileName();
+			File.Delete(Store);
+		}
+		server = BootScene.StartServer(Store);
+	}
+
+	/// <summary>
+	/// The server stopped, each stored player changed as the test gives what only long play brings (quartzes, a
+	/// level), the server started again on the file, and a new start of the program at home.
+	/// </summary>
+	public void ChangeStoredPlayers(Action<System.Text.Json.Nodes.JsonObject> change)
+	{
+		Engine.Reset();
+		server.Stop();
+		var file = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Store)).AsObject();
+		foreach (var stored in file["players"].AsObject()) change(stored.Value.AsObject());
+		File.WriteAllText(Store, file.ToJsonString());
+		GameTest.Clear();
+		server = BootScene.StartServer(Store);
+		BootScene.Build();
+		Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
+		Assert.Equal(SceneSystem.SCENE_HOME, SceneSystem.SCENE);
 	}
 
 	/// <summary>
@@ -210,5 +234,6 @@ public sealed class BootServer : System.IDisposable
 		Engine.Reset();
 		server.Stop();
 		PlayerPrefs.DeleteAll();
+		if (Store != null) File.Delete(Store);
 	}
 }

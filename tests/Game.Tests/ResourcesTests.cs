@@ -19,27 +19,15 @@ public class ResourcesTests : GameTest
 		Assert.True(BootScene.RunUntil(() => WebSocketSystem.isSentAll() && done(), 3000));
 	}
 
-	// The server stand-in keeps its players in a store file, and the program talks to the server started last: the player
-	// comes home past the lessons on a server of the store, the file then gives it quartzes (which only battles and the
-	// merchant bring) and few diamonds, and the next start logs it in at home.
-	static GameServer.Server startPastTheLessonsWith(BootServer s, string store, string quartzes, int diamonds)
+	// A player past the lessons, whom the server's store gives quartzes (which only battles and the merchant bring) and few
+	// diamonds.
+	static void startPastTheLessonsWith(BootServer s, string quartzes, int diamonds)
 	{
-		GameServer.Server server = BootScene.StartServer(store);
 		s.StartPastTheLessons();
-		Engine.Reset();
-		server.Stop();
-		JsonObject file = JsonNode.Parse(File.ReadAllText(store)).AsObject();
-		foreach (var p in file["players"].AsObject()) {
-			p.Value["elementSystem"]["quartzes"] = JsonNode.Parse(quartzes);
-			p.Value["diamonds"] = diamonds;
-		}
-		File.WriteAllText(store, file.ToJsonString());
-		Clear();
-		server = BootScene.StartServer(store);
-		BootScene.Build();
-		Assert.True(BootScene.RunUntil(BootScene.Rested, 6000));
-		Assert.Equal(SceneSystem.SCENE_HOME, SceneSystem.SCENE);
-		return server;
+		s.ChangeStoredPlayers(p => {
+			p["elementSystem"]["quartzes"] = JsonNode.Parse(quartzes);
+			p["diamonds"] = diamonds;
+		});
 	}
 
 	// A tap beside the structure, then on it: its sub menu's button.
@@ -81,137 +69,129 @@ public class ResourcesTests : GameTest
 	[Fact]
 	public void RefineryTurnsQuartzesIntoElementsOnTheBoard()
 	{
-		string store = Path.GetTempFileName();
-		File.Delete(store);
-		using (BootServer s = new BootServer()) {
-			GameServer.Server server = startPastTheLessonsWith(s, store, "{\"r1\": 9, \"r2\": 3}", 5);
-			try {
-				// The element refinery, placed from the shop and built at once for diamonds (its sub menu's instant button);
-				// finished, it plays its lesson: the element help, which its button closes.
-				HomeBaseTests.buy("Button (tab1)", "ShopItem_8", Status.ID_ELEMENT_REFINERY);
-				ElementSystem es = SceneSystem.DATA.elementSystem;
-				run(() => es.existElementRefinery());
-				GameObject refinery = GameObject.Find("GameObject (700)[0]");
-				menu(refinery, "Button (instantBuild)");
-				click(UISystem.instance.panelPopup.transform, "Button (action)");
-				run(() => es.canGenerationElement());
-				Transform help = null;
-				Assert.True(BootScene.RunUntil(() => (help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)")) != null, 60));
-				click(help, "Button (close)");
+		using (BootServer s = new BootServer(true)) {
+			startPastTheLessonsWith(s, "{\"r1\": 9, \"r2\": 3}", 5);
+			// The element refinery, placed from the shop and built at once for diamonds (its sub menu's instant button);
+			// finished, it plays its lesson: the element help, which its button closes.
+			HomeBaseTests.buy("Button (tab1)", "ShopItem_8", Status.ID_ELEMENT_REFINERY);
+			ElementSystem es = SceneSystem.DATA.elementSystem;
+			run(() => es.existElementRefinery());
+			GameObject refinery = GameObject.Find("GameObject (700)[0]");
+			menu(refinery, "Button (instantBuild)");
+			click(UISystem.instance.panelPopup.transform, "Button (action)");
+			run(() => es.canGenerationElement());
+			Transform help = null;
+			Assert.True(BootScene.RunUntil(() => (help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)")) != null, 60));
+			click(help, "Button (close)");
 
-				// Its sub menu opens the element panel on the quartz list, a row a level of the red quartzes.
-				Transform panel = openPanel(refinery);
-				Transform list = panel.Find("Panel (generation)/GameObject (quartzList)/Table");
-				Assert.Equal("9/3", text(list, "r1/Label (count)"));
+			// Its sub menu opens the element panel on the quartz list, a row a level of the red quartzes.
+			Transform panel = openPanel(refinery);
+			Transform list = panel.Find("Panel (generation)/GameObject (quartzList)/Table");
+			Assert.Equal("9/3", text(list, "r1/Label (count)"));
 
-				// Level 2 needs a refinery of level 2: refused in the client.
-				click(list, "r2");
-				Assert.Equal(Localizable.parse("MSG_LEVEL_UP_ELEMENT_STRUCTURE").Replace("<level>", "2"), announcement());
+			// Level 2 needs a refinery of level 2: refused in the client.
+			click(list, "r2");
+			Assert.Equal(Localizable.parse("MSG_LEVEL_UP_ELEMENT_STRUCTURE").Replace("<level>", "2"), announcement());
 
-				// Level 1 refines, and the panel turns to its refine tab: the element and its bonus beside the board's
-				// empty slot of its type, which it fills; nothing to collect yet.
-				click(list, "r1");
-				run(() => es.getGenerationState() == ElementGenerationState.Generating);
-				Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
-				Transform refine = panel.Find("Panel (refine)");
-				ElementData made = es.generating.elementData;
-				Engine.RunFrame();
-				Assert.Equal(Localizable.parse("ELEMENT_RED").Replace("<level>", "1"), text(refine, "GameObject (generated)/Label (name)"));
-				Assert.Equal(made.getBonusText(), text(refine, "GameObject (generated)/Label (bonus)"));
-				Assert.Equal(Localizable.parse("LABEL_EMPTY_SLOT"), text(refine, "GameObject (board)/Label (name)"));
-				Assert.Equal(Localizable.parse("ELEMENT_COLLECT_SET"), text(refine, "GameObject (generated)/Label (state)"));
-				Assert.False(refine.Find("Button (collect)").gameObject.activeSelf);
-				Assert.Equal(6, es.hasQuartzCount("r", 1));
-				Assert.Equal(3, es.hasQuartzCount("r", 2));
-				Assert.False(es.canGenerationElement());
-				Assert.Equal(600, (int)Math.Round((es.generating.refineEnd - es.generating.refineStart).TotalSeconds));
+			// Level 1 refines, and the panel turns to its refine tab: the element and its bonus beside the board's
+			// empty slot of its type, which it fills; nothing to collect yet.
+			click(list, "r1");
+			run(() => es.getGenerationState() == ElementGenerationState.Generating);
+			Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
+			Transform refine = panel.Find("Panel (refine)");
+			ElementData made = es.generating.elementData;
+			Engine.RunFrame();
+			Assert.Equal(Localizable.parse("ELEMENT_RED").Replace("<level>", "1"), text(refine, "GameObject (generated)/Label (name)"));
+			Assert.Equal(made.getBonusText(), text(refine, "GameObject (generated)/Label (bonus)"));
+			Assert.Equal(Localizable.parse("LABEL_EMPTY_SLOT"), text(refine, "GameObject (board)/Label (name)"));
+			Assert.Equal(Localizable.parse("ELEMENT_COLLECT_SET"), text(refine, "GameObject (generated)/Label (state)"));
+			Assert.False(refine.Find("Button (collect)").gameObject.activeSelf);
+			Assert.Equal(6, es.hasQuartzCount("r", 1));
+			Assert.Equal(3, es.hasQuartzCount("r", 2));
+			Assert.False(es.canGenerationElement());
+			Assert.Equal(600, (int)Math.Round((es.generating.refineEnd - es.generating.refineStart).TotalSeconds));
 
-				// Back on the list, a second one is refused while the first refines; the panel closes.
-				click(panel, "Tab (generation)");
-				click(list, "r1");
-				Assert.Equal(Localizable.parse("MSG_ELEMENT_ALREADY_UNDERWAY"), announcement());
-				click(panel, "Button (close)");
+			// Back on the list, a second one is refused while the first refines; the panel closes.
+			click(panel, "Tab (generation)");
+			click(list, "r1");
+			Assert.Equal(Localizable.parse("MSG_ELEMENT_ALREADY_UNDERWAY"), announcement());
+			click(panel, "Button (close)");
 
-				// The refinery shows the refining time left over itself.
-				UILabel time = null;
-				foreach (WorldObjectTrackable bar in UISystem.instance.statusDisplayContainer.GetComponentsInChildren<WorldObjectTrackable>()) {
-					if (bar.target == refinery.transform && bar.transform.Find("Label (time)") != null) time = bar.transform.Find("Label (time)").GetComponent<UILabel>();
-				}
-				Assert.NotEqual(string.Empty, time.text);
-
-				// The sub menu's instant button shows the diamonds of the time left: its popup asks them, its action pays them
-				// and the element is made.
-				int diamonds = player["diamonds"].AsInt;
-				string shown = menu(refinery, "Button (instantElementGen)").transform.Find("Panel (diamonds)/Label").GetComponent<UILabel>().text;
-				Engine.RunFrame();
-				Assert.Equal(shown, text(UISystem.instance.panelPopup.transform, "Button (action)/Label"));
-				click(UISystem.instance.panelPopup.transform, "Button (action)");
-				run(() => es.getGenerationState() == ElementGenerationState.Generated);
-				Assert.Equal(diamonds - int.Parse(shown), player["diamonds"].AsInt);
-
-				// The panel opens on the refine tab, whose button collects it onto the board: the server holds it, its power
-				// counts and its bonus shows on the board's side; next and prev step through the board.
-				panel = openPanel(refinery);
-				refine = panel.Find("Panel (refine)");
-				Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
-				Engine.RunFrame();
-				click(refine, "Button (collect)");
-				run(() => es.getGenerationState() == ElementGenerationState.NonGeneration);
-				JsonNode stored = JsonNode.Parse(File.ReadAllText(store))["players"].AsObject().First().Value["elementSystem"]["elements"]["r"][(string)made.slot];
-				Assert.Equal((int)made.power, (int)stored["pow"]);
-				Assert.Equal((int)made.power / 100f, es.elementBoard.getElementPower(made.type));
-				Engine.RunFrame();
-				Assert.Equal(made.getBonusText(), text(refine, "GameObject (board)/Label (bonus)"));
-				Assert.False(refine.Find("GameObject (generated)").gameObject.activeSelf);
-				click(refine, "GameObject (board)/Button (next)");
-				Engine.RunFrame();
-				Assert.Equal(es.elementBoard.getNextElementData(es.elementBoard.getElementData(made.type)).getBonusText(), text(refine, "GameObject (board)/Label (bonus)"));
-				click(refine, "GameObject (board)/Button (prev)");
-				Engine.RunFrame();
-				Assert.Equal(made.getBonusText(), text(refine, "GameObject (board)/Label (bonus)"));
-
-				// The next one refines; the sub menu's cancel, confirmed, stops it, and half of its quartzes come back.
-				click(panel, "Tab (generation)");
-				click(panel.Find("Panel (generation)/GameObject (quartzList)/Table"), "r1");
-				run(() => es.getGenerationState() == ElementGenerationState.Generating);
-				Assert.Equal(3, es.hasQuartzCount("r", 1));
-				click(panel, "Button (close)");
-				menu(refinery, "Button (cancelElementGen)");
-				Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (confirmation)") != null, 60));
-				UICamera.Notify(GameObject.Find("Panel (confirmation)").transform.Find("Button (yes)").gameObject, "OnClick", null);
-				run(() => es.getGenerationState() == ElementGenerationState.NonGeneration);
-				Assert.Equal(3 + 1, es.hasQuartzCount("r", 1));
-
-				// A third refines; short of the diamonds that finish it, the instant button's popup says so and nothing is paid.
-				panel = openPanel(refinery);
-				click(panel.Find("Panel (generation)/GameObject (quartzList)/Table"), "r1");
-				run(() => es.getGenerationState() == ElementGenerationState.Generating);
-				click(panel, "Button (close)");
-				diamonds = player["diamonds"].AsInt;
-				Assert.True(diamonds < es.generating.requireInstantDiamonds);
-				menu(refinery, "Button (instantElementGen)");
-				Assert.Equal(DiamondUsable.MODE_NOT_ENOUGH_DIAMONDS, UISystem.instance.panelPopup.GetComponent<DiamondUsable>().mode);
-				click(UISystem.instance.panelPopup.transform, "Button (closePopup)");
-				run(() => true);
-				Assert.Equal(diamonds, player["diamonds"].AsInt);
-				Assert.Equal(ElementGenerationState.Generating, es.getGenerationState());
-
-				// The sub menu's board button opens the element panel on the refining element's tab; its help button
-				// opens the element help, which closes.
-				menu(refinery, "Button (elementBoard)");
-				panel = UISystem.instance.transform.Find("Panel (element)(Clone)");
-				Assert.True(panel.Find("Panel (refine)").gameObject.activeSelf);
-				Assert.False(panel.Find("Panel (generation)").gameObject.activeSelf);
-				click(panel, "Button (help)");
-				help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)");
-				click(help, "Button (close)");
-				Engine.RunFrame();
-				Assert.True(help == null);
-			} finally {
-				Engine.Reset();
-				server.Stop();
-				File.Delete(store);
+			// The refinery shows the refining time left over itself.
+			UILabel time = null;
+			foreach (WorldObjectTrackable bar in UISystem.instance.statusDisplayContainer.GetComponentsInChildren<WorldObjectTrackable>()) {
+				if (bar.target == refinery.transform && bar.transform.Find("Label (time)") != null) time = bar.transform.Find("Label (time)").GetComponent<UILabel>();
 			}
+			Assert.NotEqual(string.Empty, time.text);
+
+			// The sub menu's instant button shows the diamonds of the time left: its popup asks them, its action pays them
+			// and the element is made.
+			int diamonds = player["diamonds"].AsInt;
+			string shown = menu(refinery, "Button (instantElementGen)").transform.Find("Panel (diamonds)/Label").GetComponent<UILabel>().text;
+			Engine.RunFrame();
+			Assert.Equal(shown, text(UISystem.instance.panelPopup.transform, "Button (action)/Label"));
+			click(UISystem.instance.panelPopup.transform, "Button (action)");
+			run(() => es.getGenerationState() == ElementGenerationState.Generated);
+			Assert.Equal(diamonds - int.Parse(shown), player["diamonds"].AsInt);
+
+			// The panel opens on the refine tab, whose button collects it onto the board: the server holds it, its power
+			// counts and its bonus shows on the board's side; next and prev step through the board.
+			panel = openPanel(refinery);
+			refine = panel.Find("Panel (refine)");
+			Assert.Equal("REFINE", panel.GetComponent<UITabController>().currentTag);
+			Engine.RunFrame();
+			click(refine, "Button (collect)");
+			run(() => es.getGenerationState() == ElementGenerationState.NonGeneration);
+			JsonNode stored = JsonNode.Parse(File.ReadAllText(s.Store))["players"].AsObject().First().Value["elementSystem"]["elements"]["r"][(string)made.slot];
+			Assert.Equal((int)made.power, (int)stored["pow"]);
+			Assert.Equal((int)made.power / 100f, es.elementBoard.getElementPower(made.type));
+			Engine.RunFrame();
+			Assert.Equal(made.getBonusText(), text(refine, "GameObject (board)/Label (bonus)"));
+			Assert.False(refine.Find("GameObject (generated)").gameObject.activeSelf);
+			click(refine, "GameObject (board)/Button (next)");
+			Engine.RunFrame();
+			Assert.Equal(es.elementBoard.getNextElementData(es.elementBoard.getElementData(made.type)).getBonusText(), text(refine, "GameObject (board)/Label (bonus)"));
+			click(refine, "GameObject (board)/Button (prev)");
+			Engine.RunFrame();
+			Assert.Equal(made.getBonusText(), text(refine, "GameObject (board)/Label (bonus)"));
+
+			// The next one refines; the sub menu's cancel, confirmed, stops it, and half of its quartzes come back.
+			click(panel, "Tab (generation)");
+			click(panel.Find("Panel (generation)/GameObject (quartzList)/Table"), "r1");
+			run(() => es.getGenerationState() == ElementGenerationState.Generating);
+			Assert.Equal(3, es.hasQuartzCount("r", 1));
+			click(panel, "Button (close)");
+			menu(refinery, "Button (cancelElementGen)");
+			Assert.True(BootScene.RunUntil(() => GameObject.Find("Panel (confirmation)") != null, 60));
+			UICamera.Notify(GameObject.Find("Panel (confirmation)").transform.Find("Button (yes)").gameObject, "OnClick", null);
+			run(() => es.getGenerationState() == ElementGenerationState.NonGeneration);
+			Assert.Equal(3 + 1, es.hasQuartzCount("r", 1));
+
+			// A third refines; short of the diamonds that finish it, the instant button's popup says so and nothing is paid.
+			panel = openPanel(refinery);
+			click(panel.Find("Panel (generation)/GameObject (quartzList)/Table"), "r1");
+			run(() => es.getGenerationState() == ElementGenerationState.Generating);
+			click(panel, "Button (close)");
+			diamonds = player["diamonds"].AsInt;
+			Assert.True(diamonds < es.generating.requireInstantDiamonds);
+			menu(refinery, "Button (instantElementGen)");
+			Assert.Equal(DiamondUsable.MODE_NOT_ENOUGH_DIAMONDS, UISystem.instance.panelPopup.GetComponent<DiamondUsable>().mode);
+			click(UISystem.instance.panelPopup.transform, "Button (closePopup)");
+			run(() => true);
+			Assert.Equal(diamonds, player["diamonds"].AsInt);
+			Assert.Equal(ElementGenerationState.Generating, es.getGenerationState());
+
+			// The sub menu's board button opens the element panel on the refining element's tab; its help button
+			// opens the element help, which closes.
+			menu(refinery, "Button (elementBoard)");
+			panel = UISystem.instance.transform.Find("Panel (element)(Clone)");
+			Assert.True(panel.Find("Panel (refine)").gameObject.activeSelf);
+			Assert.False(panel.Find("Panel (generation)").gameObject.activeSelf);
+			click(panel, "Button (help)");
+			help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)");
+			click(help, "Button (close)");
+			Engine.RunFrame();
+			Assert.True(help == null);
 		}
 	}
 
