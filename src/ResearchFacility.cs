@@ -12,6 +12,10 @@ public class ResearchFacility : MonoBehaviour
 
 	void Start()
 	{
+		// The research items belong to the player's own home, not to a base seen in a battle, visit or replay.
+		if (!SceneSystem.isHome || SceneSystem.isVisit) {
+			return;
+		}
 		foreach (int id in Status.allPlayerSideIDs) {
 			if (!Status.isResearchable(id)) {
 				continue;

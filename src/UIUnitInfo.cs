@@ -10,4 +10,10 @@ public class UIUnitInfo : UISkillInfo
 		gameObject.SetActive(true);
 		displayTouchedSkill(unit.GetComponent<Status>());
 	}
+
+	// The panel's close button.
+	public void close()
+	{
+		gameObject.SetActive(false);
+	}
 }

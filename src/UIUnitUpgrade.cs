@@ -23,6 +23,12 @@ public class UIUnitUpgrade : UISkillWindow
 		displayTouchedSkill(unit.GetComponent<Status>());
 	}
 
+	// The panel's close button: the upgrade is not made.
+	public void close()
+	{
+		gameObject.SetActive(false);
+	}
+
 	public void upgradeUnit()
 	{
 		UISystem.lessonClick();

@@ -184,9 +184,9 @@ public sealed class BootServer : System.IDisposable
 			if (lesson == null) {
 				return WebSocketSystem.isSentAll();
 			}
-			GameObject help = GameObject.Find("Panel (elementHelp)/Button (close)");
+			UIElementHelp help = GameObject.FindObjectOfType<UIElementHelp>();
 			if (help != null) {
-				UICamera.Notify(help, "OnClick", null);
+				UICamera.Notify(help.transform.Find("Button (close)").gameObject, "OnClick", null);
 			}
 			GameObject arrow = lesson.bounceArrow;
 			GameObject at = arrow == null ? null : arrow.GetComponent<CameraTranslatable>() != null ? arrow.GetComponent<CameraTranslatable>().target

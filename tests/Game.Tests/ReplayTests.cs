@@ -22,6 +22,8 @@ public class ReplayTests : GameTest
 		Assert.Equal(ReplaySystem.Mode.RECORDER, ReplaySystem.mode);
 
 		BattleResultSystem result = BattleTests.Launch();
+		// The capital alone is launched: the defender's research lab holds no drones of the player.
+		Assert.Empty(BattleSystem.instance.playerDrones);
 		BattleTests.Seek(result);
 		Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 6000));
 		Assert.Equal(BattleResultSystem.WIN, result.result);

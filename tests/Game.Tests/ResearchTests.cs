@@ -64,6 +64,10 @@ public class ResearchTests : GameTest
 			GameObject drone = researchButton(research, Status.ID_DRONE_1);
 			Assert.True(drone.GetComponent<UIButton>().isEnabled);
 			Assert.Equal("500", drone.transform.Find("Label (cost)").GetComponent<UILabel>().text);
+			// The upgrade panel, decided against: its close button hides it.
+			UICamera.Notify(drone, "OnClick", null);
+			click("Panel (unitUpgrade)/Button (close)");
+			Assert.False(UISystem.instance.panelUnitUpgrade.activeSelf || facility.isResearching);
 			researchDrone(facility, research);
 			Assert.Equal(500, SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
 			Assert.Equal(2, droneEntry()["level"].AsInt);
@@ -81,6 +85,8 @@ public class ResearchTests : GameTest
 			Transform row = UISystem.instance.panelUnitInfo.transform.Find("GameObject (statusList)/GameObject (statusList)/00000");
 			UICamera.Notify(row.gameObject, "OnClick", null);
 			Assert.Equal(Localizable.parse("STATUS_DETAIL_HEALTH"), row.Find("Panel (statusViewDetail)(Clone)/Label (text)").GetComponent<UILabel>().text);
+			click("Panel (unitInfo)/Button (close)");
+			Assert.False(UISystem.instance.panelUnitInfo.activeSelf);
 			click("Panel (research)/Button (close)");
 
 			// The sub menu's cancel, confirmed: half the cost comes back.

@@ -95,9 +95,9 @@ public class ResourcesTests : GameTest
 				menu(refinery, "Button (instantBuild)");
 				click(UISystem.instance.panelPopup.transform, "Button (action)");
 				run(() => es.canGenerationElement());
-				Transform help = null;
-				Assert.True(BootScene.RunUntil(() => (help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)")) != null, 60));
-				click(help, "Button (close)");
+				Assert.True(BootScene.RunUntil(() => GameObject.FindObjectOfType<UIElementHelp>() != null, 60));
+				BootServer.PlayTheLessons();
+				Assert.Null(GameObject.FindObjectOfType<UIElementHelp>());
 
 				// Its sub menu opens the element panel on the quartz list, a row a level of the red quartzes.
 				Transform panel = openPanel(refinery);
@@ -203,7 +203,7 @@ public class ResourcesTests : GameTest
 				Assert.True(panel.Find("Panel (refine)").gameObject.activeSelf);
 				Assert.False(panel.Find("Panel (generation)").gameObject.activeSelf);
 				click(panel, "Button (help)");
-				help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)");
+				Transform help = UISystem.instance.transform.Find("Panel (elementHelp)(Clone)");
 				click(help, "Button (close)");
 				Engine.RunFrame();
 				Assert.True(help == null);
