@@ -54,7 +54,7 @@ public class DataSystem : MonoBehaviour
 		TitanAssaultLog = 18,	// [past titan assault logs]
 		RecommendAlliance = 19,	// an alliance recommended to a player without one
 		PlayerAliment = 20,		// [aid ships defending the player]
-		Noise = 21,				// noise event steps {"0": star, "1": star, ...}
+		Noise = 21,				// the Noise's stages {"1": star, "2": star, ...}; noiseStatus.progress names the current one
 	}
 
 	public enum EVENT_STAGE_ID
