@@ -544,6 +544,7 @@ public class SceneSystem : MonoBehaviour {
         gameObject.AddComponent<Inputs>();
         gameObject.AddComponent<GalaxySystem>();
         gameObject.AddComponent<ShipBaySystem>();
+        gameObject.AddComponent<ShipSelectable>();
         gameObject.AddComponent<TargetGrid>();
         gameObject.AddComponent<AchievementsSystem>();
         gameObject.AddComponent<InertiaPanable>();
