@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -127,12 +128,12 @@ public sealed class BootServer : System.IDisposable
 	/// The server stopped, each stored player changed as the test gives what only long play brings (quartzes, a
 	/// level), the server started again on the file, and a new start of the program at home.
 	/// </summary>
-	public void ChangeStoredPlayers(Action<System.Text.Json.Nodes.JsonObject> change)
+	public void ChangeStoredPlayers(Action<JsonObject> change)
 	{
 		Engine.Reset();
 		server.Stop();
-		var file = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Store)).AsObject();
-		foreach (var stored in file["players"].AsObject()) change(stored.Value.AsObject());
+		JsonObject file = JsonNode.Parse(File.ReadAllText(Store)).AsObject();
+		foreach (KeyValuePair<string, JsonNode> stored in file["players"].AsObject()) change(stored.Value.AsObject());
 		File.WriteAllText(Store, file.ToJsonString());
 		GameTest.Clear();
 		server = BootScene.StartServer(Store);
