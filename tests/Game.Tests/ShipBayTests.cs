@@ -70,8 +70,7 @@ public class ShipBayTests : GameTest
 			BattleTests.Retreat();
 			Assert.True(BootScene.RunUntil(() => result.didUpdateDisplay && WebSocketSystem.isSentAll(), 3000));
 			Assert.True(result.retreat);
-			UICamera.Notify(UISystem.instance.GetComponentInChildren<UIBattleResult>().transform.Find("Button (endResult)").gameObject, "OnClick", null);
-			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_HOME && BootScene.Rested(), 6000));
+			BattleTests.Home();
 			Assert.InRange(CapitalRepairsSystem.getCapitalHealthPercent(Status.ID_CAPITAL_1), 68f, 76f);
 			// Home opens on the map; its galaxy button (which takes a click only half a second after the last switch) shows
 			// the base.
