@@ -112,8 +112,8 @@ public class GalaxyMapTests : GameTest
 			server.StartPastTheLessons();
 			server.ChangeStoredPlayers(p => p["level"] = 3);
 			// The map's first opening plays the lesson on the locked capitals, which closes the map; the next two point at the
-			// resource base (area 1's star 0) and at the enemy capital ship's star, and play to their end.
-			int[][] lessons = { new[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_3 }, new[] { AdvancedTutorialSystem.TYPE_GALAXY_NAVI, 0 },
+			// resource base (area 1's star 6) and at the enemy capital ship's star, and play to their end.
+			int[][] lessons = { new[] { AdvancedTutorialSystem.TYPE_BOSS_BATTLE_3 }, new[] { AdvancedTutorialSystem.TYPE_GALAXY_NAVI, 6 },
 				new[] { AdvancedTutorialSystem.TYPE_GALAXY_BOSS_NAVI, 4 } };
 			GalaxySystem galaxy = null;
 			foreach (int[] lesson in lessons) {
@@ -132,7 +132,7 @@ public class GalaxyMapTests : GameTest
 
 			// The resource base, scouted and won: its resources are the player's, and its star leaves the map.
 			galaxy = openMap();
-			GalaxyStar star = galaxy.findStarGameObject(1, 0).GetComponent<GalaxyStar>();
+			GalaxyStar star = galaxy.findStarGameObject(1, 6).GetComponent<GalaxyStar>();
 			Assert.Equal("event1", star.type);
 			BattleTests.Scout(galaxy, star.gameObject);
 			BattleResultSystem result = BattleTests.Launch();
@@ -144,7 +144,7 @@ public class GalaxyMapTests : GameTest
 			Assert.Equal(Mathf.Min(SceneSystem.DATA.getMaxResourceLevels(0)[0], resource1), SceneSystem.DATA.dataList[1][0]["resource1"].AsInt);
 			BattleTests.Home();
 			Assert.True(BootScene.RunUntil(() => GalaxySystem.instance.environmentGalaxy != null, 300));
-			Assert.Null(GalaxySystem.instance.findStarGameObject(1, 0).GetComponent<GalaxyStar>());
+			Assert.Null(GalaxySystem.instance.findStarGameObject(1, 6).GetComponent<GalaxyStar>());
 			Assert.Equal("boss", GalaxySystem.instance.findStarGameObject(1, 4).GetComponent<GalaxyStar>().type);
 		}
 	}

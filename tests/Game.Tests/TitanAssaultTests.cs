@@ -69,7 +69,8 @@ public class TitanAssaultTests : GameTest
 			// The player leads an alliance; the tap on its titan's star starts the operation.
 			AllianceTests.click(AllianceTests.createAlliance("Titans"), "Button (closeAlliance)");
 			JSONNode titan = data.dataList[8]["taMap"][0];
-			GalaxyMapTests.openMap();
+			// The resource base keeps its own star beside the titan's.
+			Assert.Equal("event1", GalaxyMapTests.openMap().findStarGameObject(1, 6).GetComponent<GalaxyStar>().type);
 			UITAMap map = openTitanMap(titan);
 			Assert.Equal(titan["_id"].Value, data.titanAssaultSystem.taStatus._id);
 			Assert.True(data.titanAssaultSystem.taStatus.isBattleActive);
