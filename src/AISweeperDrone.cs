@@ -95,6 +95,7 @@ public class AISweeperDrone : MonoBehaviour {
                     phase = PHASE_NO_MINES;
                     return;
                 }
+                movable.waypoint = dropTarget.transform.localPosition;
                 // Ramming does attack plus attack times DroneAttackUp; with attack 10 and power
                 // 0.5 that is 15. The drone then kills itself.
                 if (Vector3.Distance(dropTarget.transform.position, transform.position) <= 0.2f) {
@@ -156,8 +157,11 @@ public class AISweeperDrone : MonoBehaviour {
                 }
                 break;
             case PHASE_PICK_UP_MINE:
-                // Mine is never null here, since lockedOnMine returns before this phase when it is
-                // missing.
+                // The mine can be destroyed while it is being picked up, so look for another one.
+                if (mine == null) {
+                    phase = PHASE_SEARCH_MINES;
+                    return;
+                }
                 if (Vector3.Distance(mine.transform.position,transform.position) < 0.1f) {
                     phase = PHASE_SEARCH_DROP;
                 }
@@ -179,6 +183,7 @@ public class AISweeperDrone : MonoBehaviour {
                     phase = PHASE_SEARCH_DROP;
                     return;
                 }
+                movable.waypoint = dropTarget.transform.localPosition;
                 if (Vector3.Distance(dropTarget.transform.position, transform.position) < 0.1f) {
                     phase = PHASE_DROP_REACHED;
                 }
