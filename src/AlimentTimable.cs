@@ -109,7 +109,7 @@ public class AlimentTimable : MonoBehaviour
 	void updateUI()
 	{
 		// タイマー文字列
-		var diff = TimeSystem.UtcNow - status.alimentDateTime;
+		var diff = status.alimentDateTime - TimeSystem.UtcNow;
 		timeLabel.text = TimeSystem.timeSpanToTime(diff, false);
 	}
 
