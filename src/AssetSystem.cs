@@ -160,11 +160,12 @@ public class AssetSystem : MonoBehaviour
 		// The callback only receives the WWW, so the bundle name is recovered from the url
 		// recorded just before the request was sent.
 		string assetBundleName = downloadAssetBundleTmp[www.url];
-		// On a failed bundle downloadDone is never set, so the coroutine waiting on this download
-		// keeps waiting.
+		// On a failed bundle downloadDone is still set, so the coroutine waiting on this download
+		// moves on without it.
 		if(www.assetBundle == null)
 		{
 			Debug.Log("Error");
+			downloadDone = true;
 			return;
 		}
 
@@ -547,6 +548,8 @@ public class AssetSystem : MonoBehaviour
 
 		ObjectPool pool = getObjectPool(key);
 		ObjectPoolable item = pool.allocate();
+		item.gameObject.transform.position = position;
+		item.gameObject.transform.rotation = rotation;
 
 		return item.gameObject;
 	}
