@@ -51,11 +51,11 @@ public class Asteroid : MonoBehaviour
 			// Distance from the parent's origin, since pos is a local position.
 			float dis = Vector3.Distance(pos, zero);
 
-			if (dis > RADIUS)
+			if (dis > RADIUS && pos.x * moveSpeedX + pos.y * moveSpeedY + pos.z * moveSpeedZ > 0)
 			{
 
-				// All three speeds flip together, reversing direction; if the asteroid stays
-				// outside for a further frame it flips back.
+				// All three speeds flip together, reversing direction, only while the asteroid
+				// is still heading outward, so it keeps heading back while outside.
 				moveSpeedX *= -1;
 				moveSpeedY *= -1;
 				moveSpeedZ *= -1;
