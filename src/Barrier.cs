@@ -106,7 +106,7 @@ public class Barrier : MonoBehaviour {
 			{
 				// Stays in this stage until launch() sets a center.
 				if (!didLaunch) break;
-				StructureMeshControl smc = modelGameObject.GetComponent<StructureMeshControl>();
+				StructureMeshControl smc = modelGameObject != null ? modelGameObject.GetComponent<StructureMeshControl>() : null;
 				if (smc != null) {
 					smc.setOffsetColor(new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.0f);
 					smc.setOffsetColor(StructureMeshControl.defaultOffsetColor, 0.5f);
