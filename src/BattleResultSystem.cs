@@ -387,8 +387,8 @@ public class BattleResultSystem : MonoBehaviour
         send["capital"] = ShipSelectable.SELECTED_CAPITAL;
         send["capitalHealth"] = Mathf.Round((capitalHealth / capitalMaxHealth) * 100);
         // On a loss, reports the highest rounded health percent among the surviving bases. If none
-        // survive, the key is not set at all. enemyBases must be non-null here.
-        if (result == LOSE)
+        // survive, or no base was found, the key is not set at all.
+        if (result == LOSE && enemyBases != null)
         {
             float baseHP = Mathf.NegativeInfinity;
             foreach (GameObject baseObject in enemyBases)
