@@ -128,10 +128,10 @@ public class BeamTurret : MonoBehaviour {
 
 	private void nullifyEffects()
 	{
-		// Stops the loop clip but keeps the reference, so a later beam reuses it and plays no new
-		// loop.
+		// Stops the loop clip and clears the reference, so a later beam starts a new loop.
 		if (seAudioSource != null) {
 			SceneSystem.WORLD.GetComponent<SoundSystem>().stopLoopClip(seAudioSource);
+			seAudioSource = null;
 		}
 		
 		if (beamEffect != null) {
