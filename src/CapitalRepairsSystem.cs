@@ -190,8 +190,8 @@ public class CapitalRepairsSystem : MonoBehaviour
 		float diffSeconds = (float)diff.TotalSeconds;
 		float limSeconds = (float)limit.TotalSeconds;
 
-		// With a zero recovery time the elapsed seconds themselves are used as the percentage.
-		float percent = limSeconds != 0 ? diffSeconds / limSeconds * 100 : diffSeconds * 100 / 100;
+		// With a zero recovery time repairs are instant, so no damage percentage remains.
+		float percent = limSeconds != 0 ? diffSeconds / limSeconds * 100 : 0;
 		if (percent < 0) {
 			percent = 0;
 		} else if (percent > 100) {
@@ -215,7 +215,7 @@ public class CapitalRepairsSystem : MonoBehaviour
 		float diffSeconds = (float)diff.TotalSeconds;
 		float limSeconds = (float)limit.TotalSeconds;
 		
-		float percent = limSeconds != 0 ? diffSeconds / limSeconds * 100 : diffSeconds * 100 / 100;
+		float percent = limSeconds != 0 ? diffSeconds / limSeconds * 100 : 0;
 		if (percent < 0) {
 			percent = 0;
 		} else if (percent > 100) {
