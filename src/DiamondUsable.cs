@@ -97,7 +97,7 @@ public class DiamondUsable : MonoBehaviour
 					Destroy (this);
 					return;
 				}
-				if (mode != MODE_ENOUGH_AND_BUSY && mode != MODE_NOT_ENOUGH_AND_BUSY && targetTimable == null && mode != MODE_INSTANT_REPAIR) {
+				if (mode != MODE_ENOUGH_AND_BUSY && mode != MODE_NOT_ENOUGH_AND_BUSY && targetTimable == null && mode != MODE_INSTANT_REPAIR && mode != MODE_INSTANT_REPAIR_BEFORE_BATTLE) {
 					Debug.Log ("destroy" + target);
 					Destroy (this);
 					return;
@@ -109,6 +109,7 @@ public class DiamondUsable : MonoBehaviour
 					if (l.Count > 0 && l [0] != null) {
 						target = l [0];
 						targetBuildable = target.GetComponent<Buildable> ();
+						targetTimable = target.GetComponent<Timable> ();
 					}
 				}
 				if (targetTimable == null) {
@@ -188,9 +189,11 @@ public class DiamondUsable : MonoBehaviour
 	{
 		// Removes the handlers that findEntities added, so a reused popup does not fire the
 		// handler twice.
-		transform.FindChild ("Button (action)").GetComponent<Clickable> ().CLICK_EVENT -= buttonClickHandler;
-		transform.FindChild ("Button (closePopup)").GetComponent<Clickable> ().CLICK_EVENT -= buttonClickHandler;
-		transform.FindChild ("Sprite (black)").GetComponent<Clickable> ().CLICK_EVENT -= buttonClickHandler;
+		if (transform.FindChild ("Button (action)").GetComponent<Clickable> () != null) {
+			transform.FindChild ("Button (action)").GetComponent<Clickable> ().CLICK_EVENT -= buttonClickHandler;
+			transform.FindChild ("Button (closePopup)").GetComponent<Clickable> ().CLICK_EVENT -= buttonClickHandler;
+			transform.FindChild ("Sprite (black)").GetComponent<Clickable> ().CLICK_EVENT -= buttonClickHandler;
+		}
 		gameObject.SetActive (false);
 		if (target != null) {
 			target = null;
