@@ -55,7 +55,7 @@ public class Fadable : MonoBehaviour {
 			baseColour = 0;
 		}
 		
-		if(isPlaying) {
+		if(isPlaying && Event.current.type == EventType.Repaint) {
 			if(direction == DIRECTION_OUT) {
 				if(currentFade > 0) {
 					// Clamp01 caps one step at the full range, so a zero duration (division gives

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: immediate-mode drawing and gizmos draw nothing.
+// Part of the Unity engine stand-in: immediate-mode drawing and gizmos draw nothing; the one GUI event is a repaint.
 namespace UnityEngine
 {
 	public static class GUI
@@ -8,6 +8,15 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
 		{
 		}
+	}
+
+	public enum EventType { Repaint }
+
+	public class Event
+	{
+		public static Event current = new Event();
+
+		public EventType type = EventType.Repaint;
 	}
 
 	public static class Gizmos
