@@ -15,6 +15,8 @@ public class LinePathDrawable : MonoBehaviour
 	public	Color startColour = Color.grey;
 	public	Color endColour = Color.white;
 	
+	private Material lineMaterial;
+	
 	void Update()
 	{
 		//--パスを引く要素を得る.
@@ -34,8 +36,9 @@ public class LinePathDrawable : MonoBehaviour
 		//--ライン描画部分.
 		line.SetVertexCount(positions.Count);
 		line.gameObject.layer = LayerMask.NameToLayer ("3D");
-		// A new material is created every frame and the old one is not destroyed.
-		line.material = new Material(Shader.Find("Particles/Additive"));
+		// The material is created once and reused on later frames.
+		if (lineMaterial == null) { lineMaterial = new Material(Shader.Find("Particles/Additive")); }
+		line.material = lineMaterial;
 		line.useWorldSpace = false;
 		line.SetColors(startColour, endColour);
 		line.SetWidth(0.3f, 0.3f);
@@ -51,6 +54,11 @@ public class LinePathDrawable : MonoBehaviour
 			line.SetPosition(i-1, p0);
 			line.SetPosition(i,   p1);
 		}
+	}
+
+	void OnDestroy()
+	{
+		if (lineMaterial != null) { Destroy(lineMaterial); }
 	}
 
 	void OnDrawGizmos()
