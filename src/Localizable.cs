@@ -759,8 +759,7 @@ public class Localizable : MonoBehaviour
 			linenum++;
 			var columns = line.Split('\t');
 			// A row with a different cell count is logged but still loaded. Extra cells past the
-			// header width would index past the end of header below, and a short row simply lacks
-			// the later languages.
+			// header width are skipped below, and a short row simply lacks the later languages.
 			if(columns.Length != header.Length) {
 				Debug.LogWarning("Invalidate TSV. from " + line);
 				// The "[0]" format prints the row number in brackets, for example "[3]", counting
@@ -771,7 +770,7 @@ public class Localizable : MonoBehaviour
 			// Starts at 1 because column 0 is the key itself. Example: the row
 			// "BUTTON_SELL\tSell\tVendre" under the header "key\ten\tfr" becomes
 			// {"en":"Sell","fr":"Vendre"}.
-			for(int i = 1, size = columns.Length; i < size; i++) {
+			for(int i = 1, size = Math.Min(columns.Length, header.Length); i < size; i++) {
 				// The two-character sequence backslash-n in a cell is turned into a real newline,
 				// since a literal line break would end the TSV row.
 				item.Add(header[i], new JSONData(columns[i].Replace("\\n", "\n")));

@@ -18,6 +18,9 @@ public class LocalizableTests : GameTest
 		Localizable.addLocalizeText(TEXTS);
 
 		Assert.Equal("Hello\nthere", Localizable.parse("TEST_GREETING"));
+		// A cell past the header's, such as a trailing tab's, is left out.
+		Localizable.addLocalizeText("key\ten\nTEST_FAREWELL\tBye\t\n");
+		Assert.Equal("Bye", Localizable.parse("TEST_FAREWELL"));
 		LocalSaveData.settingsLocalize = SystemLanguage.Japanese.ToString();
 		Localizable.changeLanguage();
 		Assert.Equal("こんにちは", Localizable.parse("TEST_GREETING"));
