@@ -457,11 +457,10 @@ public class LoginSystem : MonoBehaviour
 			if (((Dictionary<string, object>)data["maint"]).ContainsKey("code")) {
 				string msg = string.Empty;
 				switch (int.Parse(((Dictionary<string, object>)data["maint"])["code"].ToString())) {
-				// Pre-maintenance still lets the login go on, yet the caller is told to stop, so
-				// the login continues only through this branch.
+				// Pre-maintenance still lets the request go on, so the caller continues with its
+				// own handling.
 				case STATUS_PRE_MAINTENANCE:
-					WebSocketSystem.instance.afterLogin(data);
-					break;
+					return false;
 				case STATUS_UNDER_MAINTENANCE:
 					msg = ((Dictionary<string, object>)data["maint"])["msg"].ToString();
 					ErrorPopup.displayMaintenance(Localizable.parse("MSG_UNDER_MAINTENANCE_TITLE"), msg);
