@@ -73,7 +73,7 @@ public class MeshCombinable : MonoBehaviour {
 				ci.mesh = mesh;
 				// Brings the target's world matrix into the combined object's local space, so the
 				// merged mesh lines up under its parent.
-				ci.transform = matrix * co.gameObject.transform.worldToLocalMatrix;
+				ci.transform = co.gameObject.transform.worldToLocalMatrix * matrix;
 				co.combine.Add(ci);
 
 				// Hidden because the combined mesh now draws it; inactive targets get their
