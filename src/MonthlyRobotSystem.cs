@@ -160,6 +160,11 @@ public class MonthlyRobotSystem : MonoBehaviour
                 }
                 else
                 {
+                    if (!this.isExsitUI)
+                    {
+                        this.createUI();
+                        this.isExsitUI = true;
+                    }
                     this.robotState = RobotState.TOUCH_WAIT;
                 }
                 break;
