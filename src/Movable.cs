@@ -43,10 +43,10 @@ public class Movable : MonoBehaviour{
 		currentSpeed = speed;
 		// Accelerating units get their own component, after which waypoint writes go to it instead
 		// of this class.
-		if(Status.getIDType(status.id) == 1 ){
+		if(status != null && Status.getIDType(status.id) == 1 ){
 			acceleratable = gameObject.AddComponent<Acceleratable>();
 		}
-		if(status.id == 59){
+		if(status != null && status.id == 59){
 			acceleratable = gameObject.AddComponent<Acceleratable>();
 		}
 	}
