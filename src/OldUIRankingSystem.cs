@@ -302,6 +302,11 @@ public class OldUIRankingSystem : MonoBehaviour
             this.updateResourceBonus(root, leagueData["next"]);
         }
 
+		if (this.leagueRankingData == null)
+		{
+			return;
+		}
+
 		this.buildLeagueRankingList(
             this.leagueRankingData["ranking"], this.leagueRankingListItem, 344f
         );
