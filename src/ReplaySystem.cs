@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SimpleJSON;
 using UnityEngine;
 
@@ -54,7 +55,7 @@ public class ReplaySystem : MonoBehaviour
 			while(playEventCount < eventList.Count)
 			{
 				var eventData = eventList[playEventCount];
-				float eventTime = float.Parse((string)eventData[EventParam.EVENT_TIME]);
+				float eventTime = parseFloat((string)eventData[EventParam.EVENT_TIME]);
 				// Events are assumed to be in ascending time order, as they were appended during
 				// recording; the first event still in the future ends this frame's pass.
 				if	(playTime < eventTime) break;
@@ -171,6 +172,14 @@ public class ReplaySystem : MonoBehaviour
 		return null;
 	}
 	
+	/// <summary>
+	/// Reads a recorded float whether it was written with a comma or a dot decimal separator.
+	/// </summary>
+	private static float parseFloat(string value)
+	{
+		return float.Parse(value.Replace(',', '.'), CultureInfo.InvariantCulture);
+	}
+
 	public static void recordVersion()
 	{
 		// Format marker for the saved replay; it is written only and not checked when loading.
@@ -1095,7 +1104,7 @@ public class ReplaySystem : MonoBehaviour
 	{
 		JSONNode eventList = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayEvent][0];
 		JSONNode lastEvent = eventList[eventList.Count-1];
-		float time = float.Parse((string)lastEvent[EventParam.EVENT_TIME]);
+		float time = parseFloat((string)lastEvent[EventParam.EVENT_TIME]);
 		var battleSystem = BattleSystem.instance;
 		battleSystem.setTimeLimit(time);
 		battleSystem.beginAttack = true;
@@ -1147,8 +1156,8 @@ public class ReplaySystem : MonoBehaviour
 
 		} else if	(eventType == EventType.LAUNCH_CAPITAL) {
 			string uniqueID = (string)jsonNode["uniqueID"];
-			float x = float.Parse((string)jsonNode["x"]);
-			float z = float.Parse((string)jsonNode["z"]);
+			float x = parseFloat((string)jsonNode["x"]);
+			float z = parseFloat((string)jsonNode["z"]);
 			int dropShipID = jsonNode["dropShipID"].AsInt;
 			BattleSystem battleSystem = BattleSystem.instance;
 			// The touch point must be set before launch, which reads it, and the recorded uniqueID
@@ -1179,8 +1188,8 @@ public class ReplaySystem : MonoBehaviour
 
 		} else if	(eventType == EventType.SET_WAYPOINT) {
 			string uniqueID = (string)jsonNode["uniqueID"];
-			float x = float.Parse((string)jsonNode["x"]);
-			float z = float.Parse((string)jsonNode["z"]);
+			float x = parseFloat((string)jsonNode["x"]);
+			float z = parseFloat((string)jsonNode["z"]);
 			string targetUniqueID = (string)jsonNode["targetUniqueID"];
 			var status = findStatusByUniqueID(uniqueID);
 			if	(status == null) {
@@ -1211,8 +1220,8 @@ public class ReplaySystem : MonoBehaviour
 			shipNavigationSystem.touchStructure(status.gameObject);
 			
 		} else if	(eventType == EventType.TOUCH_POINT) {
-			float x = float.Parse((string)jsonNode["x"]);
-			float z = float.Parse((string)jsonNode["z"]);
+			float x = parseFloat((string)jsonNode["x"]);
+			float z = parseFloat((string)jsonNode["z"]);
 			var shipNavigationSystem = UnityEngine.Object.FindObjectOfType<ShipNavigationSystem>();
 			shipNavigationSystem.touchPanCollider(x, z);
 
@@ -1234,9 +1243,9 @@ public class ReplaySystem : MonoBehaviour
 
 		} else if	(eventType == EventType.SET_ENEMY_DRONE) {
 			int droneID = int.Parse((string)jsonNode["droneID"]);
-			float x = float.Parse((string)jsonNode["x"]);
-			float y = float.Parse((string)jsonNode["y"]);
-			float z = float.Parse((string)jsonNode["z"]);
+			float x = parseFloat((string)jsonNode["x"]);
+			float y = parseFloat((string)jsonNode["y"]);
+			float z = parseFloat((string)jsonNode["z"]);
 			string uniqueID = (string)jsonNode["uniqueID"];
 			var location = SceneSystem.localToWorldPosition(new Vector3(x,y,z));
 			// Enemy drones are spawned by attaching a Warpable to the world object with the
@@ -1274,8 +1283,8 @@ public class ReplaySystem : MonoBehaviour
 			skillCharge.use();
 
 		} else if	(eventType == EventType.SET_CAVALRY_ALERT) {
-			float x = float.Parse((string)jsonNode["x"]);
-			float z = float.Parse((string)jsonNode["z"]);
+			float x = parseFloat((string)jsonNode["x"]);
+			float z = parseFloat((string)jsonNode["z"]);
 			Beacon beacon = UnityEngine.Object.FindObjectOfType(typeof(Beacon)) as Beacon;
 			// If no beacon exists the event is treated as applied and skipped rather than retried.
 			if	(beacon != null) {
@@ -1374,9 +1383,9 @@ public class ReplaySystem : MonoBehaviour
 
 		} else if	(eventType == EventType.LAUNCH_BARRIER) {
 			string uniqueID = (string)jsonNode["uniqueID"];
-			var x = float.Parse((string)jsonNode["x"]);
-			var y = float.Parse((string)jsonNode["y"]);
-			var z = float.Parse((string)jsonNode["z"]);
+			var x = parseFloat((string)jsonNode["x"]);
+			var y = parseFloat((string)jsonNode["y"]);
+			var z = parseFloat((string)jsonNode["z"]);
 			var status = findStatusByUniqueID(uniqueID);
 			if	(status == null) {
 				Debug.LogWarning("status is not found");

@@ -1,5 +1,6 @@
 // Job 9: replays and the attack log. Another player attacks the player's base and wins; the player's attack log lists
 // the attack and plays its replay.
+using System.Globalization;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -80,15 +81,24 @@ public class ReplayTests : GameTest
 			Assert.Equal(UISystem.iconFromStatusID(ShipSelectable.SELECTED_CAPITAL), summary.Find("Panel (unitDeployed)/GameObject (capitalShip)/Sprite (icon)").GetComponent<UISprite>().spriteName);
 			Assert.True(summary.Find("Button (revenge)").gameObject.activeSelf);
 
+			// The replay, recorded where numbers take a decimal point, is watched where they take a decimal comma; it plays
+			// to its end.
 			Transform viewBattle = summary.Find("Button (viewBattle)");
 			Assert.True(viewBattle.gameObject.activeSelf);
-			UICamera.Notify(viewBattle.gameObject, "OnClick", null);
-			Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_REPLAY && ReplaySystem.isPlayingEvents(), 3000));
-			Assert.Equal(ReplaySystem.Mode.PLAYER, ReplaySystem.mode);
-			Assert.Equal(defenderID, SceneSystem.DATA.dataList[2][0]["_id"].Value);
-			Assert.Equal(ReplaySystem.EventType.LAUNCH_CAPITAL, SceneSystem.DATA.dataList[16][0][0][ReplaySystem.EventParam.EVENT_TYPE].Value);
-			Engine.RunFrame();
-			Assert.Equal(RAIDER, label(Object.FindObjectOfType<UIReplay>().transform, "GameObject (enemyInfo)/Label (name)").text);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try {
+				UICamera.Notify(viewBattle.gameObject, "OnClick", null);
+				Assert.True(BootScene.RunUntil(() => SceneSystem.SCENE == SceneSystem.SCENE_REPLAY && ReplaySystem.isPlayingEvents(), 3000));
+				Assert.Equal(ReplaySystem.Mode.PLAYER, ReplaySystem.mode);
+				Assert.Equal(defenderID, SceneSystem.DATA.dataList[2][0]["_id"].Value);
+				Assert.Equal(ReplaySystem.EventType.LAUNCH_CAPITAL, SceneSystem.DATA.dataList[16][0][0][ReplaySystem.EventParam.EVENT_TYPE].Value);
+				Engine.RunFrame();
+				Assert.Equal(RAIDER, label(Object.FindObjectOfType<UIReplay>().transform, "GameObject (enemyInfo)/Label (name)").text);
+				Assert.True(BootScene.RunUntil(() => !ReplaySystem.isPlayingEvents(), 6000));
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 
