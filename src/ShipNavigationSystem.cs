@@ -65,6 +65,7 @@ public class ShipNavigationSystem : MonoBehaviour {
 		}
 		if(status.alliance != Status.TYPE_PLAYER){
 			Debug.Log("Cannot talk down enemy ship!");
+			enabled = false;
 			return;
 		}
 		
@@ -275,11 +276,13 @@ public class ShipNavigationSystem : MonoBehaviour {
            float size = 50f; // Noise battles have a smaller size
             if (-size / 2f < hitPoint.x && hitPoint.x < size / 2f && -size / 2f < hitPoint.z && hitPoint.z < size / 2f)
                 return true;
+            return false;
         }
 		else if(SceneSystem.isTitanAssault){
            float size = 100f;// Titans have bigger zone to attack from
             if (-size / 2f < hitPoint.x && hitPoint.x < size / 2f && -size / 2f < hitPoint.z && hitPoint.z < size / 2f)
                 return true;
+            return false;
         }
 		else {
 			float size = SceneSystem.DATA.getBaseAreaSize(1);
