@@ -266,7 +266,10 @@ public class StructureMap : MonoBehaviour {
 				{
 					structureStatusEntries [i].levels [j].researchExp = (SafeInt)jsonResult.AsInt;
 				}
-				// deployCost has no matching key here, so it keeps its default value.
+				if ((jsonResult = levelNode["deployCost"]) != null)
+				{
+					structureStatusEntries [i].levels [j].deployCost = (SafeInt)jsonResult.AsInt;
+				}
 				if ((jsonResult = levelNode["recoveryTime"]) != null)
 				{
 					structureStatusEntries [i].levels [j].recoveryTime = (SafeInt)jsonResult.AsInt;
