@@ -216,7 +216,8 @@ public class Teleport : SkillCharge {
         }
 
         // thruster
-        if(thruster == null && shipBodyTransform != null){
+        thruster = null;
+        if(shipBodyTransform != null){
             Transform fxThruster = shipBodyTransform.transform.FindChild("Eff_Battle_Thruster(Clone)");
             if(fxThruster != null){
                 thruster = fxThruster.gameObject;
