@@ -53,11 +53,11 @@ public class Turret3Bullet : MonoBehaviour {
 
     private void Update () {
         //スタートのタイムラグ中に、このタレットが破壊されていたら自身も破壊する
-        if (!this.chargeDidEnd && this.turret != null) {
+        if (!this.chargeDidEnd && !ReferenceEquals(this.turret, null)) {
 
             // While charging, a turret that has lost its HealthSystem or has health at zero or
             // below takes the bullet with it.
-            HealthSystem aHealth = this.turret.GetComponent<HealthSystem>();
+            HealthSystem aHealth = this.turret == null ? null : this.turret.GetComponent<HealthSystem>();
             if (aHealth == null || aHealth.health <= 0) {
                 Destroy(this.gameObject);
                 return;
