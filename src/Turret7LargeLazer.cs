@@ -14,7 +14,9 @@ public class Turret7LazerColliderHit : MonoBehaviour {
    
 	private void Awake(){
 		// Added at startup so the trigger volume creates trigger events.
-		this.gameObject.AddComponent<Rigidbody>();
+		Rigidbody body = this.gameObject.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
 	}
 
 	public void Update(){
@@ -203,6 +205,7 @@ public class Turret7LongRangeLazer : MonoBehaviour {
             this.collider.gameObject.transform.parent = this.gameObject.transform;
             this.collider.gameObject.transform.localPosition = Vector3.zero;
             this.collider.enabled = false;
+            this.collider.isTrigger = true;
             this.collider.size = new Vector3(100, 8f, this.size);
             this.collider.center = new Vector3(50f, 1f, 0);
             this.colliderHit = this.collider.gameObject.AddComponent<Turret7LazerColliderHit>();

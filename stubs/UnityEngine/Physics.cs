@@ -8,6 +8,7 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider
@@ -18,6 +19,8 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
+		public bool isKinematic;
+		public bool useGravity = true;
 	}
 
 	public struct Ray
