@@ -211,7 +211,7 @@ public class UIAchievementsSystem : MonoBehaviour
             }
             // The displayed progress is capped at the requirement, so the bar never fills past
             // full and the label never shows more than the target.
-            if (progressData > achievementsSystem.achievementsData[statIndex][achievementsSystem.playerAchievementsData[statIndex].AsInt]["requirement"].AsInt) {
+            if (progressData > achievementsSystem.achievementsData[statIndex][completedAchievement]["requirement"].AsInt) {
                 progressData = achievementsSystem.achievementsData[statIndex][completedAchievement]["requirement"].AsInt;
             }
                 
