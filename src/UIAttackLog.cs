@@ -279,7 +279,7 @@ public class UIAttackLog : MonoBehaviour {
 					summaryPanelAttack.SetActive(false);
 					// Field "7" holds "area,index"; both parts are parsed as ints.
 					GameObject starObj = galaxySystem.findStarGameObject(int.Parse(data[int.Parse(selectedLogItem.name)]["7"].ToString().Split (',')[0]), int.Parse(data[int.Parse(selectedLogItem.name)]["7"].ToString().Split (',')[1]));
-					galaxySystem.selectedStar = starObj.GetComponent<GalaxyStar>();
+					galaxySystem.selectedStar = starObj != null ? starObj.GetComponent<GalaxyStar>() : null;
 					// The star must still belong to the attacker remembered as revenge_id;
 					// otherwise nothing is moved.
 					if(galaxySystem.selectedStar == null || galaxySystem.selectedStar._id != revenge_id) {
