@@ -65,7 +65,7 @@ public class UIBattleTimable : MonoBehaviour {
 
 		// didEnd is set first, so Update's lookup branch stops running and the time-up logic fires
 		// only once.
-		if ( timeleft >= 0 ) {
+		if ( timeleft >= 0 && !didEnd ) {
 			didEnd = true;
 
             BattleResultSystem br = GameObject.Find("Panel (uiElements)").GetComponent<BattleResultSystem>();
