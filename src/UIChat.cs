@@ -253,6 +253,7 @@ public class UIChat : MonoBehaviour {
             // Destroy is deferred to the end of the frame. Deactivating first keeps the row out of
             // this frame's table reposition.
             enableLog.gameObject.SetActive(false);
+            logItems.Remove(enableLog);
             Destroy(enableLog.gameObject);
             table.repositionNow = true;
         }
