@@ -51,9 +51,9 @@ public class UIChatRow : MonoBehaviour {
     }
 
     public void updateTimeLabel() {
-        // createAt minus now is negative for past messages. The formatted span is passed through
+        // Now minus createAt is the elapsed span for past messages. The formatted span is passed through
         // as is.
-        TimeSpan time = data.createAt - TimeSystem.UtcNow;
+        TimeSpan time = TimeSystem.UtcNow - data.createAt;
         string timeStr = TimeSystem.timeSpanToTime(time);
         // An empty span string leaves the label blank instead of showing an "ago" phrase with
         // nothing in it.
