@@ -331,7 +331,7 @@ public class UIDropShipSystem : MonoBehaviour
             int droneCost = getDroneCost(droneID);
             // Drones drop only if the antimatter gauge can pay the cost; the button highlight
             // changes either way.
-            if (UIAntimatterGage.useMatter(droneCost))
+            if (this.capital != null && UIAntimatterGage.useMatter(droneCost))
             {
                 DroneCarriable capital = this.capital.GetComponent<DroneCarriable>();
 
