@@ -53,6 +53,7 @@ public class UINewItemList : MonoBehaviour
 			//  テンプレートはまだ消してはいけません
 			if (cloneBase != obj.gameObject && cloneBasePlus != obj.gameObject)
 			{
+				obj.gameObject.SetActive(false);
 				Destroy(obj.gameObject);
 			}
 		}
@@ -85,6 +86,8 @@ public class UINewItemList : MonoBehaviour
 		cloneBase.SetActive(false);
 		cloneBasePlus.SetActive(false);
 		
+		table.Reposition();
+		scrollView.InvalidateBounds();
 		// A strip wider than the view is pinned left so scrolling starts at the first item; a
 		// shorter one is centred.
 		if (scrollView.shouldMoveHorizontally)
@@ -95,7 +98,6 @@ public class UINewItemList : MonoBehaviour
 		{
 			scrollView.contentPivot = UIWidget.Pivot.Center;
 		}
-		table.Reposition();
 		scrollView.ResetPosition();
 		NGUITools.AddWidgetCollider(table.gameObject);
 	}

@@ -45,6 +45,11 @@ public class UIScrollView : MonoBehaviour
 		if (GetComponent<UIPanel>() == null) gameObject.AddComponent<UIPanel>();
 	}
 
+	// The bounds are measured at each read, so no cached bounds are left to drop.
+	public void InvalidateBounds()
+	{
+	}
+
 	public void ResetPosition()
 	{
 		Vector2 po = UIWidget.GetPivotOffset(contentPivot);
