@@ -7,6 +7,7 @@ using UnityEngine;
 public class UIRewardDetails : MonoBehaviour {
 
 	private UIButton okButton;
+	private bool rewardAssigned;
 
 	/// <summary>
 	/// 빈 문자열 대신 NULL을 쓰면 다른 스크립트에서 처리가 복잡해진다.
@@ -18,7 +19,7 @@ public class UIRewardDetails : MonoBehaviour {
 
 	void Start(){
 		okButton = transform.FindChild("Button (ok)").gameObject.GetComponent<UIButton>();
-		okButton.isEnabled = false;
+		okButton.isEnabled = rewardAssigned;
 
 		EventDelegate.Set(transform.FindChild("Button (close)").gameObject.GetComponent<UIButton>().onClick 
 			, closeClickHandler);
@@ -34,7 +35,8 @@ public class UIRewardDetails : MonoBehaviour {
 	}
 
 	private void refresh(){
-		okButton.isEnabled = true;
+		rewardAssigned = true;
+		if(okButton != null) okButton.isEnabled = true;
 	}
 
 	public SimpleJSON.JSONNode rewardData{
