@@ -24,7 +24,7 @@ public class UISkillUpgrade : UISkillWindow {
 		Dictionary<string, int> dic = new Dictionary<string, int> ();
 		// A resource cost is listed only when it is positive, so a zero cost leaves the list
 		// empty.
-		if (level.researchCost > 0)
+		if (level != null && level.researchCost > 0)
 		{
 			dic.Add("resource1", level.researchCost);
 		}
@@ -35,7 +35,7 @@ public class UISkillUpgrade : UISkillWindow {
 		
 		// The gem price is computed only when the research takes time. It sums the gem cost of the
 		// build time and of each resource after a refresh of the Buildable.
-		if(level.researchTime > 0)
+		if(level != null && level.researchTime > 0)
 		{
 			status.gameObject.GetComponent<Buildable>().refresh();
 			int cost1 = status.gameObject.GetComponent<Buildable>().nextLevelCost1;
