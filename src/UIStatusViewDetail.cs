@@ -14,12 +14,16 @@ public class UIStatusViewDetail : MonoBehaviour
 
 	public void onClick()
 	{
-		// Each tap creates a new popup and overwrites the stored reference.
+		// Each tap replaces any open popup with a new one.
 		createInstance ();
 	}
 
 	private void createInstance()
 	{
+		if (instance != null)
+		{
+			destroyInstance ();
+		}
 		instance = GameObject.Instantiate( Resources.Load<GameObject> (PREFAB_PATH)) as GameObject;
 		instance.transform.parent = anchor;
 		instance.transform.localScale = Vector3.one;
