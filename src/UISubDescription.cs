@@ -44,7 +44,8 @@ public class UISubDescription : MonoBehaviour {
 		var descText = replaceText(Localizable.parse(localizeKey));
 		descL.text = descText;
 		
-		EventDelegate.Add(closerET.onClick, destroyInstance);
+		var created = instance;
+		EventDelegate.Add(closerET.onClick, () => { Destroy(created); if(instance == created) instance = null; });
 	}
 	
 	string replaceText( string text )
