@@ -187,6 +187,9 @@ public class WorkerBotSystem : MonoBehaviour
 	{
 		for(int a = 0; a < workerBots.Count; a++)
 		{
+			if(workerBots[a] == null)
+			continue;
+			
 			workerBots[a].GetComponent<WorkerBot>().pathFinder.searchPath(true);
 		}
 	}
