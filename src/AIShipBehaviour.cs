@@ -65,7 +65,7 @@ public class AIShipBehaviour : MonoBehaviour {
         } else if (id == 52) {
         } else if (id == 23) {
         } else {
-            if (idType == 1) {
+            if (idType == Status.ID_TYPE_CAPITAL) {
                 if (alliance == 1) {
                 }
                 else {
@@ -160,7 +160,7 @@ public class AIShipBehaviour : MonoBehaviour {
                     // Skips allies, idType 5 objects and dead targets; the distance is taken on
                     // the horizontal plane only.
                     if (targetStatus.alliance == GetComponent<Status>().alliance) continue;
-                    if (targetStatus.idType == 5) continue;
+                    if (targetStatus.idType == Status.ID_TYPE_MINE) continue;
                     var healthSystem = targetStatus.GetComponent<HealthSystem>();
                     if (healthSystem == null) continue;
                     if (healthSystem.health <= 0) continue;
@@ -375,7 +375,7 @@ public class AIShipBehaviour : MonoBehaviour {
             // The marker prefab depends on the target kind: ids 0/500/501, idType 3, or any other.
             if (targetStatus.id == 0 || targetStatus.id == 500 || targetStatus.id == 501) {
                 name = "Prefabs/effects/Battle/ParticleSystem (spinningMarker_SC)";
-            } else if (targetStatus.idType == 3) {
+            } else if (targetStatus.idType == Status.ID_TYPE_DRONE) {
                 name = "Prefabs/effects/Battle/ParticleSystem (spinningMarker_Drone)";
             } else {
                 name = "Prefabs/effects/Battle/ParticleSystem (spinningMarker)";
@@ -404,7 +404,7 @@ public class AIShipBehaviour : MonoBehaviour {
     private void turnOffDropUI() {
         // Only alliance 0 ships of idType 1 hide the drop-ship panel, when destroyed or
         // retreating.
-        if (idType == 1) {
+        if (idType == Status.ID_TYPE_CAPITAL) {
             if (gameObject.GetComponent<Status>().alliance == 0) {
                 var panel_dropShipUI_AliL1_L2 = GameObject.Find("Panel (dropShipUI)");
                 if (panel_dropShipUI_AliL1_L2 != null) {
@@ -426,7 +426,7 @@ public class AIShipBehaviour : MonoBehaviour {
                 UISystem.instance.panelDropShipUI.GetComponent<UIDropShipSystem>().retreating = true;
                 var status = gameObject.GetComponent<Status>();
 
-                if (status.idType == 1) {
+                if (status.idType == Status.ID_TYPE_CAPITAL) {
                     autoTargeting = false;
                 }
 

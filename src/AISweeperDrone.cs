@@ -43,7 +43,7 @@ public class AISweeperDrone : MonoBehaviour {
         //init mine
         var statuss = FindObjectsOfType(typeof(Status)) as Status[];
         for (var i = 0; i < statuss.Length; i++) {
-            if (Status.getIDType((int)statuss[i].id) == 5) {
+            if (Status.getIDType((int)statuss[i].id) == Status.ID_TYPE_MINE) {
                 if (mineList.IndexOf(statuss[i].gameObject) == -1) {
                     mineList.Add(statuss[i].gameObject);
                     // Mines ignore this drone so they are not set off by it.
@@ -316,9 +316,9 @@ public class AISweeperDrone : MonoBehaviour {
             if (statuss[i].alliance == allianceNumber) continue;
             if (statuss[i].gameObject == gameObject) continue;
             // Skips allies, self, idTypes 5, 1 and 3, and id 59.
-            if (statuss[i].idType == 5) continue;
-            if (statuss[i].idType == 1) continue;
-            if (statuss[i].idType == 3) continue;
+            if (statuss[i].idType == Status.ID_TYPE_MINE) continue;
+            if (statuss[i].idType == Status.ID_TYPE_CAPITAL) continue;
+            if (statuss[i].idType == Status.ID_TYPE_DRONE) continue;
             if (statuss[i].id == 59) continue;
 
             dd = Vector3.Distance(statuss[i].gameObject.transform.localPosition,transform.localPosition);

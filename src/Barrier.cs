@@ -182,7 +182,7 @@ public class Barrier : MonoBehaviour {
 			int idType = (int)s.idType;
 			// Skips other alliances and id types 3, 1 and 5; only the remaining types in range get
 			// tinted.
-			if (s.alliance != aliance || idType == 3 || idType == 1 || idType == 5) continue;
+			if (s.alliance != aliance || idType == Status.ID_TYPE_DRONE || idType == Status.ID_TYPE_CAPITAL || idType == Status.ID_TYPE_MINE) continue;
 			HealthSystem hp = s.GetComponent<HealthSystem>();
 			if (hp == null) continue;
 			if (hp.health <= 0) continue;

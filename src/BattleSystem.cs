@@ -108,7 +108,7 @@ public class BattleSystem : MonoBehaviour
 			if (playerCapital_ == null) {
 				Status[] statuses = FindObjectsOfType (typeof(Status)) as Status[];
 				for (int i = 0; i < statuses.Length; i++) {
-					if (statuses [i].GetComponent<HealthSystem>() != null && statuses [i].idType == 1 && statuses [i].alliance == Status.TYPE_PLAYER && statuses [i].isAliment == false) {
+					if (statuses [i].GetComponent<HealthSystem>() != null && statuses [i].idType == Status.ID_TYPE_CAPITAL && statuses [i].alliance == Status.TYPE_PLAYER && statuses [i].isAliment == false) {
 						playerCapital_ = statuses [i].gameObject;
 						break;
 					}
@@ -126,7 +126,7 @@ public class BattleSystem : MonoBehaviour
 			List<GameObject> droneList = new List<GameObject> (statuses.Length);
 			
 			for (int i = 0; i < statuses.Length; i++) {
-				if (statuses [i].idType == 3 && statuses [i].alliance == Status.TYPE_PLAYER) {
+				if (statuses [i].idType == Status.ID_TYPE_DRONE && statuses [i].alliance == Status.TYPE_PLAYER) {
 					droneList.Add(statuses [i].gameObject);
 				}
 			}
@@ -221,7 +221,7 @@ public class BattleSystem : MonoBehaviour
 		foreach (Status status in statuses) {
 			if (status.GetComponent<HealthSystem> () != null && status.alliance == Status.TYPE_PLAYER) {
 				//コロニー船などは上に影響がないので影響なし
-				if (status.idType == 1 && status.isAliment) {
+				if (status.idType == Status.ID_TYPE_CAPITAL && status.isAliment) {
 					continue;
 				}
 				// Check first so a unit never gets a second Retreatable component.

@@ -135,7 +135,7 @@ public class Beacon : MonoBehaviour
 			for (int i = 0; i < layout.Count; i++) {
 				int id = layout[i]["id"].AsInt;
 				// The first layout entry of id type 1 is taken as the capital.
-				if (Status.getIDType(id) == 1) {
+				if (Status.getIDType(id) == Status.ID_TYPE_CAPITAL) {
 					capitalID = id;
 					break;
 				}

@@ -19,13 +19,13 @@ public class BeamTurret : MonoBehaviour {
 		Status s = gameObject.GetComponent<Status>();
 		float bonusPower = 0;
 		ElementBoard board = BattleSystem.instance.getElementBoard((int)s.alliance, s.isAliment);
-		if (s.idType == 3) {
+		if (s.idType == Status.ID_TYPE_DRONE) {
 			bonusPower = board.getElementPower(ElementType.DroneAttackUp);
 		}
-		else if (s.idType == 1) {
+		else if (s.idType == Status.ID_TYPE_CAPITAL) {
 			bonusPower = board.getElementPower(ElementType.CapitalShipAttackUp);
 		}
-		else if (s.idType == 6) {
+		else if (s.idType == Status.ID_TYPE_TURRET) {
 			bonusPower = board.getElementPower(ElementType.TrurretAttackUp);
 		}
 		// Bonus is a fraction, e.g. attack 100 with bonus 0.2 gives 120.

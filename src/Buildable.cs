@@ -153,7 +153,7 @@ public class Buildable : MonoBehaviour {
 
 				IdleBehaviour idle = this.GetComponent<IdleBehaviour>();
 				// Only objects of idType 6 get an IdleBehaviour while building.
-				if( status.idType == 6 && idle == null )
+				if( status.idType == Status.ID_TYPE_TURRET && idle == null )
 				{
 					this.gameObject.AddComponent<IdleBehaviour>();
 				}
@@ -408,7 +408,7 @@ public class Buildable : MonoBehaviour {
         {
             // idType 4 entries take their levels from SkillMap and only use researchCost and
             // researchTime.
-            if( Status.getIDType(id) != 4 )
+            if( Status.getIDType(id) != Status.ID_TYPE_SKILL )
             {
                 StructureLevel currentStructureLevel = StructureMap.getLevel(id, currentLevel);
                 StructureLevel nextStructureLevel = StructureMap.getLevel(id, nextLevel);
@@ -595,7 +595,7 @@ public class Buildable : MonoBehaviour {
 		
 		
 		
-		if( Status.getIDType(targetID) == 1 )
+		if( Status.getIDType(targetID) == Status.ID_TYPE_CAPITAL )
 		{
 			StructureLevel[] levels = StructureMap.getLevels(targetID);
 			
@@ -604,7 +604,7 @@ public class Buildable : MonoBehaviour {
 			// would index at -1.
 			StructureLevel upradedLevel = levels[buildCompletedLevel-1];
 			
-			if( Status.getIDType((int)upradedLevel.skills) == 4 )
+			if( Status.getIDType((int)upradedLevel.skills) == Status.ID_TYPE_SKILL )
 			{
 				UINewDrone.Open((int)upradedLevel.skills);
 			}

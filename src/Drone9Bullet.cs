@@ -173,7 +173,7 @@ public class Drone9Bullet : MonoBehaviour {
 			}
 			
 			// Same-alliance objects and objects of idType 5 take no splash damage.
-			if( status.idType == 5 ) {
+			if( status.idType == Status.ID_TYPE_MINE ) {
 				continue;
 			}
 			

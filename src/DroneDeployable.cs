@@ -18,7 +18,7 @@ public class DroneDeployable : MonoBehaviour
 				var allMask = myStat.alliance;
 				foreach(var one in Status.getAllStatusObject())
 					{
-						if(one.idType == 1 && one.alliance == allMask)
+						if(one.idType == Status.ID_TYPE_CAPITAL && one.alliance == allMask)
 							{
 								deployer = one.gameObject;
 								break;
@@ -31,7 +31,7 @@ public class DroneDeployable : MonoBehaviour
 				didInit = true;
 				var myStat = GetComponent<Status>();
 				
-				if(myStat.idType == 3)
+				if(myStat.idType == Status.ID_TYPE_DRONE)
 					{
 						transform.FindChild("body").localEulerAngles = deployer.transform.localEulerAngles;
 						transform.eulerAngles = Vector3.zero;

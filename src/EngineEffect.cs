@@ -90,7 +90,7 @@ public class EngineEffect : MonoBehaviour
         {
             // Emission only runs for ids whose type is 1. The id stays -1 when the parent has no
             // Status component.
-            if (Status.getIDType(id) != 1)
+            if (Status.getIDType(id) != Status.ID_TYPE_CAPITAL)
             {
                 return;
             }

@@ -47,7 +47,7 @@ public class FiveShot : SkillCharge {
             // chosen.
             if (survey[i] == null || 
                 survey[i].alliance == GetComponent<Status>().alliance ||
-                survey[i].idType == 5
+                survey[i].idType == Status.ID_TYPE_MINE
                 ) {
                 continue;
             }

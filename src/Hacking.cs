@@ -49,7 +49,7 @@ public class Hacking : SkillCharge {
                 continue;
             }
             idType = Status.getIDType(status.id);
-            if (idType == 3 || idType == 6) {
+            if (idType == Status.ID_TYPE_DRONE || idType == Status.ID_TYPE_TURRET) {
                 if (status.alliance == 1) {
                     // Adds another Hackable even if one is already present.
                     survey[i].gameObject.AddComponent<Hackable>();

@@ -24,7 +24,7 @@ public class HealthRecoveryEffect : MonoBehaviour
 		int structureStatusID = (int)gameObject.GetComponent<Status> ().id;
 		string structureID = (string)gameObject.GetComponent<Status> ()._id;
 		// Type 5 structures get no damage state and start at full health.
-		if (Status.getIDType(structureStatusID) == 5) return;
+		if (Status.getIDType(structureStatusID) == Status.ID_TYPE_MINE) return;
 
 		if (structureStatusID == 0) {
 			// Status id 0 heals three times faster.

@@ -35,7 +35,7 @@ public class Markable : MonoBehaviour {
 
 		// Objects with id 6 or id type 1 never get a marker.
 		if (6 == status.id
-			|| Status.getIDType((int)status.id) == 1)
+			|| Status.getIDType((int)status.id) == Status.ID_TYPE_CAPITAL)
 		{
 			Destroy(this);
 			yield break;

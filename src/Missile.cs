@@ -305,7 +305,7 @@ public class Missile : MonoBehaviour {
 						// Ignores allies and objects of id type 5; the didEnd check keeps one
 						// missile to one hit.
 						if ( foundStatus.alliance != alliance
-						    && foundStatus.idType != 5
+						    && foundStatus.idType != Status.ID_TYPE_MINE
 						    && !didEnd )
 						{	// alliance difference
 							simulateHit(hit.gameObject);
@@ -487,7 +487,7 @@ public class Missile : MonoBehaviour {
 				Status s = hitObj.GetComponent<Status>();
 				if (s != null) {
 					//--破壊可能なステータスを保持した敵の場合とする.
-					if (s.alliance != alliance && s.idType != 5) {
+					if (s.alliance != alliance && s.idType != Status.ID_TYPE_MINE) {
 						//--ステータスに対してダメージを与える.
 						HealthSystem hitHealth = hitObj.GetComponent<HealthSystem>();
 						if (hitHealth != null) {

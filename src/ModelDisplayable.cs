@@ -104,7 +104,7 @@ public class ModelDisplayable : MonoBehaviour
 
         // Ids of type 3 get DRONE_INSTANTIATE_COUNT copies, placed by getModelPosition at index 0,
         // 1 and 2.
-        if (Status.getIDType(id) == 3)
+        if (Status.getIDType(id) == Status.ID_TYPE_DRONE)
         {
             count = DRONE_INSTANTIATE_COUNT;
         }

@@ -43,7 +43,7 @@ public class Movable : MonoBehaviour{
 		currentSpeed = speed;
 		// Accelerating units get their own component, after which waypoint writes go to it instead
 		// of this class.
-		if(status != null && Status.getIDType(status.id) == 1 ){
+		if(status != null && Status.getIDType(status.id) == Status.ID_TYPE_CAPITAL ){
 			acceleratable = gameObject.AddComponent<Acceleratable>();
 		}
 		if(status != null && status.id == 59){

@@ -42,7 +42,7 @@ public class OneShot : SkillCharge {
         for (int i = 0; i < survey.Length; i++) {
             if (survey[i] == null || 
                 survey[i].alliance == GetComponent<Status>().alliance ||
-                survey[i].idType == 5
+                survey[i].idType == Status.ID_TYPE_MINE
                 ) {
                 continue;
             }

@@ -98,7 +98,7 @@ public class Rage : SkillCharge {
                 continue;
             }
             idType = Status.getIDType(status.id);
-            if (idType == 3 &&
+            if (idType == Status.ID_TYPE_DRONE &&
                 survey[i].gameObject != gameObject &&
                 status.alliance == GetComponent<Status>().alliance) {
                 objects.Add(survey[i].gameObject);

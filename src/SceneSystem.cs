@@ -1200,7 +1200,7 @@ public class SceneSystem : MonoBehaviour {
         // restructure DockPositionable after the size of StationBase
         foreach(var s in shipBays)
         {
-            if(s.idType != 1)
+            if(s.idType != Status.ID_TYPE_CAPITAL)
                 continue;
             
             s.gameObject.GetComponent<DockPositionable>().reposition();
@@ -1320,7 +1320,7 @@ public class SceneSystem : MonoBehaviour {
         GameObject obj = null;
         
         int idType = Status.getIDType( id );
-        if( idType == 5 ){
+        if( idType == Status.ID_TYPE_MINE ){
             // 破壊時のマークが出ない
         }else if( id == 0
             || id == 500
@@ -1337,7 +1337,7 @@ public class SceneSystem : MonoBehaviour {
             GameObject eff = (GameObject)Instantiate( effFab , Vector3.zero , Quaternion.identity );
             eff.transform.localScale = Vector3.one;
             eff.transform.SetParent(obj.transform, false);
-        }else if( idType == 6
+        }else if( idType == Status.ID_TYPE_TURRET
             || id == 200 )
         {
             obj = (GameObject)Instantiate(ASSET.preLoadAsset("Prefabs/structures/Models/Obj_Destroyed01",typeof(GameObject),AssetSystem.LoadAssetMode.RESOURCES));

@@ -18,7 +18,7 @@ public class ShipBaySystem : MonoBehaviour
 	static GameObject findCapitalGameObject (int id)
 	{
 		foreach (Status st in Status.getAllStatusObject ()) {
-			if(st.idType!=1)continue;
+			if(st.idType!=Status.ID_TYPE_CAPITAL)continue;
 			if(st.id==id){
 				return st.gameObject;
 			}

@@ -38,13 +38,13 @@ public class ShipTiltTurnable : MonoBehaviour {
 		var status = gameObject.GetComponent<Status>();
 		// Ships of ID type 1 face the world object at spawn unless they belong to alliance 0 with
 		// isAliment set.
-		if (Status.getIDType(status.id) == 1) {
+		if (Status.getIDType(status.id) == Status.ID_TYPE_CAPITAL) {
 			if (!(status.alliance == 0 && status.isAliment)) {
 				transform.LookAt(SceneSystem.WORLD.transform);
 			}
 		}
 		// ID type 1 ships never turn on their own, so they only get the hover tilt branch.
-		if (Status.getIDType(status.id) == 1) {
+		if (Status.getIDType(status.id) == Status.ID_TYPE_CAPITAL) {
 			this.shouldRotate = false;
 		}
 		shipBehaviour = gameObject.GetComponent<AIShipBehaviour>();
@@ -74,7 +74,7 @@ public class ShipTiltTurnable : MonoBehaviour {
     /// fall back to the waypoint.
     /// </summary>
     void confirmTarget() {
-		if (shipBehaviour.idType == 1) {
+		if (shipBehaviour.idType == Status.ID_TYPE_CAPITAL) {
 			if (shipBehaviour.autoTargeting && shipBehaviour.target != null) {
 				target = shipBehaviour.target.transform.localPosition;
 			}

@@ -161,7 +161,7 @@ public class SkillCharge : MonoBehaviour
 
 	virtual public bool useInterfaced()
 	{
-		if (targetObject != null && Status.getIDType(targetObject.GetComponent<Status>().id) == 5) {
+		if (targetObject != null && Status.getIDType(targetObject.GetComponent<Status>().id) == Status.ID_TYPE_MINE) {
 			return false;
 		}
 

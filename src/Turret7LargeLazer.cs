@@ -321,7 +321,7 @@ public class Turret7LongRangeLazer : MonoBehaviour {
 
 			// ID type 1 marks a headquarters: it must be an enemy one that is not hidden; the last
 			// match found wins.
-			if (Status.getIDType((int)objects[i].id) == 1 && objects[i].alliance != this.gameObject.GetComponent<Status>().alliance && objects[i].isHidden == false) {
+			if (Status.getIDType((int)objects[i].id) == Status.ID_TYPE_CAPITAL && objects[i].alliance != this.gameObject.GetComponent<Status>().alliance && objects[i].isHidden == false) {
 				this.capital = objects[i].gameObject;
 				this.didFindCapital = true;
 			}

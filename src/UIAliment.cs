@@ -185,7 +185,7 @@ public class UIAliment : MonoBehaviour
                 {
                     // Only layout entries of type 1 set the icon and level; if several match, the
                     // last one wins.
-                    if(Status.getIDType(content["layout"][j]["id"].AsInt) == 1)
+                    if(Status.getIDType(content["layout"][j]["id"].AsInt) == Status.ID_TYPE_CAPITAL)
                     {
                         column.FindChild<UISprite>("Sprite (icon)").spriteName = UISystem.iconFromStatusID(content["layout"][j]["id"].AsInt);
                         column.FindChild<UILabel>("Sprite (icon)/Label (level)").text = "LV." + content["layout"][j]["level"].ToString();

@@ -487,7 +487,7 @@ public class UIDropShipSystem : MonoBehaviour
                     for(int i = 0; i < layout.Count; i++)
                     {
                         int id = layout[i]["id"].AsInt;
-                        if(Status.getIDType(id) == 1)
+                        if(Status.getIDType(id) == Status.ID_TYPE_CAPITAL)
                         {
                             alimentID = id;
                             break;
@@ -674,7 +674,7 @@ public class UIDropShipSystem : MonoBehaviour
         foreach(Status status in list)
         {
             if(status.GetComponent<HealthSystem>() == null) continue;
-            if(status == null || Status.getIDType(status.id) != 1) continue;
+            if(status == null || Status.getIDType(status.id) != Status.ID_TYPE_CAPITAL) continue;
             if(status.alliance == 0)
             {
                 capital = status.gameObject;

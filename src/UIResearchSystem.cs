@@ -193,7 +193,7 @@ public class UIResearchSystem : MonoBehaviour{
 
 			// idType 4 is handled as a skill and gets the skill popups; every other type goes to
 			// the unit panels.
-			if(status.idType == 4){
+			if(status.idType == Status.ID_TYPE_SKILL){
 				UISkillInfo.Open(status);
 			}else{
 				UISystem.instance.panelUnitInfo.GetComponent<UIUnitInfo>().displayTouchedUnit(status.gameObject);
@@ -209,7 +209,7 @@ public class UIResearchSystem : MonoBehaviour{
 			// 해당 버튼 정보로 객체 찾기
 			Status target_Status = researchFacility.getStatusObjectFromID(clicked_button.id);
 				
-			if(target_Status.idType == 4){
+			if(target_Status.idType == Status.ID_TYPE_SKILL){
 
 				UISkillUpgrade.Open(target_Status);
 			}else{
@@ -285,7 +285,7 @@ public class UIResearchSystem : MonoBehaviour{
 		
 		// Type 4 entries are cast to ResearchSkillData to get the paired ship; ids other than 100
 		// to 102 give an empty sprite name.
-		if(Status.getIDType(data.id) == 4){
+		if(Status.getIDType(data.id) == Status.ID_TYPE_SKILL){
 			UISprite iconSprite = shipIconTransform.GetComponent<UISprite>();
 
 			ResearchSkillData skillData = data as ResearchSkillData;

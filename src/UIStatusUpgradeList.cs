@@ -104,7 +104,7 @@ public class UIStatusUpgradeList : UIStatusInfoList {
 		case StatusViewType.Exp :
 			// For ID types 8 and 3 the research exp is shown, otherwise the build exp; this is the
 			// next level's full value, not a difference.
-			if(Status.getIDType(id) == 8 || Status.getIDType(id) == 3 )
+			if(Status.getIDType(id) == Status.ID_TYPE_MINE_DATA || Status.getIDType(id) == Status.ID_TYPE_DRONE )
 			{
 				result = nextLevel.researchExp.ToString ();
 			}

@@ -444,7 +444,7 @@ public class UISubMenuSystem : MonoBehaviour
 		foreach(Status status in Status.getAllStatusObject()){
 			// A ship bay offers upgrade only once any type-1 object is unlocked; otherwise only
 			// info is shown.
-			if(status.locked == 0 && status.idType == 1) {
+			if(status.locked == 0 && status.idType == Status.ID_TYPE_CAPITAL) {
 				cruiserExists = true;
 			}
 		}

@@ -233,7 +233,7 @@ public class Weapon : MonoBehaviour
                 {
                     // Units of type 6 turn their body toward the target and fire only once it is
                     // in front of the body's facing and close to its line of fire.
-                    if (Status.getIDType(this.id) == 6)
+                    if (Status.getIDType(this.id) == Status.ID_TYPE_TURRET)
                     {
                         Vector3 start = this.transform.position;
                         Vector3 aim = target.transform.position - start;
@@ -444,17 +444,17 @@ public class Weapon : MonoBehaviour
         {
             ElementBoard eb = BattleSystem.instance.getElementBoard(status.alliance, status.isAliment);
             //ドローン
-            if (status.idType == 3)
+            if (status.idType == Status.ID_TYPE_DRONE)
             {
                 powerBonus = eb.getElementPower(ElementType.DroneAttackUp);
             }
             //キャリア
-            else if (status.idType == 1)
+            else if (status.idType == Status.ID_TYPE_CAPITAL)
             {
                 powerBonus = eb.getElementPower(ElementType.CapitalShipAttackUp);
             }
             //タレット,矢倉
-            else if (status.idType == 6)
+            else if (status.idType == Status.ID_TYPE_TURRET)
             {
                 powerBonus = eb.getElementPower(ElementType.TrurretAttackUp);
             }

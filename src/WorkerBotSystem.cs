@@ -40,7 +40,7 @@ public class WorkerBotSystem : MonoBehaviour
 		for(int i = 0; i < structureArray.Length; i++)
 		{
 			// Structures with idType 1 are left out of the build list.
-			if(structureArray[i].GetComponent<Status>().idType == 1)
+			if(structureArray[i].GetComponent<Status>().idType == Status.ID_TYPE_CAPITAL)
 			continue;
 			
 			structures.Add(structureArray[i]);
