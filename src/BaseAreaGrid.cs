@@ -58,7 +58,7 @@ public class BaseAreaGrid : MonoBehaviour
 	
 	private Transform cachedTransform;
 	
-	private bool hoge = false;
+	private bool shieldAnimationPlayed = false;
 
 	void Awake()
 	{
@@ -88,15 +88,15 @@ public class BaseAreaGrid : MonoBehaviour
 		float currentScaleSum = cachedTransform.lossyScale.sqrMagnitude;
 		// Fires playShieldAnimation once each time the scale turns non-zero, and re-arms when the
 		// scale goes back to zero.
-		if (!hoge) {
+		if (!shieldAnimationPlayed) {
 			if (currentScaleSum != 0.0f) {
 				playShieldAnimation();
-				hoge = true;
+				shieldAnimationPlayed = true;
 			}
 		}
 		else {
 			if (currentScaleSum == 0.0f) {
-				hoge = false;
+				shieldAnimationPlayed = false;
 			}
 		}
 	}

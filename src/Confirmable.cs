@@ -72,7 +72,7 @@ public class Confirmable : MonoBehaviour {
 	/// Values may arrive after Awake has built the panel, so the labels are rewritten here when the
 	/// panel already exists.
 	/// </summary>
-	public void tmtm(GameObject target, string method, string title, string message) {
+	public void setConfirmation(GameObject target, string method, string title, string message) {
 		this.target = target;
 		this.method = method;
 		this.title = title;
@@ -84,7 +84,7 @@ public class Confirmable : MonoBehaviour {
 	}
 
 	public void refresh() {
-		this.tmtm(target, method, title, message);
+		this.setConfirmation(target, method, title, message);
 	}
 
 	/// <summary>

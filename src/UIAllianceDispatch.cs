@@ -196,7 +196,7 @@ public class UIAllianceDispatch : MonoBehaviour
             return;
         }
         Confirmable confirmable = this.gameObject.AddComponent<Confirmable>();
-        confirmable.tmtm(gameObject, "finalizeDispatch", Localizable.parse("MSG_TITLE_DISPATCH_CONFIRMATION"), Localizable.parse("MSG_DISPATCH_CONFIRMATION"));
+        confirmable.setConfirmation(gameObject, "finalizeDispatch", Localizable.parse("MSG_TITLE_DISPATCH_CONFIRMATION"), Localizable.parse("MSG_DISPATCH_CONFIRMATION"));
         confirmable.updateDisplay("Common_Button_01", string.Empty + cost, string.Empty);
     }
 
