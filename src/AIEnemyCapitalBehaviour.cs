@@ -47,7 +47,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
             // Multiplication wraps modulo 2^32 because uint arithmetic is unchecked by default.
             randomSeed = ((randomSeed * 1103515245) + 12345); // アルゴリズムを書き換えると再探索再構成を行う必要有り
 
-            return min + (max - min) * ((float)r / (float)RANDOM_MAX_VALUE);
+            return min + (max - min) * (r / (float)RANDOM_MAX_VALUE);
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ public class AIEnemyCapitalBehaviour : MonoBehaviour {
         /// max-1]. Range(0, 3) therefore returns 0, 1 or 2.
         /// </summary>
         public int Range(int min, int max) {
-            return Mathf.Clamp(Mathf.FloorToInt(Range((float)(min), (float)(max))), min, max - 1);
+            return Mathf.Clamp(Mathf.FloorToInt(Range(min, (float)(max))), min, max - 1);
         }
     }
 

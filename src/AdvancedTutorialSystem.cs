@@ -1136,7 +1136,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 							bounceArrow.transform.parent = GameObject.Find("Panel (uiElements)").transform;
 							// Mode 0 with the ship object makes the hand follow that world object
 							// on screen in the UI panel.
-							bounceArrow.AddComponent<CameraTranslatable>().setModeAndTarget((byte)0, obj);
+							bounceArrow.AddComponent<CameraTranslatable>().setModeAndTarget(0, obj);
 							bounceArrow.transform.FindChild("Sprite (hand)").transform.localPosition += new Vector3(-110, -440, 0);
 							bounceArrow.transform.localScale = Vector3.one;
 							bounceArrow.name = "Panel (bouncingArrow)";
@@ -1798,7 +1798,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 			case 9:
 				bounceArrow.transform.parent = GameObject.Find("Panel (uiElements)").transform;
 				CameraTranslatable ct = bounceArrow.AddComponent<CameraTranslatable>();
-				ct.setModeAndTarget((byte)0, parentObject);
+				ct.setModeAndTarget(0, parentObject);
 				bounceArrow.transform.FindChild("Sprite (backArrow)").transform.localPosition += location;
 				break;
 		}

@@ -44,12 +44,12 @@ public class AttackRangeMesh: MonoBehaviour
 				// Outer band is 2 units wide, inside outRadius; with 5 and 2.5 the bands span 3 to
 				// 5 and 2.5 to 4.5 and overlap.
 				var r0_in	= outRadius - 2;
-				var t0		= RADIAN_MAX * ((float)i / (float)step);
+				var t0		= RADIAN_MAX * (i / (float)step);
 				var sin0	= Mathf.Sin(t0);
 				var cos0	= Mathf.Cos(t0);
 				var r1		= outRadius;
 				var r1_in	= outRadius - 2;
-				var t1		= RADIAN_MAX * ((float)(i + 1) / (float)step);
+				var t1		= RADIAN_MAX * ((i + 1) / (float)step);
 				var sin1	= Mathf.Sin(t1);
 				var cos1	= Mathf.Cos(t1);
 
@@ -84,12 +84,12 @@ public class AttackRangeMesh: MonoBehaviour
 
 				var r0		= inRadius + 2f;
 				var r0_in	= inRadius;
-				var t0		= RADIAN_MAX * ((float)i / (float)step);
+				var t0		= RADIAN_MAX * (i / (float)step);
 				var sin0	= Mathf.Sin(t0);
 				var cos0	= Mathf.Cos(t0);
 				var r1		= inRadius + 2f;
 				var r1_in	= inRadius;
-				var t1		= RADIAN_MAX * ((float)(i + 1) / (float)step);
+				var t1		= RADIAN_MAX * ((i + 1) / (float)step);
 				var sin1	= Mathf.Sin(t1);
 				var cos1	= Mathf.Cos(t1);
 

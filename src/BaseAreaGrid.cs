@@ -73,7 +73,7 @@ public class BaseAreaGrid : MonoBehaviour
 		// to max inclusive.
 		uint ret = (randomSeed >> 16)& RAND_MAX;
 		randomSeed = (randomSeed * 1103515245u) + 12345u;
-		return min + ((max - min) * ((float)ret / (float)RAND_MAX));
+		return min + ((max - min) * (ret / (float)RAND_MAX));
 	}
 	
 	public void playShieldAnimation()
@@ -121,7 +121,7 @@ public class BaseAreaGrid : MonoBehaviour
 		colors.Capacity = vertices.Capacity;
 		triangles.Capacity = (6 * girdSize) + (6 * girdSize) + (6 * (ringQuadCount - 1));
 
-		float r = (float)girdSize / 2.0f;
+		float r = girdSize / 2.0f;
 		// Seeding from the frame number gives a different marker and noise pattern on each
 		// rebuild.
 		randomSeed = (uint)Time.frameCount;		
@@ -230,7 +230,7 @@ public class BaseAreaGrid : MonoBehaviour
 			
 			// Divides by ringQuadCount - 1 so the last step lands on 2π and closes the ring over
 			// the first point.
-			float rad = RADIAN_MAX * ((float)i / (float)(ringQuadCount - 1));
+			float rad = RADIAN_MAX * (i / (float)(ringQuadCount - 1));
 			float rx = Mathf.Sin(rad);
 			float rz = Mathf.Cos(rad);
 			

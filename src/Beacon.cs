@@ -118,7 +118,7 @@ public class Beacon : MonoBehaviour
 			
 			// Drop point lies a quarter of the base area size from the origin, in the beacon's
 			// direction when any status with id 50 exists, otherwise straight back.
-			touchPoint = dir * (float)SceneSystem.DATA.getBaseAreaSize(1) / 4f;
+			touchPoint = dir * SceneSystem.DATA.getBaseAreaSize(1) / 4f;
 			setCavalryAlert(touchPoint);
 			
 			if (ReplaySystem.isRecordingEvents())

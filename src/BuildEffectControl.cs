@@ -83,8 +83,8 @@ public class BuildEffectControl : MonoBehaviour
 			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
 			gameObject.transform.parent = base.transform;
 			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localRotation = Quaternion.AngleAxis((float)(i * 90), Vector3.up);
-			gameObject.transform.localScale = new Vector3((float)this.sizeX, (float)this.sizeY, (float)this.sizeZ);
+			gameObject.transform.localRotation = Quaternion.AngleAxis(i * 90, Vector3.up);
+			gameObject.transform.localScale = new Vector3(this.sizeX, this.sizeY, this.sizeZ);
 			UnityEngine.Object.Destroy(gameObject, 2f);
 		}
 		GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/effects/Home/Eff_Home_Build complete"));
@@ -127,16 +127,16 @@ public class BuildEffectControl : MonoBehaviour
 		else
 		{
 			num5 = 0f;
-			num6 = Mathf.SmoothStep(this.drone_y, (float)this.sizeY, Mathf.InverseLerp(0.5f, 0.9f, this.time));
+			num6 = Mathf.SmoothStep(this.drone_y, this.sizeY, Mathf.InverseLerp(0.5f, 0.9f, this.time));
 			num7 = 0f;
 		}
 		// Panels sit 0.4 from the centre while closed and spread to the half size between 1.0 and
 		// 1.2 s.
-		num = Mathf.SmoothStep(0.4f, (float)this.sizeX / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num = Mathf.SmoothStep(0.4f, this.sizeX / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
 		// Once num6 reaches sizeY this offset ends at 0. With sizeY 2, the top panels end at y 2
 		// and the bottom panels at y 0.
-		num2 = Mathf.SmoothStep(0.4f, (float)this.sizeY - num6, Mathf.InverseLerp(1f, 1.2f, this.time));
-		num3 = Mathf.SmoothStep(0.4f, (float)this.sizeZ / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num2 = Mathf.SmoothStep(0.4f, this.sizeY - num6, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num3 = Mathf.SmoothStep(0.4f, this.sizeZ / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
 		this.topBox[0].transform.localPosition = new Vector3(num5 - num, num6 + num2, num7 - num3);
 		this.topBox[1].transform.localPosition = new Vector3(num5 - num, num6 + num2, num7 + num3);
 		this.topBox[2].transform.localPosition = new Vector3(num5 + num, num6 + num2, num7 + num3);
@@ -147,9 +147,9 @@ public class BuildEffectControl : MonoBehaviour
 		this.topBox[1].transform.localRotation = Quaternion.Euler(num4, 90f, -num4);
 		this.topBox[2].transform.localRotation = Quaternion.Euler(num4, 180f, -num4);
 		this.topBox[3].transform.localRotation = Quaternion.Euler(num4, 270f, -num4);
-		num = Mathf.SmoothStep(0.4f, (float)this.sizeX / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num = Mathf.SmoothStep(0.4f, this.sizeX / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
 		num2 = Mathf.SmoothStep(-0.4f, 0f - num6, Mathf.InverseLerp(1f, 1.2f, this.time));
-		num3 = Mathf.SmoothStep(0.4f, (float)this.sizeZ / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num3 = Mathf.SmoothStep(0.4f, this.sizeZ / 2f, Mathf.InverseLerp(1f, 1.2f, this.time));
 		this.bottomBox[0].transform.localPosition = new Vector3(num5 - num, num6 + num2, num7 - num3);
 		this.bottomBox[1].transform.localPosition = new Vector3(num5 - num, num6 + num2, num7 + num3);
 		this.bottomBox[2].transform.localPosition = new Vector3(num5 + num, num6 + num2, num7 + num3);
@@ -162,9 +162,9 @@ public class BuildEffectControl : MonoBehaviour
 		num2 = Mathf.SmoothStep(-0.4f, 0.04f - num6, Mathf.InverseLerp(1f, 1.2f, this.time));
 		this.lightBox.transform.localPosition = new Vector3(num5, num6 + num2, num7);
 		// Ends 0.08 inside the panel extent, e.g. 1.92 for size 2.
-		num = Mathf.SmoothStep(0.72f, (float)this.sizeX - 0.08f, Mathf.InverseLerp(1f, 1.2f, this.time));
-		num2 = Mathf.SmoothStep(0.72f, (float)this.sizeY - 0.08f, Mathf.InverseLerp(1f, 1.2f, this.time));
-		num3 = Mathf.SmoothStep(0.72f, (float)this.sizeZ - 0.08f, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num = Mathf.SmoothStep(0.72f, this.sizeX - 0.08f, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num2 = Mathf.SmoothStep(0.72f, this.sizeY - 0.08f, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num3 = Mathf.SmoothStep(0.72f, this.sizeZ - 0.08f, Mathf.InverseLerp(1f, 1.2f, this.time));
 		// After complete, the height collapses to 0 over 0.5 s and alpha fades to 0 over 1 s.
 		if (this.isComplete)
 		{
@@ -173,11 +173,11 @@ public class BuildEffectControl : MonoBehaviour
 			this.lightBox.GetComponent<MeshEditable>().color.a = this.completeBoxAlpha * num8;
 		}
 		this.lightBox.GetComponent<MeshEditable>().scale = new Vector3(num, num2, num3);
-		num = Mathf.SmoothStep(0f, (float)(2 * this.sizeX), Mathf.InverseLerp(1f, 1.2f, this.time));
-		num2 = Mathf.SmoothStep(0f, (float)(2 * this.sizeY), Mathf.InverseLerp(1f, 1.2f, this.time));
-		num3 = Mathf.SmoothStep(0f, (float)(2 * this.sizeZ), Mathf.InverseLerp(1f, 1.2f, this.time));
+		num = Mathf.SmoothStep(0f, 2 * this.sizeX, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num2 = Mathf.SmoothStep(0f, 2 * this.sizeY, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num3 = Mathf.SmoothStep(0f, 2 * this.sizeZ, Mathf.InverseLerp(1f, 1.2f, this.time));
 		this.lightRing.GetComponent<MeshEditable>().scale = new Vector3(num, num2, num3);
-		num2 = Mathf.SmoothStep(0f, (float)this.sizeY, Mathf.InverseLerp(1f, 1.2f, this.time));
+		num2 = Mathf.SmoothStep(0f, this.sizeY, Mathf.InverseLerp(1f, 1.2f, this.time));
 		this.lightRing.GetComponent<TransformAnimationable>().positionY.animationScale = num2;
 		// Particles emit only once the box starts opening.
 		if (this.time < 1f)
@@ -190,16 +190,16 @@ public class BuildEffectControl : MonoBehaviour
 			this.lightPoints.GetComponent<ParticleSystem>().enableEmission = true;
 			this.lightHexs.GetComponent<ParticleSystem>().enableEmission = true;
 		}
-		this.lightPoints.GetComponent<ParticleSystem>().transform.localScale = new Vector3((float)this.sizeX + 0.5f, (float)this.sizeY + 0.5f, (float)this.sizeZ + 0.5f);
+		this.lightPoints.GetComponent<ParticleSystem>().transform.localScale = new Vector3(this.sizeX + 0.5f, this.sizeY + 0.5f, this.sizeZ + 0.5f);
 		// Size 1 gives a scale of 0 on that axis.
-		this.lightHexs.GetComponent<ParticleSystem>().transform.localScale = new Vector3((float)this.sizeX - 1f, (float)this.sizeY - 1f, (float)this.sizeZ - 1f);
+		this.lightHexs.GetComponent<ParticleSystem>().transform.localScale = new Vector3(this.sizeX - 1f, this.sizeY - 1f, this.sizeZ - 1f);
 	}
 
 	private void Start()
 	{
 		// Set before the first pose so the drone starts 4 above the box height. This overwrites
 		// any value set in the inspector.
-		this.drone_y = (float)this.sizeY + 4f;
+		this.drone_y = this.sizeY + 4f;
 		this._update();
 	}
 

@@ -106,7 +106,7 @@ public class DroneMovable : MonoBehaviour {
       return;
     }
 
-    var args = ((string)status.debug.value).Split(',');
+    var args = status.debug.value.Split(',');
     MIN_DISTANCE = float.Parse(args[0]);
     MAX_DISTANCE = float.Parse(args[1]);
     MIN_ANGLE = float.Parse(args[2]);

@@ -45,7 +45,7 @@ public class HealthRecoveryEffect : MonoBehaviour
 					destroyedStructure.transform.parent = SceneSystem.WORLD.transform;
 					destroyedStructure.transform.position = gameObject.transform.position;
 					destroyedStructure.transform.localScale = Vector3.one;
-					destroyedStructure.transform.localEulerAngles = new Vector3 (0, (float)Random.Range(0,360), 0);
+					destroyedStructure.transform.localEulerAngles = new Vector3 (0, Random.Range(0,360), 0);
 					destroyedStructure.name = "GameObject (destroyedStructure)";
 				}
 				break;

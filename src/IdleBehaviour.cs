@@ -95,8 +95,8 @@ public class IdleBehaviour : MonoBehaviour {
 					rotationY -= 360.0f;
 				}
 				Tween t = turretBody.AddComponent<Tween>();
-				t.tween((float)Random.Range(50, 100),
-				        rotationY, (float)Random.Range(-60, 60),
+				t.tween(Random.Range(50, 100),
+				        rotationY, Random.Range(-60, 60),
 				        Easing.Type.LINEAR);
 			}
 		}

@@ -272,9 +272,9 @@ public class MeshEditable : MonoBehaviour
 		{
 			// Pivot and offset are in texture pixels. A pivot x of 128 on a 256-wide texture is
 			// 0.5. Y is negated because pixel rows run opposite to v.
-			zero.x = this.uvScalePivot.x / (float)mainTexture.width;
+			zero.x = this.uvScalePivot.x / mainTexture.width;
 			zero.y = this.uvScalePivot.y / (float)(-(float)mainTexture.height);
-			zero2.x = zero.x + this.uvOffset.x / (float)mainTexture.width;
+			zero2.x = zero.x + this.uvOffset.x / mainTexture.width;
 			zero2.y = zero.y + this.uvOffset.y / (float)(-(float)mainTexture.height);
 		}
 		// UVs are scaled about the pivot, then shifted by the offset. Without a main texture, the

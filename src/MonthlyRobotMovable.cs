@@ -31,7 +31,7 @@ public class MonthlyRobotMovable : MonoBehaviour {
 				// degrees about the vertical axis, so appear, disappear and appearImmediate must
 				// use the same angle to meet at one spot.
 				Quaternion rot = Quaternion.AngleAxis(-22.5f, Vector3.up);
-				Vector3 waypoint = new Vector3( 0.0f, 0.5f, (float)-(SceneSystem.DATA.getBaseAreaSize(0)/2+3) );
+				Vector3 waypoint = new Vector3( 0.0f, 0.5f, -(SceneSystem.DATA.getBaseAreaSize(0)/2+3) );
 
 				pathPoints.Clear();
 				pathDistance = 0.0f;
@@ -101,7 +101,7 @@ public class MonthlyRobotMovable : MonoBehaviour {
 
 		case 10:{
 				Quaternion rot = Quaternion.AngleAxis(-22.5f, Vector3.up);
-				Vector3 waypoint = new Vector3( 0.0f, 0.5f, (float)-(SceneSystem.DATA.getBaseAreaSize(0)/2+3) );
+				Vector3 waypoint = new Vector3( 0.0f, 0.5f, -(SceneSystem.DATA.getBaseAreaSize(0)/2+3) );
 
 				pathPoints.Clear();
 				pathDistance = 0.0f;
@@ -188,7 +188,7 @@ public class MonthlyRobotMovable : MonoBehaviour {
 
 	public void appearImmediate(){
 		Quaternion rot = Quaternion.AngleAxis(-22.5f, Vector3.up);
-		Vector3 waypoint = new Vector3( 0.0f, 0.5f, (float)-(SceneSystem.DATA.getBaseAreaSize(0)/2+3) );
+		Vector3 waypoint = new Vector3( 0.0f, 0.5f, -(SceneSystem.DATA.getBaseAreaSize(0)/2+3) );
 		transform.position = rot * waypoint;
 		transform.rotation = Quaternion.LookRotation( transform.position, Vector3.up);
 	}

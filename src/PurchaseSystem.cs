@@ -107,7 +107,7 @@ public class PurchaseSystem : MonoBehaviour
 			{
 				// The cast-and-subtract compare is fine while display orders stay small; very
 				// large values could overflow int.
-				return (int)x.dispOrder - (int)y.dispOrder;
+				return x.dispOrder - y.dispOrder;
 			});
 
 			return result;
@@ -128,7 +128,7 @@ public class PurchaseSystem : MonoBehaviour
 		aggregateBonus(result);
 		result.Sort((x, y) =>
 		{
-			return (int)x.dispOrder - (int)y.dispOrder;
+			return x.dispOrder - y.dispOrder;
 		});
 		return result;
 	}

@@ -44,7 +44,7 @@ public class SaucerDroneSystem : MonoBehaviour {
         int count = this.saucerDroneList.Count;
         // Spaces the drones evenly around the circle. With 4 drones, drone 0 sits a quarter turn
         // less than 2π ahead, at 3π/2.
-        float num = angle + (float)(count - 1 - i) / (float)count * 6.28318548f;
+        float num = angle + (count - 1 - i) / (float)count * 6.28318548f;
         float p = base.transform.position.x + this.radius * Mathf.Cos(num);
         float y = gameObject.transform.position.y;
         float p2 = base.transform.position.z + this.radius * Mathf.Sin(num);

@@ -384,16 +384,16 @@ public class SceneSystem : MonoBehaviour {
     
     private static float getScreenInci()
     {
-        float widthInci = (float)Screen.width / (float)Screen.dpi;
-        float heightInci = (float)Screen.height / (float)Screen.dpi;
+        float widthInci = Screen.width / (float)Screen.dpi;
+        float heightInci = Screen.height / (float)Screen.dpi;
         float diagonalInci = Mathf.Sqrt(widthInci * widthInci + heightInci * heightInci);
         return diagonalInci;
     }
     
     public static float getScreenVerticalInci()
     {
-        float widthInci = (float)Screen.width / (float)Screen.dpi;
-        float heightInci = (float)Screen.height / (float)Screen.dpi;
+        float widthInci = Screen.width / (float)Screen.dpi;
+        float heightInci = Screen.height / (float)Screen.dpi;
         float verticalInci = Mathf.Min(widthInci, heightInci);
         return verticalInci;
     }
@@ -418,7 +418,7 @@ public class SceneSystem : MonoBehaviour {
             PinchView.MIN_ZOOM = Mathf.Lerp(21.0f, 30.0f, Mathf.InverseLerp(26.0f, 66.0f, 100.0f));
         }else{
             int globalSize = DATA.getBaseAreaSize(type);
-            PinchView.MIN_ZOOM = Mathf.Lerp(21.0f, 30.0f, Mathf.InverseLerp(26.0f, 66.0f, (float)globalSize));
+            PinchView.MIN_ZOOM = Mathf.Lerp(21.0f, 30.0f, Mathf.InverseLerp(26.0f, 66.0f, globalSize));
         }
         
         float minPerspectiveZoomSpeedPerValue = 3.0f;

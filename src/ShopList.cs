@@ -385,7 +385,7 @@ public class ShopList : MonoBehaviour {
 		TweenAnchorOffset toBottom = TweenAnchorOffset.Begin (this.gameObject, 0.1f, new Vector2 (0.0f, 0.0f));
 		EventDelegate.Add(toBottom.onFinished, () => {
 			this.gameObject.SetActive(false);
-			if (UISystem.getUIPhase () != (int)UIPhase.IN_ANIMATION)
+			if (UISystem.getUIPhase () != UIPhase.IN_ANIMATION)
 				UISystem.PHASE = 0;
 		});
 
@@ -545,7 +545,7 @@ public class ShopList : MonoBehaviour {
 			newTurret.transform.localScale = Vector3.one;
 			newTurret.name = "GameObject (" + 8 + ")[" + 0 + "]";
 
-			Status currentStatus = (Status)newTurret.AddComponent<Status> ();
+			Status currentStatus = newTurret.AddComponent<Status> ();
 			currentStatus._id = "turret2_1";
 			currentStatus.level = 1;
 			currentStatus.alliance = 0;

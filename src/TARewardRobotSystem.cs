@@ -255,7 +255,7 @@ public class TARewardRobotSystem : MonoBehaviour
 	public void onTouchRobot()
 	{
 		// UI演出中はクリック不可にしておく
-		if (UISystem.getUIPhase() == (int)UIPhase.IN_ANIMATION) {
+		if (UISystem.getUIPhase() == UIPhase.IN_ANIMATION) {
 			return;
 		}
 

@@ -31,7 +31,7 @@ public class Timable : MonoBehaviour {
 		}
 		string end = built;
 		if (string.IsNullOrEmpty(end)) {
-			end = status != null ? (string)status.built : null;
+			end = status != null ? status.built : null;
 		}
 		if (string.IsNullOrEmpty(end)) {
 			return;

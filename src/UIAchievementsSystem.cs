@@ -216,7 +216,7 @@ public class UIAchievementsSystem : MonoBehaviour
             }
                 
             cloneObject.transform.FindChild("GameObject (progressBar)/Foreground").GetComponent<UISprite>().fillAmount
-                = (float)progressData / achievementsSystem.achievementsData[statIndex][completedAchievement]["requirement"].AsFloat;
+                = progressData / achievementsSystem.achievementsData[statIndex][completedAchievement]["requirement"].AsFloat;
             cloneObject.transform.FindChild("GameObject (progressBar)/Label (amount)").GetComponent<UILabel>().text
                 = progressData + "/" + achievementsSystem.achievementsData[statIndex][completedAchievement]["requirement"].ToString();
         }

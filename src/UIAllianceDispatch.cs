@@ -52,7 +52,7 @@ public class UIAllianceDispatch : MonoBehaviour
     /// Rewards shown on the completed view are fixed here, not read from the server: 1000 of
     /// resource 2 and 3 diamonds.
     /// </summary>
-    private int[] rewardTypes = new int[2]{ (int)REWARD_TYPE_RESOURCE_2, (int)REWARD_TYPE_DIAMOND };
+    private int[] rewardTypes = new int[2]{ REWARD_TYPE_RESOURCE_2, REWARD_TYPE_DIAMOND };
     private int[] rewardValues = new int[2]{ 1000, 3 };
 
     private int dispatchIndex = -1;

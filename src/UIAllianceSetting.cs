@@ -27,7 +27,7 @@ public class UIAllianceSetting : MonoBehaviour
 		// A text element count lower than the UTF-16 length means the input holds surrogate pairs
 		// or combining sequences, and such input is wiped rather than trimmed.
 		var stringInfo = new StringInfo(this.nameLabel.value);
-		if (stringInfo.LengthInTextElements < (int)this.nameLabel.value.Length)
+		if (stringInfo.LengthInTextElements < this.nameLabel.value.Length)
 		{
 			this.nameLabel.value = string.Empty;
 		}
@@ -53,7 +53,7 @@ public class UIAllianceSetting : MonoBehaviour
 		// The same surrogate check as for the name, but line breaks are kept because descriptions
 		// may span lines.
 		var stringInfo = new StringInfo(this.descriptionLabel.value);
-		if (stringInfo.LengthInTextElements < (int)this.descriptionLabel.value.Length)
+		if (stringInfo.LengthInTextElements < this.descriptionLabel.value.Length)
 		{
 			this.descriptionLabel.value = string.Empty;
 		}
@@ -71,7 +71,7 @@ public class UIAllianceSetting : MonoBehaviour
 		this.joinMethodBox.itemList.Add(UIAllianceSystem.getJoinTypeString(0));
 		this.joinMethodBox.itemList.Add(UIAllianceSystem.getJoinTypeString(1));
 		this.joinMethodBox.itemList.Add(UIAllianceSystem.getJoinTypeString(2));
-		for (int i = 0; i < (int)SceneSystem.DATA.dataList[6]["alliance"]["allianceTrophies"].Count; i = i + 1)
+		for (int i = 0; i < SceneSystem.DATA.dataList[6]["alliance"]["allianceTrophies"].Count; i = i + 1)
 		{
 			this.requiredScoreBox.itemList.Add(SceneSystem.DATA.dataList[6]["alliance"]["allianceTrophies"][i].ToString());
 		}
@@ -136,7 +136,7 @@ public class UIAllianceSetting : MonoBehaviour
 		// kept when there is no match.
 		if (node["requiredTrophies"] != null)
 		{
-			for (int i = 0; i < (int)this.requiredScoreBox.itemList.Count; i = i + 1)
+			for (int i = 0; i < this.requiredScoreBox.itemList.Count; i = i + 1)
 			{
 				if (this.requiredScoreBox.itemList[i] == node["requiredTrophies"].ToString())
 				{

@@ -904,7 +904,7 @@ public class UIAllianceSystem : MonoBehaviour
             
             GameObject view = allianceUI.transform.FindChild("Button (view)").gameObject;
 			// The "VIEW" prefix routes the click to the default branch of buttonClickHandler.
-			view.name = "VIEW" + (string)searchData["results"][i]["_id"].ToString();
+			view.name = "VIEW" + searchData["results"][i]["_id"].ToString();
 
 		}
 

@@ -593,7 +593,7 @@ public class UIDropShipSystem : MonoBehaviour
         if (SceneSystem.SCENE == 5
            || SceneSystem.SCENE == 9)
         {
-            EnemyResourceUI panelEnemyResourceUI = (EnemyResourceUI)UISystem.instance.panelEnemyResourceUI.GetComponent<EnemyResourceUI>();
+            EnemyResourceUI panelEnemyResourceUI = UISystem.instance.panelEnemyResourceUI.GetComponent<EnemyResourceUI>();
 
             if (panelEnemyResourceUI != null)
             {

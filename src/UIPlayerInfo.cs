@@ -189,7 +189,7 @@ public class UIPlayerInfo : MonoBehaviour
 		{
 			// Fill is progress within the current level. For example, before 100, current 150 and
 			// next 200 give 0.5; if next equals before, the result is not a finite number.
-			expGageSprite.fillAmount  = (float)( _currentExp - _beforeExp  ) / (float)( _nextExp - _beforeExp  );
+			expGageSprite.fillAmount  = ( _currentExp - _beforeExp  ) / (float)( _nextExp - _beforeExp  );
 		}
 	}
 	

@@ -160,7 +160,7 @@ public class UIQuartzMerchant : MonoBehaviour
     {
         // A negative span means the limit date is still ahead, so the remaining time is shown;
         // once it passes, the countdown is hidden.
-        TimeSpan span = (TimeSpan) (DateTime.UtcNow - this.limitDateDisp.ToUniversalTime());
+        TimeSpan span = DateTime.UtcNow - this.limitDateDisp.ToUniversalTime();
         if (span.TotalSeconds < 0.0)
         {
             this.limitLabel.text = TimeSystem.timeSpanToTime(span, true);

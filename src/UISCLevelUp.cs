@@ -180,7 +180,7 @@ public sealed class UISCLevelUp : MonoBehaviour
 			gameObject.transform.parent = this.newItemViewBase.transform.parent;
 			// Items are laid out five per row, 90 units apart across and 120 units down per row; j
 			// / 5 is integer division, so item 7 sits at column 2, row 1, offset (180, -120).
-			gameObject.transform.localPosition = this.newItemViewBase.transform.localPosition + new Vector3((float)(j - Mathf.FloorToInt((float)(j / 5)) * 5) * 90f, (float)(Mathf.FloorToInt((float)(j / 5)) * 120 * -1), 0f);
+			gameObject.transform.localPosition = this.newItemViewBase.transform.localPosition + new Vector3((j - Mathf.FloorToInt(j / 5) * 5) * 90f, (Mathf.FloorToInt(j / 5) * 120 * -1), 0f);
 			gameObject.transform.localScale = Vector3.one;
 			gameObject.name = string.Format("content{0:00}", j);
 			list2.Add(gameObject);
@@ -258,9 +258,9 @@ public sealed class UISCLevelUp : MonoBehaviour
 			gameObject2.transform.localPosition = new Vector3(localPosition.x + 10f, localPosition.y + 50f, localPosition.z);
 			gameObject2.transform.localRotation = Quaternion.AngleAxis(90f, Vector3.up);
 			TweenRotation tweenRotation = TweenRotation.Begin(gameObject2, 0.2f, Quaternion.AngleAxis(0f, Vector3.up));
-			tweenRotation.delay = 0.7f + (float)k * 0.05f;
+			tweenRotation.delay = 0.7f + k * 0.05f;
 			TweenPosition tweenPosition5 = TweenPosition.Begin(gameObject2, 0.2f, localPosition);
-			tweenPosition5.delay = 0.7f + (float)k * 0.05f;
+			tweenPosition5.delay = 0.7f + k * 0.05f;
 		}
 	}
 	/// <summary>

@@ -665,7 +665,7 @@ public class Weapon : MonoBehaviour
     {
         uint r = (randomSeed >> 16) & RANDOM_MAX_VALUE;
         randomSeed = randomSeed * 1103515245 + 12345;
-        float randomValue = (float)r / (float)RANDOM_MAX_VALUE;
+        float randomValue = r / (float)RANDOM_MAX_VALUE;
         return min + (max - min) * randomValue;
     }
 
@@ -1015,7 +1015,7 @@ public class Weapon : MonoBehaviour
         prefab.transform.localScale = Vector3.one;
         // Random.Range with int arguments excludes the upper bound, so the launch pitch is a whole
         // number of degrees from 0 to 19.
-        float angleRange = (float)UnityEngine.Random.Range(0, 20);
+        float angleRange = UnityEngine.Random.Range(0, 20);
         prefab.transform.rotation = t.rotation * Quaternion.AngleAxis(angleRange, Vector3.left);
 
         Drone9Bullet d9b = prefab.GetComponent<Drone9Bullet>();
@@ -1778,7 +1778,7 @@ public class Weapon : MonoBehaviour
         prefab.transform.SetParent(effectContiner.transform, false);
         prefab.transform.position = t.position;
         prefab.transform.localScale = Vector3.one;
-        float angleRange = (float)UnityEngine.Random.Range(0, 20);
+        float angleRange = UnityEngine.Random.Range(0, 20);
         prefab.transform.rotation = t.rotation * Quaternion.AngleAxis(angleRange, Vector3.left);
 
         Drone9Bullet d9b = prefab.GetComponent<Drone9Bullet>();
