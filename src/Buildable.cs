@@ -98,7 +98,7 @@ public class Buildable : MonoBehaviour {
         {
             // The && terms bind tighter than ||, so PHASE 3 alone passes this gate whatever the
             // galaxy, UI, popup or tutorial state is.
-            if( (galaxySystem == null || (!galaxySystem.viewGalaxy && !GalaxySystem.OPEN_ON_START)) && UISystem.getUIPhase() == 0 && SceneSystem.POPUP_COUNT == 0 && AdvancedTutorialSystem.instance == null && LayoutSystem.instance.isCreatedLayout || SceneSystem.PHASE == 3 )
+            if( (galaxySystem == null || (!galaxySystem.viewGalaxy && !GalaxySystem.OPEN_ON_START)) && UISystem.getUIPhase() == UISystem.PHASE_NONE && SceneSystem.POPUP_COUNT == 0 && AdvancedTutorialSystem.instance == null && LayoutSystem.instance.isCreatedLayout || SceneSystem.PHASE == SceneSystem.PHASE_TUTORIAL )
             {
                 if( status != null )
                 {

@@ -126,7 +126,7 @@ public class EnemyResourceUI : MonoBehaviour
 
 
             // Stats are saved only in phase 1.
-            if (SceneSystem.PHASE == 1)
+            if (SceneSystem.PHASE == SceneSystem.PHASE_SCOUT_ENEMY)
             {
                 //敵情報をここで保存しておく。（C#側に保存）
                 SceneSystem.DATA.saveScannedStarRewardStats(r1, r2, r3, t);

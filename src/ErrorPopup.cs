@@ -41,8 +41,8 @@ public class ErrorPopup : MonoBehaviour
             // isReloadable stays true and reloadTime keeps falling.
             if (this.reloadTime < 0f)
             {
-                UISystem.PHASE = 0;
-                SceneSystem.SCENE = 0;
+                UISystem.PHASE = UISystem.PHASE_NONE;
+                SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
             }
         }
     }
@@ -56,8 +56,8 @@ public class ErrorPopup : MonoBehaviour
         switch (go.name)
         {
             case "Button (reboot)":
-                UISystem.PHASE = 0;
-                SceneSystem.SCENE = 0;
+                UISystem.PHASE = UISystem.PHASE_NONE;
+                SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
                 break;
 
             case "Button (exit)":

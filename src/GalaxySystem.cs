@@ -168,7 +168,7 @@ public class GalaxySystem : MonoBehaviour
 				displayNPCOptions();
                 destroyScanReady();
 			}												
-			else if(Input.GetMouseButtonUp(0) && !Inputs.didMove && SceneSystem.PHASE != 3)
+			else if(Input.GetMouseButtonUp(0) && !Inputs.didMove && SceneSystem.PHASE != SceneSystem.PHASE_TUTORIAL)
 			{
                 checkTouched();
 			}
@@ -1159,7 +1159,7 @@ public class GalaxySystem : MonoBehaviour
 	public void scoutSelectedEnemy()
 	{
 		SceneTransition.wipeIn();
-		SceneSystem.PHASE = 1;
+		SceneSystem.PHASE = SceneSystem.PHASE_SCOUT_ENEMY;
 		requestEnemyData();
 	}
 	

@@ -33,7 +33,7 @@ public class GuideSystem : MonoBehaviour
 	void Update()
 	{
 		// Leaving scene 4 clears the close cooldown, so hints can show at once on return.
-		if (SceneSystem.SCENE != 4)
+		if (SceneSystem.SCENE != SceneSystem.SCENE_HOME)
 		{
 			explicitlyCloseFlag = false;
 			return;
@@ -67,7 +67,7 @@ public class GuideSystem : MonoBehaviour
 			}
 			return;
 		}
-		if (UISystem.getUIPhase () == 1) {
+		if (UISystem.getUIPhase () == UISystem.PHASE_WINDOW_OPEN) {
 			if (window != null) {
 				Destroy(window.gameObject);
 			}

@@ -196,7 +196,7 @@ public class LoginSystem : MonoBehaviour
 			string type = GameObject.Find("Button (changeUserType)").GetComponent<UIPopupList>().value;
 			if (type == "TitanArea(Attack)") {
 				// Attacking a titan area needs an active session, so scenes 3 and below refuse it.
-				if (SceneSystem.SCENE <= 3) {
+				if (SceneSystem.SCENE <= SceneSystem.SCENE_INITIAL) {
 					Debug.LogError("Please login");
 					return;
 				}
@@ -208,7 +208,7 @@ public class LoginSystem : MonoBehaviour
 				playerType = type;
 				hash = createHash(button.name.ToString());
 				WebSocketSystem.instance.closeSocket();
-				SceneSystem.SCENE = 0;
+				SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
 			}
 		}
 	}
@@ -354,7 +354,7 @@ public class LoginSystem : MonoBehaviour
 		EncryptedPlayerPrefs.SetInt("PHASE_RESUME", -2);
 		EncryptedPlayerPrefs.Save();
 
-		SceneSystem.PHASE = 3;
+		SceneSystem.PHASE = SceneSystem.PHASE_TUTORIAL;
 		
 		WebSocketSystem.instance.login();
 	}
@@ -363,7 +363,7 @@ public class LoginSystem : MonoBehaviour
 	{
 		// 開発モードはスキップ
 		if (SceneSystem.GAME_MODE >= 30) {
-			SceneSystem.SCENE = 2;
+			SceneSystem.SCENE = SceneSystem.SCENE_LOAD_ASSETS;
 			return;
 		}
 		
@@ -391,7 +391,7 @@ public class LoginSystem : MonoBehaviour
 			ErrorPopup.displayUpdateWarning(data["update"].ToString());
 		} else if (data.ContainsKey("valid")) {
 			Debug.Log("allow login");
-			SceneSystem.SCENE = 2;
+			SceneSystem.SCENE = SceneSystem.SCENE_LOAD_ASSETS;
 		} else {
 			Debug.LogWarning("Invalid response data");
 			ErrorPopup.displayError();
@@ -421,7 +421,7 @@ public class LoginSystem : MonoBehaviour
 			confirm.enableNoButton = false;
 			confirm.message = string.Empty;
 			confirm.title = Localizable.parse("MSG_NO_PLAYER_DATA_FOUND");
-			SceneSystem.SCENE = 3;
+			SceneSystem.SCENE = SceneSystem.SCENE_INITIAL;
 			SceneTransition.wipeOut();
 			return;
 		}
@@ -432,7 +432,7 @@ public class LoginSystem : MonoBehaviour
 		UIRecommendAlliance.resetPref();
 		EncryptedPlayerPrefs.Save();
 		
-		SceneSystem.SCENE = 0;
+		SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
 		SceneTransition.wipeOut();
 	}
 

@@ -271,7 +271,7 @@ public class MonthlyRobotSystem : MonoBehaviour
 
     public void onTouchRobot()
     {
-        if (UISystem.getUIPhase() == 1) return;
+        if (UISystem.getUIPhase() == UISystem.PHASE_WINDOW_OPEN) return;
 
         this.resetForcus();
 

@@ -33,7 +33,7 @@ public class PurchaseSystem : MonoBehaviour
 		SceneSystem.DATA.VALIDATE_PURCHASE_FINISH_EVENT += consumeBackUp;
 		// Restoring waits while the scene value is 3, so no backup receipts are sent during that
 		// scene.
-		while (SceneSystem.SCENE == 3)
+		while (SceneSystem.SCENE == SceneSystem.SCENE_INITIAL)
 		{
 			yield return null;
 		}

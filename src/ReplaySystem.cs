@@ -1114,7 +1114,7 @@ public class ReplaySystem : MonoBehaviour
 		instance.enablePlayEvents = true;
 		// Moves the scene straight into the battle phase; playback dispatch starts in the next
 		// Update.
-		SceneSystem.PHASE = 2;
+		SceneSystem.PHASE = SceneSystem.PHASE_ATTACK_ENEMY;
 	}
 	
 	public static bool isPlayingEvents()

@@ -386,7 +386,7 @@ public class ShopList : MonoBehaviour {
 		EventDelegate.Add(toBottom.onFinished, () => {
 			this.gameObject.SetActive(false);
 			if (UISystem.getUIPhase () != UIPhase.IN_ANIMATION)
-				UISystem.PHASE = 0;
+				UISystem.PHASE = UISystem.PHASE_NONE;
 		});
 
 		disableOtherTabs = false;

@@ -49,7 +49,7 @@ public class UIAchievementsSystem : MonoBehaviour
         // Quit selection
         if (button.gameObject.name == "Button (acheivementsClose)") {
             Destroy(this.gameObject);
-            UISystem.PHASE = 0;
+            UISystem.PHASE = UISystem.PHASE_NONE;
         }
 
         if (button.gameObject.name.Contains("claimReward")) {

@@ -464,7 +464,7 @@ public class UIAllianceSystem : MonoBehaviour
 	void closeUI()
 	{
 		disableAllUI();
-		UISystem.PHASE = 0;
+		UISystem.PHASE = UISystem.PHASE_NONE;
 		Destroy(gameObject);
 
 		// Queues tutorial 1010 only when the player has an alliance hall, is in an alliance, and
@@ -484,7 +484,7 @@ public class UIAllianceSystem : MonoBehaviour
 		}
 
 		// In scene 12 this screen returns to the galaxy view.
-		if(SceneSystem.SCENE == 12)
+		if(SceneSystem.SCENE == SceneSystem.SCENE_TA_MAP)
 		{
 			UISystem.instance.backToGalaxy();
 		}

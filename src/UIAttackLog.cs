@@ -310,7 +310,7 @@ public class UIAttackLog : MonoBehaviour {
 	}
 
 	public void closeAttackLog(){
-		UISystem.PHASE = 0;
+		UISystem.PHASE = UISystem.PHASE_NONE;
 		summaryPanelAttack.SetActive(false);
 		gameObject.SetActive(false);
 	}

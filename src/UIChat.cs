@@ -160,7 +160,7 @@ public class UIChat : MonoBehaviour {
 		// Without an alliance the panel does not open, and the UI phase is reset to 0.
 		if (SceneSystem.DATA.dataList[1][0]["alliance"].ToString() == "-1")
 		{
-			UISystem.PHASE = 0;
+			UISystem.PHASE = UISystem.PHASE_NONE;
 			return;
 		}
 		// Assigned only here. createLogItem compares against it to choose own-message templates.
@@ -174,7 +174,7 @@ public class UIChat : MonoBehaviour {
 
         // The panel slides in only when opened from its button while no other UI phase is active.
         // That button stays hidden until closeChat shows it again.
-        if (button != null && UISystem.getUIPhase() == 0) {
+        if (button != null && UISystem.getUIPhase() == UISystem.PHASE_NONE) {
             tweenSlideOpen(gameObject);
             openButton = button;
             openButton.SetActive(false);
@@ -186,7 +186,7 @@ public class UIChat : MonoBehaviour {
     public void openAllianceLog(GameObject button = null) {
 		if (SceneSystem.DATA.dataList[1][0]["alliance"].ToString() == "-1")
 		{
-			UISystem.PHASE = 0;
+			UISystem.PHASE = UISystem.PHASE_NONE;
 			return;
 		}
 		scrollView.ResetPosition();
@@ -198,7 +198,7 @@ public class UIChat : MonoBehaviour {
         panelChatLog.SetActive(false);
         panelAllianceLog.SetActive(true);
 
-        if (button != null && UISystem.getUIPhase() == 0) {
+        if (button != null && UISystem.getUIPhase() == UISystem.PHASE_NONE) {
             tweenSlideOpen(gameObject);
             openButton = button;
             openButton.SetActive(false);
@@ -209,7 +209,7 @@ public class UIChat : MonoBehaviour {
 
     public void closeChat() {
         // The panel slides out only if it is in phase 1, meaning it was slid open.
-        if (UISystem.getUIPhase() == 1) {
+        if (UISystem.getUIPhase() == UISystem.PHASE_WINDOW_OPEN) {
             tweenSlideClose(gameObject);
         }
 
@@ -328,7 +328,7 @@ public class UIChat : MonoBehaviour {
     #region Tween Functions
     void tweenSlideOpen(GameObject go, bool setActive=true) {
         if (setActive) {
-            UISystem.PHASE = 1;
+            UISystem.PHASE = UISystem.PHASE_WINDOW_OPEN;
             go.SetActive(true);
         }
         // The panel moves 430 units to the right over 0.15 seconds. The tween component is removed
@@ -344,7 +344,7 @@ public class UIChat : MonoBehaviour {
         // The phase reset and deactivation wait until the slide-out has finished.
         tp.SetOnFinished(() => {
             if (setActive) {
-                UISystem.PHASE = 0;
+                UISystem.PHASE = UISystem.PHASE_NONE;
                 go.SetActive(false);
             }
             Destroy(tp);

@@ -103,7 +103,7 @@ public class UIDropShipSystem : MonoBehaviour
 
     void Update()
     {
-        if (SceneSystem.PHASE != 2)
+        if (SceneSystem.PHASE != SceneSystem.PHASE_ATTACK_ENEMY)
         {
             return;
         }
@@ -318,7 +318,7 @@ public class UIDropShipSystem : MonoBehaviour
     // ********************************************
     public void dropShip(string buttonName)
     {
-        if (SceneSystem.PHASE == 1)
+        if (SceneSystem.PHASE == SceneSystem.PHASE_SCOUT_ENEMY)
         {
             return;
         }
@@ -590,8 +590,8 @@ public class UIDropShipSystem : MonoBehaviour
 
         setAllButtonsInactive();
 
-        if (SceneSystem.SCENE == 5
-           || SceneSystem.SCENE == 9)
+        if (SceneSystem.SCENE == SceneSystem.SCENE_BATTLE
+           || SceneSystem.SCENE == SceneSystem.SCENE_TUTORIAL_BATTLE)
         {
             EnemyResourceUI panelEnemyResourceUI = UISystem.instance.panelEnemyResourceUI.GetComponent<EnemyResourceUI>();
 

@@ -8,7 +8,7 @@ public class UIGalaxyMapCapitalShip : MonoBehaviour {
 
 	void OnEnable() {
 		// Scenes 3 and below skip the refresh and keep the previous sprite and fill.
-		if (SceneSystem.SCENE <= 3) {
+		if (SceneSystem.SCENE <= SceneSystem.SCENE_INITIAL) {
 			return;
 		}
 		shipIconSprite.spriteName = UISystem.iconFromStatusID(ShipSelectable.SELECTED_CAPITAL);

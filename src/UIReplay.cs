@@ -37,7 +37,7 @@ public class UIReplay : MonoBehaviour
     {
         // Sets PHASE to -1 and FORCE_FLAG before the wipe, so the scene transition that follows
         // runs with these values.
-        SceneSystem.PHASE = -1;
+        SceneSystem.PHASE = SceneSystem.PHASE_NONE;
         SceneSystem.FORCE_FLAG = true;
         SceneTransition.wipeOut();
     }

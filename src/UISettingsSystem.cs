@@ -137,7 +137,7 @@ public class UISettingsSystem : MonoBehaviour {
 					if( result == 0 ) {
 						LocalSaveData.settingsLocalize = lang;
 						// 言語設定を再読込する
-						SceneSystem.SCENE = 0;
+						SceneSystem.SCENE = SceneSystem.SCENE_BOOT;
 					}
 				};
 			}
