@@ -1753,7 +1753,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 	{
 		if (!EncryptedPlayerPrefs.HasKey(prefix + type))
 		{
-			if (SceneSystem.DATA.dataList[1][0]["tutorial"][prefix + type] == null)
+			if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["tutorial"][prefix + type] == null)
 			{//is not exec tutorial
 				return false;
 			}
@@ -1764,7 +1764,7 @@ public class AdvancedTutorialSystem : MonoBehaviour
 				saveTutorial(type, 1);
 			}
 		}
-		else if (SceneSystem.DATA.dataList[1][0]["tutorial"][prefix + type] == null)
+		else if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["tutorial"][prefix + type] == null)
 		{//server bug
 			// Local key exists but the server entry is absent: save type 2 writes only to the
 			// server record.

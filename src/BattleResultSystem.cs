@@ -152,16 +152,16 @@ public class BattleResultSystem : MonoBehaviour
             int noiseProgress = 0;
             // The stored progress is decremented before the lookup, so a stored progress of 3
             // selects message case 2 in getNoiseMessage.
-            if (SceneSystem.DATA.dataList[1][0]["noiseStatus"] != null)
+            if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["noiseStatus"] != null)
             {
-                JSONNode noiseStatus = SceneSystem.DATA.dataList[1][0]["noiseStatus"];
+                JSONNode noiseStatus = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["noiseStatus"];
                 noiseProgress = noiseStatus["progress"].AsInt;
                 noiseProgress--;
             }
             if (SceneSystem.isNoise)
             {
                 this.didUpdateDisplay = true;
-                var message = BattleResultSystem.getNoiseMessage(SceneSystem.DATA.dataList[2][0]["event"].AsInt, noiseProgress, SceneSystem.DATA.dataList[1][0]["level"].AsInt);
+                var message = BattleResultSystem.getNoiseMessage(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["event"].AsInt, noiseProgress, SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["level"].AsInt);
                 if (this.result == BattleResultSystem.WIN && message != null)
                 {
                     // When a win has a noise message, the result UI is deferred until the message
@@ -367,9 +367,9 @@ public class BattleResultSystem : MonoBehaviour
 
     void sendSaveBattleResult()
     {
-        int stolenWood = SceneSystem.DATA.dataList[2][0]["stealableResource1"].AsInt; //たまたま切り替わるのが保存直前
-        int stolenIron = SceneSystem.DATA.dataList[2][0]["stealableResource2"].AsInt;
-        int stolenOil = SceneSystem.DATA.dataList[2][0]["stealableResource3"].AsInt;
+        int stolenWood = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["stealableResource1"].AsInt; //たまたま切り替わるのが保存直前
+        int stolenIron = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["stealableResource2"].AsInt;
+        int stolenOil = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["stealableResource3"].AsInt;
 
         Hashtable send = new Hashtable();
         send["stolenResource1"] = stolenWood;
@@ -411,15 +411,15 @@ public class BattleResultSystem : MonoBehaviour
         }
         send["useUnits"] = useUnits;
         send["useSkills"] = useSkills;
-        send["playedLevel"] = SceneSystem.DATA.dataList[1][0]["level"].AsInt; //このタイミングでプレイヤーレベルは更新されてないはずだからセーブされたデータを入れる
+        send["playedLevel"] = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["level"].AsInt; //このタイミングでプレイヤーレベルは更新されてないはずだからセーブされたデータを入れる
         send["didWin"] = result;
         send["damages"] = structureDamages;
         send["capitalLevel"] = SceneSystem.DATA.getCapitalLevel(ShipSelectable.SELECTED_CAPITAL);
         send["beforeShipHP"] = Mathf.Round(this.beforeCapitalShipHP);
         if (result == WIN)
         {
-            int boss = SceneSystem.DATA.dataList[2][0]["boss"].AsInt; //戦闘開始前にボスIDは一回クリアしていたら空になるのでこのタイミグで取る
-            if (boss != 0 && SceneSystem.DATA.dataList[2][0]["shipRewardable"].AsInt == 1 && Status.getIDType(boss) == Status.ID_TYPE_CAPITAL)
+            int boss = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["boss"].AsInt; //戦闘開始前にボスIDは一回クリアしていたら空になるのでこのタイミグで取る
+            if (boss != 0 && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["shipRewardable"].AsInt == 1 && Status.getIDType(boss) == Status.ID_TYPE_CAPITAL)
             {
                 send["capitalUnlocked"] = boss;
             }
@@ -810,12 +810,12 @@ public class BattleResultSystem : MonoBehaviour
             this.structuresIDs.Add((int)enemy.GetComponent<Status>().id);
             this.structuresObjectIDs.Add(enemy.GetComponent<Status>()._id);
             this.structuresObjects.Add(enemy);
-            this.setAlliance(SceneSystem.DATA.dataList[2][0]["aliment"][0]["playerID"],
-                             SceneSystem.DATA.dataList[2][0]["aliment"][0]["playerLevel"].AsInt,
-                             SceneSystem.DATA.dataList[2][0]["aliment"][0]["playerName"],
+            this.setAlliance(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["aliment"][0]["playerID"],
+                             SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["aliment"][0]["playerLevel"].AsInt,
+                             SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["aliment"][0]["playerName"],
                              (int)enemy.GetComponent<Status>().id,
                              (int)enemy.GetComponent<Status>().level,
-                             Mathf.Round(SceneSystem.DATA.dataList[2][0]["aliment"][0]["capitalHealth"].AsFloat));
+                             Mathf.Round(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["aliment"][0]["capitalHealth"].AsFloat));
 
         }
     }

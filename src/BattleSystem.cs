@@ -36,23 +36,23 @@ public class BattleSystem : MonoBehaviour
 		// A replay reads the player's elements from list 15 instead of list 1.
 		if (SceneSystem.isReplay)
 		{
-			playerElementBoard.setFromJson(SceneSystem.DATA.dataList[15][0]["elementSystem"]["elements"]);
+			playerElementBoard.setFromJson(SceneSystem.DATA.dataList[(int)DataSystem.DataType.ReplayPlayer][0]["elementSystem"]["elements"]);
 		}
 		else
 		{
-			playerElementBoard.setFromJson(SceneSystem.DATA.dataList[1][0]["elementSystem"]["elements"]);
+			playerElementBoard.setFromJson(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["elementSystem"]["elements"]);
 		}
-		enemyElementBoard.setFromJson(SceneSystem.DATA.dataList[2][0]["elementSystem"]["elements"]);
+		enemyElementBoard.setFromJson(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["elementSystem"]["elements"]);
 		
 		// The aliment boards load only when their list exists and is non-empty; otherwise they
 		// stay as freshly constructed boards.
-		if(SceneSystem.DATA.dataList[20] != null && SceneSystem.DATA.dataList[20].Count > 0){
-			JSONNode json20 = SceneSystem.DATA.dataList[20][0];
+		if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment].Count > 0){
+			JSONNode json20 = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment][0];
 			playerAlimentElementBoard.setFromJson(json20["elementSystem"]["elements"]);
 		}
 
-		if(SceneSystem.DATA.dataList[3] != null && SceneSystem.DATA.dataList[3].Count > 0){
-			JSONNode json3 = SceneSystem.DATA.dataList[3][0];
+		if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment].Count > 0){
+			JSONNode json3 = SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0];
 			enemyAlimentElementBoard.setFromJson(json3["elementSystem"]["elements"]);
 		}
 	}

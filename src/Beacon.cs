@@ -46,7 +46,7 @@ public class Beacon : MonoBehaviour
 		
 		// assault time without bonus.
 		float LimitLeaveTime = 100f;
-		JSONNode area = SceneSystem.DATA.dataList[2][0]["cavalry"];
+		JSONNode area = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["cavalry"];
 		if (area != null && area["destroyAvgTime"] != null) {
 			LimitLeaveTime = area["destroyAvgTime"].AsInt;
 		}
@@ -58,7 +58,7 @@ public class Beacon : MonoBehaviour
 		int won = 0;
 		TimeSpan checkPeriod = new TimeSpan(3, 0, 0, 0);
 		DateTime nowDate = TimeSystem.UtcNow;
-		JSONArray battleLog = SceneSystem.DATA.dataList[1][0]["won"].AsArray;
+		JSONArray battleLog = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["won"].AsArray;
 		foreach (JSONNode node in battleLog) {
 			DateTime dt = TimeSystem.parseDateTime((string)node);
 			TimeSpan deltaDate = nowDate - dt;
@@ -131,7 +131,7 @@ public class Beacon : MonoBehaviour
 		// get active capital.
 		if (ReplaySystem.mode != ReplaySystem.Mode.PLAYER) {
 			int capitalID = -1;		
-			JSONNode layout = SceneSystem.DATA.dataList[3][0]["layout"];
+			JSONNode layout = SceneSystem.DATA.dataList[(int)DataSystem.DataType.EnemyAliment][0]["layout"];
 			for (int i = 0; i < layout.Count; i++) {
 				int id = layout[i]["id"].AsInt;
 				// The first layout entry of id type 1 is taken as the capital.

@@ -56,7 +56,7 @@ public class BossShipSystem : MonoBehaviour
 	{
 		// Must precede the PHASE assignments below, since the setter dereferences instance.
 		instance = this;
-		if(SceneSystem.DATA.dataList[2] != null && SceneSystem.DATA.dataList[2][0]["boss"].AsInt != 0){
+		if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["boss"].AsInt != 0){
 			PHASE = PHASE_WAITING;			
 		}else{
 			PHASE = PHASE_NONE;

@@ -171,7 +171,7 @@ public class DiamondUsable : MonoBehaviour
 			if (mode == MODE_REVENGE_MATCHING) {
 				// For revenge the price is a fixed value from the data list instead of a computed
 				// one.
-				diamondsRequired = SceneSystem.DATA.dataList [6] ["revenge"] ["diamondsRequired"].AsInt;
+				diamondsRequired = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings] ["revenge"] ["diamondsRequired"].AsInt;
 			} else if (mode == MODE_INSTANT_ELEMENT_GENERATION) {
 				diamondsRequired = SceneSystem.DATA.elementSystem.generating.requireInstantDiamonds;
 			}
@@ -420,7 +420,7 @@ public class DiamondUsable : MonoBehaviour
 	{
 		// A shortfall is the cost minus what the player holds, floored at zero. For example, a
 		// cost of 500 with 320 held gives 180.
-		JSONNode resourceNode = SceneSystem.DATA.dataList [1] [0];
+		JSONNode resourceNode = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0];
 
 		int resource1 = resourceNode ["resource1"].AsInt;
 		int resource2 = resourceNode ["resource2"].AsInt;

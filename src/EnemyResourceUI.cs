@@ -78,11 +78,11 @@ public class EnemyResourceUI : MonoBehaviour
 
             // The three resources arrive as strings and go through int.Parse, which throws on a
             // non-numeric value; trophies and intel are read with AsInt.
-            int r1 = int.Parse((string)SceneSystem.DATA.dataList[2][0]["stealableResource1"]);
-            int r2 = int.Parse((string)SceneSystem.DATA.dataList[2][0]["stealableResource2"]);
-            int r3 = int.Parse((string)SceneSystem.DATA.dataList[2][0]["stealableResource3"]);
-            int t = SceneSystem.DATA.dataList[2][0]["winTrophies"].AsInt;
-            int intel = SceneSystem.DATA.dataList[2][0]["winIntel"].AsInt;
+            int r1 = int.Parse((string)SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["stealableResource1"]);
+            int r2 = int.Parse((string)SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["stealableResource2"]);
+            int r3 = int.Parse((string)SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["stealableResource3"]);
+            int t = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["winTrophies"].AsInt;
+            int intel = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["winIntel"].AsInt;
 
             // power is the fraction added by BattleRewardUp.
             var power = SceneSystem.DATA.elementSystem.elementBoard.getElementPower(ElementType.BattleRewardUp);

@@ -23,7 +23,7 @@ public class GalaxyMapCloud : MonoBehaviour
     {
         // The cost is read from the area's entry in the map layout, keyed by areaIndex as a
         // string.
-        cost = SceneSystem.DATA.dataList[6]["galaxyMapLayout"][areaIndex.ToString()]["cost"].AsInt;
+        cost = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["galaxyMapLayout"][areaIndex.ToString()]["cost"].AsInt;
 
         Object prefab = SceneSystem.ASSET.preLoadAsset("Prefabs/ui/Panel (mapCloudRemovalCost)",
             typeof(GameObject), AssetSystem.LoadAssetMode.RESOURCES);
@@ -41,7 +41,7 @@ public class GalaxyMapCloud : MonoBehaviour
 
         costLabel.text = "" + cost;
         // The cost turns red when resource1 is below it, e.g. 400 held against a cost of 500.
-        if (SceneSystem.DATA.dataList[1][0]["resource1"].AsInt < cost) {
+        if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["resource1"].AsInt < cost) {
             costLabel.color = Color.red;
         }
         else {

@@ -276,7 +276,7 @@ public class GalaxyStar : MonoBehaviour
             }
 
             System.DateTime lastOccupied = TimeSystem.parseDateTime(this.occupied);
-            int resetInterval = SceneSystem.DATA.dataList[6]["settings"]["galaxyMapSettings"]["findNewInterval"].AsInt;
+            int resetInterval = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["settings"]["galaxyMapSettings"]["findNewInterval"].AsInt;
             lastOccupied = lastOccupied.AddSeconds(resetInterval);
 
             return TimeSystem.timeInPast(lastOccupied);

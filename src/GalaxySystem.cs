@@ -551,10 +551,10 @@ public class GalaxySystem : MonoBehaviour
 		{
 			// taStatus opEnd already past marks the current assault as ended, so its star is
 			// skipped in the TA loop below.
-			currentTA = SceneSystem.DATA.dataList[8]["taStatus"]["_id"].ToString();
+			currentTA = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["taStatus"]["_id"].ToString();
 			if (!string.IsNullOrEmpty(currentTA)) 
 			{
-                DateTime operationEnd = DateTime.Parse(SceneSystem.DATA.dataList[8]["taStatus"]["opEnd"].ToString()).ToUniversalTime();
+                DateTime operationEnd = DateTime.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["taStatus"]["opEnd"].ToString()).ToUniversalTime();
 
 				if (operationEnd < TimeSystem.UtcNow)
 				{
@@ -578,18 +578,18 @@ public class GalaxySystem : MonoBehaviour
 
 		GameObject refTarget = null;
 
-		for (int i = 0; i < SceneSystem.DATA.dataList[5].Count; i++)
+		for (int i = 0; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.GalaxyMap].Count; i++)
 		{
-			GameObject instance = createStar(SceneSystem.DATA.dataList[5][i], scanAreaStatusArray);
+			GameObject instance = createStar(SceneSystem.DATA.dataList[(int)DataSystem.DataType.GalaxyMap][i], scanAreaStatusArray);
 
 			// The tutorial target is the first player star whose occupied time has passed.
 			if (refTarget == null)
 			{
-				if (SceneSystem.DATA.dataList[5][i]["type"].ToString() == "player")
+				if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.GalaxyMap][i]["type"].ToString() == "player")
 				{
-					if (SceneSystem.DATA.dataList[5][i]["occupied"] != string.Empty)
+					if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.GalaxyMap][i]["occupied"] != string.Empty)
 					{
-                        if(TimeSystem.timeInPast( (string)SceneSystem.DATA.dataList[5][i]["occupied"] ))
+                        if(TimeSystem.timeInPast( (string)SceneSystem.DATA.dataList[(int)DataSystem.DataType.GalaxyMap][i]["occupied"] ))
 						{
 							refTarget = instance;
 						}
@@ -604,7 +604,7 @@ public class GalaxySystem : MonoBehaviour
         // StarCommand tutorial target.
         int minValue_effect_event_1 = -1;
 
-		SimpleJSON.JSONNode eventMap = SceneSystem.DATA.dataList[1][0]["eventMap"];
+		SimpleJSON.JSONNode eventMap = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["eventMap"];
 		if (eventMap != null)
 		{
 			for (int i = 0; i < eventMap.Count; i++)
@@ -635,7 +635,7 @@ public class GalaxySystem : MonoBehaviour
 		}
 		else
 		{
-			SimpleJSON.JSONNode taMap = SceneSystem.DATA.dataList[8]["taMap"];
+			SimpleJSON.JSONNode taMap = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["taMap"];
 			if (taMap != null) 
 			{
 				for (int i = 0; i < taMap.Count; i++)
@@ -656,12 +656,12 @@ public class GalaxySystem : MonoBehaviour
 		
 		// Noise boss data is keyed by step number as string; progress equal to the step count
 		// still loads a step, so progress ranges 0 to Count.
-		SimpleJSON.JSONNode noise = SceneSystem.DATA.dataList[21];
+		SimpleJSON.JSONNode noise = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Noise];
 		
-		if(noise != null && SceneSystem.DATA.dataList[1][0]["noiseStatus"] != null)
+		if(noise != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["noiseStatus"] != null)
 		{
 			SimpleJSON.JSONNode noiseStation = noise;
-			SimpleJSON.JSONNode playerNoiseData = SceneSystem.DATA.dataList[1][0]["noiseStatus"];
+			SimpleJSON.JSONNode playerNoiseData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["noiseStatus"];
 			
 			int progress = playerNoiseData["progress"].AsInt;
 
@@ -1233,7 +1233,7 @@ public class GalaxySystem : MonoBehaviour
 				costLabel.text = string.Empty + galaxyMapCloud.cost;
 				
 				// Cost turns red when resource1 is below the clear cost.
-				if(SceneSystem.DATA.dataList[1][0]["resource1"].AsInt < galaxyMapCloud.cost)
+				if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["resource1"].AsInt < galaxyMapCloud.cost)
 					costLabel.color = Color.red;
 				else
 					costLabel.color = Color.white;
@@ -1274,7 +1274,7 @@ public class GalaxySystem : MonoBehaviour
 				
 				UILabel label = npcOptionsTransform[4].FindChild("Label").GetComponent<UILabel>();
                 label.text = 
-                    Localizable.parse("MSG_UPGRADE_SC_TO_CERTAIN_LEVEL").Replace("<level>", SceneSystem.DATA.dataList[6]["galaxyMapLayout"][selectedStar.areaIndex.ToString()]["lv"].ToString());
+                    Localizable.parse("MSG_UPGRADE_SC_TO_CERTAIN_LEVEL").Replace("<level>", SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["galaxyMapLayout"][selectedStar.areaIndex.ToString()]["lv"].ToString());
 			}
 			else
 			{
@@ -1687,7 +1687,7 @@ public class GalaxySystem : MonoBehaviour
 		
 		int scLevel = SceneSystem.DATA.getStarCommandLevel();
 		
-		SimpleJSON.JSONNode layout = SceneSystem.DATA.dataList[6]["galaxyMapLayout"];
+		SimpleJSON.JSONNode layout = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["galaxyMapLayout"];
 		
 		int layoutCount = layout.Count;
 		
@@ -1714,7 +1714,7 @@ public class GalaxySystem : MonoBehaviour
 
 		if (!isTutorialAttack) 
 		{
-			SimpleJSON.JSONNode playerScanned = SceneSystem.DATA.dataList[1][0]["scanned"];
+			SimpleJSON.JSONNode playerScanned = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["scanned"];
 			
 			if(playerScanned != null)
 			{

@@ -101,7 +101,7 @@ public class GuideSystem : MonoBehaviour
 		{
 			time = 0;
 		}
-		JSONNode playerInfo = SceneSystem.DATA.dataList[1][0];
+		JSONNode playerInfo = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0];
 
 		// Past level 5 only the Facebook hint remains; once connected or dismissed, this
 		// component's object is destroyed for good.

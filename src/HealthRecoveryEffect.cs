@@ -17,7 +17,7 @@ public class HealthRecoveryEffect : MonoBehaviour
 
 	void Awake ()
 	{
-		damagedStructures = SceneSystem.DATA.dataList [1] [0] ["damages"];
+		damagedStructures = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["damages"];
 		if (damagedStructures == null)
 			return;
 

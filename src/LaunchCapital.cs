@@ -39,8 +39,8 @@ public class LaunchCapital
 	{
 		// -1 means no capital was found in the layout, in which case nothing is launched.
 		int shipID = -1;
-		if(SceneSystem.DATA.dataList[20] != null){
-			JSONNode data = SceneSystem.DATA.dataList[20];
+		if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment] != null){
+			JSONNode data = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment];
 			if(data.Count != 0 && data[0]["layout"] != null){
 				JSONNode layouts = data[0]["layout"];
 				for(int i=0;i < layouts.Count;i++){

@@ -167,7 +167,7 @@ public class LayoutSystem : MonoBehaviour {
             ReplaySystem.setGenerateUniqueID(count);
         }
 
-        if(SceneSystem.isHome && SceneSystem.DATA.dataList[1][0]["damages"] != null) {
+        if(SceneSystem.isHome && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["damages"] != null) {
             requestRemoveDamages = true;
         }
     }

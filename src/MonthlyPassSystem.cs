@@ -52,14 +52,14 @@ public class MonthlyPassSystem
 
 	// DataListから初期化 
 	public void initializeMasterFromDataList() {
-		JSONNode masterMap = SceneSystem.DATA.dataList[6]["monthlyPass"];
+		JSONNode masterMap = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["monthlyPass"];
 		this.amountPerDay = masterMap["amountPerDay"].AsInt;
 		this.addExpirationDays = masterMap["addExpirationDays"].AsInt;
 		this.repurchaseDays = masterMap["repurchaseDays"].AsInt;
 	}
 	// DataListから上書き 
 	public void refreshFromPlayerData() {
-		JSONNode monthlyPass = SceneSystem.DATA.dataList[1][0]["monthlyPass"];
+		JSONNode monthlyPass = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["monthlyPass"];
 		// Players with no pass entry keep their previous dates.
 		if (monthlyPass == null)
 			return;

@@ -8,7 +8,7 @@ using SimpleJSON;
 public class OldUIRankingSystem : MonoBehaviour
 {
 	/// <summary>
-	/// The phase values also serve as keys into dataList[12] in refresh, for example MY_RANKING 1
+	/// The phase values also serve as keys into dataList[(int)DataSystem.DataType.Ranking] in refresh, for example MY_RANKING 1
 	/// reads key "1".
 	/// </summary>
 	private const int ALLIANCE_RANKING = 0;
@@ -16,7 +16,7 @@ public class OldUIRankingSystem : MonoBehaviour
     private const int FRIEND_RANKINGS = 2;
     private const int LEAGUE_RANKINGS = 3;
     /// <summary>
-    /// These are request types for getRanking. Their numbers match the dataList[12] keys refresh
+    /// These are request types for getRanking. Their numbers match the dataList[(int)DataSystem.DataType.Ranking] keys refresh
     /// reads back: 0 alliances, 1 global, 2 local, 3 leagues.
     /// </summary>
     private const int RANKING_TYPE_ALLIANCES = 0;
@@ -262,9 +262,9 @@ public class OldUIRankingSystem : MonoBehaviour
 		this.disableAllUI();
 		this.leagueRankingUI.SetActive(true);
         
-        // dataList[13] holds the current and next league info; if it is null, the header and list
+        // dataList[(int)DataSystem.DataType.League] holds the current and next league info; if it is null, the header and list
         // are left as they were.
-        JSONNode leagueData = SceneSystem.DATA.dataList[13];
+        JSONNode leagueData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.League];
 		if (leagueData == null)
 		{
 			return;
@@ -429,25 +429,25 @@ public class OldUIRankingSystem : MonoBehaviour
         {
             if (this.allianceRankingData == null)
             {
-                this.allianceRankingData = SceneSystem.DATA.dataList[12][ALLIANCE_RANKING.ToString()];
+                this.allianceRankingData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Ranking][ALLIANCE_RANKING.ToString()];
             }
         }
         else if (this.phase == MY_RANKING)
         {
             if (this.viewGlobalRanking && this.playerRankingData == null)
             {
-                this.playerRankingData = SceneSystem.DATA.dataList[12][MY_RANKING.ToString()];
+                this.playerRankingData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Ranking][MY_RANKING.ToString()];
             }
             else if (!this.viewGlobalRanking && this.playerLocalRankingData == null)
             {
                 // Key "2" is the local players response, which has the same value as
                 // RANKING_TYPE_LOCAL_PLAYERS.
-                this.playerLocalRankingData = SceneSystem.DATA.dataList[12][FRIEND_RANKINGS.ToString()];
+                this.playerLocalRankingData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Ranking][FRIEND_RANKINGS.ToString()];
             }
         }
         else if (this.phase == LEAGUE_RANKINGS)
         {
-            this.leagueRankingData = SceneSystem.DATA.dataList[12][LEAGUE_RANKINGS.ToString()];
+            this.leagueRankingData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Ranking][LEAGUE_RANKINGS.ToString()];
         }
 
         // Clearing the flag lets the show methods build the list on the next updateUI.

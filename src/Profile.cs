@@ -22,11 +22,11 @@ public class Profile : MonoBehaviour {
 
 		// playerType 0 reads the local player's data and 1 reads another player's data; unknown
 		// players are loaded first and shown when the event fires.
-		if( player_id == SceneSystem.DATA.dataList[1][0]["_id"].ToString() ) {
+		if( player_id == SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["_id"].ToString() ) {
 			playerType = 0;
 			refreshPlayerDataView();
 		}
-		else if( SceneSystem.DATA.dataList[2]!=null && player_id == SceneSystem.DATA.dataList[2][0]["_id"].ToString() ) {
+		else if( SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy]!=null && player_id == SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["_id"].ToString() ) {
 			playerType = 1;
 			refreshPlayerDataView();
 		}
@@ -98,7 +98,7 @@ public class Profile : MonoBehaviour {
 				playerDataParts.alliancePost.text	= string.Empty;
 			}
 			
-			if( playerInfo.alliance == SceneSystem.DATA.dataList[1][0]["alliance"].ToString() || !SceneSystem.DATA.didBuildAllianceHall(0) ) {
+			if( playerInfo.alliance == SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"].ToString() || !SceneSystem.DATA.didBuildAllianceHall(0) ) {
 				playerDataParts.allianceButton.SetActive(false);
 			}
 			else {

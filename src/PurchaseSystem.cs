@@ -24,8 +24,8 @@ public class PurchaseSystem : MonoBehaviour
 		
 		// Waits until the master data slot is filled before hooking validation events, so
 		// restoring a backup can read the product list. The login reply that fills it also
-		// holds the paid-item list (dataList[14]) that the store is set up from.
-		while(SceneSystem.DATA.dataList[1] == null){
+		// holds the paid-item list (dataList[(int)DataSystem.DataType.PaidItem]) that the store is set up from.
+		while(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] == null){
 			yield return null;
 		}
 		initializeStore();
@@ -96,7 +96,7 @@ public class PurchaseSystem : MonoBehaviour
 			|| SceneSystem.GAME_MODE == 40
 			|| SceneSystem.GAME_MODE == 2)
 		{
-			JSONNode jsonArray = SceneSystem.DATA.dataList[14];
+			JSONNode jsonArray = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PaidItem];
 			foreach(JSONNode node in jsonArray.AsArray)
 			{
 				result.Add(getPaidItemDetailDebug(node["productID"].Value));
@@ -119,7 +119,7 @@ public class PurchaseSystem : MonoBehaviour
 			return result;
 		}
 
-		JSONNode jsonArray1 = SceneSystem.DATA.dataList[14];
+		JSONNode jsonArray1 = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PaidItem];
 		foreach(JSONNode node in jsonArray1.AsArray)
 		{
 			result.Add(getPaidItemDetail(node["productID"].Value));
@@ -171,7 +171,7 @@ public class PurchaseSystem : MonoBehaviour
 
 	private void addProducts()
 	{
-		JSONNode jsonArray = SceneSystem.DATA.dataList[14];
+		JSONNode jsonArray = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PaidItem];
 		foreach (JSONNode json in jsonArray.AsArray)
 		{
 			if (json["productID"] != null && json["enable"].AsBool) {
@@ -231,7 +231,7 @@ public class PurchaseSystem : MonoBehaviour
 		PaidItemDetail item = new PaidItemDetail();
 		item.productID = productID;
 
-		JSONNode jsonArray = SceneSystem.DATA.dataList[14];
+		JSONNode jsonArray = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PaidItem];
 		foreach (JSONNode json in jsonArray.AsArray)
 		{
 			// If no enabled entry matches, the item keeps only its productID, and the keys lookup
@@ -284,7 +284,7 @@ public class PurchaseSystem : MonoBehaviour
 			item.priceAmount = Convert.ToDouble(product.price);
 		}
 
-		JSONNode jsonArray = SceneSystem.DATA.dataList[14];
+		JSONNode jsonArray = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PaidItem];
 		foreach (JSONNode json in jsonArray.AsArray)
 		{
 			if (json["productID"].Value == productID && json["enable"].AsBool)

@@ -31,7 +31,7 @@ public class QuartzMerchantShipSystem : MonoBehaviour {
 	public static QuartzMerchantShipSystem instance = null;
 	void Awake(){
 		instance = this;
-		var type = SceneSystem.DATA.dataList[1][0]["type"].ToString();
+		var type = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["type"].ToString();
 		if(type == "npc" || type == "titanArea") return;
 		SceneSystem.DATA.canBuyQuartz();
 	}

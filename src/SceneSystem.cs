@@ -534,7 +534,7 @@ public class SceneSystem : MonoBehaviour {
             }
             
             if(inTutorial == false){
-                if (DATA.dataList[19] != null)
+                if (DATA.dataList[(int)DataSystem.DataType.RecommendAlliance] != null)
                 {
                     UIRecommendAlliance.open();
                 }
@@ -585,7 +585,7 @@ public class SceneSystem : MonoBehaviour {
         WORLD.transform.localScale = Vector3.one;
         WORLD.transform.localEulerAngles = Vector3.zero;
         
-        string playerType = DATA.dataList[2][0]["type"].ToString();
+        string playerType = DATA.dataList[(int)DataSystem.DataType.Enemy][0]["type"].ToString();
         
         if(playerType == "player")
         {
@@ -871,26 +871,26 @@ public class SceneSystem : MonoBehaviour {
             TutorialSystem._PHASE = TutorialSystem.resumePhase = EncryptedPlayerPrefs.GetInt("PHASE_RESUME", 0);
         }
         
-        DATA.dataList[7] = JSONNode.Parse(JSONString);
+        DATA.dataList[(int)DataSystem.DataType.TutorialPlayer] = JSONNode.Parse(JSONString);
         if(TutorialSystem._PHASE > 13)
         {
-            DATA.dataList[7][0] = DATA.dataList[7][1];
+            DATA.dataList[(int)DataSystem.DataType.TutorialPlayer][0] = DATA.dataList[(int)DataSystem.DataType.TutorialPlayer][1];
         }
         if(TutorialSystem._PHASE > 22)
         {
-            DATA.dataList[7][0] = DATA.dataList[7][2];
+            DATA.dataList[(int)DataSystem.DataType.TutorialPlayer][0] = DATA.dataList[(int)DataSystem.DataType.TutorialPlayer][2];
         }
-        DATA.dataList[7][0]["name"] = DATA.dataList[1][0]["name"];
-        DATA.dataList[1] = DATA.dataList[7];
+        DATA.dataList[(int)DataSystem.DataType.TutorialPlayer][0]["name"] = DATA.dataList[(int)DataSystem.DataType.Player][0]["name"];
+        DATA.dataList[(int)DataSystem.DataType.Player] = DATA.dataList[(int)DataSystem.DataType.TutorialPlayer];
         
         TextAsset JSONfile2 = (TextAsset)Resources.Load("Other/text/tutorialEnemyData");
         string JSONString2 = Regex.Replace(JSONfile2.text, "\\r\\n", "\n");
-        DATA.dataList[10] = JSONNode.Parse(JSONString2);
+        DATA.dataList[(int)DataSystem.DataType.TutorialEnemy] = JSONNode.Parse(JSONString2);
         
-        DATA.dataList[2] = DATA.dataList[10];
+        DATA.dataList[(int)DataSystem.DataType.Enemy] = DATA.dataList[(int)DataSystem.DataType.TutorialEnemy];
         
         JSONClass aliments = new JSONClass();
-        DATA.dataList[8] = aliments["jane doe"];
+        DATA.dataList[(int)DataSystem.DataType.Alliance] = aliments["jane doe"];
         
         addBaseArea(0);
         addBaseAreaGrid(0);
@@ -1031,13 +1031,13 @@ public class SceneSystem : MonoBehaviour {
             }
             else{
                 String objectId;
-                if (DATA.dataList[2][0]["id"] != null)
+                if (DATA.dataList[(int)DataSystem.DataType.Enemy][0]["id"] != null)
                 {
-                    objectId = DATA.dataList[2][0]["id"].ToString();
+                    objectId = DATA.dataList[(int)DataSystem.DataType.Enemy][0]["id"].ToString();
                 }
                 else
                 {
-                    objectId = DATA.dataList[2][0]["_id"].ToString();
+                    objectId = DATA.dataList[(int)DataSystem.DataType.Enemy][0]["_id"].ToString();
                 }
 
                 int planetId = DataSystem.convertObjectIdToPlanetId(objectId);

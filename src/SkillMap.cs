@@ -14,11 +14,11 @@ public class SkillMap : MonoBehaviour {
 		
 		instance = this;
 		
-		skillStatusEntries = new SkillStatus[SceneSystem.DATA.dataList[4].Count];
+		skillStatusEntries = new SkillStatus[SceneSystem.DATA.dataList[(int)DataSystem.DataType.Skill].Count];
 		
-		for(int i=0; i<SceneSystem.DATA.dataList[4].Count; i++){
+		for(int i=0; i<SceneSystem.DATA.dataList[(int)DataSystem.DataType.Skill].Count; i++){
 			
-			SimpleJSON.JSONNode skill = SceneSystem.DATA.dataList[4][i];
+			SimpleJSON.JSONNode skill = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Skill][i];
 			SimpleJSON.JSONNode levels = skill["levels"];
 			
 			string name = skill["name"];

@@ -342,9 +342,9 @@ public class Status : MonoBehaviour
                             // to 1.
                             if (SceneSystem.isTitanAssault && index == 2)
                             {
-                                if (SceneSystem.DATA.dataList[2][0]["taStructuresLevel"] != null && SceneSystem.DATA.dataList[2][0]["taStructuresLevel"][id.ToString()] != null)
+                                if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"][id.ToString()] != null)
                                 {
-                                    level = SceneSystem.DATA.dataList[2][0]["taStructuresLevel"][id.ToString()].AsInt;
+                                    level = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"][id.ToString()].AsInt;
                                 }
                                 else
                                 {
@@ -372,9 +372,9 @@ public class Status : MonoBehaviour
                 _id = SceneSystem.DATA.dataList[index][0]["layout"][(int)layoutIndex]["_id"].ToString();
                 if (SceneSystem.isTitanAssault && index == 2)
                 {
-                    if (SceneSystem.DATA.dataList[2][0]["taStructuresLevel"] != null && SceneSystem.DATA.dataList[2][0]["taStructuresLevel"][id.ToString()] != null)
+                    if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"][id.ToString()] != null)
                     {
-                        level = SceneSystem.DATA.dataList[2][0]["taStructuresLevel"][id.ToString()].AsInt;
+                        level = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Enemy][0]["taStructuresLevel"][id.ToString()].AsInt;
                     }
                     else
                     {

@@ -84,12 +84,12 @@ public class StructureMap : MonoBehaviour {
 		instance = this;
 		// The entry array is sized from the first data list, one StructureStatus per JSON element,
 		// in file order.
-		structureStatusEntries = new StructureStatus[SceneSystem.DATA.dataList[0].Count];
+		structureStatusEntries = new StructureStatus[SceneSystem.DATA.dataList[(int)DataSystem.DataType.Structure].Count];
 
-		int structureCount = SceneSystem.DATA.dataList[0].Count;
+		int structureCount = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Structure].Count;
 		for (int i = 0; i < structureCount; i++) 
 		{
-			JSONNode				structureNode			= SceneSystem.DATA.dataList [0][i];
+			JSONNode				structureNode			= SceneSystem.DATA.dataList[(int)DataSystem.DataType.Structure][i];
 			string					structureName			= (string)	structureNode ["name"];
 			JSONNode				levelsNode				=			structureNode ["levels"];
 

@@ -40,7 +40,7 @@ public class TARewardSystem
 	public void refreshFromPlayerData()
 	{
 		// 既存報酬データがあったら
-		JSONNode taReward = SceneSystem.DATA.dataList[1][0]["taReward"];
+		JSONNode taReward = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["taReward"];
 		// Only rewardID is cleared here; the arrays keep their last values, and no event fires.
 		if (taReward == null) {
 			// nullクリア

@@ -243,7 +243,7 @@ public class TutorialSystem : MonoBehaviour
 	public static bool isUnfinished()
 	{
 		return EncryptedPlayerPrefs.GetInt("PHASE_RESUME", PHASE_NOT_STARTED) > PHASE_NOT_STARTED
-			&& SceneSystem.DATA.dataList[1][0]["tutorial"][DONE_KEY] == null;
+			&& SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["tutorial"][DONE_KEY] == null;
 	}
 
 	public static void reset()

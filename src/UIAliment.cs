@@ -168,7 +168,7 @@ public class UIAliment : MonoBehaviour
             receiveRoot.SetActive(true);
         }
 
-        JSONNode data = SceneSystem.DATA.dataList[1][0]["aliment"];
+        JSONNode data = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["aliment"];
         // An empty aid list leaves the "no result" object visible.
         if (data != null && data[0] != null) {
             cloneItem.gameObject.SetActive(true);

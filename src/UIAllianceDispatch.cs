@@ -191,7 +191,7 @@ public class UIAllianceDispatch : MonoBehaviour
         dispatchIndex = System.Convert.ToInt32 (button.name.Replace ("ListObject_", string.Empty)) - 1;
         int cost = int.Parse (button.transform.FindChild ("Sprite (cost)/Label").GetComponent<UILabel> ().text);
         // Funds are checked against the cost shown on the button before the confirmation opens.
-        if (SceneSystem.DATA.dataList [1] [0] ["resource1"].AsInt - cost < 0) {
+        if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["resource1"].AsInt - cost < 0) {
             UISystem.displayAnnouncement (Localizable.parse ("MSG_MORE_RESOURCES_TO_DISPATCH"));
             return;
         }
@@ -241,8 +241,8 @@ public class UIAllianceDispatch : MonoBehaviour
     {
         // Cost rows are indexed by star command level minus one, so level 1 reads row 0.
         int scLevel = SceneSystem.DATA.getStarCommandLevel(0);
-        JSONNode costJson = SceneSystem.DATA.dataList[6]["dispatch"]["data"];
-        JSONNode timeJson = SceneSystem.DATA.dataList[6]["dispatch"]["times"];
+        JSONNode costJson = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["dispatch"]["data"];
+        JSONNode timeJson = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["dispatch"]["times"];
 
         costs[DISPATCH_INDEX_SMALL]  = costJson[scLevel - 1][DISPATCH_INDEX_SMALL][DISPATCH_INDEX_COST].AsInt;
         costs[DISPATCH_INDEX_MEDIUM] = costJson[scLevel - 1][DISPATCH_INDEX_MEDIUM][DISPATCH_INDEX_COST].AsInt;
@@ -254,11 +254,11 @@ public class UIAllianceDispatch : MonoBehaviour
         costJson = null;
         timeJson = null;
 
-        playerDispatch = SceneSystem.DATA.dataList[1][0]["dispatch"];
+        playerDispatch = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["dispatch"];
 
         if (playerDispatch != null && !TimeSystem.timeInPast(playerDispatch[DISPATCH_INDEX_DATE].ToString()))
         {
-            currentIndex = SceneSystem.DATA.dataList[1][0]["dispatch"][DISPATCH_INDEX_TYPE].AsInt;
+            currentIndex = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["dispatch"][DISPATCH_INDEX_TYPE].AsInt;
             updateView(STATE_IN_PROGRESS);
         }
     }
@@ -268,7 +268,7 @@ public class UIAllianceDispatch : MonoBehaviour
     /// </summary>
     public static void checkForReward()
     {
-        JSONNode dispatch = SceneSystem.DATA.dataList[1][0]["dispatch"];
+        JSONNode dispatch = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["dispatch"];
         if (dispatch == null) {
             return;
         }

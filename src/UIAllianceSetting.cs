@@ -71,15 +71,15 @@ public class UIAllianceSetting : MonoBehaviour
 		this.joinMethodBox.itemList.Add(UIAllianceSystem.getJoinTypeString(0));
 		this.joinMethodBox.itemList.Add(UIAllianceSystem.getJoinTypeString(1));
 		this.joinMethodBox.itemList.Add(UIAllianceSystem.getJoinTypeString(2));
-		for (int i = 0; i < SceneSystem.DATA.dataList[6]["alliance"]["allianceTrophies"].Count; i = i + 1)
+		for (int i = 0; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["allianceTrophies"].Count; i = i + 1)
 		{
-			this.requiredScoreBox.itemList.Add(SceneSystem.DATA.dataList[6]["alliance"]["allianceTrophies"][i].ToString());
+			this.requiredScoreBox.itemList.Add(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["allianceTrophies"][i].ToString());
 		}
 		this.playStyleBox.itemList.Add(UIAllianceSystem.getPlayStyleString(0));
 		this.playStyleBox.itemList.Add(UIAllianceSystem.getPlayStyleString(1));
 		this.playStyleBox.itemList.Add(UIAllianceSystem.getPlayStyleString(2));
 		this.playStyleBox.itemList.Add(UIAllianceSystem.getPlayStyleString(3));
-		for (int j = 0; j <= SceneSystem.DATA.dataList[6]["alliance"]["maxLanguageIndex"].AsInt; j = j + 1)
+		for (int j = 0; j <= SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["maxLanguageIndex"].AsInt; j = j + 1)
 		{
 			this.languageBox.itemList.Add(UIAllianceSystem.getLanguageString(j));
 		}
@@ -94,9 +94,9 @@ public class UIAllianceSetting : MonoBehaviour
 		this.descriptionLabel.transform.Find("Label").GetComponent<UILabel>().text = string.Empty;
 		this.createSettingsButton.SetActive(true);
 		this.saveSettingsButton.SetActive(false);
-		int asInt = SceneSystem.DATA.dataList[6]["alliance"]["allianceCreateCost"].AsInt;
+		int asInt = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["allianceCreateCost"].AsInt;
 		this.createSettingsButton.transform.Find("Label (cost)").GetComponent<UILabel>().text = asInt.ToString();
-		if (asInt > SceneSystem.DATA.dataList[1][0]["resource1"].AsInt)
+		if (asInt > SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["resource1"].AsInt)
 		{
 			this.createSettingsButton.transform.Find("Label (cost)").GetComponent<UILabel>().color = ColorExtends.SetFromHexString("FF0000");
 		}
@@ -114,7 +114,7 @@ public class UIAllianceSetting : MonoBehaviour
 		this.languageBox.index = 0;
 		// The player's UI language is preselected only when its index falls within the configured
 		// range; otherwise language 0 stays selected.
-		if (SceneSystem.DATA.dataList[6]["alliance"]["maxLanguageIndex"].AsInt >= UIAllianceSystem.langIndexLocalizeKeyTable[(SystemLanguage)Enum.Parse(typeof(SystemLanguage), LocalSaveData.settingsLocalize)])
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["maxLanguageIndex"].AsInt >= UIAllianceSystem.langIndexLocalizeKeyTable[(SystemLanguage)Enum.Parse(typeof(SystemLanguage), LocalSaveData.settingsLocalize)])
 		{
 			this.languageBox.index = UIAllianceSystem.langIndexLocalizeKeyTable[(SystemLanguage)Enum.Parse(typeof(SystemLanguage), LocalSaveData.settingsLocalize)];
 		}
@@ -158,7 +158,7 @@ public class UIAllianceSetting : MonoBehaviour
 			this.playStyleBox.index = int.Parse(node["playStyle"].ToString());
 		}
 		this.languageBox.index = 0;
-		if (SceneSystem.DATA.dataList[6]["alliance"]["maxLanguageIndex"].AsInt >= UIAllianceSystem.langIndexLocalizeKeyTable[(SystemLanguage)Enum.Parse(typeof(SystemLanguage), LocalSaveData.settingsLocalize)])
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["maxLanguageIndex"].AsInt >= UIAllianceSystem.langIndexLocalizeKeyTable[(SystemLanguage)Enum.Parse(typeof(SystemLanguage), LocalSaveData.settingsLocalize)])
 		{
 			this.languageBox.index = UIAllianceSystem.langIndexLocalizeKeyTable[(SystemLanguage)Enum.Parse(typeof(SystemLanguage), LocalSaveData.settingsLocalize)];
 		}

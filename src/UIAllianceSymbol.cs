@@ -80,15 +80,15 @@ public class UIAllianceSymbol : MonoBehaviour
 			{
 				return;
 			}
-			if (SceneSystem.DATA.dataList == null || SceneSystem.DATA.dataList[8] == null)
+			if (SceneSystem.DATA.dataList == null || SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance] == null)
 			{
 				return;
 			}
-			if (SceneSystem.DATA.dataList[8]["emblem"] != null)
+			if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["emblem"] != null)
 			{
 				// The emblem is stored as "field,emblem", for example "3,12" gives background 3
 				// and symbol 12.
-				string[] strs = SceneSystem.DATA.dataList[8]["emblem"].ToString().Split(new char[] { ',' });
+				string[] strs = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["emblem"].ToString().Split(new char[] { ',' });
 				this.fieldNo = int.Parse(strs[0]);
 				this.emblemNo = int.Parse(strs[1]);
 			}
@@ -101,20 +101,20 @@ public class UIAllianceSymbol : MonoBehaviour
 		}
 		else if (this.type == 1)
 		{
-			if (SceneSystem.DATA.dataList[8]["log"] != null && SceneSystem.DATA.dataList[8]["log"][this.emblemLoginIndex] != null && SceneSystem.DATA.dataList[8]["log"][this.emblemLoginIndex]["enemy"] != null && SceneSystem.DATA.dataList[8]["log"][this.emblemLoginIndex]["enemy"]["emblem"] != null)
+			if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["log"] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["log"][this.emblemLoginIndex] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["log"][this.emblemLoginIndex]["enemy"] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["log"][this.emblemLoginIndex]["enemy"]["emblem"] != null)
 			{
-				string[] strs1 = SceneSystem.DATA.dataList[8]["log"][this.emblemLoginIndex]["enemy"]["emblem"].ToString().Split(new char[] { ',' });
+				string[] strs1 = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["log"][this.emblemLoginIndex]["enemy"]["emblem"].ToString().Split(new char[] { ',' });
 				this.fieldNo = int.Parse(strs1[0]);
 				this.emblemNo = int.Parse(strs1[1]);
 			}
-			else if (SceneSystem.DATA.dataList[8]["enemy"] == null || SceneSystem.DATA.dataList[8]["enemy"]["emblem"] == null)
+			else if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["enemy"] == null || SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["enemy"]["emblem"] == null)
 			{
 				this.fieldNo = 5;
 				this.emblemNo = 5;
 			}
 			else
 			{
-				string[] strs2 = SceneSystem.DATA.dataList[8]["enemy"]["emblem"].ToString().Split(new char[] { ',' });
+				string[] strs2 = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["enemy"]["emblem"].ToString().Split(new char[] { ',' });
 				this.fieldNo = int.Parse(strs2[0]);
 				this.emblemNo = int.Parse(strs2[1]);
 			}

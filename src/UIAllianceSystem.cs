@@ -143,7 +143,7 @@ public class UIAllianceSystem : MonoBehaviour
 		searchLanguageBox.itemList.Add(getLanguageString(-1));
 		// The bound is inclusive, so a maxLanguageIndex of 9 adds 10 entries (codes 0 to 9) after
 		// "any".
-		for (int i = 0; i <= SceneSystem.DATA.dataList[6]["alliance"]["maxLanguageIndex"].AsInt; i++)
+		for (int i = 0; i <= SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["maxLanguageIndex"].AsInt; i++)
 		{
 			searchLanguageBox.itemList.Add(getLanguageString(i));
 		}
@@ -307,8 +307,8 @@ public class UIAllianceSystem : MonoBehaviour
 				confirm.positive = UICommonConfirm.NO;
 				confirm.onClickButton += delegate(int result) {
 					if(result == UICommonConfirm.YES){
-						// dataList[9] holds the alliance currently being viewed.
-						seqid = SceneSystem.DATA.joinAlliance(SceneSystem.DATA.dataList[9]["_id"],false);
+						// dataList[(int)DataSystem.DataType.ViewedAlliance] holds the alliance currently being viewed.
+						seqid = SceneSystem.DATA.joinAlliance(SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["_id"],false);
 						phase = CREATE_JOIN;
 					}
 				};
@@ -375,16 +375,16 @@ public class UIAllianceSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Finds an applicant's name in the own alliance's waiting list (dataList[8]). Returns an empty
+	/// Finds an applicant's name in the own alliance's waiting list (dataList[(int)DataSystem.DataType.Alliance]). Returns an empty
 	/// string when the id is missing, which leaves the name blank in the message.
 	/// </summary>
 	string getWaitingName(string target_id)
 	{
-		for(int i = 0; i < SceneSystem.DATA.dataList[8]["waiting"].Count ; i++)
+		for(int i = 0; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["waiting"].Count ; i++)
 		{
-			if(SceneSystem.DATA.dataList[8]["waiting"][i]["_id"].ToString() == target_id)
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["waiting"][i]["_id"].ToString() == target_id)
 			{
-				return SceneSystem.DATA.dataList[8]["waiting"][i]["name"];
+				return SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["waiting"][i]["name"];
 			}
 		}
 		return string.Empty;
@@ -516,20 +516,20 @@ public class UIAllianceSystem : MonoBehaviour
 		Destroy(myMemberUI.GetComponent<UIMembersListable>());
 		UIMembersListable ui_mem = myMemberUI.AddComponent<UIMembersListable>();
 		// The memberType passed here decides the controls shown for each row.
-		ui_mem.propogateList(SceneSystem.DATA.dataList[8]["members"], SceneSystem.DATA.dataList[8]["waiting"], memberType);
+		ui_mem.propogateList(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"], SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["waiting"], memberType);
 
 
-		header.transform.FindChild("Label (allianceName)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[8]["name"].ToString();
-		header.transform.FindChild("Label (allianceDescription)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[8]["description"];
-		header.transform.FindChild("Label (allianceMembers)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[8]["members"].Count + "/" + SceneSystem.DATA.dataList[8]["maxMember"];
-		header.transform.FindChild("Label (allianceIntel)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[8]["intel"].ToString();
-		header.transform.FindChild("Label (alliancePoint)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[8]["point"].ToString();
-		header.transform.FindChild("Label (allianceReqTrophies)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[8]["requiredTrophies"];
+		header.transform.FindChild("Label (allianceName)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["name"].ToString();
+		header.transform.FindChild("Label (allianceDescription)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["description"];
+		header.transform.FindChild("Label (allianceMembers)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"].Count + "/" + SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["maxMember"];
+		header.transform.FindChild("Label (allianceIntel)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["intel"].ToString();
+		header.transform.FindChild("Label (alliancePoint)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["point"].ToString();
+		header.transform.FindChild("Label (allianceReqTrophies)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["requiredTrophies"];
 		// joinType, language and playStyle are stored as strings and parsed here. A non-numeric
 		// value throws.
-		header.transform.FindChild("Label (allianceJoinMethod)").GetComponent<UILabel>().text = getJoinTypeString(int.Parse(SceneSystem.DATA.dataList[8]["joinType"]));
-		header.transform.FindChild("Label (allianceLaunguage)").GetComponent<UILabel>().text =  getLanguageString(int.Parse(SceneSystem.DATA.dataList[8]["language"])); 
-		header.transform.FindChild("Label (alliancePlayStyle)").GetComponent<UILabel>().text = getPlayStyleString(int.Parse(SceneSystem.DATA.dataList[8]["playStyle"])); 
+		header.transform.FindChild("Label (allianceJoinMethod)").GetComponent<UILabel>().text = getJoinTypeString(int.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["joinType"]));
+		header.transform.FindChild("Label (allianceLaunguage)").GetComponent<UILabel>().text =  getLanguageString(int.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["language"])); 
+		header.transform.FindChild("Label (alliancePlayStyle)").GetComponent<UILabel>().text = getPlayStyleString(int.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["playStyle"])); 
 		
 		leaveButton.SetActive(true);
 		joinButton.SetActive(false);
@@ -571,17 +571,17 @@ public class UIAllianceSystem : MonoBehaviour
 		Destroy(memberListUI.GetComponent<UIMembersListable>());
 		UIMembersListable membersListable = memberListUI.AddComponent<UIMembersListable>();
 		// -1 is passed as memberType because the viewer has no rank in this alliance.
-		membersListable.propogateList(SceneSystem.DATA.dataList[9]["members"], SceneSystem.DATA.dataList[9]["waiting"], -1);
+		membersListable.propogateList(SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["members"], SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["waiting"], -1);
 
-		header.transform.FindChild("Label (allianceName)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[9]["name"].ToString();
-		header.transform.FindChild("Label (allianceDescription)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[9]["description"];
-		header.transform.FindChild("Label (allianceMembers)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[9]["members"].Count + "/" + SceneSystem.DATA.dataList[9]["maxMember"];
-		header.transform.FindChild("Label (allianceIntel)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[9]["intel"].ToString();
-		header.transform.FindChild("Label (alliancePoint)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[9]["point"].ToString();
-		header.transform.FindChild("Label (allianceReqTrophies)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[9]["requiredTrophies"];
-		header.transform.FindChild("Label (allianceJoinMethod)").GetComponent<UILabel>().text = getJoinTypeString(int.Parse(SceneSystem.DATA.dataList[9]["joinType"]));
-		header.transform.FindChild("Label (allianceLaunguage)").GetComponent<UILabel>().text =  getLanguageString(int.Parse(SceneSystem.DATA.dataList[9]["language"])); 
-		header.transform.FindChild("Label (alliancePlayStyle)").GetComponent<UILabel>().text = getPlayStyleString(int.Parse(SceneSystem.DATA.dataList[9]["playStyle"]));
+		header.transform.FindChild("Label (allianceName)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["name"].ToString();
+		header.transform.FindChild("Label (allianceDescription)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["description"];
+		header.transform.FindChild("Label (allianceMembers)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["members"].Count + "/" + SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["maxMember"];
+		header.transform.FindChild("Label (allianceIntel)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["intel"].ToString();
+		header.transform.FindChild("Label (alliancePoint)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["point"].ToString();
+		header.transform.FindChild("Label (allianceReqTrophies)").GetComponent<UILabel>().text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["requiredTrophies"];
+		header.transform.FindChild("Label (allianceJoinMethod)").GetComponent<UILabel>().text = getJoinTypeString(int.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["joinType"]));
+		header.transform.FindChild("Label (allianceLaunguage)").GetComponent<UILabel>().text =  getLanguageString(int.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["language"])); 
+		header.transform.FindChild("Label (alliancePlayStyle)").GetComponent<UILabel>().text = getPlayStyleString(int.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["playStyle"]));
 		
 		settingsButton.SetActive(false);	
 		recruitButton.SetActive(false);
@@ -593,9 +593,9 @@ public class UIAllianceSystem : MonoBehaviour
 		}
 		
 		// 가입 신청 
-		if(SceneSystem.DATA.dataList[1][0]["requestAlliance"] != null && 
-		   SceneSystem.DATA.dataList[1][0]["requestAlliance"].ToString() != "-1" && 
-		   SceneSystem.DATA.dataList[1][0]["requestAlliance"].ToString() != SceneSystem.DATA.dataList[9]["_id"].ToString())
+		if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["requestAlliance"] != null && 
+		   SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["requestAlliance"].ToString() != "-1" && 
+		   SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["requestAlliance"].ToString() != SceneSystem.DATA.dataList[(int)DataSystem.DataType.ViewedAlliance]["_id"].ToString())
 		{
 			joinButton.SetActive(true);
 		}
@@ -725,11 +725,11 @@ public class UIAllianceSystem : MonoBehaviour
 
 		UIAllianceSetting allianceSetting =  settingsUI.GetComponent<UIAllianceSetting>();
 
-		// Create starts from blank fields, while settings load the own alliance (dataList[8]).
+		// Create starts from blank fields, while settings load the own alliance (dataList[(int)DataSystem.DataType.Alliance]).
 		if(phase == CREATE_ALLIANCE){
 			allianceSetting.resetAllianceData();
 		}else if(phase == SETTINGS){
-			allianceSetting.setAllianceData(SceneSystem.DATA.dataList[8]);
+			allianceSetting.setAllianceData(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]);
 		}
 
 	}
@@ -741,7 +741,7 @@ public class UIAllianceSystem : MonoBehaviour
 	{
 		UICommonConfirm confirm = UICommonConfirm.create();
 		confirm.title = Localizable.parse("MSG_TITLE_LEAVE_ALLIANCE_CONFIRMATION");
-		confirm.message = Localizable.parse("MSG_LEAVE_ALLIANCE_CONFIRMATION").Replace("<allianceName>",SceneSystem.DATA.dataList[8]["name"]);
+		confirm.message = Localizable.parse("MSG_LEAVE_ALLIANCE_CONFIRMATION").Replace("<allianceName>",SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["name"]);
 		confirm.positive = UICommonConfirm.NO;
 		confirm.onClickButton += delegate(int result) {
 			if(result == UICommonConfirm.YES){
@@ -777,7 +777,7 @@ public class UIAllianceSystem : MonoBehaviour
 	/// </summary>
 	static public bool checkIsInAlliance()
 	{
-		string unassignedAllianceID = SceneSystem.DATA.dataList[1][0]["alliance"];
+		string unassignedAllianceID = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"];
 
 		if(unassignedAllianceID != "-1" && unassignedAllianceID != null )
 		{
@@ -792,7 +792,7 @@ public class UIAllianceSystem : MonoBehaviour
 	/// </summary>
 	static public bool checkIsRequestAlliance()
 	{
-		string unassignedAllianceID = SceneSystem.DATA.dataList[1][0]["alliance"];
+		string unassignedAllianceID = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"];
 		
 		if(unassignedAllianceID != "-1" && unassignedAllianceID != null )
 		{
@@ -800,7 +800,7 @@ public class UIAllianceSystem : MonoBehaviour
 		}
 		else
 		{
-			string unassignedRequestAllianceID = SceneSystem.DATA.dataList[1][0]["requestAlliance"];
+			string unassignedRequestAllianceID = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["requestAlliance"];
 			if(unassignedRequestAllianceID != "-1" && unassignedRequestAllianceID != null )
 			{
 				IS_IN_ALLIANCE =  true;
@@ -823,15 +823,15 @@ public class UIAllianceSystem : MonoBehaviour
 	{
 		if (IS_IN_ALLIANCE)
 		{
-			string unassignedAllianceID = SceneSystem.DATA.dataList[1][0]["alliance"];
+			string unassignedAllianceID = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"];
 			if(unassignedAllianceID == "-1" || unassignedAllianceID == null ){
 				memberType = ALLIANCE_MEMBER_TYPE_WAITING;
 			}else{
-				for (int i = 0; i < SceneSystem.DATA.dataList[8]["members"].Count; i++)
+				for (int i = 0; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"].Count; i++)
 				{
-					if (SceneSystem.DATA.dataList[8]["members"][i]["_id"].ToString() == SceneSystem.DATA.dataList[1][0]["_id"].ToString())
+					if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"][i]["_id"].ToString() == SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["_id"].ToString())
 					{	
-						memberType = SceneSystem.DATA.dataList[8]["members"][i]["rank"].AsInt;
+						memberType = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"][i]["rank"].AsInt;
 						break;
 					}
 				}	
@@ -951,12 +951,12 @@ public class UIAllianceSystem : MonoBehaviour
 	/// </summary>
 	static public string getAllianceMemberName(string _id)
 	{
-		Debug.Log("memberCount : " + SceneSystem.DATA.dataList[8]["members"].Count);
-		for(int i = 0; i < SceneSystem.DATA.dataList[8]["members"].Count ; i++)
+		Debug.Log("memberCount : " + SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"].Count);
+		for(int i = 0; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"].Count ; i++)
 		{
-			if(SceneSystem.DATA.dataList[8]["members"][i]["_id"].ToString() == _id)
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"][i]["_id"].ToString() == _id)
 			{
-				return SceneSystem.DATA.dataList[8]["members"][i]["name"].ToString();
+				return SceneSystem.DATA.dataList[(int)DataSystem.DataType.Alliance]["members"][i]["name"].ToString();
 			}
 		}
 		return string.Empty;

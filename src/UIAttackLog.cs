@@ -136,21 +136,21 @@ public class UIAttackLog : MonoBehaviour {
 		// Parsing the map's serialized text builds a separate tree, so appending attack log
 		// entries below does not grow the map list stored in dataList. Indexes into data cover map
 		// entries first, then attack log entries.
-		JSONNode allData = JSONNode.Parse(SceneSystem.DATA.dataList[1][0]["map"].ToString());
+		JSONNode allData = JSONNode.Parse(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["map"].ToString());
 
 		JSONNode attackLogData = null;
-		if(SceneSystem.DATA.dataList[1][0]["attackLog"] != null){
-			attackLogData = SceneSystem.DATA.dataList[1][0]["attackLog"];
+		if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"] != null){
+			attackLogData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"];
 			for(int i=0; i<attackLogData.Count; i++){
 				allData.Add(attackLogData[i]);
 			}
 		}
 
 		//INSERT NOISE STAR (IF EXIST)
-		if (SceneSystem.DATA.dataList[21] != null && SceneSystem.DATA.dataList[1][0]["noiseStatus"] != null)
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Noise] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["noiseStatus"] != null)
 		{
-			JSONNode noiseData = SceneSystem.DATA.dataList[21];
-			JSONNode currentInfo = SceneSystem.DATA.dataList[1][0]["noiseStatus"];
+			JSONNode noiseData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Noise];
+			JSONNode currentInfo = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["noiseStatus"];
 			int warpTargetIndex = currentInfo["progress"].AsInt;
             // progress is used as a string key into the noise data, and only when it is not above
             // that data's count.
@@ -439,7 +439,7 @@ public class UIAttackLog : MonoBehaviour {
 			SceneSystem.DATA.setReadAttackLog(data[index][LOG_DATA_ID_INC_ID].AsInt);
 			data[index][LOG_DATA_ID_UNREAD].Value = "false";
 			if(data[index][LOG_DATA_ID_UNREAD].AsBool){
-				SceneSystem.DATA.dataList[1][0]["map"][index][LOG_DATA_ID_UNREAD].Value = "false";
+				SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["map"][index][LOG_DATA_ID_UNREAD].Value = "false";
 			}
 
 			summaryPanelAttack.transform.FindChild("Label (event)").GetComponent<UILabel>().text = eventString;
@@ -503,7 +503,7 @@ public class UIAttackLog : MonoBehaviour {
 			}
 			// Revenge is offered only when it is enabled in config, the base was defeated (outcome
 			// 0), and both the attacker id and the revenged flag are present.
-			if(SceneSystem.DATA.dataList[6]["revenge"]["enabled"] != null && SceneSystem.DATA.dataList[6]["revenge"]["enabled"].AsBool && data[index][LOG_DATA_ID_OUTCOME].AsInt == 0
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["revenge"]["enabled"] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["revenge"]["enabled"].AsBool && data[index][LOG_DATA_ID_OUTCOME].AsInt == 0
 				&& data[index][LOG_DATA_ID_ATTACKER_ID] != null && data[index][LOG_DATA_ID_REVENGED] != null){
 				revengeButton.SetActive(true);
 				revenge_id = data[index][LOG_DATA_ID_ATTACKER_ID].ToString();
@@ -673,23 +673,23 @@ public class UIAttackLog : MonoBehaviour {
 
 		// The matching reward fields are removed from the attack log so the reward is not offered
 		// again. The effect amount is capped at 15 whatever the reward value.
-		for(int i= 0 ; i < SceneSystem.DATA.dataList[1][0]["attackLog"].Count ; i++) {
-			if(SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_REWARD_ID] == null) {
+		for(int i= 0 ; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"].Count ; i++) {
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_REWARD_ID] == null) {
 				continue;
 			}
-			if(SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_REWARD_ID] != null && SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_REWARD_ID].ToString() == reward_id) {
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_REWARD_ID] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_REWARD_ID].ToString() == reward_id) {
 				if(galaxySystem != null && galaxySystem.environmentGalaxy != null) {
 					Vector3 F_npos = claimRewardButton.transform.position;
 					F_npos.z--;
-					int ddValue = SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_REWARD].AsInt;
+					int ddValue = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_REWARD].AsInt;
 					if(15 < ddValue) {
 						ddValue = 15;
 					}
 					DiamondCollectEffect F_dcollect = SceneSystem.WORLD.AddComponent<DiamondCollectEffect>();
 					F_dcollect.setEffect2d(null, F_npos, ddValue);
 				}
-				SceneSystem.DATA.dataList[1][0]["attackLog"][i].Remove(LOG_DATA_ID_REWARD);
-				SceneSystem.DATA.dataList[1][0]["attackLog"][i].Remove(LOG_DATA_ID_REWARD_ID);
+				SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i].Remove(LOG_DATA_ID_REWARD);
+				SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i].Remove(LOG_DATA_ID_REWARD_ID);
 			}
 		}
 	}
@@ -699,12 +699,12 @@ public class UIAttackLog : MonoBehaviour {
 	/// moves to the star instead of opening the popup.
 	/// </summary>
 	public void updateRevenge() {
-		for(int i = 0 ; i < SceneSystem.DATA.dataList[1][0]["attackLog"].Count ; i++) {
-			if(SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_ATTACKER_ID] == null) {
+		for(int i = 0 ; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"].Count ; i++) {
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_ATTACKER_ID] == null) {
 				continue;
 			}
-			if(SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_ATTACKER_ID] != null && SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_ATTACKER_ID].ToString() == revenge_id) {
-				SceneSystem.DATA.dataList[1][0]["attackLog"][i][LOG_DATA_ID_REVENGED].Value = "true";
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_ATTACKER_ID] != null && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_ATTACKER_ID].ToString() == revenge_id) {
+				SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["attackLog"][i][LOG_DATA_ID_REVENGED].Value = "true";
 			}
 		}
 		summaryPanelAttack.SetActive(false);

@@ -76,7 +76,7 @@ public class UIChat : MonoBehaviour {
         // The panel starts hidden, and only openChatLog or openAllianceLog with a button shows it.
         // A player with no alliance (null or "-1") also loses the open button.
         gameObject.SetActive(false);
-		if (SceneSystem.DATA.dataList[1][0]["alliance"] == null || SceneSystem.DATA.dataList[1][0]["alliance"].ToString() == "-1")
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"] == null || SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"].ToString() == "-1")
 		{
 			UISystem.instance.buttonOpenChat.SetActive(false);
 		}
@@ -158,13 +158,13 @@ public class UIChat : MonoBehaviour {
 
 	public void openChatLog(GameObject button = null) {
 		// Without an alliance the panel does not open, and the UI phase is reset to 0.
-		if (SceneSystem.DATA.dataList[1][0]["alliance"].ToString() == "-1")
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"].ToString() == "-1")
 		{
 			UISystem.PHASE = UISystem.PHASE_NONE;
 			return;
 		}
 		// Assigned only here. createLogItem compares against it to choose own-message templates.
-		playerID = SceneSystem.DATA.dataList[1][0]["_id"].ToString();
+		playerID = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["_id"].ToString();
 		scrollView.ResetPosition();
         mode = MODE_CHAT_LOG;
         tabChatLog.GetComponent<UITabButton>().isEnable = true;
@@ -184,13 +184,13 @@ public class UIChat : MonoBehaviour {
     }
 
     public void openAllianceLog(GameObject button = null) {
-		if (SceneSystem.DATA.dataList[1][0]["alliance"].ToString() == "-1")
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"].ToString() == "-1")
 		{
 			UISystem.PHASE = UISystem.PHASE_NONE;
 			return;
 		}
 		scrollView.ResetPosition();
-        labelAllianceName.text = SceneSystem.DATA.dataList[1][0]["allianceName"].ToString();
+        labelAllianceName.text = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["allianceName"].ToString();
 
         mode = MODE_ALLIANCE_LOG;
         tabChatLog.GetComponent<UITabButton>().isEnable = false;

@@ -473,14 +473,14 @@ public class UIDropShipSystem : MonoBehaviour
         }
 
         this.alimentButton.SetActive(false);
-        // The aliment button appears only in normal battles whose layout in dataList[20] holds an
+        // The aliment button appears only in normal battles whose layout in dataList[(int)DataSystem.DataType.PlayerAliment] holds an
         // entry with ID type 1; the first such entry is used.
         if(SceneSystem.isBattle && !SceneSystem.isTitanAssault && !SceneSystem.isNoise && !SceneSystem.isTutorial)
         {
             int alimentID = -1;
-            if (SceneSystem.DATA.dataList[20] != null)
+            if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment] != null)
             {
-                SimpleJSON.JSONNode json = SceneSystem.DATA.dataList[20];
+                SimpleJSON.JSONNode json = SceneSystem.DATA.dataList[(int)DataSystem.DataType.PlayerAliment];
                 if(json.Count != 0 && json[0]["layout"] != null)
                 {
                     SimpleJSON.JSONNode layout = json[0]["layout"];

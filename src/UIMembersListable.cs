@@ -173,7 +173,7 @@ public class UIMembersListable : MonoBehaviour {
 		UIPlayerSubMenuButton b = gameObject.transform.FindChild("Button (view)").gameObject.GetComponent<UIPlayerSubMenuButton>();
 
 		// The viewer's own row offers only Profile.
-		if(list[i]["_id"].ToString() == SceneSystem.DATA.dataList[1][0]["_id"].ToString()) {
+		if(list[i]["_id"].ToString() == SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["_id"].ToString()) {
 			b.buttonList = new string[] {"Profile"};
 
 		} else if(memberType == -1) {

@@ -56,7 +56,7 @@ public class UINewsAndMessagesSystem : MonoBehaviour
 		
 		// Reads the response from dataList slot 12 under key "1"; an empty ranking array leaves
 		// the table empty.
-		JSONNode rank_information = SceneSystem.DATA.dataList[12]["1"]["ranking"];
+		JSONNode rank_information = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Ranking]["1"]["ranking"];
 		// The template is enabled only while it is cloned, so clones start active and the template
 		// itself stays hidden.
 		cloneItem.gameObject.SetActive(true);

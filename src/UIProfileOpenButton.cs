@@ -15,7 +15,7 @@ public class UIProfileOpenButton : MonoBehaviour
         {
             if (string.IsNullOrEmpty(this._targetPlayerID))
             {
-                this._targetPlayerID = SceneSystem.DATA.dataList[1][0]["_id"].ToString();
+                this._targetPlayerID = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["_id"].ToString();
             }
             return this._targetPlayerID;
         }

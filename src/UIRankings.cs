@@ -84,8 +84,8 @@ public class UIRankings : MonoBehaviour
             yield return null;
         }
         // The response is read from data list 12, keyed by the type number as a string.
-        JSONNode node = SceneSystem.DATA.dataList[12][typeNum.ToString()]["ranking"];
-        int dataCount = SceneSystem.DATA.dataList[12][typeNum.ToString()]["dataCount"].AsInt;
+        JSONNode node = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Ranking][typeNum.ToString()]["ranking"];
+        int dataCount = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Ranking][typeNum.ToString()]["dataCount"].AsInt;
         this.spinObject.SetActive(false);
         switch (typeNum)
         {
@@ -176,7 +176,7 @@ public class UIRankings : MonoBehaviour
             }
             // The player's own alliance is always highlighted and gets no click handler, so it
             // cannot be opened from here.
-            if (node["_id"].ToString() == SceneSystem.DATA.dataList[1][0]["alliance"].ToString())
+            if (node["_id"].ToString() == SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["alliance"].ToString())
             {
                 transform.FindChild("Sprite (column)").gameObject.SetActive(true);
                 TransformExtends.FindChild<UISprite>(transform, "Sprite (column)").color = new Color(0.196f, 0.423f, 0.427f);
@@ -266,7 +266,7 @@ public class UIRankings : MonoBehaviour
             }
             // The local player's own row is highlighted and keeps an empty target ID, so clicking
             // it opens no menu.
-            if (node["_id"].ToString() == SceneSystem.DATA.dataList[1][0]["_id"].ToString())
+            if (node["_id"].ToString() == SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["_id"].ToString())
             {
                 transform.FindChild("Sprite (column)").gameObject.SetActive(true);
                 TransformExtends.FindChild<UISprite>(transform, "Sprite (column)").color = new Color(0.196f, 0.423f, 0.427f);

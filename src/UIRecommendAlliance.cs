@@ -41,13 +41,13 @@ public class UIRecommendAlliance : MonoBehaviour
     public void close()
     {
         int num = EncryptedPlayerPrefs.GetInt(PREF_KEY_COUNT, 0);
-        JSONNode node = SceneSystem.DATA.dataList[6]["alliance"]["recommendSpan"];
+        JSONNode node = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["recommendSpan"];
         if (node.Count <= num)
         {
             num = node.Count - 1;
         }
         // The span is in seconds; the next allowed time is stored as an ISO 8601 "o" string.
-        int num2 = SceneSystem.DATA.dataList[6]["alliance"]["recommendSpan"][num].AsInt;
+        int num2 = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["alliance"]["recommendSpan"][num].AsInt;
         EncryptedPlayerPrefs.SetString(PREF_KEY_DATE, TimeSystem.UtcNow.Add(new TimeSpan(0, 0, 0, num2)).ToString("o"));
         // The count keeps growing past the list end; the cap above handles that.
         EncryptedPlayerPrefs.SetInt(PREF_KEY_COUNT, EncryptedPlayerPrefs.GetInt(PREF_KEY_COUNT, 0) + 1);

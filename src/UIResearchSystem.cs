@@ -76,7 +76,7 @@ public class UIResearchSystem : MonoBehaviour{
 	
 		int researchLevel = SceneSystem.DATA.getResearchLevel(0);
 		int starCommandLevel = SceneSystem.DATA.getStarCommandLevel(0);
-		int stockCount = SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
+		int stockCount = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["resource1"].AsInt;
 
 		// -1 matches no research id, so nothing is marked in progress unless the facility is
 		// researching.

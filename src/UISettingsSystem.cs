@@ -265,7 +265,7 @@ public class UISettingsSystem : MonoBehaviour {
 					b.transform.Find ("Sprite (arrow)").gameObject.SetActive (false);
 				}
 			}
-			newsData = SceneSystem.DATA.dataList[6]["news"];
+			newsData = SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings]["news"];
 			if (phase == PHASE_NEWS && !newDetailsPanel.activeSelf){
 				Debug.Log("return");
 				return;
@@ -610,7 +610,7 @@ public class UISettingsSystem : MonoBehaviour {
 			string body = string.Empty;
 
 			// ユーザーID;
-			body += "User ID: " + (string)SceneSystem.DATA.dataList [1] [0] ["_id"] + CRLF;
+			body += "User ID: " + (string)SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["_id"] + CRLF;
 			// バージョン情報
 			body += "OS: " + SystemInfo.operatingSystem +CRLF;
 			body += "Build: " + SystemInfomation.BundleVesion + CRLF; 

@@ -108,9 +108,9 @@ public class UISosRequest : MonoBehaviour {
 	/// <returns><c>true</c>, if request possible was checked, <c>false</c> otherwise.</returns>
 	public static bool checkRequestPossible() {
 		// リクエスト不可なら
-		if (SceneSystem.DATA.dataList [1] [0] ["sos"]["requestDate"] != null 
-		    && SceneSystem.DATA.dataList [1] [0] ["sos"]["requestDate"].ToString() != string.Empty 
-		    && !TimeSystem.timeInPast ((string)SceneSystem.DATA.dataList [1] [0] ["sos"]["requestDate"])) {
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["sos"]["requestDate"] != null 
+		    && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["sos"]["requestDate"].ToString() != string.Empty 
+		    && !TimeSystem.timeInPast ((string)SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["sos"]["requestDate"])) {
 			// Blocked only while a non-empty requestDate is not yet in the past; a missing or
 			// empty date allows a request.
 			return false;
@@ -125,7 +125,7 @@ public class UISosRequest : MonoBehaviour {
 	/// <returns><c>true</c>, if the received count is below the limit, <c>false</c> otherwise.</returns>
 	public static bool checkResponseCount() {
 		// ユーザーが現在受けている支援数がマスターデータで設定された値以上なら
-		if (SceneSystem.DATA.dataList [1] [0] ["aliment"].Count >= SceneSystem.DATA.dataList [6] ["alliance"] ["alimentReceiveLimit"].AsInt) {
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["aliment"].Count >= SceneSystem.DATA.dataList[(int)DataSystem.DataType.Settings] ["alliance"] ["alimentReceiveLimit"].AsInt) {
 			// Reaching the limit already blocks; with a limit of 5, five received reinforcements
 			// return false.
 			return false;
@@ -140,7 +140,7 @@ public class UISosRequest : MonoBehaviour {
 	/// </summary>
 	/// <returns>The number of received reinforcements.</returns>
 	public static int getResponseCount() {
-		return SceneSystem.DATA.dataList [1] [0] ["aliment"].Count;
+		return SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player] [0] ["aliment"].Count;
 	}
 
 	/// <summary>

@@ -64,10 +64,10 @@ public class UISosResponse : MonoBehaviour {
 		// offered.
 		shipList = new JSONArray();
 		
-		for (int i = 0; i < SceneSystem.DATA.dataList[1][0]["layout"].Count; i++) {
-			if (Status.getIDType(SceneSystem.DATA.dataList[1][0]["layout"][i]["id"].AsInt) == Status.ID_TYPE_CAPITAL && SceneSystem.DATA.dataList[1][0]["layout"][i]["locked"].AsInt == 0) {
+		for (int i = 0; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["layout"].Count; i++) {
+			if (Status.getIDType(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["layout"][i]["id"].AsInt) == Status.ID_TYPE_CAPITAL && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["layout"][i]["locked"].AsInt == 0) {
 				
-				shipList.Add (SceneSystem.DATA.dataList[1][0]["layout"][i]);
+				shipList.Add (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["layout"][i]);
 			}
 		}
 		

@@ -863,9 +863,9 @@ public class UISubMenuSystem : MonoBehaviour
 			
 			// The help request timer starts from the stored request date, converted to UTC; if
 			// there is no entry the previous date is kept.
-			if(SceneSystem.DATA.dataList[1][ 0 ][ "sos" ] != null){
+			if(SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][ 0 ][ "sos" ] != null){
 				
-				timable.date = DateTime.Parse((string)SceneSystem.DATA.dataList[1][ 0 ][ "sos" ]["requestDate"]).ToUniversalTime();
+				timable.date = DateTime.Parse((string)SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][ 0 ][ "sos" ]["requestDate"]).ToUniversalTime();
 				
 				
 			}

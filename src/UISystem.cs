@@ -329,7 +329,7 @@ public class UISystem : MonoBehaviour
 		// rest for diamonds.
 		case "Button (removeMapArea)":
 			GalaxySystem galaxy = SceneSystem.WORLD.GetComponent<GalaxySystem>();
-			int missing = galaxy.selectedObj.GetComponent<GalaxyMapCloud>().cost - SceneSystem.DATA.dataList[1][0]["resource1"].AsInt;
+			int missing = galaxy.selectedObj.GetComponent<GalaxyMapCloud>().cost - SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["resource1"].AsInt;
 			if (missing > 0) {
 				DiamondUsable popup = panelPopup.AddComponent<DiamondUsable>();
 				popup.missingResource1 = missing;
@@ -352,7 +352,7 @@ public class UISystem : MonoBehaviour
 
 	bool hasDiamonds(int required, GameObject target)
 	{
-		if (SceneSystem.DATA.dataList[1][0]["diamonds"].AsInt >= required) {
+		if (SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["diamonds"].AsInt >= required) {
 			return true;
 		}
 		DiamondUsable popup = panelPopup.AddComponent<DiamondUsable>();
@@ -385,7 +385,7 @@ public class UISystem : MonoBehaviour
 		if (!panelDropShipUI.GetComponent<UIDropShipSystem>().selectedDrone()) {
 			return;
 		}
-		if (!purchase && SceneSystem.DATA.dataList[1][0]["resource1"].AsInt < SceneSystem.DATA.getAttackCost()) {
+		if (!purchase && SceneSystem.DATA.dataList[(int)DataSystem.DataType.Player][0]["resource1"].AsInt < SceneSystem.DATA.getAttackCost()) {
 			panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_NOT_ENOUGH_FOR_ATTACK, gameObject);
 			return;
 		}

@@ -135,8 +135,8 @@ public class UITABattleLog : MonoBehaviour {
 		pastLogItems.Clear();
 		
 		// Each row's index becomes its item name, which pastClickHandler hands to organizeLogData.
-		for (int i = 0 ; i < SceneSystem.DATA.dataList[18].Count ; i++) {
-			TALogData data = new TALogData(SceneSystem.DATA.dataList[18][i]);
+		for (int i = 0 ; i < SceneSystem.DATA.dataList[(int)DataSystem.DataType.TitanAssaultLog].Count ; i++) {
+			TALogData data = new TALogData(SceneSystem.DATA.dataList[(int)DataSystem.DataType.TitanAssaultLog][i]);
 			createPastLogItem(i, data);
 		}
 		
