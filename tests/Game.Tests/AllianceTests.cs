@@ -1,4 +1,4 @@
-// Job 11: the alliance panel as the profile, the chat and the rankings open it, driven through its buttons; two players
+// The alliance panel as the profile, the chat and the rankings open it, driven through its buttons; two players
 // on one server, each start of the program signed in as one of them.
 using System;
 using System.Linq;

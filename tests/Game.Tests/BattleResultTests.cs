@@ -1,4 +1,4 @@
-// Job 8: the battle's result: what it is worth, saved to the server and shown.
+// The battle's result: what it is worth, saved to the server and shown.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 7: the battle, from a base found on the galaxy map through the attack and the capital's warp-in to its end by the fighting.
+// The battle, from a base found on the galaxy map through the attack and the capital's warp-in to its end by the fighting.
 using SimpleJSON;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 12: the alliance chat, opened from its button after the alliance is made and sent through its submit button.
+// The alliance chat, opened from its button after the alliance is made and sent through its submit button.
 using System.Linq;
 using UnityEngine;
 using Xunit;

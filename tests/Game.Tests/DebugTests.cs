@@ -1,4 +1,4 @@
-// Job 17: the debug screens. SceneSystem.Awake starts every build in production; a development build sets
+// The debug screens. SceneSystem.Awake starts every build in production; a development build sets
 // its game mode after that, and with no stored player the sign-in shows the debug settings panel, whose
 // search lists the server's players by name and signs the one clicked in.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 6: the galaxy map: its stars from the server's map, a target scouted from it, and a cloud cleared.
+// The galaxy map: its stars from the server's map, a target scouted from it, and a cloud cleared.
 using System.Reflection;
 using SimpleJSON;
 using UnityEngine;

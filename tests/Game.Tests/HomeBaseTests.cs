@@ -1,4 +1,4 @@
-// Job 2: home base, through the structures the home scene lays out.
+// Home base, through the structures the home scene lays out.
 using System;
 using SimpleJSON;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 13: the shop from home: a structure for resources, one the player cannot afford, VIP, the
+// The shop from home: a structure for resources, one the player cannot afford, VIP, the
 // monthly pass that the store leaves unbought, the quartz merchant once an element refinery stands,
 // and a purchase that only the test's own call makes paid, which the server does not grant.
 using SimpleJSON;

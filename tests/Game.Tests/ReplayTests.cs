@@ -1,4 +1,4 @@
-// Job 9: replays and the attack log. Another player attacks the player's base and wins; the player's attack log lists
+// Replays and the attack log. Another player attacks the player's base and wins; the player's attack log lists
 // the attack and plays its replay.
 using System.Globalization;
 using SimpleJSON;

@@ -1,4 +1,4 @@
-// Job 4: research at the research facility, through the research list, the unit upgrade panel and the facility's sub menu.
+// Research at the research facility, through the research list, the unit upgrade panel and the facility's sub menu.
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;

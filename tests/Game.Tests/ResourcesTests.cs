@@ -1,4 +1,4 @@
-// Job 3: resources, through a player whose base holds an element refinery and quartzes.
+// Resources, through a player whose base holds an element refinery and quartzes.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 14: rewards and news, from home as the program rests there.
+// Rewards and news, from home as the program rests there.
 using UnityEngine;
 using Xunit;
 

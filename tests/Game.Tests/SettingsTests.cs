@@ -1,4 +1,4 @@
-// Job 16: settings, sound and language, through the settings panel of the home screen.
+// Settings, sound and language, through the settings panel of the home screen.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 5: the star command's level-up and the capital's repairs.
+// The star command's level-up and the capital's repairs.
 using System.Linq;
 using UnityEngine;
 using Xunit;

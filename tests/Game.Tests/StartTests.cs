@@ -1,4 +1,4 @@
-// Job 1: start and sign-in, through the boot scene as the start builds it.
+// Start and sign-in, through the boot scene as the start builds it.
 using Xunit;
 
 public class StartTests : GameTest

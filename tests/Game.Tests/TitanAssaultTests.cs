@@ -1,4 +1,4 @@
-// Job 10: titan assault. The alliance's titan on the map starts its operation, whose map shows its areas; a battle on an
+// Titan assault. The alliance's titan on the map starts its operation, whose map shows its areas; a battle on an
 // area destroys its structures for their points, once each; the saved results show in the titan assault log, and once
 // every area is destroyed the reward robot pays the reward.
 using System.Linq;

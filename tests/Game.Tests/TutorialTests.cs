@@ -1,4 +1,4 @@
-// Job 15: the first tutorial from a first start to home, and the home lessons that a new player meets there.
+// The first tutorial from a first start to home, and the home lessons that a new player meets there.
 using UnityEngine;
 using Xunit;
 
