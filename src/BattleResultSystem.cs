@@ -210,16 +210,15 @@ public class BattleResultSystem : MonoBehaviour
             }
 
             // Checked first, so destroying every base counts as a win even if the player's fleet
-            // is also gone in the same frame. Literal 1 here is WIN and
-            // TARGET_TYPE_COMMAND_CENTER.
+            // is also gone in the same frame.
             if (didFindEnemyBase && baseCount == 0)
             {
                 // In replay playback the outcome is not decided here; it comes from
                 // replayEndBattle.
                 if (ReplaySystem.mode != ReplaySystem.Mode.PLAYER)
                 {
-                    result = 1;
-                    targetType = 1;
+                    result = WIN;
+                    targetType = TARGET_TYPE_COMMAND_CENTER;
 
                     GalaxySystem.ATTACK_WIN = true;
                     if (ReplaySystem.isRecordingEvents())
@@ -235,7 +234,7 @@ public class BattleResultSystem : MonoBehaviour
             {
                 if (ReplaySystem.mode != ReplaySystem.Mode.PLAYER)
                 {
-                    result = 0;
+                    result = LOSE;
                     if (ReplaySystem.isRecordingEvents())
                     {
                         ReplaySystem.recordEndBattle(result, enemyBases);
@@ -327,7 +326,7 @@ public class BattleResultSystem : MonoBehaviour
         for (int i = 0; i < healthSystems.Length; i++)
         {
             healthSystems[i].ignoreDamage = true;
-            if (result == 1)
+            if (result == WIN)
             {
                 Status stat = healthSystems[i].gameObject.GetComponent<Status>();
                 // Alliance 0 is compared as a number here; elsewhere Status.TYPE_ENEMY is used for

@@ -274,7 +274,7 @@ public class UIAttackLog : MonoBehaviour {
 				// If the revenged flag is false, a DiamondUsable popup is opened. Otherwise the
 				// map moves to the attacker's star.
 				if(!data[int.Parse(selectedLogItem.name)][LOG_DATA_ID_REVENGED].AsBool) {
-					UISystem.instance.panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(21, gameObject);
+					UISystem.instance.panelPopup.AddComponent<DiamondUsable>().setTargetAndMode(DiamondUsable.MODE_REVENGE_MATCHING, gameObject);
 				}else{
 					summaryPanelAttack.SetActive(false);
 					// Field "7" holds "area,index"; both parts are parsed as ints.

@@ -341,10 +341,10 @@ public class UIBattleResult : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only 0 means defeat here; any other value shows victory.
+	/// Only LOSE means defeat here; any other value shows victory.
 	/// </summary>
 	public void updateHeader(int result) {
-		if (result == 0) {
+		if (result == BattleResultSystem.LOSE) {
 			resultLabel.text = Localizable.parse("DEFEAT_TITLE");
 			resultLabel.color = COLOR_DEFEAT_TEXT;
 			decorationDefeat.SetActive(true);
