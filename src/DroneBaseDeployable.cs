@@ -48,7 +48,7 @@ public class DroneBaseDeployable : MonoBehaviour {
     if (ReplaySystem.mode != ReplaySystem.Mode.PLAYER) {
       var warpable = SceneSystem.WORLD.AddComponent<Warpable>();
       // A unique ID is generated only when the replay mode is non-zero, otherwise it stays empty.
-      warpable.uniqueID = ReplaySystem.mode != 0 ? ReplaySystem.generateUniqueID() : string.Empty;
+      warpable.uniqueID = ReplaySystem.mode != ReplaySystem.Mode.NONE ? ReplaySystem.generateUniqueID() : string.Empty;
       warpable.shipIndex = -1;
       warpable.shipID = droneID;
       warpable.shipAlliance = (int)status.alliance;

@@ -58,9 +58,9 @@ public class SlamShieldEffect : MonoBehaviour {
                 Debug.Log ("No ShipNavigationSystem");
                 return;
             }
-            if(shipNavigationSystem.mode == 1){
+            if(shipNavigationSystem.mode == ShipNavigationSystem.MODE_WAIT){
                 // The switch is remembered so that OnDestroy can undo it. The ship only leaves
-                // targeting mode 1 for the duration of the skill.
+                // MODE_WAIT for the duration of the skill.
                 requireNavigationSwitch = true;
                 shipNavigationSystem.switchTargetingMode();
             }
@@ -184,7 +184,7 @@ public class SlamShieldEffect : MonoBehaviour {
         Destroy (effectMesh);
 
         // オブジェクト破棄に伴って固定機能も解除
-        if(requireNavigationSwitch && shipNavigationSystem.mode != 1){
+        if(requireNavigationSwitch && shipNavigationSystem.mode != ShipNavigationSystem.MODE_WAIT){
             shipNavigationSystem.switchTargetingMode();
             requireNavigationSwitch = false;
         }
