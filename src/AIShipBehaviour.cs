@@ -66,7 +66,7 @@ public class AIShipBehaviour : MonoBehaviour {
         } else if (id == 23) {
         } else {
             if (idType == Status.ID_TYPE_CAPITAL) {
-                if (alliance == 1) {
+                if (alliance == Status.TYPE_ENEMY) {
                 }
                 else {
                     if (!retreating) {
@@ -405,7 +405,7 @@ public class AIShipBehaviour : MonoBehaviour {
         // Only alliance 0 ships of idType 1 hide the drop-ship panel, when destroyed or
         // retreating.
         if (idType == Status.ID_TYPE_CAPITAL) {
-            if (gameObject.GetComponent<Status>().alliance == 0) {
+            if (gameObject.GetComponent<Status>().alliance == Status.TYPE_PLAYER) {
                 var panel_dropShipUI_AliL1_L2 = GameObject.Find("Panel (dropShipUI)");
                 if (panel_dropShipUI_AliL1_L2 != null) {
                     panel_dropShipUI_AliL1_L2.GetComponent<UIDropShipSystem>().deactivate();

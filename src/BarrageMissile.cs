@@ -57,7 +57,7 @@ public class BarrageMissile : MonoBehaviour
 				Collider[] colliders = Physics.OverlapSphere(transform.position, splashRange);
 				for (int i = 0; i < colliders.Length; i++)
 					if (colliders[i].GetComponent<Status>() != null && colliders[i].GetComponent<Collider>() != null)
-						if (colliders[i].GetComponent<Collider>().gameObject.GetComponent<Status>().alliance == 1) {
+						if (colliders[i].GetComponent<Collider>().gameObject.GetComponent<Status>().alliance == Status.TYPE_ENEMY) {
 							HealthSystem hp = colliders[i].GetComponent<Collider>().gameObject.GetComponent<HealthSystem>();
 							if (hp != null) {
 								hp.takeDamage(splashDamage, false);

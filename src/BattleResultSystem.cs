@@ -329,10 +329,9 @@ public class BattleResultSystem : MonoBehaviour
             if (result == WIN)
             {
                 Status stat = healthSystems[i].gameObject.GetComponent<Status>();
-                // Alliance 0 is compared as a number here; elsewhere Status.TYPE_ENEMY is used for
-                // the other side. Every object with a HealthSystem must also have a Status, or
-                // GetComponent returns null and this throws.
-                if (stat.alliance == 0)
+                // Every object with a HealthSystem must also have a Status, or GetComponent returns
+                // null and this throws.
+                if (stat.alliance == Status.TYPE_PLAYER)
                 {
                     if (stat.idType != Status.ID_TYPE_CAPITAL || !stat.isAliment)
                     {

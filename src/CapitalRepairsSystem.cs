@@ -287,7 +287,7 @@ public class CapitalRepairsSystem : MonoBehaviour
 		}
 		stat.id = id;
 		stat._id = SceneSystem.DATA.getObjectIDFromID(id);
-		stat.alliance = 0;
+		stat.alliance = Status.TYPE_PLAYER;
 		stat.refresh();
 		return stat;
 	}

@@ -666,7 +666,7 @@ public class DataSystem : MonoBehaviour
 	{
 		List<Status> building = new List<Status>();
 		foreach (Status status in Status.getAllStatusObject()) {
-			if (status.alliance == 0 && !status.isAliment && (string)status._id != string.Empty && status.GetComponent<Buildable>() != null
+			if (status.alliance == Status.TYPE_PLAYER && !status.isAliment && (string)status._id != string.Empty && status.GetComponent<Buildable>() != null
 				&& !Status.isResearchable(status.id) && !TimeSystem.timeInPast(status.builtDateTime)) {
 				building.Add(status);
 			}
@@ -934,7 +934,7 @@ public class DataSystem : MonoBehaviour
 			target._id = result["_id"].Value;
 		}
 		foreach (Status status in new List<Status>(Status.getAllStatusObject())) {
-			if (status.alliance == 0 && !status.isAliment && (string)status._id != string.Empty && findLayoutEntry(status._id) != null) {
+			if (status.alliance == Status.TYPE_PLAYER && !status.isAliment && (string)status._id != string.Empty && findLayoutEntry(status._id) != null) {
 				status.refresh();
 			}
 		}

@@ -35,7 +35,7 @@ public class Drone9Bullet : MonoBehaviour {
 		targetLocation = Vector3.zero;
 		target = null;
 		attack = 0.0f;
-		alliance = 0;
+		alliance = Status.TYPE_PLAYER;
 		splashDamage = 0.0f;
 		splashRange = 0.0f;
 		speed = 6.0f;

@@ -50,7 +50,7 @@ public class Hacking : SkillCharge {
             }
             idType = Status.getIDType(status.id);
             if (idType == Status.ID_TYPE_DRONE || idType == Status.ID_TYPE_TURRET) {
-                if (status.alliance == 1) {
+                if (status.alliance == Status.TYPE_ENEMY) {
                     // Adds another Hackable even if one is already present.
                     survey[i].gameObject.AddComponent<Hackable>();
                 }

@@ -101,7 +101,7 @@ public class Healable : MonoBehaviour
 		Status[] get = (Status[]) UnityEngine.Object.FindObjectsOfType (typeof(Status));
 		for(int i = 0; i < get.Length; i++)
 		{
-			if(get[i].gameObject.GetComponent<Status>().alliance == 0 && get[i].gameObject.GetComponent<Status>().id != 23 )
+			if(get[i].gameObject.GetComponent<Status>().alliance == Status.TYPE_PLAYER && get[i].gameObject.GetComponent<Status>().id != 23 )
 			{
 				this.allies.Add(get[i].gameObject);
 			}

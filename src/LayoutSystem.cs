@@ -125,12 +125,12 @@ public class LayoutSystem : MonoBehaviour {
                 }
             }
 
-            int alliance = 0;
+            int alliance = Status.TYPE_PLAYER;
             if(SceneSystem.isHome) {
-                alliance = 0;
+                alliance = Status.TYPE_PLAYER;
             }
             else {
-                alliance = 1;
+                alliance = Status.TYPE_ENEMY;
             }
 
             Warpable warpable = SceneSystem.WORLD.AddComponent<Warpable>();

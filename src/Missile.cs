@@ -129,7 +129,7 @@ public class Missile : MonoBehaviour {
 		range = 0.0f;
 		hitSnd = -1;
 		
-		alliance = 0;
+		alliance = Status.TYPE_PLAYER;
 
 		nonTargeting = false;
 
@@ -439,7 +439,7 @@ public class Missile : MonoBehaviour {
 			}
 			s.duration = this.stun;
 
-			if (alliance == 0) {
+			if (alliance == Status.TYPE_PLAYER) {
 				// For Player.
 				UISkillDuration.create (hitObject.transform, stun, HealthSystem.PLAYER_HP_COLOR);
 			} else {

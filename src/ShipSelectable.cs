@@ -61,7 +61,7 @@ public class ShipSelectable : MonoBehaviour {
 	/// One of the player's unlocked capitals, at its dock and not leaving, away or coming back.
 	/// </summary>
 	private static bool isDocked(Status status) {
-		return status.alliance == 0 && status.locked == 0
+		return status.alliance == Status.TYPE_PLAYER && status.locked == 0
 			&& Status.getIDType(status.id) == Status.ID_TYPE_CAPITAL
 			&& status.GetComponent<AlimentSortie>() == null
 			&& status.GetComponent<AlimentTimable>() == null

@@ -39,7 +39,7 @@ public class ShipTiltTurnable : MonoBehaviour {
 		// Ships of ID type 1 face the world object at spawn unless they belong to alliance 0 with
 		// isAliment set.
 		if (Status.getIDType(status.id) == Status.ID_TYPE_CAPITAL) {
-			if (!(status.alliance == 0 && status.isAliment)) {
+			if (!(status.alliance == Status.TYPE_PLAYER && status.isAliment)) {
 				transform.LookAt(SceneSystem.WORLD.transform);
 			}
 		}

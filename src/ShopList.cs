@@ -548,7 +548,7 @@ public class ShopList : MonoBehaviour {
 			Status currentStatus = newTurret.AddComponent<Status> ();
 			currentStatus._id = "turret2_1";
 			currentStatus.level = 1;
-			currentStatus.alliance = 0;
+			currentStatus.alliance = Status.TYPE_PLAYER;
 			currentStatus.buildTime = 3;		
 
 			currentStatus.propogateUsingID(0, 8);						

@@ -266,7 +266,7 @@ public class Status : MonoBehaviour
             // other alliance keeps 1.
             int index = 1;
 
-            if (alliance == 0)
+            if (alliance == TYPE_PLAYER)
             {
                 if(!isAliment)
                 {
@@ -288,7 +288,7 @@ public class Status : MonoBehaviour
                     index = 20;
                 }
             }
-            else if(alliance == 1)
+            else if(alliance == TYPE_ENEMY)
             {
                 if(!isAliment)
                 {
@@ -435,7 +435,7 @@ public class Status : MonoBehaviour
 		// This is the same slot choice as in propogateUsingID, visit case included.
 		int index = 1;
 		
-		if (alliance == 0)
+		if (alliance == TYPE_PLAYER)
 		{
             if (!isAliment)
             {
@@ -457,7 +457,7 @@ public class Status : MonoBehaviour
                 index = 20;
             }
 		}
-        else if (alliance == 1)
+        else if (alliance == TYPE_ENEMY)
         {
             if (!isAliment)
             {
@@ -597,7 +597,7 @@ public class Status : MonoBehaviour
         int converted_id = convertID(id);
         int index = 0;
 
-        if (alliance == 0)
+        if (alliance == TYPE_PLAYER)
         {
             if (!isAliment)
             {
@@ -615,7 +615,7 @@ public class Status : MonoBehaviour
                 index = 20;
             }
         }
-        else if (alliance == 1)
+        else if (alliance == TYPE_ENEMY)
         {
             if (!isAliment)
             {
@@ -990,7 +990,7 @@ public class Status : MonoBehaviour
     {
 		int index = 0;
 		
-		if (alliance == 0)
+		if (alliance == TYPE_PLAYER)
 		{
             if (!isAliment)
             {
@@ -1008,7 +1008,7 @@ public class Status : MonoBehaviour
                 index = 20;
             }
 		}
-        else if (alliance == 1)
+        else if (alliance == TYPE_ENEMY)
         {
             if (!isAliment)
             {

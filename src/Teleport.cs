@@ -241,7 +241,7 @@ public class Teleport : SkillCharge {
         // for status
         for(int i = 0; i <statuses.Length; i ++){
             // Add my ship to the list. Filter by alliance && Self
-            if(statuses[i].alliance == 0
+            if(statuses[i].alliance == Status.TYPE_PLAYER
                     && statuses[i].gameObject != this.gameObject){
                 allShips.Add(statuses[i].gameObject);
             }

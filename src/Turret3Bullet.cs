@@ -175,7 +175,7 @@ public class Turret3Bullet : MonoBehaviour {
 
 			Status aState = aObject.GetComponent<Status>();
 			// Objects with alliance 1 or without a Status take no splash damage.
-			if (aState != null && aState.alliance != 1) {
+			if (aState != null && aState.alliance != Status.TYPE_ENEMY) {
 				HealthSystem aHealthSystem = aObject.GetComponent<HealthSystem>();
 				if (aHealthSystem != null) {
 					aHealthSystem.takeDamage(this.splashDamage);

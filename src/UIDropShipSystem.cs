@@ -675,7 +675,7 @@ public class UIDropShipSystem : MonoBehaviour
         {
             if(status.GetComponent<HealthSystem>() == null) continue;
             if(status == null || Status.getIDType(status.id) != Status.ID_TYPE_CAPITAL) continue;
-            if(status.alliance == 0)
+            if(status.alliance == Status.TYPE_PLAYER)
             {
                 capital = status.gameObject;
                 SkillCharge[] gameObjects = capital.GetComponents<SkillCharge>();

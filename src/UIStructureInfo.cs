@@ -47,7 +47,7 @@ public class UIStructureInfo : MonoBehaviour {
 		
 		// Health and damage rows are shown only when alliance is nonzero; otherwise they are
 		// removed entirely.
-		if (statusC.alliance != 0) {
+		if (statusC.alliance != Status.TYPE_PLAYER) {
 			if (statusC.health <= 0) {
 				healthC.gameObject.SetActive (false);
 			} else {

@@ -122,7 +122,7 @@ public class WarpEffect : MonoBehaviour {
         Status status = GetComponent<Status>();
         // Only units that are not isAliment, or any unit with alliance 1, become visible, and
         // every sensor is refreshed so it notices them.
-        if ((!status.isAliment) || (status.alliance == 1)) {
+        if ((!status.isAliment) || (status.alliance == Status.TYPE_ENEMY)) {
             yield return new WaitForSeconds(1.30f);
             status.isHidden = false;
 

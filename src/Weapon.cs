@@ -1389,7 +1389,7 @@ public class Weapon : MonoBehaviour
         string muzzleEffectName = "Eff_Battle_MuzzleFlash_CS01";
         string muzzleEffectPath = "Prefabs/effects/Battle/";
         // Alliance 1 uses the enemy-coloured flash and bullet.
-        if (gameObject.GetComponent<Status>().alliance == 1)
+        if (gameObject.GetComponent<Status>().alliance == Status.TYPE_ENEMY)
         {
             muzzleEffectName = "Eff_Battle_MuzzleFlash_Enemy_CS01";
             muzzleEffectPath = "Prefabs/effects/Battle/";
@@ -1404,7 +1404,7 @@ public class Weapon : MonoBehaviour
         //bullet
         string bulletEffectName = "Eff_Battle_CapitalShip_Bullet_01";
         string bulletEffectPath = "Prefabs/effects/Battle/";
-        if (gameObject.GetComponent<Status>().alliance == 1)
+        if (gameObject.GetComponent<Status>().alliance == Status.TYPE_ENEMY)
         {
             bulletEffectName = "Eff_Battle_CapitalShip_Enemy_Bullet_05";
             bulletEffectPath = "Prefabs/effects/Battle/";
@@ -1470,7 +1470,7 @@ public class Weapon : MonoBehaviour
         //muzzle flash
         string muzzleEffectName = "Eff_Battle_MuzzleFlash_CS02";
         string muzzleEffectPath = "Prefabs/effects/Battle/";
-        if (gameObject.GetComponent<Status>().alliance == 1)
+        if (gameObject.GetComponent<Status>().alliance == Status.TYPE_ENEMY)
         {
             muzzleEffectName = "Eff_Battle_MuzzleFlash_Enemy_CS01";
             muzzleEffectPath = "Prefabs/effects/Battle/";
@@ -1485,7 +1485,7 @@ public class Weapon : MonoBehaviour
         //bullet
         string bulletEffectName = "Eff_Battle_CapitalShip_Bullet_02";
         string bulletEffectPath = "Prefabs/effects/Battle/";
-        if (gameObject.GetComponent<Status>().alliance == 1)
+        if (gameObject.GetComponent<Status>().alliance == Status.TYPE_ENEMY)
         {
             bulletEffectName = "Eff_Battle_CapitalShip_Enemy_Bullet_05";
             bulletEffectPath = "Prefabs/effects/Battle/";
@@ -1551,7 +1551,7 @@ public class Weapon : MonoBehaviour
         //muzzle flash
         string muzzleEffectName = "Eff_Battle_MuzzleFlash_CS03";
         string muzzleEffectPath = "Prefabs/effects/Battle/";
-        if (gameObject.GetComponent<Status>().alliance == 1)
+        if (gameObject.GetComponent<Status>().alliance == Status.TYPE_ENEMY)
         {
             muzzleEffectName = "Eff_Battle_MuzzleFlash_Enemy_CS01";
             muzzleEffectPath = "Prefabs/effects/Battle/";
@@ -1566,7 +1566,7 @@ public class Weapon : MonoBehaviour
         //bullet
         string bulletEffectName = "Eff_Battle_CapitalShip_Bullet_03";
         string bulletEffectPath = "Prefabs/effects/Battle/";
-        if (gameObject.GetComponent<Status>().alliance == 1)
+        if (gameObject.GetComponent<Status>().alliance == Status.TYPE_ENEMY)
         {
             bulletEffectName = "Eff_Battle_CapitalShip_Enemy_Bullet_05";
             bulletEffectPath = "Prefabs/effects/Battle/";

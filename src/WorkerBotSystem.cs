@@ -148,7 +148,7 @@ public class WorkerBotSystem : MonoBehaviour
 		Object prefab = null;
 		// Alliance 0 loads player prefabs and any other value loads enemy ones. Modes 2 and 3 load
 		// a bus, all other modes a worker bot.
-		if(this.GetComponent<Status>().alliance == 0)
+		if(this.GetComponent<Status>().alliance == Status.TYPE_PLAYER)
 		{
 			if(mode == 2 || mode == 3)
 			{
