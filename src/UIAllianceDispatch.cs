@@ -154,8 +154,8 @@ public class UIAllianceDispatch : MonoBehaviour
 
         for (int i = 0; i < 2; i++) {
             GameObject listObject = Instantiate(completedListObject) as GameObject;
-            listObject.transform.localScale = Vector3.one;
             listObject.transform.parent = completedListObject.transform.parent;
+            listObject.transform.localScale = Vector3.one;
 
             string iconPath = string.Empty;
             switch (rewardTypes [i]) {

@@ -323,6 +323,9 @@ public class UISettingsSystem : MonoBehaviour {
 			Transform goSprite = go.transform.FindChild ("Sprite (icon)");
 			goSprite.gameObject.GetComponent<UISprite>().spriteName = getIconName(icon);
 
+			// 未読のお知らせに新着マークを表示する
+			go.transform.FindChild ("Sprite (new)").gameObject.SetActive (isNew);
+
 			// 行ごとに背景色を交互に切り替える
 			if(index % 2 == 0){
 				go.transform.FindChild<UISprite>("Sprite (base)").color = new Color(0.023f, 0.176f, 0.212f);

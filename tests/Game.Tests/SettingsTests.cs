@@ -26,11 +26,16 @@ public class SettingsTests : GameTest
 			Assert.True(settings.transform.Find("GameObject (settings)/Button (music)/Label (buttonLabelOff)/Sprite (panel)").gameObject.activeSelf);
 			Assert.Equal("English", settings.transform.FindChild<UILabel>("GameObject (settings)/Button (language)/Label (languageName)").text);
 
-			// The news tab lists the server's news; an item opens its page.
+			// The news tab lists the server's news, unread ones marked new; an item opens its page and is read.
 			click(settings.transform, "Button (tabNews)");
 			Assert.Equal("Welcome", settings.transform.FindChild<UILabel>("GameObject (news)/0/Label (buttonTitle)").text);
+			Assert.True(settings.transform.Find("GameObject (news)/0/Sprite (new)").gameObject.activeSelf);
 			click(settings.transform, "GameObject (news)/0");
 			Assert.Equal("Welcome, commander.", settings.transform.FindChild<UILabel>("GameObject (newsDetails)/GameObject (container)/GameObject (scrollView)/Label (content)").text);
+			click(settings.transform, "Button (tabSettings)");
+			click(settings.transform, "Button (tabNews)");
+			Engine.RunFrame();
+			Assert.False(settings.transform.Find("GameObject (news)/0/Sprite (new)").gameObject.activeSelf);
 			click(settings.transform, "Button (tabSettings)");
 
 			// The credits name the libraries; the back button returns to the settings.
