@@ -61,7 +61,11 @@ namespace GameServer
 			lock (sessions) {
 				foreach (Session session in sessions) session.Close();
 			}
-			listener.Close();
+			try {
+				listener.Close();
+			} catch (ObjectDisposedException) {
+				// A connection that its client already dropped fails as it is closed; the listener is stopped all the same.
+			}
 		}
 
 		async Task accept()
